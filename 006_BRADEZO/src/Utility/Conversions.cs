@@ -1,0 +1,348 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.IO;
+using System.Security.Cryptography;
+
+namespace BRADEZO.Utility
+{
+    public class Conversions
+    {
+        /// <summary>
+        /// Only "true" or "false" (any case) parse. Null gives false. "1", "0" or any other text
+        /// also gives false instead of throwing.
+        /// </summary>
+        public static bool ConvertToBooleanSQLite(string text)
+        {
+            bool  flag = false;
+
+            try
+            {
+                flag = Convert.ToBoolean(text);
+            }
+            catch(Exception e1)
+            {
+                e1.Message.ToString();
+                flag = false;
+            }
+
+            return flag;
+        }
+
+        /// <summary>
+        /// Returns 8 uppercase letters A-Z. The generator is seeded from the clock ticks, so calls
+        /// with the same tick value return the same string.
+        /// </summary>
+        public static string CreateRandomString()
+        {
+            var random = new Random((int)DateTime.Now.Ticks);
+            string prephrase = RandomString(random, 4);
+            string postphrase = RandomString(random, 4);
+
+            string result = prephrase + postphrase;
+
+            return result;
+        }
+
+        private static string RandomString(Random random, int size)
+        {
+            StringBuilder builder = new StringBuilder();
+            char ch;
+
+            for (int i = 0; i < size; i++)
+            {
+                // NextDouble is in [0,1), so 26 * x + 65 floors to 65..90, the codes of 'A'..'Z'.
+                // For example, 0.5 gives 78, which is 'N'.
+                ch = (Char)Convert.ToChar(Convert.ToInt32(Math.Floor(26 * random.NextDouble() + 65)));
+                builder.Append(ch);
+            }
+
+            return builder.ToString();
+        }
+
+            private int converttodecimal(string text)
+            {
+                int total = 1;
+
+                for (int i = 1; i < 14; i++)
+                {
+                    total = total * (int)((i * i) * 3.8);
+                }
+
+                return total;
+            }
+
+            private string converttostring(int num)
+            {
+                string result = num.ToString();
+                string textnumbers = String.Empty;
+
+                foreach (char ch in result)
+                {
+                    textnumbers = textnumbers + ((int)ch).ToString();
+                }
+
+                return textnumbers;
+            }
+
+        /// <summary>
+        /// Reads a 4-byte length prefix in BitConverter byte order, then that many bytes. For
+        /// example, the prefix 10 00 00 00 on little-endian reads 16 bytes. Throws when either read
+        /// returns fewer bytes than requested.
+        /// </summary>
+        private static byte[] ReadByteArray(Stream s)
+        {
+            byte[] rawLength = new byte[sizeof(int)];
+
+            if (s.Read(rawLength, 0, rawLength.Length) != rawLength.Length)
+            {
+                throw new SystemException("Stream did not contain properly formatted byte array");
+            }
+
+            byte[] buffer = new byte[BitConverter.ToInt32(rawLength, 0)];
+            if (s.Read(buffer, 0, buffer.Length) != buffer.Length)
+            {
+                throw new SystemException("Did not read byte array properly");
+            }
+
+            return buffer;
+        }
+
+        /// <summary>
+        /// Fields are not zero-padded. For example, month 3, day 5 and hour 7 give "-3-5 7:" rather
+        /// than "-03-05 07:".
+        /// </summary>
+        public static string DateTimeSQLite(DateTime datetime)
+        {
+
+            string DateTimeFormat = "{0}-{1}-{2} {3}:{4}:{5}.{6}";
+
+            return string.Format(DateTimeFormat, datetime.Year, datetime.Month, datetime.Day, datetime.Hour, datetime.Minute, datetime.Second, datetime.Millisecond);
+
+        }
+
+        /// <summary>
+        /// Takes the UTF-8 bytes, then encodes them as Base64; DecodeBase64 reverses this.
+        /// </summary>
+        public static string EncodeBase64(string data)
+        {
+            byte[] encDataByte = System.Text.Encoding.UTF8.GetBytes(data);
+            string encodedData = Convert.ToBase64String(encDataByte);
+
+            return encodedData.ToString();
+        }
+
+        public static string DecodeBase64(string b64)
+        {
+
+            var base64EncodedBytes = System.Convert.FromBase64String(b64);
+            return System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
+        }
+
+        /// <summary>
+        /// Falls back to "en" when the current language has no entry. Returns null when neither key
+        /// exists, because a failed TryGetValue sets the out value to its default.
+        /// </summary>
+        public static string GetPackageDescriptionBasedOnLanguage(Dictionary<string,string> info)
+        {
+            string currentLang = Settings.GetCurrentLanguageCode();
+            string descriptionBasedOnLanguage = String.Empty;
+
+            if(info.TryGetValue(currentLang,out descriptionBasedOnLanguage))
+            {
+                return descriptionBasedOnLanguage;
+            }
+            else
+            {
+                info.TryGetValue("en", out descriptionBasedOnLanguage);
+                return descriptionBasedOnLanguage;
+            }
+        }
+
+        /// <summary>
+        /// Makes a recursive copy field by field through reflection. Value types and strings are
+        /// returned as they are. Classes need a parameterless constructor for
+        /// Activator.CreateInstance. The object graph must not contain cycles.
+        /// </summary>
+        public static object DeepCopy(object obj)
+        {
+            if (obj == null)
+                return null;
+
+            Type type = obj.GetType();
+
+            if (type.IsValueType || type == typeof(string))
+            {
+                return obj;
+            }
+            else if (type.IsArray)
+            {
+                // Strips "[]" from the type name; for example, int[] yields System.Int32.
+                Type elementType = Type.GetType(type.FullName.Replace("[]", string.Empty));
+                var array = obj as Array;
+                Array copied = Array.CreateInstance(elementType, array.Length);
+
+                for (int i = 0; i < array.Length; i++)
+                {
+                    copied.SetValue(DeepCopy(array.GetValue(i)), i);
+                }
+
+                return Convert.ChangeType(copied, obj.GetType());
+            }
+            else if (type.IsClass)
+            {
+
+                object toret = Activator.CreateInstance(obj.GetType());
+                // GetFields does not return private fields declared in base classes, so those keep
+                // the values set by the constructor.
+                System.Reflection.FieldInfo[] fields = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance );
+
+                foreach (System.Reflection.FieldInfo field in fields)
+                {
+                    var fieldValue = field.GetValue(obj);
+
+                    if (fieldValue == null)
+                        continue;
+
+                    field.SetValue(toret, DeepCopy(fieldValue));
+
+                }
+
+                return toret;
+            }
+            else
+                throw new ArgumentException("Unknown type");
+
+        }
+
+        /// <summary>
+        /// Returns false with number 0 for null, empty or unparsable text, including values outside
+        /// the Int32 range.
+        /// </summary>
+        public static bool IntgerFromString(string text, out int number)
+        {
+            number = 0;
+            bool flag = false;
+
+            if ( !string.IsNullOrEmpty(text) )
+            {
+                try
+                {
+                    number = Int32.Parse(text);
+                    flag = true;
+                }
+                catch (Exception e1)
+                {
+                    e1.Message.ToString();
+                    flag = false;
+                }
+            }
+
+            return flag;
+        }
+
+        /// <summary>
+        /// Reverses UTF-16 code units, so any surrogate pair ends up in swapped order.
+        /// </summary>
+        public static string DoConversionRevStr(string s)
+        {
+            char[] charArray = s.ToCharArray();
+            Array.Reverse(charArray);
+            return new string(charArray);
+        }
+
+        /// <summary>
+        /// Salt for the key derivation. It is rebuilt from TextHelper.textpolycalc() on every
+        /// access and read as ASCII.
+        /// </summary>
+        private static byte[] conversdata
+        {
+            get
+            {
+                return Encoding.ASCII.GetBytes(TextHelper.textpolycalc());
+            }
+        }
+
+        /// <summary>
+        /// The input is Base64 of the UTF-8 text of a second Base64 string, which
+        /// convertdatatostring decodes. Returns null on any failure.
+        /// </summary>
+        public static string basicconverttodecMySQL(string data)
+        {
+            byte[] b2;
+            string b3;
+            string returnbyte;
+
+            try
+            {
+                b2 = Convert.FromBase64String(data);
+                b3 = Encoding.UTF8.GetString(b2);
+                returnbyte = convertdatatostring(b3, "SHARED_SECRET_PLACEHOLDER");
+                return returnbyte;
+            }
+            catch (Exception)
+            {
+                returnbyte = null;
+            }
+
+            return returnbyte;
+        }
+
+        /// <summary>
+        /// After Base64 decoding, the ciphertext is a 4-byte IV length, then the IV, then the
+        /// encrypted bytes. The key comes from Rfc2898DeriveBytes (PBKDF2, 1000 iterations by
+        /// default) over sharedSecret and conversdata. Empty arguments throw; any later failure
+        /// returns null.
+        /// </summary>
+        public static string convertdatatostring(string cipherText, string sharedSecret)
+        {
+            if (string.IsNullOrEmpty(cipherText))
+                throw new ArgumentNullException("cipherText");
+            if (string.IsNullOrEmpty(sharedSecret))
+                throw new ArgumentNullException("sharedSecret");
+
+            RijndaelManaged rijndaelManaged = null;
+            string @string;
+            try
+            {
+                Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(sharedSecret, conversdata);
+
+                byte[] buffer = Convert.FromBase64String(cipherText);
+
+                using (MemoryStream memoryStream = new MemoryStream(buffer))
+                {
+                    rijndaelManaged = new RijndaelManaged();
+                    // RijndaelManaged defaults to a 256-bit key, so 32 bytes are taken, and the IV
+                    // must match the 128-bit block size.
+                    rijndaelManaged.Key = rfc2898DeriveBytes.GetBytes(rijndaelManaged.KeySize / 8);
+                    // This must run before the CryptoStream is created, so the stream position
+                    // sits at the first encrypted byte.
+                    rijndaelManaged.IV = ReadByteArray(memoryStream);
+                    ICryptoTransform transform = rijndaelManaged.CreateDecryptor(rijndaelManaged.Key, rijndaelManaged.IV);
+
+                    using (CryptoStream stream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Read))
+                    {
+                        using (StreamReader reader = new StreamReader(stream))
+                        {
+                            @string = reader.ReadToEnd();
+                        }
+                    }
+                }
+            }
+            catch(Exception e1)
+            {
+                e1.Message.ToString();
+                return null;
+            }
+            finally
+            {
+                // Clear releases the key material held by the algorithm object.
+                if (rijndaelManaged != null)
+                    rijndaelManaged.Clear();
+            }
+
+            return @string;
+        }
+    }
+}

@@ -1,0 +1,181 @@
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Text;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Windows;
+
+namespace BRADEZO.Utility
+{
+    public class NetworkHelper
+    {
+        public delegate void HandleChangeCloudStatuses(Boolean activeState);
+        public delegate void HandleChangeWithNumberId(int id);
+        public delegate void HandleCloud(object sender, RoutedEventArgs e);
+        public delegate void HandleCloudLayerChangeState(Visibility state);
+        public delegate void HandleCloudLayerSetMessage(string message);
+        public delegate void HandleCloudProgress(int num);
+        public delegate void HandleError(string app, int port);
+        public delegate void HandleRequest();
+        public delegate void HandleRequestInBoolOutVoid(Boolean type);
+        public delegate void HandleRequestInIntOutVoid(int type);
+        public delegate void HandleRequestWithStringParam(string data);
+
+        public static List<string> GetInterNetworkIPAddress()
+        {
+            IPHostEntry host;
+            List<string> listOfIpAddresses = new List<string>();
+            host = Dns.GetHostEntry(Dns.GetHostName());
+            //4 = IP V4
+            //6 = IP V6
+            foreach (IPAddress ip in host.AddressList)
+            {
+                if (ip.AddressFamily == AddressFamily.InterNetwork)
+                {
+                    listOfIpAddresses.Add(ip.ToString());
+                }
+            }
+            return listOfIpAddresses;
+        }
+        public static bool IsPortAvailable(int port)
+        {
+            try
+            {
+                IPAddress ipAddress = Dns.GetHostEntry("localhost").AddressList[0];
+                TcpListener tcpListener = new TcpListener(ipAddress, port);
+                tcpListener.Start();
+                tcpListener.Stop();
+                return true;
+            }
+            catch (SocketException e)
+            {
+                Debug.WriteLine(e.Message.ToString());
+            }
+            catch (Exception e)
+            {
+                Debug.WriteLine(e.Message.ToString());
+            }
+            return false;
+        }
+        public static bool GetPortNumberFromText(string text, out int port)
+        {
+            if (Conversions.IntgerFromString(text, out port))
+            {
+                if (port > 0 && port < 65536)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+        public static bool GetVirtualHostNameFromText(string text, out string hostname)
+        {
+            hostname = null;
+            if (!string.IsNullOrEmpty(text) && !string.IsNullOrWhiteSpace(text))
+            {
+                if (Uri.CheckHostName(text) != UriHostNameType.Unknown)
+                {
+                    hostname = text;
+                    return true;
+                }
+            }
+            return false;
+        }
+        public static string CreateLinkToOpenSite(int defapacheport, int defsslport, string servername, bool isSsl, string hostport)
+        {
+            string result = "http://";
+            if (isSsl)
+            {
+                result = "https://";
+            }
+            result += servername;
+            if (!string.IsNullOrEmpty(hostport) && !string.IsNullOrWhiteSpace(hostport))
+            {
+                result += ":" + hostport;
+            }
+            else
+            {
+                if (isSsl)
+                {
+                    if (defsslport != 443)
+                        result += ":" + defsslport.ToString();
+                }
+                else
+                {
+                    if (defapacheport != 80)
+                        result += ":" + defapacheport.ToString();
+                }
+            }
+            return result;
+        }
+        public static bool CheckIfInternetConnectionIsOn()
+        {
+            Ping ping = new Ping();
+
+            //Use the default Ttl value which is 128, 
+            //but change the fragmentation behavior.
+            PingOptions options = new PingOptions();
+            options.DontFragment = true;
+
+            //Create a buffer of 32 bytes of data to be transmitted.
+            string data = string.Empty;
+            for (int index = 0; index < 32; index++)
+            {
+                data += "a";
+            }
+
+            byte[] buffer = Encoding.ASCII.GetBytes(data);
+            int timeout = 120;
+            PingReply reply = ping.Send(Constants.mampdownloadsite, timeout, buffer, options);
+            if (reply.Status == IPStatus.Success)
+            {
+                return true;
+            }
+            return true;
+        }
+        public static string RandomizeMAMPRepositoryServerName()
+        {
+            Random ran = new Random();
+            int nsrv = ran.Next(1, 11);
+            string ss = "packages" + nsrv;
+            return ss;
+        }
+        public static bool CheckIfLocalPortIsOpen(int port)
+        {
+            var client = new System.Net.Sockets.TcpClient();
+            try
+            {
+                client.Connect("127.0.0.1", port);
+                client.Close();
+                return true;
+            }
+            catch (System.Exception)
+            {
+                return false;
+            }
+        }
+        public static bool CheckInternetPing()
+        {
+            try
+            {
+                Ping x = new Ping();
+
+                string byAddress = "google.com";
+                byte[] buffer = new byte[32];
+
+                int tOut = 1000;
+                PingOptions pOpt = new System.Net.NetworkInformation.PingOptions();
+
+                PingReply reply = x.Send(byAddress, tOut, buffer, pOpt);
+                Debug.WriteLine(reply.Status == IPStatus.Success);
+                return true;
+            }
+            catch (System.Exception)
+            {
+            }
+            return true;
+        }
+    }
+}

@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Controls;
+
+namespace BRADEZO.Utility
+{
+    public class PHPSettings
+    {
+        private string phpConfText { get; set; }
+        private string phpConf { get; set; }
+        // MAMP pro - it's separate file (ini)
+        private string phpConfIni { get; set; }
+
+        private string phpverMain { get; set; }        
+
+        public PHPSettings() : this(GetLatest54PHPVersion().Value) { }
+
+        public PHPSettings(string phpversion)
+        {
+            phpverMain = phpversion;            
+
+            // init class data vars
+            phpConf = Settings.GetBaseMampPath() + "conf\\" + phpversion + "\\php.ini";
+            SimpleLogger.Add2LogDirectly("php version ini: " + phpConf);            
+
+            // load txt files with configurations - here we will perform
+            // modifications to php.ini
+            SimpleLogger.Add2LogDirectly("LoadTextFromFile from phpConf.");
+            phpConfText = FileManager.LoadTextFromFile(phpConf); 
+        }
+
+        public string GetExecPHPVersionPath()
+        {
+            string phpver = FileManager.ClearExcessBackSlashes(
+                Settings.GetBaseMampPath() + "bin\\php\\" + phpverMain + "\\php.exe");
+            return phpver;
+        }
+
+        public string GetExecPHPVersion()
+        {
+            return phpverMain;            
+        }
+
+        public string GetExecPHPIni()
+        {
+            return phpConf;
+        }
+
+        private static KeyValuePair<double, string> GetLatest54PHPVersion()
+        {
+            SimpleLogger.Add2LogDirectly("Checking Final phpversion in branch 55...");
+            Dictionary<double, string> allVersions = FileManager.PHPVersionsFromDirectory(false);
+
+            double maxKey = 000000d;
+            string maxVal = string.Empty;
+            KeyValuePair<double, string> pairki = new KeyValuePair<double, string>();
+            foreach (KeyValuePair<double, string> pair in allVersions)
+            {
+                if(pair.Key < 56)
+                {
+                    if (maxKey < pair.Key)
+                    {
+                        maxKey = pair.Key;
+                        maxVal = pair.Value;
+                        pairki = pair; //store it
+                    }
+                }
+            }
+            if (maxVal != string.Empty)
+            {                
+                SimpleLogger.Add2LogDirectly("Final phpversion in branch 55 is: " + maxVal);
+            }else
+            {
+                throw new Exception("Error - phpversion 5.5 does not exist in branch 5.5!");
+            }
+            return pairki;
+        }
+
+        private bool WritePHPErrorLogToConf()
+        {
+            string fnamewrite = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + Constants.mainlogsPath + "php_error.log");
+
+            //change backslash to regular slash
+            fnamewrite = FileManager.ChangeBackSlashToSlash(fnamewrite);
+
+            string result = string.Empty;
+            string pattern = @"[\r\n]+error_log = \""([^\""]+)\""";
+            Match m = Regex.Match(phpConfText, pattern);
+
+            if (m.Success)
+            {
+                Debug.WriteLine(m.Value);
+                string pattern2 = @"\""[^\""]*\""";
+                string value2read = string.Empty;
+                Match m2 = Regex.Match(m.Value.ToString(), pattern2);
+                if (m2.Success)
+                {
+                    value2read = m2.Value.Replace("\"", "");
+                    phpConfText = phpConfText.Replace(m.Value, "\r\nerror_log = \"" + fnamewrite + "\"");
+                }
+                return true;
+            }
+            return false;            
+        }
+        
+        private bool WritePHPExtensionDirToConf()
+        {
+            string fnamewrite = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + "bin\\php\\" + phpverMain + "\\ext\\");
+
+            //change backslash to regular slash
+            fnamewrite = FileManager.ChangeBackSlashToSlash(fnamewrite);
+
+            string result = string.Empty;
+            string pattern = @"[\r\n]+extension_dir = \""([^\""]+)\""";
+            Match m = Regex.Match(phpConfText, pattern);
+
+            if (m.Success)
+            {
+                Debug.WriteLine(m.Value);
+                string pattern2 = @"\""[^\""]*\""";
+                string value2read = string.Empty;
+                Match m2 = Regex.Match(m.Value.ToString(), pattern2);
+                if (m2.Success)
+                {
+                    value2read = m2.Value.Replace("\"", "");
+                    phpConfText = phpConfText.Replace(m.Value, "\r\nextension_dir = \"" + fnamewrite + "\"");
+                }
+                return true;
+            }
+            return false;          
+
+        }
+
+        private bool WritePHPSessionSavePathToConf()
+        {
+            string fnamewrite = Settings.GetBaseMampPath()
+                + "bin\\php\\sessions\\";
+
+            string result = string.Empty;
+            string pattern = @"[\r\n]+session.save_path=\""([^\""]+)\""";
+            Match m = Regex.Match(phpConfText, pattern);
+
+            if (m.Success)
+            {
+                Debug.WriteLine(m.Value);
+                string pattern2 = @"\""[^\""]*\""";
+                string value2read = string.Empty;
+                Match m2 = Regex.Match(m.Value.ToString(), pattern2);
+                if (m2.Success)
+                {
+                    value2read = m2.Value.Replace("\"", "");
+                    phpConfText = phpConfText.Replace(m.Value, "\r\nsession.save_path=\"" + fnamewrite + "\"");
+                }
+                return true;
+            }
+            return false;          
+        }        
+
+        private void SaveIniToPHPFile()
+        {
+            FileManager.SaveTextToFile(phpConf, phpConfText);
+        }
+
+        public void WriteAllConfigs() {
+            SimpleLogger.Add2LogDirectly("PHP command interface: Write All Configs.");
+            //call all config write processing functions one by one
+            WritePHPErrorLogToConf();            
+            WritePHPExtensionDirToConf();
+            WritePHPSessionSavePathToConf();            
+            SaveIniToPHPFile();
+            SimpleLogger.Add2LogDirectly("PHP command interface: Finished Writing All Configs.");
+        }
+    }
+}

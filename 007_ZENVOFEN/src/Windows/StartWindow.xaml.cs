@@ -1,0 +1,66 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using BRIDATIACore.Localhost;
+using BRIDATIACore.Media.Base;
+using BRIDATIACore.Media.IO;
+using BRIDATIACore.Profiler.Helpers;
+using BRIDATIACore.Utility;
+using BRIDATIACore.Model;
+using BRIDATIACore.Settings;
+using System.Management;
+using System.Security.Principal;
+using Microsoft.Win32;
+using System.Windows.Threading;
+
+using Infrastructure.Services;
+using Prism.Commands;
+using Prism.Events;
+using Prism.Modularity;
+using Prism.Regions;
+using Prism.Mef.Modularity;
+using ModuleApache;
+using ModuleMySQL;
+using ModulePHP;
+using ModulePython;
+using ModulePerl;
+using ModuleRuby;
+using ModulePorts;
+using MahApps.Metro;
+using ModuleHosts;
+using System.Security.Cryptography;
+
+using System.ServiceProcess;
+using BRIDATIACore.Services;
+using BRIDATIACore.Database;
+using BRIDATIACore.Logging;
+using BRIDATIACore.Database.Services;
+using BRIDATIACore.Database.Model;
+
+using BRIDATIACore.Cloud;
+using CefSharp;
+using BRIDATIACore.Database.DBResultSets;
+using System.Windows.Controls.Primitives;
+using BRIDATIACore.Object;
+using PortableSettingsProvider;
+using ZENVOFEN.Properties;
+using WinForms = System.Windows.Forms;
+using System.Net.NetworkInformation;
+
+
+namespace ZENVOFEN.Windows
+{
+    /// <summary>
+    /// Interaction logic for StartWindow.xaml
+    /// </summary>
+    public partial class StartWindow : WindowBase
+    {
+        /// <summary>
+        /// This constructor does not call InitializeComponent, so none of the XAML content is
+        /// loaded when the window is built this way.
+        /// </summary>
+        public StartWindow()
+        {
+        }
+    }
+}
