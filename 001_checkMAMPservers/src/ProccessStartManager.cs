@@ -326,7 +326,7 @@ namespace checkMAMPservers
                 SimpleLogger.Add2LogDirectly("MAMPDNSServiceExecutable is active: " + pid.ToString());
             }
 
-            prcessids = ProccessHelper.GetProccessIDsByName(Constants.MAMPPROServiceExecutable);
+            prcessids = ProccessHelper.GetProccessIDsByName(Constants.PROC_MAMPPROService);
             foreach (int pid in prcessids)
             {
                 appisRunning = true;

@@ -66,7 +66,7 @@ namespace checkMAMPservers
             {
                 return 1;
             }
-            else if (ServiceHelper.IsServiceActive(Constants.servicememcached))
+            else if (ServiceHelper.IsServiceActive(Constants.serviceNameMemcached))
             {
                 return 1;
             }

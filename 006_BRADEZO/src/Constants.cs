@@ -1,4 +1,4 @@
-namespace BRADEZO
+namespace MAMPCore
 {
     /// <summary>
     /// Holds the shared names, paths, markers and format strings. The const fields are copied into
@@ -44,6 +44,8 @@ namespace BRADEZO
 
         public static string appNamePRO = "MAMPPRO";
 
+        public static string appNamePRO4 = "MAMPPRO4";
+
         public static string appSysTray = "MAMPROSysTray";
 
         public static string appServprocManagment = "servprocManagment";
@@ -84,6 +86,14 @@ namespace BRADEZO
         public static string PROC_NGINX = "nginx";
 
         public static string PROC_PHP_CGI = "php-cgi";
+
+        public static string MAMPDNSServiceExecutable = "MAMPDNSService";
+
+        public static string MAMPMemcachedExecutable = "MAMPMemcached";
+
+        public static string MemcachedExecutable = "memcached";
+
+        public static string MAMPNGINXExecutable = "MAMPNGINX";
         #endregion
 
         #region FOLDER AND FILENAMES THAT ARE USED FOR THE STANDALONE APPS
@@ -288,6 +298,10 @@ namespace BRADEZO
         public static string serviceNameMampDNS = "MAMPDNS";
 
         public static string servicenameemailrelay = "emailrelay";
+
+        public static string servicenamenginx = "MAMPPRO-Nginx";
+
+        public static string serviceNameMemcached = "MAMPPRO-Memcached";
 
         public static string mampproservicefullname = "MAMPRO Service";
 
@@ -844,6 +858,12 @@ namespace BRADEZO
         public static string registryIsCloudMAMP = "IsCloudMAMP";
 
         public static string registryMampTray = "MampTray";
+
+        /// <summary>
+        /// Full key path beginning with the hive name, the form Registry.GetValue takes.
+        /// </summary>
+        public static string RegistryKey_MAMPInstallPath = "HKEY_LOCAL_MACHINE\\SOFTWARE\\calmero\\MAMP";
+        public static string RegistryValue_MAMPInstallPath = "MAMPInstallPath";
         #endregion
 
         #region SYSTRAY SECTION

@@ -1,6 +1,6 @@
-using BRIDATIACore.Enums;
-using BRIDATIACore.Settings;
-using BRIDATIACore.Utility;
+using MAMPCore.Enums;
+using MAMPCore.Settings;
+using MAMPCore.Utility;
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,7 +1,7 @@
-using BRIDATIACore;
-using BRIDATIACore.Enums;
-using BRIDATIACore.Settings;
-using BRIDATIACore.Utility;
+using MAMPCore;
+using MAMPCore.Enums;
+using MAMPCore.Settings;
+using MAMPCore.Utility;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -3,7 +3,7 @@ using System.Windows.Data;
 /* https://stackoverflow.com/questions/1932164/multibinding-and-multivalueconverter-in-wpf
  * 
  */
-namespace BRADEZO.Converters
+namespace MAMPCore.Converters
 {
     /// <summary>
     /// Decides whether the encryption key input is enabled. It expects four bound values in this

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Data;
 
-namespace BRADEZO.Converters
+namespace MAMPCore.Converters
 {
     /// <summary>
     /// Takes six bound values: logging, data folder selected, activated, error, a tab id and upload

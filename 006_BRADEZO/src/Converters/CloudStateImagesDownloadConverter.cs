@@ -1,11 +1,11 @@
 using System;
 using System.Windows.Data;
-using BRADEZO.Model;
+using MAMPCore.Model;
 
 /* https://stackoverflow.com/questions/1932164/multibinding-and-multivalueconverter-in-wpf
  * 
  */
-namespace BRADEZO.Converters
+namespace MAMPCore.Converters
 {
     /// <summary>
     /// Chooses the download icon. The "po_" images are used only while logging with the upload

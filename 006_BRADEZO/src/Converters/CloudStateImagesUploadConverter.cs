@@ -3,7 +3,7 @@ using System.Windows.Data;
 /* https://stackoverflow.com/questions/1932164/multibinding-and-multivalueconverter-in-wpf
  * 
  */
-namespace BRADEZO.Converters
+namespace MAMPCore.Converters
 {
     /// <summary>
     /// Upload counterpart of the download icon converter. It takes the same six bound values and

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Data;
 
-namespace BRADEZO.Converters
+namespace MAMPCore.Converters
 {
     /// <summary>
     /// Returns the button text. The converter parameter selects which text is returned: 1 and 3 are

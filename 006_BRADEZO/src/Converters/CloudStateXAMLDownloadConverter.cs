@@ -5,7 +5,7 @@ using System.Windows;
 /* https://stackoverflow.com/questions/1932164/multibinding-and-multivalueconverter-in-wpf
  * 
  */
-namespace BRADEZO.Converters
+namespace MAMPCore.Converters
 {
     /// <summary>
     /// Returns the Visibility of one element in the download group. The parameter chooses which

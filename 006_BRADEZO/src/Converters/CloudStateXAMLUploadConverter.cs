@@ -5,7 +5,7 @@ using System.Windows;
 /* https://stackoverflow.com/questions/1932164/multibinding-and-multivalueconverter-in-wpf
  * 
  */
-namespace BRADEZO.Converters
+namespace MAMPCore.Converters
 {
     /// <summary>
     /// Upload counterpart of the download visibility converter, with the same inputs and element

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Data;
 
-namespace BRADEZO.Converters
+namespace MAMPCore.Converters
 {
     /// <summary>
     /// Changes the value of index of chache (-1 == disabled) when PHP version is changed

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Data;
 
-namespace BRADEZO.Converters
+namespace MAMPCore.Converters
 {
     /// <summary>
     /// Maps the selected server name to a radio button state. Parameter 1 is the nginx button; any

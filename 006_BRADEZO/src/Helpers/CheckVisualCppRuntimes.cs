@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.ServiceProcess;
 using System.Diagnostics;
 
-namespace BRADEZO.Helpers
+namespace MAMPCore.Helpers
 {
     /// <summary>
     /// Runs small test executables from bin\vctests and records which C++ runtimes load, judged by

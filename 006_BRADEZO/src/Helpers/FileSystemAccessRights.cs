@@ -6,7 +6,7 @@ using System.IO;
 using System.Security.AccessControl;
 using System.Security.Principal;
 
-namespace BRADEZO.Helpers
+namespace MAMPCore.Helpers
 {
     /// <summary>
     /// class for FileACL methods

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using BRADEZO.Entities;
-using BRADEZO.Logging;
+using MAMPCore.Entities;
+using MAMPCore.Logging;
 
 using System.Net.Http;
 using System.Diagnostics;
@@ -11,7 +11,7 @@ using System.Threading;
 using Dropbox.Api;
 using Dropbox.Api.Files;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     public partial class CloudOperations
     {

@@ -2,8 +2,8 @@ using Dropbox.Api;
 using Dropbox.Api.Files;
 using Dropbox.Api.Users;
 using Dropbox.Api.Team;
-using BRADEZO.Utility;
-using BRIDATIALib.Utility;
+using MAMPCore.Utility;
+using MAMPCore.Utility;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -13,7 +13,7 @@ using System.Net;
 using System.Security.Principal;
 using System.Threading.Tasks;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     public partial class CloudOperations
     {

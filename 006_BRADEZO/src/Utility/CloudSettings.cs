@@ -1,4 +1,4 @@
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     /// <summary>
     /// All values live only in static fields, so they are shared across the process and last only

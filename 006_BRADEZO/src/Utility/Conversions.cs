@@ -5,7 +5,7 @@ using System.Text;
 using System.IO;
 using System.Security.Cryptography;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     public class Conversions
     {
@@ -146,7 +146,7 @@ namespace BRADEZO.Utility
         /// </summary>
         public static string GetPackageDescriptionBasedOnLanguage(Dictionary<string,string> info)
         {
-            string currentLang = Settings.GetCurrentLanguageCode();
+            string currentLang = Settings.Settings.GetCurrentLanguageCode();
             string descriptionBasedOnLanguage = String.Empty;
 
             if(info.TryGetValue(currentLang,out descriptionBasedOnLanguage))

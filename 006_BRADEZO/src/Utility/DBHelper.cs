@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     /// <summary>
     /// Each query opens a new MySQLDBConnection with the settings given to the constructor.

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Newtonsoft.Json;
-using BRADEZO.Model;
-using BRADEZO.Utility.MySQLModel;
+using MAMPCore.Model;
+using MAMPCore.Utility.MySQLModel;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     class MySQLDBConnection
     {

@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     public class MySQLDBOperations
     {

@@ -1,13 +1,13 @@
-using BRADEZO.Localizations;
-using BRADEZO.Model;
+using MAMPCore.Localizations;
+using MAMPCore.Model;
 using System;
 using System.ServiceProcess;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     public class MySQLUpgradeInfo
     {
-        public static BRADEZO.Model.MySQLVersion GetMySQLVersionFromUpgradeText(string text)
+        public static MAMPCore.Model.MySQLVersion GetMySQLVersionFromUpgradeText(string text)
         {
             if (text.StartsWith("5.5"))
             {

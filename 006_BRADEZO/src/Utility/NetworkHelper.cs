@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     public class NetworkHelper
     {

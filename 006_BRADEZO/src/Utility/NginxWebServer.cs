@@ -1,11 +1,11 @@
-using BRADEZO.Interfaces;
-using BRADEZO.Model;
-using BRADEZO.ViewModel;
+using MAMPCore.Interfaces;
+using MAMPCore.Model;
+using MAMPCore.ViewModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     public class NginxWebServer : BaseWebServer, IWebServer
     {

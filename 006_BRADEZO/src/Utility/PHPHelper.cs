@@ -1,7 +1,7 @@
-using BRADEZO.Model;
+using MAMPCore.Model;
 using System.Collections.Generic;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     public class PHPHelper
     {

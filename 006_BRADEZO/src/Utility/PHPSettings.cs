@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Controls;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     public class PHPSettings
     {

@@ -5,9 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using BRADEZO.Helpers;
+using MAMPCore.Helpers;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     /// <summary>
     /// Utility parser class for extracting and writing settings/text from/to text files.

@@ -1,4 +1,4 @@
-using BRADEZO;
+using MAMPCore;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -7,7 +7,7 @@ using System.Threading;
 using static System.Diagnostics.Debug;
 using Timer = System.Timers.Timer;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     /// <summary>    
     ///  Useful class for checking and managing all processes.    

@@ -5,9 +5,9 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
-using BRADEZO.Interfaces;
+using MAMPCore.Interfaces;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     /// <summary>
     ///  Processed core processes

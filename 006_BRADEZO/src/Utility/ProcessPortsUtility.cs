@@ -6,7 +6,7 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 
-namespace BRADEZO.Utility
+namespace MAMPCore.Utility
 {
     /// <summary>
     /// Used to get process name from used port, or port from process. Method is based on examples from internet.

@@ -2,10 +2,10 @@ using System;
 using System.Diagnostics;
 using System.Text;
 using System.Threading;
-using BRADEZO.Model;
+using MAMPCore.Model;
 
 // ReSharper disable once CheckNamespace
-namespace  BRADEZO.Utility
+namespace  MAMPCore.Utility
 {
     /// <summary>
     /// Each method builds the full path by joining pathMamp and filename directly, so pathMamp must

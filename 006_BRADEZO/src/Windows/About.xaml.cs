@@ -1,10 +1,10 @@
 using System;
 using System.Windows;
 using MahApps.Metro.Controls;
-using BRADEZO.Utility;
+using MAMPCore.Utility;
 using System.Reflection;
 
-namespace BRADEZO.Windows
+namespace MAMPCore.Windows
 {
     /// <summary>
     /// Interaction logic for About.xaml

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Timers;
 
-namespace BRADEZO.Windows
+namespace MAMPCore.Windows
 {
     using Model;
     using Utility;

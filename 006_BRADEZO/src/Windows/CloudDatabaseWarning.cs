@@ -2,7 +2,7 @@ using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace BRADEZO.Windows
+namespace MAMPCore.Windows
 {
     /// <summary>
     /// Interaktionslogik für CloudDatabaseWarning.xaml

@@ -3,13 +3,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace BRADEZO.Windows
+namespace MAMPCore.Windows
 {
     using Model;
     using Microsoft.Win32;
     using System.Security.Cryptography;
-    using MAMPLib.Utility;
-    using BRADEZO.Utility;
+    using MAMPCore.Utility;
+    using MAMPCore.Utility;
     public partial class CloudSetEncryption : WindowBase
     {
         ModelEncryptionBox datax;

@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using MAMPLib;
+using MAMPCore;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Logger;
-using BRADEZO.Utility;
-using BRADEZO.LogicObjects;
-using BRADEZO.Model;
+using MAMPCore.Utility;
+using MAMPCore.LogicObjects;
+using MAMPCore.Model;
 
 
-namespace BRADEZO.Windows
+namespace MAMPCore.Windows
 {
     /// <summary>
     /// Interaction logic for MySQLTransferDatabasesSimple.xaml

@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using BRADEZO.Model;
-using BRADEZO.Utility;
+using MAMPCore.Model;
+using MAMPCore.Utility;
 
-namespace BRADEZO.Windows
+namespace MAMPCore.Windows
 {
     public partial class PortsUsedWarning : WindowBase
     {

@@ -13,16 +13,16 @@ using System.Reflection;
 using System.Windows.Interop;
 using System.ComponentModel;
 using System.ServiceProcess;
-using BRADEZO.Utility;
-using BRADEZO.Model;
-using BRADEZO.Windows;
-using BRADEZO.Interfaces;
-using static BRADEZO.Utility.FileManager;
-using BRADEZO.Model.Webserver;
-using BRADEZO.Helpers;
+using MAMPCore.Utility;
+using MAMPCore.Model;
+using MAMPCore.Windows;
+using MAMPCore.Interfaces;
+using static MAMPCore.Utility.FileManager;
+using MAMPCore.Model.Webserver;
+using MAMPCore.Helpers;
 
 /*Preferences window that handles all logic for that window and shows all commands and provides user with all settings*/
-namespace BRADEZO.Windows
+namespace MAMPCore.Windows
 {
     /// <summary>
     /// Interaction logic for Preferences.xaml
@@ -430,8 +430,8 @@ namespace BRADEZO.Windows
         #region ShowMAMPConfiguratorError()
         private void ShowMAMPConfiguratorError()
         {
-            MessageBox.Show(BRADEZO.Properties.Resources.MAMP_ConfigureError,
-                BRADEZO.Properties.Resources.MAMP_Configuration, MessageBoxButton.OK, MessageBoxImage.Error);
+            MessageBox.Show(MAMPCore.Properties.Resources.MAMP_ConfigureError,
+                MAMPCore.Properties.Resources.MAMP_Configuration, MessageBoxButton.OK, MessageBoxImage.Error);
 
             ll.Add2Log("E", "There was an error in configuration files. Did you changed or deleted configuration files so that it can not be reconfigured now?");
         }
@@ -734,7 +734,7 @@ namespace BRADEZO.Windows
         private void CloudDelete_Click(object sender, RoutedEventArgs e)
         {
             /*delete and log under file explorer*/
-            if (MessageBox.Show(BRADEZO.Properties.Resources.MAMP_CloudDelete, BRADEZO.Properties.Resources.MAMP_CloudDeleteCaption, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+            if (MessageBox.Show(MAMPCore.Properties.Resources.MAMP_CloudDelete, MAMPCore.Properties.Resources.MAMP_CloudDeleteCaption, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
             {
                 // Only the logger and the settings are needed to delete, so the other handlers are
                 // passed as null.

@@ -10,8 +10,8 @@ using System.Windows.Media;
 
 using MahApps.Metro;
 
-using BRIDATIACore.Model;
-using BRIDATIACore.Utility;
+using MAMPCore.Model;
+using MAMPCore.Utility;
 
 using Infrastructure.Utility;
 using Infrastructure.Aggregators;
@@ -22,7 +22,7 @@ using Infrastructure.Services;
 using Prism.Events;
 
 using CefSharp.BrowserEmbedded;
-using static BRIDATIACore.Utility.NetworkHelper;
+using static MAMPCore.Utility.NetworkHelper;
 #endregion
 
 namespace ZENVOFEN.Views

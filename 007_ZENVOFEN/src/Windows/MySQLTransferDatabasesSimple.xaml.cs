@@ -1,7 +1,7 @@
-using BRIDATIACore;
-using BRIDATIACore.Model;
-using BRIDATIACore.Settings;
-using BRIDATIACore.Utility;
+using MAMPCore;
+using MAMPCore.Model;
+using MAMPCore.Settings;
+using MAMPCore.Utility;
 using Logger;
 using System;
 using System.Collections.Generic;

@@ -4,9 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using MahApps.Metro.Controls;
 using Infrastructure.Services;
-using BRIDATIACore.Utility;
-using BRIDATIACore.Model;
-using BRIDATIACore.Settings;
+using MAMPCore.Utility;
+using MAMPCore.Model;
+using MAMPCore.Settings;
 using ZENVOFEN.Properties;
 using System.IO;
 using System.Windows.Forms;
@@ -102,8 +102,8 @@ namespace ZENVOFEN.Windows
             // Both candidate folders are built from the same root, resources contents path and a
             // sub path, with doubled backslashes cleared so an entered path ending in a slash
             // still matches.
-            String pathMysql = FileManager.ClearExcessBackSlashes(folder + "\\" + BRIDATIACore.Constants.resourcescontents + BRIDATIACore.Constants.resourcesmysqlpath);
-            String pathVh = FileManager.ClearExcessBackSlashes(folder + "\\" + BRIDATIACore.Constants.resourcescontents + BRIDATIACore.Constants.resourcesvhpath);
+            String pathMysql = FileManager.ClearExcessBackSlashes(folder + "\\" + MAMPCore.Constants.resourcescontents + MAMPCore.Constants.resourcesmysqlpath);
+            String pathVh = FileManager.ClearExcessBackSlashes(folder + "\\" + MAMPCore.Constants.resourcescontents + MAMPCore.Constants.resourcesvhpath);
 
             // A folder counts as a backup when either the MySQL folder or the virtual hosts folder
             // exists; only when both are missing is it rejected.

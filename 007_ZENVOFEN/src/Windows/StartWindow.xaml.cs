@@ -1,13 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using BRIDATIACore.Localhost;
-using BRIDATIACore.Media.Base;
-using BRIDATIACore.Media.IO;
-using BRIDATIACore.Profiler.Helpers;
-using BRIDATIACore.Utility;
-using BRIDATIACore.Model;
-using BRIDATIACore.Settings;
+using MAMPCore.Localhost;
+using MAMPCore.Media.Base;
+using MAMPCore.Media.IO;
+using MAMPCore.Profiler.Helpers;
+using MAMPCore.Utility;
+using MAMPCore.Model;
+using MAMPCore.Settings;
 using System.Management;
 using System.Security.Principal;
 using Microsoft.Win32;
@@ -31,17 +31,17 @@ using ModuleHosts;
 using System.Security.Cryptography;
 
 using System.ServiceProcess;
-using BRIDATIACore.Services;
-using BRIDATIACore.Database;
-using BRIDATIACore.Logging;
-using BRIDATIACore.Database.Services;
-using BRIDATIACore.Database.Model;
+using MAMPCore.Services;
+using MAMPCore.Database;
+using MAMPCore.Logging;
+using MAMPCore.Database.Services;
+using MAMPCore.Database.Model;
 
-using BRIDATIACore.Cloud;
+using MAMPCore.Cloud;
 using CefSharp;
-using BRIDATIACore.Database.DBResultSets;
+using MAMPCore.Database.DBResultSets;
 using System.Windows.Controls.Primitives;
-using BRIDATIACore.Object;
+using MAMPCore.Object;
 using PortableSettingsProvider;
 using ZENVOFEN.Properties;
 using WinForms = System.Windows.Forms;

@@ -1,4 +1,4 @@
-namespace BRADEZO.Utility.MySQLModel
+namespace MAMPCore.Utility.MySQLModel
 {
     public class MySQLDatabase
     {

@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml;
+
+namespace MAMPCore.Utility
+{
+    /// <summary>
+    /// File and path helpers. Paths keep the Windows backslashes the callers build.
+    /// </summary>
+    public static class FileManager
+    {
+        /// <summary>
+        /// Whole text of the file, or an empty string when it is missing or unreadable.
+        /// </summary>
+        public static string LoadTextFromFile(string path)
+        {
+            try
+            {
+                if (File.Exists(LocalPath(path)))
+                {
+                    return File.ReadAllText(LocalPath(path));
+                }
+            }
+            catch (Exception ex)
+            {
+                SimpleLogger.Add2LogDirectly("Could not read file " + path + ": " + ex.Message);
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Writes the text, replacing the file or appending to it. False when it fails.
+        /// </summary>
+        public static bool SaveTextToFile(string path, string text, bool append = false)
+        {
+            try
+            {
+                if (append)
+                {
+                    File.AppendAllText(LocalPath(path), text);
+                }
+                else
+                {
+                    File.WriteAllText(LocalPath(path), text);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                SimpleLogger.Add2LogDirectly("Could not save file " + path + ": " + ex.Message);
+            }
+            return false;
+        }
+
+        public static bool FileExists(string path)
+        {
+            return File.Exists(LocalPath(path));
+        }
+
+        public static bool DoesDirectoryContainFiles(string path)
+        {
+            return Directory.Exists(LocalPath(path)) && Directory.EnumerateFileSystemEntries(LocalPath(path)).Any();
+        }
+
+        /// <summary>
+        /// Reads the first number in the file, as a pid file holds it.
+        /// </summary>
+        public static bool ReadFileAndConvertToInt(string path, out int value)
+        {
+            return int.TryParse(LoadTextFromFile(path).Trim(), out value);
+        }
+
+        /// <summary>
+        /// Names, without their folder, of the files in the folder that match the mask.
+        /// </summary>
+        public static List<string> GetAllFileNamesFromDirectoryWithFileMask(string path, string mask)
+        {
+            if (!Directory.Exists(LocalPath(path)))
+            {
+                return new List<string>();
+            }
+            return Directory.GetFiles(LocalPath(path), mask).Select(f => Path.GetFileName(f)).ToList();
+        }
+
+        public static string ChangeBackSlashToSlash(string path)
+        {
+            return path.Replace('\\', '/');
+        }
+
+        public static string ChangeSlashToBackSlash(string path)
+        {
+            return path.Replace('/', '\\');
+        }
+
+        /// <summary>
+        /// Joins runs of backslashes into one, as they appear where path pieces are added.
+        /// </summary>
+        public static string ClearExcessBackSlashes(string path)
+        {
+            return Regex.Replace(path, @"\\{2,}", "\\");
+        }
+
+        /// <summary>
+        /// The PHP version folders (phpX.Y.Z) of the install, keyed by major.minor, from the lowest
+        /// version up, or from the highest down when descending is set.
+        /// </summary>
+        public static Dictionary<double, string> PHPVersionsFromDirectory(bool descending)
+        {
+            var versions = new List<KeyValuePair<Version, string>>();
+            string phpFolder = Settings.Settings.GetBaseMampPath() + Constants.phpoptionalfolder;
+            if (Directory.Exists(LocalPath(phpFolder)))
+            {
+                foreach (string dir in Directory.GetDirectories(LocalPath(phpFolder)))
+                {
+                    string name = Path.GetFileName(dir);
+                    Match m = Regex.Match(name, @"^php(\d+)[._](\d+)(?:[._](\d+))?$");
+                    if (m.Success)
+                    {
+                        var version = new Version(int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value), m.Groups[3].Success ? int.Parse(m.Groups[3].Value) : 0);
+                        versions.Add(new KeyValuePair<Version, string>(version, name));
+                    }
+                }
+            }
+            var ordered = descending ? versions.OrderByDescending(v => v.Key) : versions.OrderBy(v => v.Key);
+            var result = new Dictionary<double, string>();
+            foreach (var v in ordered)
+            {
+                double key = double.Parse(v.Key.Major + "." + v.Key.Minor, System.Globalization.CultureInfo.InvariantCulture);
+                if (!result.ContainsKey(key))
+                {
+                    result.Add(key, v.Value);
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// A value of the appSettings section of the MAMP app's config file.
+        /// </summary>
+        public static string GetValueFromMAMPAppConfFile(string key, string path = null)
+        {
+            if (path == null)
+            {
+                path = Settings.Settings.GetBaseMampPath() + Constants.appNameExe + ".config";
+            }
+            try
+            {
+                var doc = new XmlDocument();
+                doc.LoadXml(LoadTextFromFile(path));
+                foreach (XmlElement add in doc.SelectNodes("/configuration/appSettings/add"))
+                {
+                    if (add.GetAttribute("key") == key)
+                    {
+                        return add.GetAttribute("value");
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                SimpleLogger.Add2LogDirectly("Could not read " + key + " from " + path + ": " + ex.Message);
+            }
+            return string.Empty;
+        }
+    
+        /// <summary>
+        /// The path with this system's separator, so that the backslashes the callers build also
+        /// work where the separator is a slash.
+        /// </summary>
+        private static string LocalPath(string path)
+        {
+            return path.Replace('\\', Path.DirectorySeparatorChar);
+        }
+    }
+}
