@@ -74,5 +74,19 @@ namespace MAMP.Tests
                 Assert.Equal(2, stack.RunProgram(Exe, "").code);
             }
         }
+
+        [Fact]
+        public void RunningServiceAddsOneWithServicesArgumentOnly()
+        {
+            using (var stack = new StackFixture())
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(stack.Services, "MAMPPRO-MySQL"), "Running");
+                System.IO.File.WriteAllText(System.IO.Path.Combine(stack.Services, "MAMPPRO-Apache"), "Stopped");
+                var httpd = stack.StartFake("httpd");
+                stack.Write(@"bin\apache\logs\httpd.pid", httpd.Id.ToString());
+                Assert.Equal(3, stack.RunProgram(Exe, "services").code);
+                Assert.Equal(2, stack.RunProgram(Exe, "Services").code);
+            }
+        }
     }
 }
