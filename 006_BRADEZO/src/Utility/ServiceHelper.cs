@@ -1,0 +1,102 @@
+using System;
+using System.Diagnostics;
+using System.ServiceProcess;
+
+namespace MAMPCore.Utility
+{
+    /// <summary>
+    /// Static wrappers around System.ServiceProcess; a service's state is compared by its status
+    /// name against the strings held in Constants.
+    /// </summary>
+    public static class ServiceHelper
+    {
+        public delegate void HandleRequest();
+        public delegate void HandleErrorRequest(Exception e);
+        public delegate void HandleRequestWithResult(string result);
+        public delegate void HandleRequestWithObject(object sender);
+        public delegate void HandleRequestWithDelegateArgument(HandleRequest arg);
+        public delegate void HandleRequestWithBool(bool condition);
+        public delegate void HandleRequestWithIntArgument(int id);
+        public delegate void HandleRequestWithProcessID(int ProcID);
+
+        /// <summary>
+        /// Observes failures in ServiceStop when the caller gives no handler of its own.
+        /// </summary>
+        public static HandleErrorRequest exceptionStopHandler;
+
+        /// <summary>
+        /// True only for a Running service; any other state, or a service that is not installed,
+        /// counts as inactive.
+        /// </summary>
+        public static bool IsServiceActive(string serviceName)
+        {
+            try
+            {
+                ServiceController sc = new ServiceController();
+                sc.ServiceName = serviceName;
+                return sc.Status.ToString() == Constants.serviceStatusRunning;
+            }
+            catch (Exception e)
+            {
+                Debug.WriteLine(e.Message);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Starts a stopped service and waits Constants.serviceruntimeout seconds for it to run.
+        /// Any failure is thrown as "ServiceStartFailed:&lt;name&gt;".
+        /// </summary>
+        public static bool ServiceRun(string serviceName, HandleRequest request)
+        {
+            try
+            {
+                ServiceController sc = new ServiceController();
+                sc.ServiceName = serviceName;
+                if (sc.Status.ToString() == Constants.serviceStatusStopped)
+                {
+                    sc.Start();
+                    sc.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, Constants.serviceruntimeout));
+                    if (request != null) request();
+                    return true;
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.WriteLine(e.Message);
+                if (e.Message.StartsWith("ServiceStartFailed"))
+                {
+                    throw;
+                }
+                throw new Exception("ServiceStartFailed:<" + serviceName + ">");
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Stops a running service and waits for it; false when it was not running or the stop
+        /// failed, which goes to the given handler, else to exceptionStopHandler.
+        /// </summary>
+        public static bool ServiceStop(string serviceName, HandleRequest request, HandleErrorRequest errorHandler = null)
+        {
+            try
+            {
+                ServiceController sc = new ServiceController();
+                sc.ServiceName = serviceName;
+                if (sc.Status.ToString() == Constants.serviceStatusRunning)
+                {
+                    sc.Stop();
+                    sc.WaitForStatus(ServiceControllerStatus.Stopped);
+                    if (request != null) request();
+                    return true;
+                }
+            }
+            catch (Exception e)
+            {
+                HandleErrorRequest handler = errorHandler ?? exceptionStopHandler;
+                if (handler != null) handler(e);
+            }
+            return false;
+        }
+    }
+}
