@@ -1,8 +1,6 @@
 using System.Security.Principal;
 using System.Security.AccessControl;
 using System.Windows.Forms;
-using System.Management.Automation;
-using System.Management.Automation.Runspaces;
 
 
 namespace stopProcessesMAMP

@@ -53,6 +53,14 @@ namespace MAMPCore.Settings
             return null;
         }
 
+        /// <summary>
+        /// The MySQL data folder that MAMP PRO keeps for all users of the machine.
+        /// </summary>
+        public static string GetAllUsersDBFolder()
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + Constants.appNamePRO + @"\db\mysql\";
+        }
+
         public static string GetPathToPythonFolder()
         {
             return GetBaseMampPath() + @"bin\python\";

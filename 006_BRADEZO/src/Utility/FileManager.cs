@@ -60,6 +60,37 @@ namespace MAMPCore.Utility
             return File.Exists(LocalPath(path));
         }
 
+        /// <summary>
+        /// Deletes the file; true when it is gone (also when it was not there), false when it
+        /// could not be deleted.
+        /// </summary>
+        public static bool DeleteFile(string path)
+        {
+            try
+            {
+                File.Delete(LocalPath(path));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                SimpleLogger.Add2LogDirectly("Could not delete file " + path + ": " + ex.Message);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The message of the exception and of each inner exception, outermost first.
+        /// </summary>
+        public static List<string> GetAllMessagesFromExceptionAndInnerException(Exception exc)
+        {
+            var messages = new List<string>();
+            for (Exception e = exc; e != null; e = e.InnerException)
+            {
+                messages.Add(e.Message);
+            }
+            return messages;
+        }
+
         public static bool DoesDirectoryContainFiles(string path)
         {
             return Directory.Exists(LocalPath(path)) && Directory.EnumerateFileSystemEntries(LocalPath(path)).Any();
@@ -169,7 +200,7 @@ namespace MAMPCore.Utility
         /// The path with this system's separator, so that the backslashes the callers build also
         /// work where the separator is a slash.
         /// </summary>
-        private static string LocalPath(string path)
+        internal static string LocalPath(string path)
         {
             return path.Replace('\\', Path.DirectorySeparatorChar);
         }

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Windows.Controls;
 
 namespace MAMPCore.Utility
 {
@@ -23,7 +23,7 @@ namespace MAMPCore.Utility
             phpverMain = phpversion;            
 
             // init class data vars
-            phpConf = Settings.GetBaseMampPath() + "conf\\" + phpversion + "\\php.ini";
+            phpConf = Settings.Settings.GetBaseMampPath() + "conf\\" + phpversion + "\\php.ini";
             SimpleLogger.Add2LogDirectly("php version ini: " + phpConf);            
 
             // load txt files with configurations - here we will perform
@@ -35,7 +35,7 @@ namespace MAMPCore.Utility
         public string GetExecPHPVersionPath()
         {
             string phpver = FileManager.ClearExcessBackSlashes(
-                Settings.GetBaseMampPath() + "bin\\php\\" + phpverMain + "\\php.exe");
+                Settings.Settings.GetBaseMampPath() + "bin\\php\\" + phpverMain + "\\php.exe");
             return phpver;
         }
 
@@ -47,6 +47,28 @@ namespace MAMPCore.Utility
         public string GetExecPHPIni()
         {
             return phpConf;
+        }
+
+        /// <summary>
+        /// The PHP versions of the install, one folder phpX.Y.Z each under bin\php, as "X.Y.Z",
+        /// from the lowest up.
+        /// </summary>
+        public static List<string> InitPhpSettings()
+        {
+            var versions = new List<string>();
+            string phpFolder = FileManager.LocalPath(Settings.Settings.GetBaseMampPath() + Constants.phpoptionalfolder);
+            if (Directory.Exists(phpFolder))
+            {
+                foreach (string dir in Directory.GetDirectories(phpFolder, "php*"))
+                {
+                    string version = Path.GetFileName(dir).Substring("php".Length);
+                    if (Regex.IsMatch(version, @"^\d+(\.\d+)+$"))
+                    {
+                        versions.Add(version);
+                    }
+                }
+            }
+            return versions.OrderBy(v => new Version(v)).ToList();
         }
 
         private static KeyValuePair<double, string> GetLatest54PHPVersion()
@@ -81,7 +103,7 @@ namespace MAMPCore.Utility
 
         private bool WritePHPErrorLogToConf()
         {
-            string fnamewrite = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + Constants.mainlogsPath + "php_error.log");
+            string fnamewrite = FileManager.ClearExcessBackSlashes(Settings.Settings.GetBaseMampPath() + Constants.mainlogsPath + "php_error.log");
 
             //change backslash to regular slash
             fnamewrite = FileManager.ChangeBackSlashToSlash(fnamewrite);
@@ -108,7 +130,7 @@ namespace MAMPCore.Utility
         
         private bool WritePHPExtensionDirToConf()
         {
-            string fnamewrite = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + "bin\\php\\" + phpverMain + "\\ext\\");
+            string fnamewrite = FileManager.ClearExcessBackSlashes(Settings.Settings.GetBaseMampPath() + "bin\\php\\" + phpverMain + "\\ext\\");
 
             //change backslash to regular slash
             fnamewrite = FileManager.ChangeBackSlashToSlash(fnamewrite);
@@ -136,7 +158,7 @@ namespace MAMPCore.Utility
 
         private bool WritePHPSessionSavePathToConf()
         {
-            string fnamewrite = Settings.GetBaseMampPath()
+            string fnamewrite = Settings.Settings.GetBaseMampPath()
                 + "bin\\php\\sessions\\";
 
             string result = string.Empty;

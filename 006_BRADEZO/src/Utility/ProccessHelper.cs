@@ -27,7 +27,7 @@ namespace MAMPCore.Utility
             // Apache
             if (name == Constants.PROC_APACHE && child)
             {
-                string filePath = Settings.GetBaseMampPath() + Constants.apacheprocesspidpath;
+                string filePath = Settings.Settings.GetBaseMampPath() + Constants.apacheprocesspidpath;
                 if (FileManager.FileExists(filePath))
                 {
                     int pid = 0;
@@ -39,7 +39,7 @@ namespace MAMPCore.Utility
             }               
             else if (name == Constants.PROC_APACHE)
             {
-                string filePath = Settings.GetBaseMampPath() + Constants.apacheprocesspidpath;
+                string filePath = Settings.Settings.GetBaseMampPath() + Constants.apacheprocesspidpath;
                 if (FileManager.FileExists(filePath))
                 {
                     int pid = 0;
@@ -52,7 +52,7 @@ namespace MAMPCore.Utility
             // Nginx
             else if (name == Constants.PROC_NGINX)
             {
-                string filePath = Settings.GetBaseMampPath() + Constants.NginxProcessPidPath;
+                string filePath = Settings.Settings.GetBaseMampPath() + Constants.NginxProcessPidPath;
                 if (FileManager.FileExists(filePath))
                 {
                     int pid = 0;
@@ -68,7 +68,7 @@ namespace MAMPCore.Utility
                 // The default MySQL pid folder is replaced by mysqldatadir when one is given.
                 // Forward slashes are turned into backslashes because the file name is appended
                 // straight onto this string. The directory must therefore end with a separator.
-                string dirWithPid = Settings.GetBaseMampPath() + Constants.mysqlprocesspidpath;
+                string dirWithPid = Settings.Settings.GetBaseMampPath() + Constants.mysqlprocesspidpath;
                 if (mysqldatadir != null)
                     dirWithPid = FileManager.ChangeSlashToBackSlash(mysqldatadir);
 
@@ -353,6 +353,7 @@ namespace MAMPCore.Utility
             return null;
         }
 
+#if NETWORKHELPER // out of the build with the core's NetworkHelper, which needs WPF
         /// <summary>
         /// Returns true only when the process with the pid-file PID is running and the port also
         /// answers locally. The port check does not prove that this process owns the port.
@@ -396,6 +397,7 @@ namespace MAMPCore.Utility
             }
             return false;
         }
+#endif
 
         private static int GetProccessID(string proccess)
         {

@@ -201,7 +201,7 @@ namespace MAMPCore.Utility
         /// </summary>
         private void StartExternalStopServices()
         {
-            string baseSourceDir = Settings.GetBaseMampPath();
+            string baseSourceDir = Settings.Settings.GetBaseMampPath();
             string parameter0 = "";
 
             string commandOnFinish = "servprocManagmentMAMP.exe";
@@ -317,8 +317,8 @@ namespace MAMPCore.Utility
             // Check MySQL PID
             if (ProccessHelper.IsProcessActiveByName(Constants.PROC_MYSQL, false, true, mySQLDataDir) == false)
             {
-                ProcessStartHelper.DoShellExecuteCommandProcessIDErrorResultHandler(Settings.GetBaseMampPath(),
-                    "\\bin\\mysql\\bin\\mysqld.exe", " --defaults-file=\"" + Settings.GetBaseMampPath() + Constants.mainconfPath + "mysql\\my.ini" + "\"",
+                ProcessStartHelper.DoShellExecuteCommandProcessIDErrorResultHandler(Settings.Settings.GetBaseMampPath(),
+                    "\\bin\\mysql\\bin\\mysqld.exe", " --defaults-file=\"" + Settings.Settings.GetBaseMampPath() + Constants.mainconfPath + "mysql\\my.ini" + "\"",
                     new ServiceHelper.HandleRequestWithProcessID(mysqlstarted), new ServiceHelper.HandleErrorRequest(mysqlnotstarted));
             }
             else
@@ -374,16 +374,16 @@ namespace MAMPCore.Utility
 
             if (ProccessHelper.IsProcessActiveByName(Constants.PROC_MYSQL, false, true, mySQLDataDir))
             {
-                string command = " " + string.Format(Settings.ReadAppSetting("StopMysqlCommand"), mysqlport);
+                string command = " " + string.Format(Settings.Settings.ReadAppSetting("StopMysqlCommand"), mysqlport);
                 ProcessStartHelper
-                    .DoShellExecuteCommandWithErrorHandler(Settings.GetBaseMampPath(),
+                    .DoShellExecuteCommandWithErrorHandler(Settings.Settings.GetBaseMampPath(),
                         "\\bin\\mysql\\bin\\mysqladmin.exe", command, request, mysqlnotstopped);
             }
-            else if (ProccessHelper.IsProcessActiveByName(Constants.PROC_MYSQL, false, true, Settings.GetAllUsersDBFolder()))
+            else if (ProccessHelper.IsProcessActiveByName(Constants.PROC_MYSQL, false, true, Settings.Settings.GetAllUsersDBFolder()))
             {
                 string command = " " + string.Format("--user=root --password={0} --port={1} shutdown", QuoteArgument(proMySQLPass), proMySQLPort);
                 ProcessStartHelper
-                    .DoShellExecuteCommandWithErrorHandler(Settings.GetBaseMampPath(),
+                    .DoShellExecuteCommandWithErrorHandler(Settings.Settings.GetBaseMampPath(),
                         "\\bin\\mysql\\bin\\mysqladmin.exe", command, request, mysqlnotstopped);
             }
             else
@@ -508,7 +508,7 @@ namespace MAMPCore.Utility
             // This blocking shutdown uses fixed root credentials. A changed root password makes it
             // fail, and the kill-by-name loop below is then what ends mysqld.
             string command = "--user=root --password=root --port=" + mysqlport.ToString() + " shutdown";
-            ProcessStartHelper.DoShellExecuteCommandWithResultNonThread(Settings.GetBaseMampPath(),
+            ProcessStartHelper.DoShellExecuteCommandWithResultNonThread(Settings.Settings.GetBaseMampPath(),
                     "\\bin\\mysql\\bin\\mysqladmin.exe", command);
 
             // Kill if needed all possible free running process instances

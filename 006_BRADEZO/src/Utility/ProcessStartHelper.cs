@@ -26,7 +26,7 @@ namespace  MAMPCore.Utility
             {
                 var info = new ProcessStartInfo
                 {
-                    FileName = pathMamp + filename,
+                    FileName = FileManager.LocalPath(pathMamp + filename),
                     Arguments = arguments,
 
                     CreateNoWindow = true,
