@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Globalization;
+using System.Linq;
 using Microsoft.Win32;
 
 namespace MAMPCore.Settings
@@ -61,6 +62,74 @@ namespace MAMPCore.Settings
         public static string GetPathToPythonLibFolder()
         {
             return GetPathToPythonFolder() + @"Lib\";
+        }
+
+        /// <summary>
+        /// The current user's MAMP folder (application data + Calmero\MAMP\), ending with a
+        /// backslash. The programs point DataDirectory at it; the settings database lies below it.
+        /// </summary>
+        public static string GetCurrentUserMAMPFolder()
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + Constants.MAMPCurrentUserFolder;
+        }
+
+        /// <summary>
+        /// The current user's settings database file (userdb\mamp.db in the user's MAMP folder).
+        /// </summary>
+        public static string GetCurrentUserSqliteDBSettingsFile()
+        {
+            return Utility.FileManager.ClearExcessBackSlashes(GetCurrentUserMAMPFolder() + Constants.pathtoCurrentUserSqlLiteDb);
+        }
+
+        /// <summary>
+        /// Same as <see cref="GetCurrentUserSqliteDBSettingsFile"/>.
+        /// </summary>
+        public static string GetPathToCurrentUserDb()
+        {
+            return GetCurrentUserSqliteDBSettingsFile();
+        }
+
+        /// <summary>
+        /// The version of the settings database this build needs.
+        /// </summary>
+        public static int GetDbVersion()
+        {
+            return Utility.DBVersionUpgrader.SchemaVersion;
+        }
+
+        /// <summary>
+        /// Makes the current user's settings database from the schema when it is missing, with
+        /// its folder; an existing file is opened and its version read, so a file that is not a
+        /// database throws here. Upgrading it is DBVersionUpgrader's job.
+        /// </summary>
+        public static void CurrentUserSqlLiteSettingsDBCheckAndCreate()
+        {
+            string file = GetCurrentUserSqliteDBSettingsFile();
+            if (Utility.FileManager.FileExists(file))
+            {
+                new Utility.DBVersionUpgrader(GetDbVersion()).DoesNeedUpdate(file);
+                return;
+            }
+            Utility.SimpleLogger.Add2LogDirectly("Creating user settings database " + file);
+            Utility.FileManager.CheckAndCreateDirectory(file.Substring(0, file.LastIndexOf('\\') + 1));
+            Utility.DBVersionUpgrader.CreateDb(file, GetDbVersion());
+        }
+
+        /// <summary>
+        /// The id of the configuration in use (AppSettings.id): the one ActiveConfiguration names,
+        /// else the first configuration, else 0.
+        /// </summary>
+        public static int GetActiveConfigurationId()
+        {
+            using (var model = new Model.Model())
+            {
+                Model.ActiveConfiguration active = model.ActiveConfigurationData.OrderBy(a => a.id).FirstOrDefault();
+                if (active != null)
+                {
+                    return (int)active.appsettingsid;
+                }
+                return (int)model.AppSettingsData.OrderBy(a => a.id).Select(a => a.id).FirstOrDefault();
+            }
         }
 
         /// <summary>

@@ -166,10 +166,18 @@ namespace MAMPCore.Utility
         }
     
         /// <summary>
+        /// Creates the folder and its parents when missing.
+        /// </summary>
+        public static void CheckAndCreateDirectory(string path)
+        {
+            Directory.CreateDirectory(LocalPath(path));
+        }
+
+        /// <summary>
         /// The path with this system's separator, so that the backslashes the callers build also
         /// work where the separator is a slash.
         /// </summary>
-        private static string LocalPath(string path)
+        public static string LocalPath(string path)
         {
             return path.Replace('\\', Path.DirectorySeparatorChar);
         }
