@@ -1,11 +1,18 @@
 namespace MAMPCore.Enums
 {
     /// <summary>
-    /// Level of a log line: information or error.
+    /// Levels of a log line, as LoggerToFile.Add2Log takes them.
     /// </summary>
-    public enum SERIOUSNESS
+    public static class SERIOUSNESS
     {
-        I,
-        E
+        /// <summary>
+        /// Information.
+        /// </summary>
+        public const string I = "I";
+
+        /// <summary>
+        /// Error.
+        /// </summary>
+        public const string E = "E";
     }
 }
