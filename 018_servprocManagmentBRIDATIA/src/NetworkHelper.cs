@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
+using servprocManagmentMAMP;
 
 namespace servprocManagmentBRIDATIA
 {

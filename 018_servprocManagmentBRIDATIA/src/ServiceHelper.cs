@@ -6,6 +6,7 @@ using System.Security.Principal;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using servprocManagmentBRIDATIA.Properties;
+using servprocManagmentMAMP;
 
 namespace servprocManagmentBRIDATIA
 {

@@ -1,5 +1,6 @@
 using System.Threading;
 using servprocManagmentBRIDATIA.Properties;
+using servprocManagmentMAMP;
 
 namespace servprocManagmentBRIDATIA
 {
@@ -118,9 +119,9 @@ namespace servprocManagmentBRIDATIA
         {
             this.request = new ServiceHelper.HandleRequest(this.StopSMTPServer);
 
-            if (ServiceHelper.IsServiceActive(Constants.serviceNameBridatiaDNS))
+            if (ServiceHelper.IsServiceActive(Constants.serviceNameMampDNS))
             {
-                ServiceHelper.ServiceStop(Constants.serviceNameBridatiaDNS, request);
+                ServiceHelper.ServiceStop(Constants.serviceNameMampDNS, request);
             }
             else
             {
@@ -152,11 +153,11 @@ namespace servprocManagmentBRIDATIA
         /// </summary>
         public static void StopMAMPDNSServiceSimple(ServiceHelper.HandleRequest request)
         {
-            if (ServiceHelper.IsServiceActive(Constants.serviceNameBridatiaDNS))
+            if (ServiceHelper.IsServiceActive(Constants.serviceNameMampDNS))
             {
                 // The stop runs on its own thread and invokes request there, while the not-running
                 // path invokes request on the caller's thread.
-                Thread thread = new Thread(() => ServiceHelper.ServiceStop(Constants.serviceNameBridatiaDNS, request));
+                Thread thread = new Thread(() => ServiceHelper.ServiceStop(Constants.serviceNameMampDNS, request));
                 thread.Start();
             }
             else
@@ -190,9 +191,9 @@ namespace servprocManagmentBRIDATIA
                 ServiceHelper.ServiceStop(Constants.servicenamemamppro, null);
             }
 
-            if (ServiceHelper.IsServiceActive(Constants.serviceNameBridatiaDNS))
+            if (ServiceHelper.IsServiceActive(Constants.serviceNameMampDNS))
             {
-                ServiceHelper.ServiceStop(Constants.serviceNameBridatiaDNS, null);
+                ServiceHelper.ServiceStop(Constants.serviceNameMampDNS, null);
             }
 
             if (ServiceHelper.IsServiceActive(Constants.servicenameemailrelay))
