@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Threading;
 using MAMPCore.Utility;
-using MAMPCore.Utility.NetworkHelper;
+using static MAMPCore.Utility.NetworkHelper;
 
 namespace servprocManagment
 {

@@ -7,7 +7,7 @@ using MAMPCore.Helpers;
 using MAMPCore.Model;
 using MAMPCore.Settings;
 using MAMPCore.Utility;
-using MAMPCore.Utility.NetworkHelper;
+using static MAMPCore.Utility.NetworkHelper;
 
 namespace servprocManagment
 {

@@ -141,6 +141,18 @@ namespace MAMPCore.Settings
         }
 
         /// <summary>
+        /// True when a host or a server alias names a dynamic DNS provider, which the DNS service
+        /// updates.
+        /// </summary>
+        public static bool IsDNSServiceNeeded()
+        {
+            using (var model = new Model.Model())
+            {
+                return model.VirtualHostsData.Any(h => h.dnsprovider > 0) || model.VirtualHostServerAliases.Any(a => a.dnsprovider > 0);
+            }
+        }
+
+        /// <summary>
         /// Two letter code of the language the program shows.
         /// </summary>
         public static string GetCurrentLanguageCode()

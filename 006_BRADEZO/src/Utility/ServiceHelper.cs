@@ -18,6 +18,7 @@ namespace MAMPCore.Utility
         public delegate void HandleRequestWithBool(bool condition);
         public delegate void HandleRequestWithIntArgument(int id);
         public delegate void HandleRequestWithProcessID(int ProcID);
+        public delegate void HandleRequestWithBoolAndDelegateAsArgumentAndBool(bool condition, HandleRequestWithBool request, bool changeRights);
 
         /// <summary>
         /// Observes failures in ServiceStop when the caller gives no handler of its own.
