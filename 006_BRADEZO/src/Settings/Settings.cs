@@ -30,6 +30,26 @@ namespace MAMPCore.Settings
         }
 
         /// <summary>
+        /// The folder of MAMP PRO's own programs (MAMPPRO.exe, MAMPROSysTray.exe,
+        /// servprocManagment.exe, MAMPPROService.exe), which lie in the install folder; ends with a
+        /// backslash.
+        /// </summary>
+        public static string GetBaseMAMPPROFolder()
+        {
+            return GetBaseMampPath();
+        }
+
+        /// <summary>
+        /// True when the PRO edition is in use: the PRO control panel writes isPro = "1" under
+        /// HKEY_CURRENT_USER\Software\Calmero\MAMP\ at its start. An edition flag, no licence.
+        /// </summary>
+        public static bool IsProVersion()
+        {
+            string key = Constants.registryCurrentUser + "\\" + Constants.registrySoftwareBranch + "\\" + Constants.companyName + "\\" + Constants.appName;
+            return GetRegistryKey(key, Constants.registryIsPro) == "1";
+        }
+
+        /// <summary>
         /// Reads a value of a key given by its full path with the hive name; null when the key or
         /// the value is missing.
         /// </summary>
@@ -137,6 +157,19 @@ namespace MAMPCore.Settings
                     return (int)active.appsettingsid;
                 }
                 return (int)model.AppSettingsData.OrderBy(a => a.id).Select(a => a.id).FirstOrDefault();
+            }
+        }
+
+        /// <summary>
+        /// True when the DNS service has work: a virtual host or a server alias of the settings
+        /// database names a dynamic DNS provider (0 is none).
+        /// </summary>
+        public static bool IsDNSServiceNeeded()
+        {
+            using (var model = new Model.Model())
+            {
+                return model.VirtualHostsData.Any(h => h.dnsprovider != 0)
+                    || model.VirtualHostServerAliases.Any(a => a.dnsprovider != 0);
             }
         }
 

@@ -205,6 +205,49 @@ namespace MAMPCore.Utility
         }
 
         /// <summary>
+        /// The path as it is when rooted (a drive letter, a UNC or a root path, or empty), else
+        /// the path under the base folder.
+        /// </summary>
+        public static string CheckAndCreateRootedPath(string path, string basePath)
+        {
+            if (string.IsNullOrEmpty(path) || Regex.IsMatch(path, @"^([A-Za-z]:|[\\/])"))
+            {
+                return path;
+            }
+            return basePath.TrimEnd('\\', '/') + "\\" + path;
+        }
+
+        /// <summary>
+        /// Opens the text file with the program the system gives its kind (the shell's open verb,
+        /// xdg-open off Windows). Throws FileNotFoundException when it is missing.
+        /// </summary>
+        public static void ShellOpenTextFile(string path)
+        {
+            if (!FileExists(path))
+            {
+                throw new FileNotFoundException("Could not find file " + path, path);
+            }
+            ShellStart(new System.Diagnostics.ProcessStartInfo(LocalPath(path)) { UseShellExecute = true });
+        }
+
+        /// <summary>
+        /// Starts what the start info names as the shell does: a program runs, a document or a
+        /// URL opens in the program the system gives its kind. Mono's shell execute runs programs
+        /// only, so off Windows a document or URL that it cannot run goes to xdg-open.
+        /// </summary>
+        public static System.Diagnostics.Process ShellStart(System.Diagnostics.ProcessStartInfo startInfo)
+        {
+            try
+            {
+                return System.Diagnostics.Process.Start(startInfo);
+            }
+            catch (System.ComponentModel.Win32Exception) when (startInfo.UseShellExecute && Path.DirectorySeparatorChar != '\\')
+            {
+                return System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdg-open", "\"" + LocalPath(startInfo.FileName) + "\"") { UseShellExecute = false });
+            }
+        }
+
+        /// <summary>
         /// The path with this system's separator, so that the backslashes the callers build also
         /// work where the separator is a slash.
         /// </summary>

@@ -353,7 +353,6 @@ namespace MAMPCore.Utility
             return null;
         }
 
-#if NETWORKHELPER // out of the build with the core's NetworkHelper, which needs WPF
         /// <summary>
         /// Returns true only when the process with the pid-file PID is running and the port also
         /// answers locally. The port check does not prove that this process owns the port.
@@ -397,7 +396,6 @@ namespace MAMPCore.Utility
             }
             return false;
         }
-#endif
 
         private static int GetProccessID(string proccess)
         {
