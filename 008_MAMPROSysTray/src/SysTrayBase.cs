@@ -32,7 +32,7 @@ namespace MAMPROSysTray
         {
             // Sets the process working directory, so relative paths used later resolve against the
             // base folder.
-            Environment.CurrentDirectory = Settings.GetBaseMAMPPROFolder();
+            Environment.CurrentDirectory = FileManager.LocalPath(Settings.GetBaseMAMPPROFolder());
             // Static handler, so the most recently constructed tray object receives every service
             // start failure.
             ServicesStartManager.exceptionHandler = new ServiceHelper.HandleErrorRequest(FailedStartingService);
@@ -80,7 +80,7 @@ namespace MAMPROSysTray
                 string cmd = param;
 
                 ProcessStartInfo startInfo = new ProcessStartInfo(fileName, cmd);
-                var t = Process.Start(startInfo);
+                var t = FileManager.ShellStart(startInfo);
             }
             catch (System.Exception exc)
             {
@@ -176,7 +176,7 @@ namespace MAMPROSysTray
                         cppath = Settings.GetBaseMAMPPROFolder() + "\\ZENVOFEN.exe";
                     }
                     SimpleLogger.Add2LogDirectly("MAMPPRO executable trying start: " + cppath);
-                    Process.Start(cppath, null);
+                    Process.Start(FileManager.LocalPath(cppath), null);
                 }
                 catch (Exception e)
                 {
