@@ -81,9 +81,9 @@ namespace MAMPCore.Utility
         /// <summary>
         /// The message of the exception and of each inner exception, outermost first.
         /// </summary>
-        public static List<string> GetAllMessagesFromExceptionAndInnerException(Exception exc)
+        public static ExceptionMessages GetAllMessagesFromExceptionAndInnerException(Exception exc)
         {
-            var messages = new List<string>();
+            var messages = new ExceptionMessages();
             for (Exception e = exc; e != null; e = e.InnerException)
             {
                 messages.Add(e.Message);
@@ -254,6 +254,18 @@ namespace MAMPCore.Utility
         public static string LocalPath(string path)
         {
             return path.Replace('\\', Path.DirectorySeparatorChar);
+        }
+    }
+
+    /// <summary>
+    /// Messages of an exception and its inner exceptions: a list for the callers that go through
+    /// them; as text, a message a line, for the callers that add it to a log line.
+    /// </summary>
+    public class ExceptionMessages : List<string>
+    {
+        public override string ToString()
+        {
+            return string.Join(Environment.NewLine, this);
         }
     }
 }
