@@ -18,6 +18,29 @@ namespace MAMPCore.Helpers
             details.tooOldOS = !details.VistaOrNewer;
             return details;
         }
+
+        /// <summary>
+        /// True when the file is a Windows program built for 64-bit processors (its PE header names
+        /// the x64 machine); false for any other file or a missing one.
+        /// </summary>
+        public static bool CheckIfExeIs64bit(string path)
+        {
+            try
+            {
+                using (var reader = new System.IO.BinaryReader(System.IO.File.OpenRead(Utility.FileManager.LocalPath(path))))
+                {
+                    if (reader.ReadUInt16() != 0x5A4D)
+                        return false;
+                    reader.BaseStream.Seek(0x3C, System.IO.SeekOrigin.Begin);
+                    reader.BaseStream.Seek(reader.ReadInt32(), System.IO.SeekOrigin.Begin);
+                    return reader.ReadUInt32() == 0x00004550 && reader.ReadUInt16() == 0x8664;
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
     }
 
     public class OSDetails

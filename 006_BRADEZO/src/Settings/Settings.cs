@@ -82,6 +82,103 @@ namespace MAMPCore.Settings
             return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + Constants.appNamePRO + @"\db\mysql\";
         }
 
+        /// <summary>
+        /// MAMP PRO's folder for all users of the machine (its MySQL data lies below it); ends with
+        /// a backslash.
+        /// </summary>
+        public static string GetAllUsersMAMPFolder()
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + Constants.appNamePRO + "\\";
+        }
+
+        /// <summary>
+        /// The configuration files MAMP PRO writes for all users beside the install's own (an
+        /// installer's php.ini, the SSL request).
+        /// </summary>
+        public static string GetAllUsersConfFolder()
+        {
+            return GetAllUsersMAMPFolder() + @"conf\";
+        }
+
+        /// <summary>
+        /// The bin folder of a MySQL version of the install (bin\mysql\bin\ for "mysql").
+        /// </summary>
+        public static string GetPathMySQLBinFolder(string mysqlapp)
+        {
+            return GetBaseMampPath() + @"bin\" + mysqlapp + @"\bin\";
+        }
+
+        /// <summary>
+        /// The user's own copies of the configuration templates, which take the place of the
+        /// built-in ones while they exist.
+        /// </summary>
+        public static string GetCurrentUserTemplatesFolder()
+        {
+            return GetCurrentUserMAMPFolder() + @"templates\";
+        }
+
+        public static string GetTemplateApacheConfPath()
+        {
+            return GetCurrentUserTemplatesFolder() + "httpd.conf";
+        }
+
+        public static string GetTemplateApacheSSLConfPath()
+        {
+            return GetCurrentUserTemplatesFolder() + "httpd-ssl.conf";
+        }
+
+        public static string GetTemplateMySQLConfPath()
+        {
+            return GetCurrentUserTemplatesFolder() + "my.ini";
+        }
+
+        public static string GetTemplateNginxConfPath()
+        {
+            return GetCurrentUserTemplatesFolder() + "nginx.conf";
+        }
+
+        /// <summary>
+        /// The user's template of a PHP version's php.ini, named as the version's folder
+        /// (php7.4.1.ini); the version is given with or without "php".
+        /// </summary>
+        public static string GetTemplatePHPConfPath(string phpversion)
+        {
+            if (!phpversion.StartsWith("php"))
+            {
+                phpversion = "php" + phpversion;
+            }
+            return GetCurrentUserTemplatesFolder() + phpversion + ".ini";
+        }
+
+        /// <summary>
+        /// Writes a value of the current user's key (a path below HKEY_CURRENT_USER), making the
+        /// key when it is missing.
+        /// </summary>
+        public static void SetRegistryKey(string keyName, string valueName, string value)
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(keyName.Trim('\\')))
+            {
+                key.SetValue(valueName, value);
+            }
+        }
+
+        /// <summary>
+        /// The start page's address as the control panel opens it: in the language the program
+        /// shows.
+        /// </summary>
+        public static string StartPageUpdateUrl(string url)
+        {
+            return url + (url.Contains("?") ? "&" : "?") + "language=" + GetCurrentLanguageCode();
+        }
+
+        /// <summary>
+        /// True when the install's servers are 64-bit programs (its Apache is).
+        /// </summary>
+        public static bool IsThis64BitBinariesDistro()
+        {
+            return Helpers.SytemInformation.CheckIfExeIs64bit(GetBaseMampPath() + Constants.ApacheExePath);
+        }
+
         public static string GetPathToPythonFolder()
         {
             return GetBaseMampPath() + @"bin\python\";

@@ -34,11 +34,11 @@ namespace MAMPCore.Utility
         /// <summary>
         /// Writes the text, replacing the file or appending to it. False when it fails.
         /// </summary>
-        public static bool SaveTextToFile(string path, string text, bool append = false)
+        public static bool SaveTextToFile(string path, string text, bool? append = false)
         {
             try
             {
-                if (append)
+                if (append == true)
                 {
                     File.AppendAllText(LocalPath(path), text);
                 }
@@ -53,6 +53,19 @@ namespace MAMPCore.Utility
                 SimpleLogger.Add2LogDirectly("Could not save file " + path + ": " + ex.Message);
             }
             return false;
+        }
+
+        /// <summary>
+        /// Writes the text, replacing the file, and makes its folder first when asked; a failure
+        /// is thrown to the caller.
+        /// </summary>
+        public static void SaveTextToFileThrowException(string path, string text, bool createFolder)
+        {
+            if (createFolder)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(LocalPath(path)));
+            }
+            File.WriteAllText(LocalPath(path), text);
         }
 
         public static bool FileExists(string path)

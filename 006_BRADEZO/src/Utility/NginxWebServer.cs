@@ -1,12 +1,12 @@
 using MAMPCore.Interfaces;
 using MAMPCore.Model;
-using MAMPCore.ViewModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace MAMPCore.Utility
 {
+    using Settings = MAMPCore.Settings.Settings;
     public class NginxWebServer : BaseWebServer, IWebServer
     {
         public NginxWebServer(string host, int nginxport, int port, string phpversion, string confpath)

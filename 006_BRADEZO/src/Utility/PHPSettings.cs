@@ -71,6 +71,63 @@ namespace MAMPCore.Utility
             return versions.OrderBy(v => new Version(v)).ToList();
         }
 
+        /// <summary>
+        /// The PHP version the settings make the default, without "php" (7.4.1); when they name
+        /// none, the newest version of the install.
+        /// </summary>
+        internal static string GetActivePHPVersion(Model.AppSettings appSettings)
+        {
+            if (appSettings != null && !string.IsNullOrWhiteSpace(appSettings.phpversion))
+            {
+                return appSettings.phpversion.StartsWith("php") ? appSettings.phpversion.Substring(3) : appSettings.phpversion;
+            }
+            return InitPhpSettings().LastOrDefault();
+        }
+
+        /// <summary>
+        /// The hosts by the PHP version they run, the default version first; a host that names no
+        /// version runs the default one.
+        /// </summary>
+        public static Dictionary<string, ICollection<Model.VirtualHosts>> GetAllHostsPerPhpVersion(Model.VirtualHostController hostController, Model.AppSettings appSettings)
+        {
+            string active = GetActivePHPVersion(appSettings);
+            var result = new Dictionary<string, ICollection<Model.VirtualHosts>>();
+            result.Add(active, new List<Model.VirtualHosts>());
+            foreach (Model.VirtualHosts host in hostController.virtualHosts)
+            {
+                string version = string.IsNullOrWhiteSpace(host.phpversion) ? active : host.phpversion;
+                if (!result.ContainsKey(version))
+                {
+                    result.Add(version, new List<Model.VirtualHosts>());
+                }
+                result[version].Add(host);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The FastCGI port of each PHP version that nginx serves (the default version, for its
+        /// default server, and each version of its hosts), counted up from basePort, with the
+        /// nginx hosts running that version.
+        /// </summary>
+        public static Dictionary<int, Dictionary<string, ICollection<Model.VirtualHosts>>> GetNginxPortConfigurations(int basePort, Model.VirtualHostController hostController, Model.AppSettings appSettings)
+        {
+            var result = new Dictionary<int, Dictionary<string, ICollection<Model.VirtualHosts>>>();
+            int port = basePort;
+            foreach (var hostsPerVersion in GetAllHostsPerPhpVersion(hostController, appSettings))
+            {
+                List<Model.VirtualHosts> nginxHosts = hostsPerVersion.Value.Where(h => h.nginxserver).ToList();
+                if (port == basePort || nginxHosts.Count > 0)
+                {
+                    var versionHosts = new Dictionary<string, ICollection<Model.VirtualHosts>>();
+                    versionHosts.Add(hostsPerVersion.Key, nginxHosts);
+                    result.Add(port, versionHosts);
+                    port++;
+                }
+            }
+            return result;
+        }
+
         private static KeyValuePair<double, string> GetLatest54PHPVersion()
         {
             SimpleLogger.Add2LogDirectly("Checking Final phpversion in branch 55...");

@@ -9,6 +9,7 @@ using MAMPCore.Helpers;
 
 namespace MAMPCore.Utility
 {
+    using Settings = MAMPCore.Settings.Settings;
     /// <summary>
     /// Utility parser class for extracting and writing settings/text from/to text files.
     /// </summary>
@@ -236,7 +237,7 @@ namespace MAMPCore.Utility
                 if (!FileManager.FileExists(phpconffolder))
                 {
                     phpiniJustCreated = true;
-                    var phpinittemplate = ResourceManager.GetResourceText("BRADEZO.Resources.Templates.php.MAMP.default.ini");
+                    var phpinittemplate = ResourceManager.GetResourceText("MAMPCore.Resources.Templates.php.default.ini");
                     FileManager.SaveTextToFileThrowException(phpconffolder, phpinittemplate, true);
                 }
             }

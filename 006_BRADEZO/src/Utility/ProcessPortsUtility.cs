@@ -20,10 +20,10 @@ namespace MAMPCore.Utility
         /// <returns>name of process based on port</returns>
         public static string GetProcessNameByUsedPort(int port)
         {
-            TcpTable tcpTable = ManagedIpHelper.GetExtendedTcpTable(true);
-            if (tcpTable.Rows.Count() == 0) return "UNKNOWN";
             try
             {
+                TcpTable tcpTable = ManagedIpHelper.GetExtendedTcpTable(true);
+                if (tcpTable.Rows.Count() == 0) return "UNKNOWN";
                 var row = tcpTable.Rows.First(x => x.State == TcpState.Listen && x.LocalEndPoint.Port == port);
                 var proc = Process.GetProcessById(row.ProcessId);
                 return proc.ProcessName;

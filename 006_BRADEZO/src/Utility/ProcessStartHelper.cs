@@ -102,7 +102,7 @@ namespace  MAMPCore.Utility
                 {
                     var info = new ProcessStartInfo
                     {
-                        FileName = pathMamp + filename,
+                        FileName = FileManager.LocalPath(pathMamp + filename),
                         Arguments = arguments,
                         CreateNoWindow = true,
                         UseShellExecute = false,
@@ -332,7 +332,7 @@ namespace  MAMPCore.Utility
 
                     var info = new ProcessStartInfo
                     {
-                        FileName = pathMamp + filename,
+                        FileName = FileManager.LocalPath(pathMamp + filename),
                         Arguments = arguments,
                         CreateNoWindow = true,
                         UseShellExecute = false,
@@ -360,12 +360,12 @@ namespace  MAMPCore.Utility
             t.Start();
         }
 
-        public static int DoShellExecuteCommandProcessIDBlockUI(string pathMamp, string filename, string arguments, string workingDirectory)
+        public static int DoShellExecuteCommandProcessIDBlockUI(string pathMamp, string filename, string arguments, string workingDirectory = null)
         {
 
             var info = new ProcessStartInfo
             {
-                FileName = pathMamp + filename,
+                FileName = FileManager.LocalPath(pathMamp + filename),
                 Arguments = arguments,
                 CreateNoWindow = true,
                 UseShellExecute = false,
@@ -375,7 +375,7 @@ namespace  MAMPCore.Utility
             };
             // A null working directory keeps the default from ProcessStartInfo.
             if (workingDirectory != null)
-                info.WorkingDirectory = workingDirectory;
+                info.WorkingDirectory = FileManager.LocalPath(workingDirectory);
 
             var process = Process.Start(info);
             var procId = 0;
