@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.Linq;
 
 namespace MAMPCore.Model
 {
     /// <summary>
-    /// The hosts of the settings database as they stand when the controller is made.
+    /// The hosts of the settings database, with their server aliases, as they stand when the
+    /// controller is made.
     /// </summary>
     public class VirtualHostController
     {
@@ -12,7 +14,7 @@ namespace MAMPCore.Model
         {
             using (var model = new Model())
             {
-                virtualHosts = model.VirtualHostsData.OrderBy(h => h.id).ToList();
+                virtualHosts = model.VirtualHostsData.Include(h => h.VirtualHostServerAliases).OrderBy(h => h.id).ToList();
             }
         }
 

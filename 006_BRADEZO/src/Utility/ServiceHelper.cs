@@ -21,6 +21,16 @@ namespace MAMPCore.Utility
         public delegate void HandleRequestWithBoolAndDelegateAsArgumentAndBool(bool condition, HandleRequestWithBool request, bool changeRights);
 
         /// <summary>
+        /// How the servers run (AppSettings.ServiceProcessType): as Windows services or as
+        /// processes of the install folder.
+        /// </summary>
+        public static class StartProgramType
+        {
+            public const int ServiceMode = 0;
+            public const int ProcessMode = 1;
+        }
+
+        /// <summary>
         /// Observes failures in ServiceStop when the caller gives no handler of its own.
         /// </summary>
         public static HandleErrorRequest exceptionStopHandler;
