@@ -36,7 +36,7 @@ namespace Infrastructure.Services
         VirtualHosts HostWebBroserProperty { get; set; }
         VirtualHosts ChooseHostDocumentRootProperty { get; set; }
         long id { get; set; }
-        UIDelegateText XioPathHandler { get; set; }
+        Model.UIDelegateText XioPathHandler { get; set; }
         
         
         bool IsThisCompareData { get; set; }

@@ -18,7 +18,6 @@ using Newtonsoft.Json;
 using Infrastructure.Aggregators;
 using Infrastructure.Helpers;
 using Infrastructure.Model;
-using Infrastructure.Repositories;
 using Prism.Events;
 using System.ComponentModel.Composition;
 using MahApps.Metro.Controls.Dialogs;
@@ -27,7 +26,6 @@ using Infrastructure.Properties;
 using System.Windows.Controls;
 using MAMPCore;
 using MAMPCore.Helpers;
-using Infrastructure.Events;
 
 namespace Infrastructure.Services
 {
@@ -633,10 +631,6 @@ namespace Infrastructure.Services
             get { return _XioPathHandler; }
             set { _XioPathHandler = value; }
         }
-
-        [NotMapped]
-        [JsonIgnore]
-        public bool IsThisCompareData { get; set; }
 
         [NotMapped]
         [JsonIgnore]

@@ -4,7 +4,6 @@ namespace Infrastructure.Services
 
     #region Infrastructure.Services namespaces
 
-    using Infrastructure.Services.Utility;
 
     #endregion
 
@@ -35,11 +34,8 @@ namespace Infrastructure.Services
     using MahApps.Metro.Controls.Dialogs;
 
     using MAMPCore;
-    using MAMPCore.Collections;
-    using MAMPCore.Events;
     using MAMPCore.Helpers;
     using MAMPCore.Model;
-    using MAMPCore.Sampler;
     using MAMPCore.Utility;
 
     using Microsoft.Win32;

@@ -19,6 +19,7 @@ namespace MAMPCore.Utility
         public delegate void HandleRequestWithIntArgument(int id);
         public delegate void HandleRequestWithProcessID(int ProcID);
         public delegate void HandleRequestWithBoolAndDelegateAsArgumentAndBool(bool condition, HandleRequestWithBool request, bool changeRights);
+        public delegate void HandleRequestAfterRemovingHost(MAMPCore.Model.VirtualHosts host);
 
         /// <summary>
         /// Observes failures in ServiceStop when the caller gives no handler of its own.

@@ -1,0 +1,25 @@
+namespace Infrastructure.Model
+{
+    /// <summary>
+    /// The page or job a select command of the model asks the control panel to show
+    /// (SelectViewAggregator).
+    /// </summary>
+    public enum SelectViewType
+    {
+        Apache,
+        Nginx,
+        MySQL,
+        DynDNS,
+        SMTP,
+        Hosts,
+        Ports,
+        EditorSettings,
+        PHPetc,
+        Perl,
+        Python,
+        Ruby,
+        Memcached,
+        Cloud,
+        Extras
+    }
+}

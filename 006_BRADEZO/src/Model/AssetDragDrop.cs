@@ -1,0 +1,9 @@
+namespace MAMPCore.Model
+{
+    /// <summary>
+    /// What is being dragged into the assets library.
+    /// </summary>
+    public class AssetDragDrop
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace MAMPCore.Model
+{
+    /// <summary>
+    /// What the extras installer is asked to do with a package.
+    /// </summary>
+    public enum EnumExtrasAction
+    {
+    }
+}
