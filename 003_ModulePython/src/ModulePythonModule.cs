@@ -1,5 +1,4 @@
 using Infrastructure;
-using Microsoft.Practices.ServiceLocation;
 using ModulePython.Views;
 using Prism.Mef.Modularity;
 using Prism.Modularity;

@@ -1228,6 +1228,8 @@ namespace MAMPCore
 
         #region MampPro link
         public static string MAMPStoreLink = @"https://www.product-site.example/en/mamp-pro/store/";
+
+        public static string MAMPROCloudLearnMore = @"https://www.product-site.example/en/mamp-pro/cloud/";
         #endregion
 
         #region MySQL versions

@@ -23,6 +23,23 @@ namespace MAMPCore.Utility
         public delegate void HandleRequestInIntOutVoid(int type);
         public delegate void HandleRequestWithStringParam(string data);
 
+        /// <summary>
+        /// Opens a document or an address with the system's program for it; false when nothing
+        /// could open it.
+        /// </summary>
+        public static bool OpenDocumentOnSystem(string page)
+        {
+            try
+            {
+                FileManager.ShellStart(new System.Diagnostics.ProcessStartInfo(page) { UseShellExecute = true });
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         public static List<string> GetInterNetworkIPAddress()
         {
             IPHostEntry host;

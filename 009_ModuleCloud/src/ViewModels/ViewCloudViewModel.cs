@@ -5,7 +5,6 @@ using Infrastructure.Utility;
 using MAMPCore.Utility;
 using System.ComponentModel.Composition;
 using System.Windows.Forms;
-using MAMPCore.Native.Windows;
 using System.Windows;
 using MAMPCore.Settings;
 using System.Windows.Input;

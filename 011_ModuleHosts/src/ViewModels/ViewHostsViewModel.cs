@@ -1,4 +1,3 @@
-using MAMPCore.Controller;
 using MAMPCore.Model;
 using Prism.Commands;
 using Prism.Events;

@@ -1,10 +1,6 @@
-using Infrastructure.Entity.UpdateNotifications;
 using Infrastructure.Helpers;
 using MahApps.Metro.Controls;
 using MAMPCore;
-using MAMPCore.Extra;
-using MAMPCore.Forms;
-using MAMPCore.Helper;
 using ModuleHosts.ViewModels;
 using System.ComponentModel.Composition;
 using System.Windows;
