@@ -555,7 +555,7 @@ namespace ZENVOFEN
         /// </summary>
         /// <param name="dbcontext">EF model off context</param>
         /// <param name="dataContext">MAMP PRO model of datacontext</param>
-        protected void SaveContext(Model dbcontext, Model dataContext)
+        protected void SaveContext(Infrastructure.Services.Model dbcontext, Infrastructure.Services.Model dataContext)
         {
             //Save data if not null
             if (dbcontext != null)
@@ -571,8 +571,8 @@ namespace ZENVOFEN
                     AppSettings tempAppSettings = new AppSettings();
                     // AutoMapper copies the matching members from the model into AppSettings. The
                     // two DNS fields are then assigned by hand after the mapping.
-                    Mapper.CreateMap<Model, AppSettings>();
-                    tempAppSettings = Mapper.Map<Model, AppSettings>(dataContext);
+                    Mapper.CreateMap<Infrastructure.Services.Model, AppSettings>();
+                    tempAppSettings = Mapper.Map<Infrastructure.Services.Model, AppSettings>(dataContext);
 
                     tempAppSettings.dnsservicelogfile = dataContext.dnsservicelogfile;
                     tempAppSettings.DnsUpdateInterval = dataContext.DnsUpdateInterval;

@@ -31,34 +31,8 @@ namespace ZENVOFEN.Views
     /// <summary>
     /// Interaction logic for ControlPanel.xaml
     /// </summary>
-    [Export(typeof(ControlPanel))]
     public partial class ControlPanel : WindowBase
     {
-        #region Fields
-
-        /// <summary>
-        /// The data.
-        /// </summary>
-        [Import]
-        private Infrastructure.Services.IModel data;
-
-        /// <summary>
-        /// The event aggregator.
-        /// </summary>
-        [Import]
-        private IEventAggregator eventAggregator;
-
-        #endregion
-
-        #region Public Properties
-
-        /// <summary>
-        /// Gets or sets the HostController.
-        /// </summary>
-        public VirtualHostController hostController { get; set; }
-
-        #endregion
-
         #region Methods
 
         /// <summary>

@@ -83,7 +83,7 @@ namespace ZENVOFEN.Views
             // the DataContext assigned above is already null. The "as Model" cast also yields null
             // when data is some other type.
             if (data == null) log.Add2Log("E", "Injected modeldata is a null!");
-            ModelRepository.InitilizeData(data as Model);
+            ModelRepository.InitilizeData(data as Infrastructure.Services.Model);
             log.Add2Log("I", "ModelRepository EndInit.");
             
             log.Add2Log("I", "Cef Init.");

@@ -20,7 +20,7 @@ namespace ZENVOFEN.Views
     using MAMPCore.Factories;
     using MAMPCore.Model;
     using MAMPCore.Utility;
-    using MAMPCore.Utility.NetworkHelper;
+    using static MAMPCore.Utility.NetworkHelper;
     using MAMPCore.Settings;
     using ZENVOFEN.Helpers;
     using ZENVOFEN.Properties;

@@ -47,12 +47,12 @@ namespace ZENVOFEN.Views
             {
                 // A fresh Model is assigned before any collection is filled, so until the task
                 // finishes, clone holds a partly populated copy that other code can see.
-                clone = new Model(true);
+                clone = new Infrastructure.Services.Model(true);
                 clone.HostsCollection.Clear();
                 // Each section opens its own short-lived context. The entities added to clone's
                 // collections come from contexts that are disposed at the end of each using block,
                 // so lazy navigation on them after that point cannot load from the database.
-                using (var dbcontext = new Model(true))
+                using (var dbcontext = new Infrastructure.Services.Model(true))
                 {
                     var hosts = from host in dbcontext.VirtualHostsData select host;
                     // The host query is still open while the nested installedPackages, alias and
@@ -228,7 +228,7 @@ namespace ZENVOFEN.Views
                 clone.DatabasesCollection.Clear();
                 clone.TablesCollection.Clear();
 
-                using (var dbcontext = new Model(true))
+                using (var dbcontext = new Infrastructure.Services.Model(true))
                 {
                     var assets = from asset in dbcontext.AssetsData select asset;
                     foreach (var a in assets)
@@ -285,7 +285,7 @@ namespace ZENVOFEN.Views
                     plainText.name = Properties.Resources.ControlPanel_SSLAuthenticationTypePlainText;
                     clone.SmtpSSLTypes.Add(plainText.name);
                 }
-                using (var dbcontext = new Model(true))
+                using (var dbcontext = new Infrastructure.Services.Model(true))
                 {
                     var appsettings = from apps in dbcontext.AppSettingsData select apps;
 
@@ -458,7 +458,7 @@ namespace ZENVOFEN.Views
                 // Entry 0 named "-" comes first to stand for "no provider". The database providers
                 // are expected to have ids other than 0.
                 clone.dnsModel.Add(new DNSProviders() {id = 0, name = "-"});
-                using (var dbcontext = new Model(true))
+                using (var dbcontext = new Infrastructure.Services.Model(true))
                 {
                     var dns = from dnsProvider in dbcontext.DNSProvidersData select dnsProvider;
                     foreach (var dnsProvider in dns)
@@ -500,7 +500,7 @@ namespace ZENVOFEN.Views
             // Unlike the clone loader, this uses new Model() without the true argument. ToList
             // loads the cache rows before the context is disposed, so li stays usable after the
             // using block.
-            using (var dbcontext = new Model())
+            using (var dbcontext = new Infrastructure.Services.Model())
             {
                 li = dbcontext.phpDataCaches.ToList();
             }

@@ -121,7 +121,7 @@ namespace ZENVOFEN.Views
             if (!CheckCurrentModelData())
                 return false;
 
-			using (var context = new Model())
+			using (var context = new Infrastructure.Services.Model())
 			{
 				var settings = from p in context.AppSettingsData select p;
 				// Every AppSettings row gets the same values. With no rows, nothing is written
@@ -288,7 +288,7 @@ namespace ZENVOFEN.Views
 
         private void SaveAssets()
         {
-			using (var context = new Model())
+			using (var context = new Infrastructure.Services.Model())
 			{
 				// The table is cleared and then refilled from the in-memory collection. This makes
 				// the collection the full new content, and removed assets disappear.
@@ -312,7 +312,7 @@ namespace ZENVOFEN.Views
 
         private void SaveDatabases()
         {
-			using (var context = new Model())
+			using (var context = new Infrastructure.Services.Model())
 			{
 				context.Database.ExecuteSqlCommand("delete from Databases");
 				foreach (Databases database in data.DatabasesCollection)
@@ -441,7 +441,7 @@ namespace ZENVOFEN.Views
             // The stored ServiceRunId is read before the save overwrites it, so the old and new
             // values can be compared.
             int startuparguments = 0;
-            using (var context = new Model())
+            using (var context = new Infrastructure.Services.Model())
             {
                 var settings = from p in context.AppSettingsData select p;
                 foreach (AppSettings set in settings)

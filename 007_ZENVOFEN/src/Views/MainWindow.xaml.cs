@@ -31,7 +31,7 @@ using DialogResult = System.Windows.Forms.DialogResult;
 using MessageBox = System.Windows.MessageBox;
 using Point = System.Windows.Point;
 using UserControl = System.Windows.Controls.UserControl;
-using MAMPCore.Utility.NetworkHelper;
+using static MAMPCore.Utility.NetworkHelper;
 using Infrastructure.Aggregators;
 using System.Net.Http;
 

@@ -9,7 +9,7 @@ using MAMPCore;
 using MAMPCore.Model;
 using MAMPCore.Utility;
 using MAMPCore.Utility.MySQLModel;
-using MAMPCore.Utility.NetworkHelper;
+using static MAMPCore.Utility.NetworkHelper;
 using ZENVOFEN.Utility;
 using Logger;
 using Prism.Events;

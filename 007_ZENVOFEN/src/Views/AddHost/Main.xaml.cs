@@ -9,7 +9,7 @@ using MAMPCore;
 using MAMPCore.Model;
 using System.Windows.Forms;
 using MAMPCore.Utility;
-using MAMPCore.Utility.NetworkHelper;
+using static MAMPCore.Utility.NetworkHelper;
 
 namespace ZENVOFEN.Views.AddHost
 {

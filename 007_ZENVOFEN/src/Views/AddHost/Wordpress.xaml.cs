@@ -9,7 +9,7 @@ using Infrastructure.Services;
 using MAMPCore;
 using MAMPCore.Model;
 using MAMPCore.Utility;
-using MAMPCore.Utility.NetworkHelper;
+using static MAMPCore.Utility.NetworkHelper;
 
 namespace ZENVOFEN.Views.AddHost
 {
