@@ -55,7 +55,7 @@ namespace ZENVOFEN.Views
             if (data.SavingIsEnabled)
             {
                 // Unsaved settings: choosing No cancels the close and leaves everything running.
-                var dialog = new MessageBoxIconOkCancel(true, Resources.ControlPanel_haveenteredchanges, string.Empty, Resources.ControlPanel_SavechangesTitle);
+                var dialog = new MessageBoxIconOkCancel(true, Properties.Resources.ControlPanel_haveenteredchanges, string.Empty, Properties.Resources.ControlPanel_SavechangesTitle);
                 var result = dialog.ShowDialog();
                 if (dialog.clickedNo)
                 {
@@ -254,7 +254,7 @@ namespace ZENVOFEN.Views
         private void ShowErrorHostsFileBlocked()
         {
             log.Add2Log(LogLevels.error, "Hosts file write is blocked! Probably Antivirus blocks writing to hosts file or problem with permissions.");
-            System.Windows.MessageBox.Show(Resources.ControlPanel_HostsFileBlocked, Resources.ControlPanel_HostsFileBlockedCaption, MessageBoxButton.OK, MessageBoxImage.Error);
+            System.Windows.MessageBox.Show(Properties.Resources.ControlPanel_HostsFileBlocked, Properties.Resources.ControlPanel_HostsFileBlockedCaption, MessageBoxButton.OK, MessageBoxImage.Error);
         }
         /// <summary>
         /// Method to check the write access to the Hosts File.
@@ -345,7 +345,7 @@ namespace ZENVOFEN.Views
             });
             Task continuation = task.ContinueWith((continuation2) =>
             {
-                if (System.Windows.MessageBox.Show(Resources.ControlPanel_discardchanges, Resources.ControlPanel_Discardsavechanges, MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK)
+                if (System.Windows.MessageBox.Show(Properties.Resources.ControlPanel_discardchanges, Properties.Resources.ControlPanel_Discardsavechanges, MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK)
                 {
                     // On OK the model is reloaded from the repository and the changed flag is
                     // cleared. The clone is then rebuilt from the reloaded data.
@@ -382,7 +382,7 @@ namespace ZENVOFEN.Views
                 ColorScheme = MetroDialogOptions.ColorScheme
             };
 
-            MessageDialogResult result = await DialogManager.ShowMessageAsync(this, Resources.ControlPanel_restartserverstitle, Resources.ControlPanel_restartservers, MessageDialogStyle.AffirmativeAndNegativeAndSingleAuxiliary, mySettings);
+            MessageDialogResult result = await DialogManager.ShowMessageAsync(this, Properties.Resources.ControlPanel_restartserverstitle, Properties.Resources.ControlPanel_restartservers, MessageDialogStyle.AffirmativeAndNegativeAndSingleAuxiliary, mySettings);
 
             // The auxiliary Cancel button matches neither branch, so nothing is applied.
             if (result == MessageDialogResult.Affirmative)
@@ -676,7 +676,7 @@ namespace ZENVOFEN.Views
             catch (Exception)
             {
                 // Any failure is shown to the user and reported as false.
-                System.Windows.MessageBox.Show(Resources.WindowBase_Couldnotopen + " " + page, Resources.WindowBase_CouldnotopenTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                System.Windows.MessageBox.Show(Properties.Resources.WindowBase_Couldnotopen + " " + page, Properties.Resources.WindowBase_CouldnotopenTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
 
             return false;

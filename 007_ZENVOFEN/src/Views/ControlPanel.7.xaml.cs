@@ -301,7 +301,7 @@ namespace ZENVOFEN.Views
         /// </summary>
         private async void ShowServersStartFailedDialog()
         {
-            var result = await this.ShowMessageAsync(Resources.ControlPanel_ErrorstartingservicesCaption, Resources.ControlPanel_ServerStartFailed);
+            var result = await this.ShowMessageAsync(Properties.Resources.ControlPanel_ErrorstartingservicesCaption, Properties.Resources.ControlPanel_ServerStartFailed);
         }
 
         private void InitilizeAllIndicatorsList()
@@ -460,8 +460,8 @@ namespace ZENVOFEN.Views
                 {
                     log.Add2Log("E", "Could not set access rights on folder: " + state.name);
                     MessageBox.Show(
-                        Resources.ControlPanel_SetFileFoldersAccessRights,
-                        Resources.ControlPanel_SetFileFoldersAccessRightsCaption, MessageBoxButton.OK, MessageBoxImage.Error);
+                        Properties.Resources.ControlPanel_SetFileFoldersAccessRights,
+                        Properties.Resources.ControlPanel_SetFileFoldersAccessRightsCaption, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
         }
@@ -510,8 +510,8 @@ namespace ZENVOFEN.Views
             // this window's dispatcher.
             Thread exceptionHandlerDispatcher = new Thread(() =>
             {
-                MessageBox.Show(Resources.ControlPanel_errorininstallingservices,
-                      Resources.ControlPanel_Installingserviceserrorcaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(Properties.Resources.ControlPanel_errorininstallingservices,
+                      Properties.Resources.ControlPanel_Installingserviceserrorcaption, MessageBoxButton.OK, MessageBoxImage.Hand);
             });
             exceptionHandlerDispatcher.Start();
         }
@@ -661,29 +661,29 @@ namespace ZENVOFEN.Views
             if (badwebsitelist.Count == 1)
             {
                 string messageER = string.Empty;
-                messageER = string.Format(Resources.ControlPanel_InvalidDocumentRoot, badwebsitelist.ElementAt(0).Item1.ToString());
+                messageER = string.Format(Properties.Resources.ControlPanel_InvalidDocumentRoot, badwebsitelist.ElementAt(0).Item1.ToString());
                 log.Add2Log("E", messageER);
                 MessageBox.Show(
                     messageER,
-                    Resources.ControlPanel_InvalidDocumentRootCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                    Properties.Resources.ControlPanel_InvalidDocumentRootCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
             else if (badwebsitelist.Count > 1)
             {
                 StringBuilder messageHO = new StringBuilder();
-                messageHO.AppendLine(Resources.ControlPanel_InvalidDocumentRootHosts);
+                messageHO.AppendLine(Properties.Resources.ControlPanel_InvalidDocumentRootHosts);
                 foreach (Tuple<string, string> tupleofwrongfolders in badwebsitelist)
                 {
                     // A null root gets the "missing" wording instead of a path.
                     if (tupleofwrongfolders.Item2 != null)
-                        messageHO.AppendLine(string.Format(Resources.ControlPanel_InvalidDocumentRootHostsFolder, tupleofwrongfolders.Item1, tupleofwrongfolders.Item2));
+                        messageHO.AppendLine(string.Format(Properties.Resources.ControlPanel_InvalidDocumentRootHostsFolder, tupleofwrongfolders.Item1, tupleofwrongfolders.Item2));
                     else
-                        messageHO.AppendLine(string.Format(Resources.ControlPanel_InvalidDocumentRootHostsFolderMissing, tupleofwrongfolders.Item1));
+                        messageHO.AppendLine(string.Format(Properties.Resources.ControlPanel_InvalidDocumentRootHostsFolderMissing, tupleofwrongfolders.Item1));
                 }
                 log.Add2Log("E", messageHO.ToString());
                 MessageBox.Show(
                     messageHO.ToString(),
-                    Resources.ControlPanel_InvalidDocumentRootCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                    Properties.Resources.ControlPanel_InvalidDocumentRootCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
             else
@@ -730,7 +730,7 @@ namespace ZENVOFEN.Views
                 return true;
             }
 
-            MessageBox.Show(Resources.ControlPanel_updatepassworderror, Resources.ControlPanel_UpdateMySQLpasswordTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+            MessageBox.Show(Properties.Resources.ControlPanel_updatepassworderror, Properties.Resources.ControlPanel_UpdateMySQLpasswordTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 
             return false;
         }

@@ -50,12 +50,12 @@ namespace ZENVOFEN.Views
                 {
                     if (!FileManager.FileExists(host.certificatefilename))
                     {
-                        throw new Exception(string.Format(Resources.ControlPanel_Certificatefiledoesnotexist, host.certificatefilename, host.servername));
+                        throw new Exception(string.Format(Properties.Resources.ControlPanel_Certificatefiledoesnotexist, host.certificatefilename, host.servername));
                     }
                     if (!FileManager.FileExists(host.certificatekeyfilename))
                     {
                         throw new Exception(
-                            string.Format(Resources.ControlPanel_CertificateKeyfiledoesnotexist,
+                            string.Format(Properties.Resources.ControlPanel_CertificateKeyfiledoesnotexist,
                                           host.certificatekeyfilename, host.servername));
                     }
                 }
@@ -70,7 +70,7 @@ namespace ZENVOFEN.Views
                         // The address list is fetched again for each host.
                         List<string> listIPs = NetworkHelper.GetInterNetworkIPAddress();
                         if (!listIPs.Contains(host.hostname))
-                            throw new Exception(string.Format(Resources.ControlPanel_Enteredhostnameisnotvalid,
+                            throw new Exception(string.Format(Properties.Resources.ControlPanel_Enteredhostnameisnotvalid,
                                                               host.hostname,host.servername));
                     }
                 }
@@ -91,7 +91,7 @@ namespace ZENVOFEN.Views
             catch (ArgumentException ex)
             {
                 log.Add2Log("E", "Error in hosts collection: " + ex.Message.ToString());
-                var result = MessageBox.Show(ex.Message.ToString(), Resources.ControlPanel_ConfigurationErrorMessage, MessageBoxButton.YesNo, MessageBoxImage.Warning);
+                var result = MessageBox.Show(ex.Message.ToString(), Properties.Resources.ControlPanel_ConfigurationErrorMessage, MessageBoxButton.YesNo, MessageBoxImage.Warning);
 				// Choosing No cancels the save. Choosing Yes falls through to return true, so
 				// saving goes on despite the error.
 				if (result == MessageBoxResult.No)
@@ -104,7 +104,7 @@ namespace ZENVOFEN.Views
             catch (Exception ex)
             {
                 log.Add2Log("E", "Error in hosts collection: " + ex.Message.ToString());
-                MessageBox.Show(ex.Message.ToString(), Resources.ControlPanel_ConfigurationErrorMessage, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(ex.Message.ToString(), Properties.Resources.ControlPanel_ConfigurationErrorMessage, MessageBoxButton.OK, MessageBoxImage.Warning);
                 log.Add2Log("E", "User has cancelled further action");
                 return false;
             }
@@ -412,7 +412,7 @@ namespace ZENVOFEN.Views
 					listofDuplicates += dName + "; ";
 		        }
 				log.Add2Log("E", "Duplicate virtual hosts server names and ports, aborting saving data." + listofDuplicates);
-				MessageBox.Show(Resources.ControlPanel_DuplicateNamesFront + " " + listofDuplicates + Resources.ControlPanel_DuplicateNamesBack, Resources.ControlPanel_DuplicateNamesCaption, MessageBoxButton.OK, MessageBoxImage.Error);
+				MessageBox.Show(Properties.Resources.ControlPanel_DuplicateNamesFront + " " + listofDuplicates + Properties.Resources.ControlPanel_DuplicateNamesBack, Properties.Resources.ControlPanel_DuplicateNamesCaption, MessageBoxButton.OK, MessageBoxImage.Error);
 				return;
 	        }
 
@@ -427,7 +427,7 @@ namespace ZENVOFEN.Views
 			if (!Validator.IsValid(this) || this.data.NotifyErrors > 0)
 			{
 				log.Add2Log("E","Aborting saving data and restarting as UI contains validation errors.");
-				MessageBox.Show(Resources.ControlPanel_SavingValidationError, Resources.ControlPanel_SavingValidationErrorCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
+				MessageBox.Show(Properties.Resources.ControlPanel_SavingValidationError, Properties.Resources.ControlPanel_SavingValidationErrorCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
 			  return;
 			}
 
@@ -614,12 +614,12 @@ namespace ZENVOFEN.Views
                 if (data.IsFCGIModeEnabled)
                 {
                     StringBuilder serverslist = new StringBuilder();
-                    serverslist.AppendLine(Resources.ControlPanel_MissingPHPversion);
+                    serverslist.AppendLine(Properties.Resources.ControlPanel_MissingPHPversion);
                     foreach (KeyValuePair<string, string> pair in dict)
                     {
                         serverslist.AppendLine("on host : " + pair.Key + " missing PHP version : " + pair.Value);
                     }
-                    MessageBox.Show(serverslist.ToString(), Resources.ControlPanel_MissingPHPversionCaption, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(serverslist.ToString(), Properties.Resources.ControlPanel_MissingPHPversionCaption, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
             } );
