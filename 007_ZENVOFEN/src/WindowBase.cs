@@ -712,7 +712,7 @@ namespace ZENVOFEN
 			try
 			{
 				string jsonstring = fileDownloader.DownloadAsStringNonThread(url, 20);
-				LatestMampVersion latest = JsonConvert.DeserializeObject<LatestMampVersion>(jsonstring);
+				LatestBridatiaVersion latest = JsonConvert.DeserializeObject<LatestBridatiaVersion>(jsonstring);
 				VersionResultComplex vrscomp = new VersionResultComplex();
 				vrscomp.argument = arg.argument;
 				vrscomp.dataContext = arg.dataContext;

@@ -22,6 +22,15 @@ namespace MAMPCore.Utility
         public delegate void HandleRequestInBoolOutVoid(Boolean type);
         public delegate void HandleRequestInIntOutVoid(int type);
         public delegate void HandleRequestWithStringParam(string data);
+        // The main app's handlers: About's settings comparison, the add-database window's create
+        // call, ControlPanel's save before an extra is added, its save-and-restart and its
+        // self-signed certificate request (WindowBase.CreateSSLRequestWithV3Data).
+        public delegate string HandleCompareString();
+        public delegate bool HandleParamString(string param);
+        public delegate void HandleSaveBeforeAddingExtra(MAMPCore.Model.VirtualHosts host);
+        public delegate void HandleRequestApplyChangesAndRestartServers(object sender, RoutedEventArgs e, bool startservers, HandleRequest configurationDoneHandler);
+        public delegate void HandleRequestSSLGenerate(MAMPCore.Model.VirtualHosts host, string country, string state, string city, string organisation, string emailAddress, string commonName,
+            string certificatepath, string keypath, ServiceHelper.HandleRequest resultok, ServiceHelper.HandleRequest exceptionrequest);
 
         /// <summary>
         /// Opens a document or an address with the system's program for it; false when nothing

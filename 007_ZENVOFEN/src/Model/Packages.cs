@@ -82,7 +82,7 @@ namespace ZENVOFEN.Model
     public class VersionResultComplex
     {
         public int argument { get; set; }
-        public LatestMampVersion version { get; set; }
+        public LatestBridatiaVersion version { get; set; }
         public IModel dataContext { get; set; }
     }
 }

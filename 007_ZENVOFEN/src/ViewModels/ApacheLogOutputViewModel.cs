@@ -1,0 +1,15 @@
+using Infrastructure.Services;
+using ZENVOFEN.ViewModels.Base;
+
+namespace ZENVOFEN.ViewModels
+{
+    /// <summary>
+    /// The editor's pane with the web server's error log.
+    /// </summary>
+    public class ApacheLogOutputViewModel : ToolViewModel
+    {
+        public ApacheLogOutputViewModel(IModel modeldata) : base("Apache Output")
+        {
+        }
+    }
+}
