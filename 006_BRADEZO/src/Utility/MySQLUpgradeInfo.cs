@@ -1,4 +1,3 @@
-using MAMPCore.Localizations;
 using MAMPCore.Model;
 using System;
 using System.ServiceProcess;
@@ -11,20 +10,20 @@ namespace MAMPCore.Utility
         {
             if (text.StartsWith("5.5"))
             {
-                return MySQLVersion.Version55;
+                return MySQLVersion.MySQL55;
             }
             
             if (text.StartsWith("5.6"))
             {
-                return MySQLVersion.Version56;
+                return MySQLVersion.MySQL56;
             }
 
             if(text.StartsWith("5.7"))
             {
-                return MySQLVersion.Version57;
+                return MySQLVersion.MySQL57;
             }
 
-            return MySQLVersion.VersionUnknown;
+            return MySQLVersion.NotFound;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace ZENVOFEN.Navigation
         private static ContentControl _mainRegion;
 
         public static Ports pagePorts;
-        public static Editor pageEditor;
+        public static ZENVOFEN.Views.Editor pageEditor;
         public static HostsPage pageHosts;
         public static ApachePage pageApache;
         public static NginxPage pageNginx;

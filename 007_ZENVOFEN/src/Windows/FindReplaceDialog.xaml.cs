@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using ZENVOFEN.Controls;
+using ZENVOFEN.Controls.Find;
 
 namespace ZENVOFEN.Windows
 {

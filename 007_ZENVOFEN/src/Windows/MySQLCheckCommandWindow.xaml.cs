@@ -53,13 +53,13 @@ namespace ZENVOFEN.Windows
                 }));
             };
 
-            if (commandType == MySQLToolsCommandEnum.repair)
+            if (commandType == MySQLToolsCommandEnum.Repair)
             {
                 this.Title = Properties.Resources.MySQLTools_RepairCaption;
                 lblCommandActionHeader.Content = Properties.Resources.MySQLTools_RepairText;
                 DoCommand.Content = Properties.Resources.MySQLTools_RepairCommand;
             }
-            else if (commandType == MySQLToolsCommandEnum.upgrade)
+            else if (commandType == MySQLToolsCommandEnum.Upgrade)
             {
                 this.Title = Properties.Resources.MySQLTools_UpgradeCaption;
                 lblCommandActionHeader.Content = Properties.Resources.MySQLTools_UpgradeText;
@@ -93,7 +93,7 @@ namespace ZENVOFEN.Windows
             var mysqlpasswordvalue = Conversions.basicconverttodec(appDataSettings.mysqlpassword);
             string formattedMySQLCommand = string.Empty;
 
-            if (commandType == MySQLToolsCommandEnum.repair)
+            if (commandType == MySQLToolsCommandEnum.Repair)
             {
                 log.Add2Log("I", "Selected repair command.");
 
@@ -101,7 +101,7 @@ namespace ZENVOFEN.Windows
                 // joined into one command line.
                 formattedMySQLCommand = " " + string.Format(Constants.mysqlCmdRepairMysqlCommand, mysqlpasswordvalue, appDataSettings.mysqlport.ToString());
             }
-            else if (commandType == MySQLToolsCommandEnum.upgrade)
+            else if (commandType == MySQLToolsCommandEnum.Upgrade)
             {
                 log.Add2Log("I", "Selected upgrade command.");
 
@@ -120,7 +120,7 @@ namespace ZENVOFEN.Windows
 
             // Upgrade runs mysql_upgrade; repair and check both run mysqlcheck and differ only in
             // their arguments.
-            if (commandType == MySQLToolsCommandEnum.upgrade)
+            if (commandType == MySQLToolsCommandEnum.Upgrade)
             {
                 ProcessStartHelper.DoShellExecuteCommandErrorResultEventOutput(Settings.GetBaseBridatiaPath(),
                     "bin\\mysql\\bin\\mysql_upgrade", formattedMySQLCommand,
