@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.IO;
 using System.Security.AccessControl;
 using System.Security.Principal;
+using MAMPCore.Utility;
 
 namespace MAMPCore.Helpers
 {
@@ -87,7 +88,7 @@ namespace MAMPCore.Helpers
         /// and files, and then Modify on the config file. It stops and returns the first path that
         /// fails.
         /// </summary>
-        public FileSystemAccessRightsData CheckAndSetACL(Logger.LoggerToFile log, bool sethtdocs)
+        public FileSystemAccessRightsData CheckAndSetACL(bool sethtdocs)
         {
             string dir = mampPath + "logs";
             if (!IsRightsAvailable(dir, NtAccountName, FileSystemRights.FullControl))
@@ -137,7 +138,7 @@ namespace MAMPCore.Helpers
             // before the file is touched.
             foreach (KeyValuePair<string, FileSystemRights> entry in rightsForAccess)
             {
-                log.Add2Log("I", "Setting access rights:" + entry.Key);
+                SimpleLogger.Add2LogDirectly("Setting access rights:" + entry.Key);
                 if (!SetDirectoryACL(entry.Key, NtAccountName,
                     entry.Value,
                     AccessControlType.Allow, true))
@@ -154,7 +155,7 @@ namespace MAMPCore.Helpers
             dir = mampPath + "MAMP.exe.config";
             if (!IsRightsAvailableForFile(dir, NtAccountName, FileSystemRights.Modify))
             {
-                log.Add2Log("I", "Setting access rights:" + dir);
+                SimpleLogger.Add2LogDirectly("Setting access rights:" + dir);
                 if (!SetFileACL(dir, NtAccountName, FileSystemRights.Modify, AccessControlType.Allow))
                 {
                     FileSystemAccessRightsData result = new FileSystemAccessRightsData()

@@ -3,7 +3,6 @@ using System;
 using Dropbox.Api.Files;
 using Infrastructure;
 using Logger;
-using Logger.Factory;
 using MahApps.Metro.Controls;
 using MAMPCore;
 using Microsoft.Win32;

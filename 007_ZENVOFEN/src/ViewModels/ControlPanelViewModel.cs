@@ -1,10 +1,8 @@
 using Infrastructure.Services;
-using MAMPCore.Classes;
 using MAMPCore.Utility;
 using ZENVOFEN.Services;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
-using Prism.Logging;
 using Prism.Mvvm;
 using System.ComponentModel.Composition;
 using System.Windows.Input;

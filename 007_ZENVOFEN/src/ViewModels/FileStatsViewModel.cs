@@ -2,7 +2,6 @@
 
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Highlighting;
-using MAMPCore.UserControlHelper;
 using MAMPCore.Utility;
 using ZENVOFEN.Commands;
 using ZENVOFEN.ViewModels.Base;

@@ -1,5 +1,4 @@
 using MAMPCore.Utility;
-using Prism.Logging;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

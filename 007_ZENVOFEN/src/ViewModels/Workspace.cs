@@ -24,7 +24,6 @@ using MAMPCore.Model;
 using ZENVOFEN.Aggregators;
 using ZENVOFEN.Views;
 using MAMPCore.Utility;
-using Infrastructure.Extensions;
 using MAMPCore.Settings;
 using ICSharpCode.AvalonEdit.Highlighting;
 using AutoMapper;

@@ -13,16 +13,10 @@ namespace ZENVOFEN.Views
     using MAMPCore;
     using MAMPCore.Interfaces;
     using MAMPCore.Model;
-    using MAMPCore.Servers;
-    using MAMPCore.Services;
-    using MAMPCore.Services.Interfaces;
     using MAMPCore.Settings;
     using MAMPCore.Utility;
-    using MAMPCore.Windows;
-    using MAMPCore.Windows.Common;
 
     using ZENVOFEN.Windows;
-    using ZENVOFEN.Windows.Common;
 
     using Prism.Events;
 

@@ -11,7 +11,6 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Collections.Generic;
 
-using Prism.Mef.Wpf;
 using Prism.Regions;
 using Prism.Commands;
 using Prism.Events;
@@ -20,11 +19,9 @@ using MAMPCore;
 using MAMPCore.Utility;
 using MAMPCore.Settings;
 using MAMPCore.Model;
-using MAMPCore.Setup;
 
 using ZENVOFEN.Model;
 using ZENVOFEN.Utility;
-using ZENVOFEN.Rest;
 using ZENVOFEN.Windows;
 using ZENVOFEN.Properties;
 

@@ -25,7 +25,6 @@ using Logger;
 using System.ComponentModel.Composition;
 using Prism.Events;
 using Prism.Regions;
-using ZENVOFEN.Helpers;
 using Infrastructure.Services;
 using System.Windows.Controls.Primitives;
 using ZENVOFEN.Windows;

@@ -15,7 +15,6 @@ using MAMPCore.Utility;
 
 using Infrastructure.Utility;
 using Infrastructure.Aggregators;
-using Infrastructure.Controls;
 using Infrastructure.Model;
 using Infrastructure.Services;
 

@@ -17,12 +17,10 @@ namespace ZENVOFEN.Views
     using MahApps.Metro.Controls;
     using MahApps.Metro.Controls.Dialogs;
     using MAMPCore;    
-    using MAMPCore.Factories;
     using MAMPCore.Model;
     using MAMPCore.Utility;
     using static MAMPCore.Utility.NetworkHelper;
     using MAMPCore.Settings;
-    using ZENVOFEN.Helpers;
     using ZENVOFEN.Properties;
     using ZENVOFEN.Services;
     using ZENVOFEN.Windows;    
@@ -349,7 +347,7 @@ namespace ZENVOFEN.Views
                 {
                     // On OK the model is reloaded from the repository and the changed flag is
                     // cleared. The clone is then rebuilt from the reloaded data.
-                    ModelRepository.InitilizeData(data as Model);
+                    ModelRepository.InitilizeData(data as Infrastructure.Services.Model);
                     data.DataContextChangedState = false;
                     InitializeCloneDataFromDbContext();
                 }

@@ -14,22 +14,15 @@ using System.Windows.Threading;
 using GongSolutions.Wpf.DragDrop;
 using GongSolutions.Wpf.DragDrop.Utilities;
 using Infrastructure.Services;
-using KellermanSoftware.VersionInfo;
 using MAMPCore;
-using MAMPCore.Contracts;
-using MAMPCore.Contracts.DTO;
 using MAMPCore.Helpers;
 using MAMPCore.Interfaces;
 using MAMPCore.Model;
 using MAMPCore.Settings;
 using MAMPCore.Utility;
-using ZENVOFEN.Exceptions;
-using ZENVOFEN.Logic;
-using ZENVOFEN.Logic.DTO;
 using ZENVOFEN.Properties;
 using ZENVOFEN.Utility;
 using ZENVOFEN.ViewModels;
-using ZENVOFEN.ViewModels.Php;
 
 namespace ZENVOFEN.Views
 {

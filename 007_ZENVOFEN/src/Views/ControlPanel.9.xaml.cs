@@ -1,23 +1,5 @@
 namespace ZENVOFEN.Views
 {
-    using Application.Bootstrapper.ShellWindow;
-    using Application.DropBoxFileSense;
-    using Application.FilePermissions;
-    using Application.FtpUpDown;
-    using Application.HostsReadWrite;
-    using Application.KeepFromSleepingOS;
-    using Application.MessageBoxQueue;
-    using Application.ModuleIsInstalled;
-    using Application.MoveOrCopyDirectoryWithProgress;
-    using Application.MVC.ContentMenu;
-    using Application.NginxOperations;
-    using Application.PackageOperations;
-    using Application.SSLCertificates;
-    using ControlPanel_Services;
-    using ControlPanelViewModel;
-    using Infrastructure.Attributes;
-    using Infrastructure.Enums;
-    using Infrastructure.Events;
     using Infrastructure.Services;
     using KellermanSoftware.CompareNetObjects;
     using Logger;
@@ -32,7 +14,6 @@ namespace ZENVOFEN.Views
     using Microsoft.Win32;
     using Newtonsoft.Json;
     using Prism.Events;
-    using StartupHelper;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
@@ -63,7 +44,7 @@ namespace ZENVOFEN.Views
         {
             // The context lives for the whole method. The id back-fill below has to query the same
             // database after SaveContext has committed the changes.
-            using (var db = new Model())
+            using (var db = new Infrastructure.Services.Model())
             {
                 foreach (VirtualHosts hoster in data.HostsCollection)
                 {

@@ -1,10 +1,8 @@
 using System.Linq;
 using System.Windows.Controls;
-using MAMPCore.EntityManager;
 using Logger;
 using MAMPCore.Model;
 using Infrastructure.Services;
-using Infrastructure.Interface;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using MAMPCore.Utility;

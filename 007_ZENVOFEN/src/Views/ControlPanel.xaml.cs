@@ -18,20 +18,14 @@ namespace ZENVOFEN.Views
     using Infrastructure.Utility;
     using MahApps.Metro.Controls;
     using MAMPCore;
-    using MAMPCore.Configuration;
-    using MAMPCore.Database;
-    using MAMPCore.Exceptions;
     using MAMPCore.Helpers;
     using MAMPCore.Interfaces;
     using MAMPCore.Model;
     using MAMPCore.Utility;
-    using ZENVOFEN.Interfaces;    
     using ZENVOFEN.Services;
     using ZENVOFEN.Windows;
     using Prism.Commands;
     using Prism.Events;    
-    using MAMPCore.Dropbox;
-    using MAMPCore.Utility.SSL;
 
     /// <summary>
     /// Interaction logic for ControlPanel.xaml

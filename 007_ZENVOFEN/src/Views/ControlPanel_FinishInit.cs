@@ -19,6 +19,7 @@ namespace ZENVOFEN.Views
     using Infrastructure.Services;
     using Microsoft.Win32;
     using ZENVOFEN.Utility;
+    using ZENVOFEN.Helper;
     using ZENVOFEN.Windows;
     using Prism.Commands;
     using MAMPCore.Utility;

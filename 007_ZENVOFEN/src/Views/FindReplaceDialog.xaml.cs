@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using MahApps.Metro.Controls;
 using ZENVOFEN.Controls.Find;
-using ZENVOFEN.Controls.Find.Abstracts;
 using ZENVOFEN.ViewModels;
 using Infrastructure.Services;
 

@@ -36,8 +36,8 @@ namespace ZENVOFEN.Windows
             this.eventAggregator = eventAggr;
             this.log = logIn;
             //fill out panel first time
-            datax.FirstCode = Utility.Conversions.basicconverttodec(this.datax.dataMAMP.CloudEncryptionKey);
-            datax.SecondCode = Utility.Conversions.basicconverttodec(this.datax.dataMAMP.CloudEncryptionKey);
+            datax.FirstCode = MAMPCore.Utility.Conversions.basicconverttodec(this.datax.dataMAMP.CloudEncryptionKey);
+            datax.SecondCode = MAMPCore.Utility.Conversions.basicconverttodec(this.datax.dataMAMP.CloudEncryptionKey);
             DataContext = datax;
 
             this.Closing += CloudSetEncryption_Closing;
@@ -64,7 +64,7 @@ namespace ZENVOFEN.Windows
 
             if (result == true)
             {
-                string text = Utility.FileManager.LoadTextFromFile(dlg.FileName);
+                string text = MAMPCore.Utility.FileManager.LoadTextFromFile(dlg.FileName);
                 // The accepted length is 16 to 32 characters inclusive, and 32 is also the
                 // MaxLength of both password boxes. A rejected file leaves both codes unchanged.
                 if (text.Length < 16 || text.Length > 32)
@@ -82,7 +82,7 @@ namespace ZENVOFEN.Windows
 
         private string GetEncryptionFileName()
         {
-            string date = Utility.FileManager.GetCurrentDateTimeStringFileName();
+            string date = MAMPCore.Utility.FileManager.GetCurrentDateTimeStringFileName();
             string filename = "MAMP Cloud Encryption Key " + date;
             // The date-time string in the name gives saves made at different times separate files
             // on the desktop.
@@ -96,13 +96,13 @@ namespace ZENVOFEN.Windows
             {
                 // The key is stored encoded, while the desktop file gets the decoded form, which
                 // is the typed text.
-                datax.dataMAMP.CloudEncryptionKey = Utility.Conversions.basicconverttoenc(tbFirstKey.Password);
+                datax.dataMAMP.CloudEncryptionKey = MAMPCore.Utility.Conversions.basicconverttoenc(tbFirstKey.Password);
                 // This must be set before Close so the Closing handler keeps encryption on.
                 passwordOk = true;
                 if (datax.dataMAMP.IsCloudKeyOnDesktop)
                 {
                     string fileName = GetEncryptionFileName();
-                    Utility.FileManager.SaveTextToFile(fileName, Utility.Conversions.basicconverttodec(datax.dataMAMP.CloudEncryptionKey),null);
+                    MAMPCore.Utility.FileManager.SaveTextToFile(fileName, MAMPCore.Utility.Conversions.basicconverttodec(datax.dataMAMP.CloudEncryptionKey),null);
                 }
             }
             else

@@ -58,7 +58,7 @@ namespace ZENVOFEN.Windows
             catch (Exception ex)
             {
                 log.Add2Log("E", "Error in start download.");
-                log.Add2Log("E", Utility.FileManager.GetAllMessagesFromExceptionAndInnerException(ex));
+                log.Add2Log("E", MAMPCore.Utility.FileManager.GetAllMessagesFromExceptionAndInnerException(ex));
             }
         }
         private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -146,7 +146,7 @@ namespace ZENVOFEN.Windows
                     catch (Exception ex)
                     {
                         log.Add2Log("E", "Error in creating directory.");
-                        log.Add2Log("E", Utility.FileManager.GetAllMessagesFromExceptionAndInnerException(ex));
+                        log.Add2Log("E", MAMPCore.Utility.FileManager.GetAllMessagesFromExceptionAndInnerException(ex));
                     }
                 }
                 try
@@ -156,7 +156,7 @@ namespace ZENVOFEN.Windows
                 catch (Exception ex)
                 {
                     log.Add2Log("E", "Error in unzipping files from php version zip file.");
-                    log.Add2Log("E", Utility.FileManager.GetAllMessagesFromExceptionAndInnerException(ex));
+                    log.Add2Log("E", MAMPCore.Utility.FileManager.GetAllMessagesFromExceptionAndInnerException(ex));
                     return false;
                 }
                 
@@ -203,7 +203,7 @@ namespace ZENVOFEN.Windows
             {
                 System.Diagnostics.Debug.WriteLine(exc.Message.ToString());
                 log.Add2Log("E", "There was an error in downloading file.");
-                log.Add2Log("E", Utility.FileManager.GetAllMessagesFromExceptionAndInnerException(exc));
+                log.Add2Log("E", MAMPCore.Utility.FileManager.GetAllMessagesFromExceptionAndInnerException(exc));
                 // IsDownloadDone is set on every exit, so the Closing prompt stops appearing.
                 IsDownloadDone = true;
                 return false;

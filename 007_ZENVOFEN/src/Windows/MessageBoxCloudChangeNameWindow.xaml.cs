@@ -3,7 +3,6 @@ namespace ZENVOFEN.Windows
     using Infrastructure;
     using Infrastructure.Aggregators;
     using MAMPCore.Model;
-    using MAMPCore.Properties;
     using MAMPCore.Utility;
     using System.Windows;
     using System.Windows.Controls;

@@ -4,7 +4,6 @@ namespace ZENVOFEN.Windows
     using Infrastructure.Aggregators;
     using Infrastructure.Model;
     using MAMPCore.Model;
-    using MAMPCore.Properties;
     using MAMPCore.Utility;
     using Prism.Events;
     using System;

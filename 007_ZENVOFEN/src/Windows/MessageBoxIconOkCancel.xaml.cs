@@ -3,7 +3,6 @@ namespace ZENVOFEN.Windows
     using Infrastructure;
     using Infrastructure.Aggregators;
     using Infrastructure.Model;
-    using MAMPCore.Properties;
     using MAMPCore.Utility;
     using Prism.Events;
     using System;

@@ -10,7 +10,6 @@ using ZENVOFEN.UserControls;
 using Infrastructure.Services;
 using MAMPCore;
 using MAMPCore.Model;
-using MAMPCore.ViewModel;
 using MAMPCore.Utility;
 using System.ServiceProcess;
 using System.Diagnostics;
@@ -18,7 +17,6 @@ using Logger;
 using System.Net.NetworkInformation;
 using MAMPCore.Settings;
 using Newtonsoft.Json;
-using MAMPCore.DownloadAndSaveFiles;
 using System.Security.Cryptography;
 using Prism.Commands;
 

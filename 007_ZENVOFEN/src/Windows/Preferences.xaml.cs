@@ -8,11 +8,7 @@ using Infrastructure.Aggregators;
 using Prism.Events;
 using MAMPCore.Model;
 using MAMPCore.Utility;
-using MAMPCore.Database;
 using MAMPCore.Settings;
-using MAMPCore.Cloud;
-using MAMPCore.Database.Services;
-using MAMPCore.Profiler;
 using ZENVOFEN.Properties;
 using System.Windows.Controls.Primitives;
 

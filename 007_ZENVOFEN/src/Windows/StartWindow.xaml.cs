@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using MAMPCore.Localhost;
-using MAMPCore.Media.Base;
-using MAMPCore.Media.IO;
-using MAMPCore.Profiler.Helpers;
 using MAMPCore.Utility;
 using MAMPCore.Model;
 using MAMPCore.Settings;
@@ -31,18 +27,9 @@ using ModuleHosts;
 using System.Security.Cryptography;
 
 using System.ServiceProcess;
-using MAMPCore.Services;
-using MAMPCore.Database;
-using MAMPCore.Logging;
-using MAMPCore.Database.Services;
-using MAMPCore.Database.Model;
 
-using MAMPCore.Cloud;
 using CefSharp;
-using MAMPCore.Database.DBResultSets;
 using System.Windows.Controls.Primitives;
-using MAMPCore.Object;
-using PortableSettingsProvider;
 using ZENVOFEN.Properties;
 using WinForms = System.Windows.Forms;
 using System.Net.NetworkInformation;

@@ -1,5 +1,4 @@
 using ZENVOFEN.Controls;
-using ZENVOFEN.Models;
 using ZENVOFEN.Properties;
 using System.Dynamic;
 using System.Windows;

@@ -16,7 +16,6 @@ using Prism.Events;
 using System.Security.Permissions;
 using Infrastructure.Services;
 using Infrastructure.Aggregators;
-using ZENVOFEN.Comparers;
 using System.Threading;
 
 namespace ZENVOFEN.Views.AddHost

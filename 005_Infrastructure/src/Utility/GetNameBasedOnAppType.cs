@@ -1,0 +1,9 @@
+namespace Infrastructure.Utility
+{
+    /// <summary>
+    /// The name shown for a server kind of PortsUsed.
+    /// </summary>
+    public static class GetNameBasedOnAppType
+    {
+    }
+}

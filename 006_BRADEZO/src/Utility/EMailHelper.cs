@@ -1,0 +1,9 @@
+namespace MAMPCore.Utility
+{
+    /// <summary>
+    /// Checks e-mail addresses.
+    /// </summary>
+    public static class EMailHelper
+    {
+    }
+}

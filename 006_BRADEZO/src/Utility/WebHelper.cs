@@ -1,0 +1,9 @@
+namespace MAMPCore.Utility
+{
+    /// <summary>
+    /// Fetches files from the web.
+    /// </summary>
+    public static class WebHelper
+    {
+    }
+}
