@@ -331,37 +331,37 @@ namespace ZENVOFEN.Views
             Server apache = new Server();
             apache.servername = Constants.serverNameApache;
             apache.servericon = "sb_apache.png";
-            apache.serverstate = startStatus.notrunning;
+            apache.serverstate = ServerState.NotRunning;
             data.ActiveServers.Add(apache);
 
             Server nginx = new Server();
             nginx.servername = Constants.serverNameNginx;
             nginx.servericon = "sb_nginx.png";
-            nginx.serverstate = startStatus.notrunning;
+            nginx.serverstate = ServerState.NotRunning;
             data.ActiveServers.Add(nginx);
 
             Server mysql = new Server();
             mysql.servername = Constants.serverNameMySQL;
             mysql.servericon = "sb_mysql.png";
-            mysql.serverstate = startStatus.notrunning;
+            mysql.serverstate = ServerState.NotRunning;
             data.ActiveServers.Add(mysql);
 
             Server dyndns = new Server();
             dyndns.servername = Constants.serverNameDynDNS;
             dyndns.servericon = "sb_dyndns.png";
-            dyndns.serverstate = startStatus.notrunning;
+            dyndns.serverstate = ServerState.NotRunning;
             data.ActiveServers.Add(dyndns);
 
             Server smtpmercury = new Server();
             smtpmercury.servername = Constants.serverNameSMTP;
             smtpmercury.servericon = "sb_postfix.png";
-            smtpmercury.serverstate = startStatus.notrunning;
+            smtpmercury.serverstate = ServerState.NotRunning;
             data.ActiveServers.Add(smtpmercury);
 
             Server memcached = new Server();
             memcached.servername = Constants.serverNameMemcached;
             memcached.servericon = "sb_memcached.png";
-            memcached.serverstate = startStatus.notrunning;
+            memcached.serverstate = ServerState.NotRunning;
             data.ActiveServers.Add(memcached);
 
 
