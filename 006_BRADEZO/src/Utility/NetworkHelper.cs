@@ -59,6 +59,29 @@ namespace MAMPCore.Utility
             }
             return false;
         }
+        /// <summary>
+        /// For each port of the list that another program holds, a free port to take its place
+        /// (FindFreePorts): the next one up that is free and neither in the list nor given to
+        /// another busy port.
+        /// </summary>
+        public static Dictionary<int, int> CheckAndProvideNewPorts(IList<int> ports)
+        {
+            var newPorts = new Dictionary<int, int>();
+            foreach (int port in ports)
+            {
+                if (newPorts.ContainsKey(port) || IsPortAvailable(port))
+                    continue;
+                int candidate = port;
+                do
+                {
+                    candidate = candidate < 65535 ? candidate + 1 : 1024;
+                }
+                while (ports.Contains(candidate) || newPorts.ContainsValue(candidate) || !IsPortAvailable(candidate));
+                newPorts.Add(port, candidate);
+            }
+            return newPorts;
+        }
+
         public static bool GetPortNumberFromText(string text, out int port)
         {
             if (Conversions.IntgerFromString(text, out port))

@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using MAMPCore;
+using MAMPCore.Helpers;
+using MAMPCore.Interfaces;
+using MAMPCore.Model;
+using MAMPCore.Utility;
+using Xunit;
+using Settings = MAMPCore.Settings.Settings;
+
+namespace MAMP.Tests
+{
+    /// <summary>
+    /// The main app's server jobs through the core as the control panel calls it, in this process:
+    /// a copy of the stand-in install folder (whose httpd, nginx, php-cgi and mysqld stand-ins run
+    /// in process mode), the registry pointing at it, and a settings database in a temporary user
+    /// folder with two hosts, one on Apache and one on nginx, on free ports of this machine.
+    /// </summary>
+    [Collection("settings database")]
+    public sealed class ServerJobsTests : IDisposable
+    {
+        readonly StackFixture stack = new StackFixture();
+        readonly string[] oldEnvironment = { "MONO_REGISTRY_PATH", "SERVICES_STATE_FOLDER", "XDG_CONFIG_HOME" };
+        readonly Dictionary<string, string> saved = new Dictionary<string, string>();
+        readonly object oldDataDirectory = AppDomain.CurrentDomain.GetData("DataDirectory");
+        readonly bool allUsersFolderExisted = Directory.Exists(FileManager.LocalPath(Settings.GetAllUsersMAMPFolder()));
+        readonly AppSettings settings;
+
+        public ServerJobsTests()
+        {
+            foreach (string name in oldEnvironment) saved[name] = Environment.GetEnvironmentVariable(name);
+            // Mono keeps a registry key it has read for the rest of the process: the install path
+            // is written through the registry itself, in one folder for all tests of this process.
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "mamp-tests-registry"));
+            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\calmero\MAMP"))
+                key.SetValue("MAMPInstallPath", stack.Install);
+            Environment.SetEnvironmentVariable("SERVICES_STATE_FOLDER", stack.Services);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(stack.Root, "home"));
+            AppDomain.CurrentDomain.SetData("DataDirectory", Settings.GetCurrentUserMAMPFolder());
+            Settings.CurrentUserSqlLiteSettingsDBCheckAndCreate();
+
+            int[] ports = FreePorts(5);
+            using (var model = new Model())
+            {
+                AppSettings s = model.AppSettingsData.First();
+                s.apacheport = ports[0];
+                s.sslport = ports[1];
+                s.mysqlport = ports[2];
+                s.NginxPort = ports[3];
+                s.NginxSSLport = ports[4];
+                s.phpversion = "7.4.1";
+                s.ActivateApache = s.ActivateNginx = s.ActivateMySQL = true;
+                s.ServiceProcessType = ServiceHelper.StartProgramType.ProcessMode;
+                var one = new VirtualHosts { servername = "one.test", documentroot = stack.Root + "/www/one", GUID = Guid.NewGuid().ToString() };
+                one.VirtualHostServerAliases.Add(new VirtualHostServerAlias { serveralias = "www.one.test" });
+                model.VirtualHostsData.Add(one);
+                model.VirtualHostsData.Add(new VirtualHosts { servername = "two.test", documentroot = stack.Root + "/www/two", nginxserver = true, phpversion = "8.1.0", GUID = Guid.NewGuid().ToString() });
+                model.SaveChanges();
+                settings = s;
+            }
+        }
+
+        [Fact]
+        public void SavingWritesTheConfigurationOfBothHostsAndThePorts()
+        {
+            new ConfiguratorFour(Settings.GetAllUsersMAMPFolder(), true).LoadAppPredefineds();
+
+            string apache = File.ReadAllText(stack.File(@"conf\apache\httpd.conf"));
+            Assert.Contains("<VirtualHost *:" + settings.apacheport + ">\n    ServerName one.test\n    ServerAlias www.one.test", apache);
+            Assert.Contains("DocumentRoot \"" + stack.Root + "/www/one\"", apache);
+            Assert.Contains("/bin/php/php7.4.1/php7apache2_4.dll\"", apache);
+            Assert.DoesNotContain("two.test", apache);
+            string nginx = File.ReadAllText(stack.File(@"conf\nginx\nginx.conf"));
+            Assert.Contains("\t\tlisten               " + settings.NginxPort + ";\n\t\tserver_name          two.test;", nginx);
+            Assert.Contains("fastcgi_pass     127.0.0.1:9101;", nginx);
+            Assert.Contains("mysqli.default_port = " + settings.mysqlport, File.ReadAllText(stack.File(@"conf\php8.1.0\php.ini")));
+            Assert.Contains("/bin/php/php7.4.1/ext/", File.ReadAllText(stack.File(@"conf\php7.4.1\php.ini")));
+
+            // The control panel reads the files back through its parser.
+            var parser = new ParserMAMPConfFiles(Settings.GetBaseMampPath() + Constants.apacheconfpath, Settings.GetBaseMampPath() + Constants.mysqlconfpath);
+            Assert.Equal(settings.apacheport.ToString(), parser.getApachePortFromConf());
+            Assert.Equal(settings.mysqlport.ToString(), parser.GetMySQLPortFromConf());
+            Assert.Equal(settings.NginxPort, parser.getNginxListenPort());
+            Assert.Equal("php7.4.1", parser.GetPHPversion());
+            Assert.Equal(FileManager.ChangeBackSlashToSlash(Settings.GetAllUsersDBFolder()), parser.GetMySQLDataDirFromConf());
+        }
+
+        [Fact]
+        public void ProcessModeStartsAndStopsApacheNginxAndMySQL()
+        {
+            new ConfiguratorFour(Settings.GetAllUsersMAMPFolder(), true).LoadAppPredefineds();
+            var servers = Servers();
+            IWebServer apache = ParserMAMPConfFiles.ChooseWebServerCustom("apache", settings.apacheport, null);
+            IWebServer nginx = ParserMAMPConfFiles.ChooseWebServerCustom("nginx", settings.NginxPort, "7.4.1");
+            Exception failure = null;
+            ServicesStartManagerFour.exceptionHandler = e => failure = e;
+            var started = new ManualResetEventSlim();
+
+            new ServicesStartManagerFour(settings, started.Set, false, null, false, servers, false, true, true, true, false, false,
+                ServiceHelper.StartProgramType.ProcessMode, apache, Settings.GetAllUsersDBFolder(), nginx).StartServices();
+
+            Assert.True(started.Wait(TimeSpan.FromSeconds(60)), "not started: " + failure);
+            Assert.True(apache.IsRunning() && nginx.IsRunning() && MySQLRunning());
+            Assert.Equal(2, ProccessHelper.GetProccessIDsByName(Constants.PROC_PHP_CGI).Count);
+            Assert.Equal(new[] { 2, 2, 2 }, servers.Take(3).Select(s => s.serverstate));
+
+            var stopped = new ManualResetEventSlim();
+            new ProccessStartManagerFour((request, handler, rights, smtp) => stopped.Set(), null, settings.mysqlport, null, false, servers,
+                Settings.GetAllUsersDBFolder(), Settings.GetAllUsersDBFolder(), "root", settings.mysqlport, false, apache, nginx).StopProcessesParallel(null, null);
+
+            Assert.True(stopped.Wait(TimeSpan.FromSeconds(60)));
+            Assert.False(apache.IsRunning() || nginx.IsRunning() || MySQLRunning());
+            Assert.Empty(ProccessHelper.GetProccessIDsByName(Constants.PROC_PHP_CGI));
+            Assert.Equal(new[] { 0, 0, 0 }, servers.Take(3).Select(s => s.serverstate));
+            Assert.False(File.Exists(stack.File(Constants.apacheprocesspidpath)) || File.Exists(stack.File(Constants.NginxProcessPidPath)));
+            Assert.Contains("--port=" + settings.mysqlport + " shutdown", File.ReadAllText(stack.File(@"logs\mysqladmin.log")));
+        }
+
+        [Fact]
+        public void AStopForARestartHandsTheRequestToTheFolderRightsHandler()
+        {
+            foreach (string service in new[] { Constants.apacheservicename, Constants.mysqlservicename })
+                File.WriteAllText(Path.Combine(stack.Services, service), "Running");
+            ServiceHelper.HandleRequestWithBool restart = start => { };
+            var handled = new ManualResetEventSlim();
+            object[] arguments = null;
+
+            new ServicesStartManagerFour(settings, null, false, (rights, request, start) => { arguments = new object[] { rights, request, start }; handled.Set(); },
+                true, Servers(), false, true, true, true, false).StopServices(restart);
+
+            Assert.True(handled.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(new object[] { true, restart, true }, arguments);
+            Assert.Equal("Stopped", File.ReadAllText(Path.Combine(stack.Services, Constants.mysqlservicename)).Trim());
+        }
+
+        [Fact]
+        public void AHostsBusyPortStopsTheStartNamingItsAppAndPort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int busy = ((IPEndPoint)listener.LocalEndpoint).Port;
+            try
+            {
+                using (var model = new Model())
+                {
+                    model.VirtualHostsData.Single(h => h.servername == "one.test").hostip = busy.ToString();
+                    model.SaveChanges();
+                }
+                Tuple<string, int> failed = null;
+                bool ok = false;
+                new CheckAllPorts(new VirtualHostController(), () => ok = true, (app, port) => failed = Tuple.Create(app, port), settings.apacheport, settings.mysqlport,
+                    settings.sslport, settings.smtpRelayPort, false, false, 0, true, settings.NginxPort, settings.NginxSSLport).StartCheckingPorts();
+
+                Assert.False(ok);
+                Assert.Equal(Tuple.Create(Constants.apache_app, busy), failed);
+                // The warning names the owner; without Windows' TCP table it is unknown.
+                Assert.Equal("UNKNOWN", ProcessPortsUtility.GetProcessNameByUsedPort(busy));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void FindFreePortsGivesFreePortsForTheBusyOnes()
+        {
+            var listeners = Enumerable.Range(0, 2).Select(i => new TcpListener(IPAddress.Loopback, 0)).ToList();
+            listeners.ForEach(l => l.Start());
+            try
+            {
+                var ports = listeners.Select(l => ((IPEndPoint)l.LocalEndpoint).Port).Concat(new[] { settings.mysqlport }).ToList();
+
+                Dictionary<int, int> newPorts = NetworkHelper.CheckAndProvideNewPorts(ports);
+
+                Assert.Equal(ports.Take(2).OrderBy(p => p), newPorts.Keys.OrderBy(p => p));
+                Assert.All(newPorts.Values, p => Assert.True(NetworkHelper.IsPortAvailable(p) && !ports.Contains(p)));
+                Assert.NotEqual(newPorts.Values.First(), newPorts.Values.Last());
+            }
+            finally
+            {
+                listeners.ForEach(l => l.Stop());
+            }
+        }
+
+        static SortableBindingList<Server> Servers()
+        {
+            var servers = new SortableBindingList<Server>();
+            for (int i = 0; i < 6; i++) servers.Add(new Server());
+            return servers;
+        }
+
+        static bool MySQLRunning() => ProccessHelper.IsProcessActiveByName(Constants.PROC_MYSQL, false, true, Settings.GetAllUsersDBFolder());
+
+        /// <summary>Distinct ports that are free: all are held until all are chosen.</summary>
+        static int[] FreePorts(int count)
+        {
+            var listeners = Enumerable.Range(0, count).Select(i => new TcpListener(IPAddress.Loopback, 0)).ToList();
+            listeners.ForEach(l => l.Start());
+            int[] ports = listeners.Select(l => ((IPEndPoint)l.LocalEndpoint).Port).ToArray();
+            listeners.ForEach(l => l.Stop());
+            return ports;
+        }
+
+        public void Dispose()
+        {
+            // The stand-ins' programs run from the install folder: end those still running.
+            foreach (string proc in Directory.GetDirectories("/proc").Where(d => char.IsDigit(Path.GetFileName(d)[0])))
+            {
+                try
+                {
+                    if (File.ReadAllText(proc + "/cmdline").Contains(stack.Root))
+                        System.Diagnostics.Process.GetProcessById(int.Parse(Path.GetFileName(proc))).Kill();
+                }
+                catch (Exception) { }
+            }
+            ServicesStartManagerFour.exceptionHandler = null;
+            foreach (var variable in saved) Environment.SetEnvironmentVariable(variable.Key, variable.Value);
+            AppDomain.CurrentDomain.SetData("DataDirectory", oldDataDirectory);
+            if (!allUsersFolderExisted)
+            {
+                try { Directory.Delete(FileManager.LocalPath(Settings.GetAllUsersMAMPFolder()), true); } catch (Exception) { }
+            }
+            stack.Dispose();
+        }
+    }
+}
