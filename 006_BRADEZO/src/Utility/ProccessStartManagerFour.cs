@@ -59,15 +59,15 @@ namespace MAMPCore.Utility
 
         /// <summary>
         /// On a thread: stops Apache, nginx (the process-mode web servers, else webServer when it
-        /// is that server) and mysqld at once; when all are down, continuation runs, then the
+        /// is that server) and mysqld at once, each unless it runs as its service; when all are down, continuation runs, then the
         /// stopped handler.
         /// </summary>
         public void StopProcessesParallel(ServiceHelper.HandleRequest continuation, IWebServer webServer)
         {
             Thread thread = new Thread(() =>
             {
-                Task apache = Task.Factory.StartNew(() => StopWebServer(webprocserverApache ?? Named(webServer, Constants.apache_app), (int)ServerNames.Apache));
-                Task nginx = Task.Factory.StartNew(() => StopWebServer(webprocserverNginx ?? Named(webServer, Constants.nginx_app), (int)ServerNames.Nginx));
+                Task apache = Task.Factory.StartNew(() => StopWebServer(webprocserverApache ?? Named(webServer, Constants.apache_app), Constants.apacheservicename, (int)ServerNames.Apache));
+                Task nginx = Task.Factory.StartNew(() => StopWebServer(webprocserverNginx ?? Named(webServer, Constants.nginx_app), Constants.servicenamenginx, (int)ServerNames.Nginx));
                 Task mysql = Task.Factory.StartNew(StopMySQL);
                 try
                 {
@@ -104,9 +104,12 @@ namespace MAMPCore.Utility
             return webServer != null && webServer.GetName() == name ? webServer : null;
         }
 
-        private void StopWebServer(IWebServer webServer, int server)
+        /// <summary>
+        /// A web server that runs as its service is left to the services' stop.
+        /// </summary>
+        private void StopWebServer(IWebServer webServer, string serviceName, int server)
         {
-            if (webServer == null || !webServer.IsRunning())
+            if (webServer == null || ServiceHelper.IsServiceActive(serviceName) || !webServer.IsRunning())
                 return;
             webServer.SetNextProgramEntity(null);
             webServer.StopProcesses(ServerAt(server));
@@ -115,10 +118,12 @@ namespace MAMPCore.Utility
         /// <summary>
         /// The mysqld of MAMP PRO's data folder, or of the configuration's, is shut down with
         /// mysqladmin (root with the password, on its port); one still running after ten seconds
-        /// is ended.
+        /// is ended. MySQL run as its service is left to the services' stop.
         /// </summary>
         private void StopMySQL()
         {
+            if (ServiceHelper.IsServiceActive(Constants.mysqlservicename))
+                return;
             foreach (var mysql in new[] { Tuple.Create(allUsersDBFolder, mysqlProcessPort), Tuple.Create(mysqlDBdir, mysqlport) })
             {
                 string datadir = mysql.Item1;
