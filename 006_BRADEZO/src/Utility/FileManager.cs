@@ -231,6 +231,26 @@ namespace MAMPCore.Utility
         }
 
         /// <summary>
+        /// The folder joined with the file name (none when empty), a relative folder taken under
+        /// the base folder. With keepRelative a path under the base folder is given relative to it,
+        /// as the settings keep the install's own paths.
+        /// </summary>
+        public static string CreateFullPath(string folder, string filename, string basePath, bool keepRelative = false)
+        {
+            string path = CheckAndCreateRootedPath(folder, basePath);
+            if (!string.IsNullOrEmpty(filename))
+            {
+                path = path.TrimEnd('\\', '/') + "\\" + filename;
+            }
+            string baseFolder = basePath.TrimEnd('\\', '/') + "\\";
+            if (keepRelative && path.StartsWith(baseFolder, StringComparison.OrdinalIgnoreCase))
+            {
+                return path.Substring(baseFolder.Length);
+            }
+            return path;
+        }
+
+        /// <summary>
         /// Opens the text file with the program the system gives its kind (the shell's open verb,
         /// xdg-open off Windows). Throws FileNotFoundException when it is missing.
         /// </summary>
