@@ -163,6 +163,15 @@ namespace MAMPCore
 
         public static string APP_MAMPPROSERVICE = "MAMP ZeroConf Service";
 
+        public static string APP_NGINX = "nginx";
+
+        /// <summary>
+        /// The MySQL versions beside the install's own (bin\mysql56\, conf\mysql56\my.ini).
+        /// </summary>
+        public static string APP_MYSQL56 = "mysql56";
+
+        public static string APP_MYSQL57 = "mysql57";
+
         #endregion
 
         #region NAME OF CONFIG FILES AND CONFIG VARIABLES
@@ -616,6 +625,11 @@ namespace MAMPCore
 
         public static string mamplogfile = "mamppro.log";
 
+        /// <summary>
+        /// The control panel's own log in the install's logs folder, the same file as mamplogfile.
+        /// </summary>
+        public static string mampProLogFile = "mamppro.log";
+
         public static string dyndnsusername = "MAMP_dyndnsusername_MAMP";
 
         public static string dyndnspassword = "MAMP_dyndnspassword_MAMP";
@@ -656,6 +670,11 @@ namespace MAMPCore
         /// Adds its own '/', so {0} should not end with one, or the result contains "//".
         /// </summary>
         public static string mamprepository_url = @"{0}/extras.json";
+
+        /// <summary>
+        /// The test list of the extras, as mamprepository_url.
+        /// </summary>
+        public static string mamprepositoryTestExtras_url = @"{0}/extras_test.json";
 
         /// <summary>
         /// Concatenates with no separator, so {0} must already end with '/', as the result of
@@ -859,6 +878,18 @@ namespace MAMPCore
 
         public static string registryMampTray = "MampTray";
 
+        public static string registryLanguage = "Language";
+
+        /// <summary>
+        /// The main window's place when it was last closed: NotMaximized holds "True" or "False",
+        /// the others a number each.
+        /// </summary>
+        public static string registryNotMaximized = "NotMaximized";
+        public static string registryWindowTop = "WindowTop";
+        public static string registryWindowLeft = "WindowLeft";
+        public static string registryWindowHeight = "WindowHeight";
+        public static string registryWindowWidth = "WindowWidth";
+
         /// <summary>
         /// Full key path beginning with the hive name, the form Registry.GetValue takes.
         /// </summary>
@@ -978,6 +1009,18 @@ namespace MAMPCore
         public static string MAMP_FastCgiServer_MAMP = "MAMP_FastCgiServer_MAMP";
 
         public static string MAMP_SSL_Include_MAMP = "MAMP_SSL_Include_MAMP";
+
+        /// <summary>
+        /// A template's version line: this marker, a space and the number
+        /// (FileManager.GetTemplateVersionNumberFromString).
+        /// </summary>
+        public static string templateVersion = "MAMP_template_version_MAMP";
+
+        /// <summary>
+        /// The openssl request configuration of a host's self-signed certificate, written into the
+        /// all-users conf folder from the template of the same name.
+        /// </summary>
+        public static string sslrequest = "sslrequest.txt";
 
         //resource section
         public static string resourcescontents = "Contents";
@@ -1217,6 +1260,8 @@ namespace MAMPCore
         #region MampProCloud MampFree
         public static string servicestokendropboxMampFree = @"bin\servicesdata\6.bin";
 
+        public static string servicestokendropbox = @"bin\servicesdata\5.bin";
+
 
         public static string servicesindexCloudLogin = @"bin\servicesdata\indexDropboxLogin.html";
 
@@ -1244,5 +1289,86 @@ namespace MAMPCore
         public static string LocalhostCloudEncryptedName = "localhost.encryptedzip";
 
         public static string LocalhostCloudName = "localhost.zip";
+
+        #region CONTROL PANEL SECTIONS, SERVERS AND LANGUAGES
+
+        public static string sectionHosts = "Hosts";
+
+        public static string sectionPorts = "Ports";
+
+        public static string sectionEditor = "Editor";
+
+        /// <summary>
+        /// The names of the servers list (Model.Server.servername), in the order of ServerNames.
+        /// </summary>
+        public static string serverNameApache = "Apache";
+
+        public static string serverNameNginx = "Nginx";
+
+        public static string serverNameMySQL = "MySQL";
+
+        public static string serverNameDynDNS = "DynDNS";
+
+        public static string serverNameSMTP = "SMTP";
+
+        public static string serverNameMemcached = "Memcached";
+
+        public static string languagePHP = "PHP";
+
+        public static string languagePython = "Python";
+
+        public static string languagePerl = "Perl";
+
+        public static string languageRuby = "Ruby";
+        #endregion
+
+        #region EDITOR
+        /// <summary>
+        /// The editor's completion lists in the install folder: a line per entry, the entry and its
+        /// text separated by "|||".
+        /// </summary>
+        public static string PHPSourceBasePath = @"bin\editor\sourcebase\php.txt";
+
+        public static string HTMLSourceBasePath = @"bin\editor\sourcebase\html.txt";
+
+        public static string JavascriptSourceBasePath = @"bin\editor\sourcebase\javascript.txt";
+
+        public static string PerlSourceBasePath = @"bin\editor\sourcebase\perl.txt";
+
+        public static string PythonSourceBasePath = @"bin\editor\sourcebase\python.txt";
+
+        public static string RubySourceBasePath = @"bin\editor\sourcebase\ruby.txt";
+
+        /// <summary>
+        /// The scrap pad's text, in the user's scrap pad folder.
+        /// </summary>
+        public static string ScrapPadDataFileName = "scrappad.txt";
+        #endregion
+
+        #region PHP VERSIONS REPOSITORY
+        /// <summary>
+        /// The lists of the PHP versions that can be added, by the program's major.minor version
+        /// ({0}); the 64-bit builds have lists of their own, and each list a test twin.
+        /// </summary>
+        public static string phpRepositoryList = @"http://www.vendor-downloads.example/adhoc/mamp/mamppro/{0}/php/repository.json";
+
+        public static string phpRepositoryList64 = @"http://www.vendor-downloads.example/adhoc/mamp/mamppro/{0}/php64/repository.json";
+
+        public static string phpRepositoryListTest = @"http://www.vendor-downloads.example/adhoc/mamp/mamppro/{0}/php/repository_test.json";
+
+        public static string phpRepositoryList64Test = @"http://www.vendor-downloads.example/adhoc/mamp/mamppro/{0}/php64/repository_test.json";
+
+        /// <summary>
+        /// Where the PHP versions' zip files lie (the file name appends directly).
+        /// </summary>
+        public static string phpRepositoryDownload = @"http://www.vendor-downloads.example/adhoc/mamp/mamppro/php/";
+
+        public static string phpRepositoryDownload64 = @"http://www.vendor-downloads.example/adhoc/mamp/mamppro/php64/";
+        #endregion
+
+        /// <summary>
+        /// The page of what is new in this version, shown in the app's browser window.
+        /// </summary>
+        public static string browserWhatsNew = @"https://www.product-site.example/en/mamp-pro/whats-new/";
     }
 }

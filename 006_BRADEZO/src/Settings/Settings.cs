@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Win32;
 
 namespace MAMPCore.Settings
@@ -83,6 +84,41 @@ namespace MAMPCore.Settings
         }
 
         /// <summary>
+        /// The MySQL 5.6 data folder for all users, which the databases move to when they are
+        /// upgraded to 5.6.
+        /// </summary>
+        public static string GetAllUsersDB56Folder()
+        {
+            return GetAllUsersMAMPFolder() + @"db\" + Constants.APP_MYSQL56 + @"\";
+        }
+
+        /// <summary>
+        /// The MySQL 5.7 data folder for all users, which the databases move to from the 5.6 one.
+        /// </summary>
+        public static string GetAllUsersDB57Folder()
+        {
+            return GetAllUsersMAMPFolder() + @"db\" + Constants.APP_MYSQL57 + @"\";
+        }
+
+        /// <summary>
+        /// Where the MySQL data folder is backed up before an upgrade: a name prefix
+        /// (db\mysql_backup_) that the backup's date and time complete.
+        /// </summary>
+        public static string GetAllUsersDBBackupFolder()
+        {
+            return GetAllUsersMAMPFolder() + Constants.mysqlDbBackup;
+        }
+
+        /// <summary>
+        /// The folder for all users where the registered edition's web app is copied from the
+        /// install (bin\bridatia\) and configured; ends with a backslash.
+        /// </summary>
+        public static string GetAllUsersBridatiaWebAppFolder()
+        {
+            return GetAllUsersMAMPFolder() + @"webapp\";
+        }
+
+        /// <summary>
         /// MAMP PRO's folder for all users of the machine (its MySQL data lies below it); ends with
         /// a backslash.
         /// </summary>
@@ -115,6 +151,34 @@ namespace MAMPCore.Settings
         public static string GetCurrentUserTemplatesFolder()
         {
             return GetCurrentUserMAMPFolder() + @"templates\";
+        }
+
+        /// <summary>
+        /// The editor's saved window layouts of the current user; ends with a backslash.
+        /// </summary>
+        public static string GetCurrentUserEditorLayoutsFolder()
+        {
+            return GetCurrentUserMAMPFolder() + @"layouts\";
+        }
+
+        /// <summary>
+        /// The folder of the scrap pad's text, made when missing (the scrap pad saves into it
+        /// without making it); ends with a backslash.
+        /// </summary>
+        public static string GetCurrentUserScrapPadWindowFolder()
+        {
+            string folder = GetCurrentUserMAMPFolder() + @"scrappad\";
+            Utility.FileManager.CheckAndCreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>
+        /// The current user's desktop folder, ending with a backslash so that a file is copied
+        /// into it under its own name.
+        /// </summary>
+        public static string GetCurrentUserDesktopFolder()
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\";
         }
 
         public static string GetTemplateApacheConfPath()
@@ -177,6 +241,57 @@ namespace MAMPCore.Settings
         public static bool IsThis64BitBinariesDistro()
         {
             return Helpers.SytemInformation.CheckIfExeIs64bit(GetBaseMampPath() + Constants.ApacheExePath);
+        }
+
+        /// <summary>
+        /// Where the PHP versions of the repository are downloaded from (the version's zip file,
+        /// php7.4.1.zip, appends): the 64-bit builds for a 64-bit install.
+        /// </summary>
+        public static string GetRepositoryForMAMPPROPHPVersions()
+        {
+            return IsThis64BitBinariesDistro() ? Constants.phpRepositoryDownload64 : Constants.phpRepositoryDownload;
+        }
+
+        /// <summary>
+        /// The program's version as its windows show it (major.minor, "4.2").
+        /// </summary>
+        public static string GetAppVersionFormated()
+        {
+            return Utility.FileManager.GetMAMPFileVersion(ProgramAssembly());
+        }
+
+        /// <summary>
+        /// The pre-release label of the program's version ("(beta2)" for 4.2.0-beta2), empty for
+        /// a release.
+        /// </summary>
+        public static string GetPROBetaVersionWithCaption()
+        {
+            var attribute = (AssemblyInformationalVersionAttribute)Attribute.GetCustomAttribute(ProgramAssembly(), typeof(AssemblyInformationalVersionAttribute));
+            if (attribute == null)
+            {
+                return string.Empty;
+            }
+            // Build metadata (+...) is no part of the label.
+            string version = attribute.InformationalVersion.Split('+')[0];
+            int dash = version.IndexOf('-');
+            return dash < 0 ? string.Empty : "(" + version.Substring(dash + 1) + ")";
+        }
+
+        /// <summary>
+        /// True when one of the program's command line arguments is the option (case does not
+        /// count).
+        /// </summary>
+        public static bool DoesCommandLineContains(string option)
+        {
+            return Environment.GetCommandLineArgs().Skip(1).Any(a => string.Equals(a, option, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// The running program (the one that started the process), or the core when there is none.
+        /// </summary>
+        private static Assembly ProgramAssembly()
+        {
+            return Assembly.GetEntryAssembly() ?? typeof(Settings).Assembly;
         }
 
         public static string GetPathToPythonFolder()
@@ -275,6 +390,16 @@ namespace MAMPCore.Settings
         public static string GetCurrentLanguageCode()
         {
             return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+        }
+
+        /// <summary>
+        /// The language code for the vendor's pages: the one the program shows, "en" (the
+        /// default) when the program shows the invariant language.
+        /// </summary>
+        public static string GetCurrentLanguageCodeGetDefault()
+        {
+            string code = GetCurrentLanguageCode();
+            return string.IsNullOrEmpty(code) || code == CultureInfo.InvariantCulture.TwoLetterISOLanguageName ? "en" : code;
         }
     }
 }

@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 
 namespace MAMPCore.Utility
 {
-    public class Conversions
+    public static class Conversions
     {
         /// <summary>
         /// Only "true" or "false" (any case) parse. Null gives false. "1", "0" or any other text
@@ -61,7 +61,7 @@ namespace MAMPCore.Utility
             return builder.ToString();
         }
 
-            private int converttodecimal(string text)
+            private static int converttodecimal(string text)
             {
                 int total = 1;
 
@@ -73,7 +73,7 @@ namespace MAMPCore.Utility
                 return total;
             }
 
-            private string converttostring(int num)
+            private static string converttostring(int num)
             {
                 string result = num.ToString();
                 string textnumbers = String.Empty;
@@ -138,6 +138,36 @@ namespace MAMPCore.Utility
 
             var base64EncodedBytes = System.Convert.FromBase64String(b64);
             return System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
+        }
+
+        /// <summary>
+        /// The stored form of a secret of the settings (the MySQL root password, the licence's
+        /// trial date, the cloud key): Base64 of its UTF-8 bytes; null stays null.
+        /// basicconverttodec reverses it.
+        /// </summary>
+        public static string basicconverttoenc(this string data)
+        {
+            return data == null ? null : EncodeBase64(data);
+        }
+
+        /// <summary>
+        /// The secret that basicconverttoenc stored; null for null or for text that is no such
+        /// encoding.
+        /// </summary>
+        public static string basicconverttodec(string data)
+        {
+            if (data == null)
+            {
+                return null;
+            }
+            try
+            {
+                return DecodeBase64(data);
+            }
+            catch (FormatException)
+            {
+                return null;
+            }
         }
 
         /// <summary>
@@ -287,6 +317,74 @@ namespace MAMPCore.Utility
             }
 
             return returnbyte;
+        }
+
+        /// <summary>
+        /// The counterpart of basicconverttodecMySQL: the text encrypted with the shared secret
+        /// (convertstringtodata), then Base64 of the UTF-8 of that. Returns null on any failure.
+        /// </summary>
+        public static string basicconverttoencMySQL(string data)
+        {
+            try
+            {
+                string cipherText = convertstringtodata(data, "SHARED_SECRET_PLACEHOLDER");
+                if (cipherText == null)
+                {
+                    return null;
+                }
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(cipherText));
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The counterpart of convertdatatostring: a 4-byte IV length, the IV and the encrypted
+        /// UTF-8 text, as Base64, with the key derived as there. Empty arguments throw; any later
+        /// failure (a salt too short for the key derivation too) returns null.
+        /// </summary>
+        public static string convertstringtodata(string plainText, string sharedSecret)
+        {
+            if (string.IsNullOrEmpty(plainText))
+                throw new ArgumentNullException("plainText");
+            if (string.IsNullOrEmpty(sharedSecret))
+                throw new ArgumentNullException("sharedSecret");
+
+            RijndaelManaged rijndaelManaged = null;
+            try
+            {
+                Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(sharedSecret, conversdata);
+
+                rijndaelManaged = new RijndaelManaged();
+                rijndaelManaged.Key = rfc2898DeriveBytes.GetBytes(rijndaelManaged.KeySize / 8);
+                ICryptoTransform transform = rijndaelManaged.CreateEncryptor(rijndaelManaged.Key, rijndaelManaged.IV);
+
+                using (MemoryStream memoryStream = new MemoryStream())
+                {
+                    memoryStream.Write(BitConverter.GetBytes(rijndaelManaged.IV.Length), 0, sizeof(int));
+                    memoryStream.Write(rijndaelManaged.IV, 0, rijndaelManaged.IV.Length);
+                    using (CryptoStream stream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Write))
+                    {
+                        using (StreamWriter writer = new StreamWriter(stream))
+                        {
+                            writer.Write(plainText);
+                        }
+                    }
+                    return Convert.ToBase64String(memoryStream.ToArray());
+                }
+            }
+            catch (Exception e1)
+            {
+                e1.Message.ToString();
+                return null;
+            }
+            finally
+            {
+                if (rijndaelManaged != null)
+                    rijndaelManaged.Clear();
+            }
         }
 
         /// <summary>
