@@ -20,6 +20,25 @@ namespace MAMPCore.Helpers
         }
 
         /// <summary>
+        /// The facts about the machine the logs and the support report name, a line each ("\n"
+        /// between them): operating system, bitness, processors, runtime, machine, user, culture.
+        /// </summary>
+        public static string SysInfo()
+        {
+            var info = new System.Text.StringBuilder();
+            info.Append("Operating system: ").Append(Environment.OSVersion.VersionString).Append('\n');
+            info.Append("64-bit operating system: ").Append(Environment.Is64BitOperatingSystem).Append('\n');
+            info.Append("64-bit process: ").Append(Environment.Is64BitProcess).Append('\n');
+            info.Append("Processors: ").Append(Environment.ProcessorCount).Append('\n');
+            info.Append("Runtime: ").Append(Type.GetType("Mono.Runtime") != null ? "Mono " : ".NET Framework ").Append(Environment.Version).Append('\n');
+            info.Append("Machine: ").Append(Environment.MachineName).Append('\n');
+            info.Append("User: ").Append(Environment.UserName).Append('\n');
+            info.Append("Culture: ").Append(System.Globalization.CultureInfo.CurrentCulture.Name)
+                .Append(", interface: ").Append(System.Globalization.CultureInfo.CurrentUICulture.Name);
+            return info.ToString();
+        }
+
+        /// <summary>
         /// True when the file is a Windows program built for 64-bit processors (its PE header names
         /// the x64 machine); false for any other file or a missing one.
         /// </summary>

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using Newtonsoft.Json;
 
 namespace MAMPCore.Model
 {
@@ -31,6 +33,13 @@ namespace MAMPCore.Model
         /// </summary>
         [NotMapped]
         public bool IsNewHost { get; set; }
+
+        /// <summary>
+        /// The database's tables as the app last read them from the server.
+        /// </summary>
+        [NotMapped]
+        [JsonIgnore]
+        public ObservableCollection<VirtualHostTables> Tables { get; set; } = new ObservableCollection<VirtualHostTables>();
 
         public bool Equals(Databases other)
         {

@@ -5,7 +5,8 @@ namespace MAMPCore.Model
 {
     /// <summary>
     /// A program that opens a kind of file (text, image, PDF, movie): its display name, the path
-    /// of its executable, and what follows from the path (a short name and the program's icon).
+    /// of its executable or its shell open command ("...\app.exe" "%1"), and what follows from
+    /// its executable (a short name and the program's icon).
     /// </summary>
     public class DefaultApplicationHandler
     {
@@ -23,7 +24,7 @@ namespace MAMPCore.Model
         /// </summary>
         public string AppDerivedName
         {
-            get { return string.IsNullOrEmpty(Path) ? Name : System.IO.Path.GetFileNameWithoutExtension(Path); }
+            get { return string.IsNullOrEmpty(Path) ? Name : Utility.FileManager.GetFileNameWithoutExtension(Executable); }
         }
 
         /// <summary>
@@ -37,10 +38,18 @@ namespace MAMPCore.Model
                 if (iconPath != Path)
                 {
                     iconPath = Path;
-                    iconBitmapImage = ReadIcon(Path);
+                    iconBitmapImage = ReadIcon(Executable);
                 }
                 return (BitmapImage)iconBitmapImage;
             }
+        }
+
+        /// <summary>
+        /// The program of Path, which may be a whole open command.
+        /// </summary>
+        private string Executable
+        {
+            get { return Utility.FileManager.GetExecutablePathFromShellRegistryOpenPath(Path); }
         }
 
         private static BitmapImage ReadIcon(string path)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows.Media.Imaging;
 
 namespace MAMPCore.Model
@@ -16,7 +17,10 @@ namespace MAMPCore.Model
 
         public string version { get; set; }
 
-        public string info { get; set; }
+        /// <summary>
+        /// The description by language code ("en", "de", ...).
+        /// </summary>
+        public Dictionary<string, string> info { get; set; }
 
         public string icon { get; set; }
 

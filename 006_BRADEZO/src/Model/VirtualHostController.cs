@@ -19,5 +19,15 @@ namespace MAMPCore.Model
         }
 
         public List<VirtualHosts> virtualHosts { get; private set; }
+
+        /// <summary>
+        /// The document root of localhost (the host with id 1) among the hosts; null when it is
+        /// not among them.
+        /// </summary>
+        public static string GetLocalHostDocumentRoot(IEnumerable<VirtualHosts> hosts)
+        {
+            VirtualHosts localHost = hosts == null ? null : hosts.FirstOrDefault(h => h.id == 1);
+            return localHost == null ? null : localHost.documentroot;
+        }
     }
 }

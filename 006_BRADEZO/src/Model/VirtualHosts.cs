@@ -7,6 +7,7 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 
 namespace MAMPCore.Model
 {
@@ -674,6 +675,25 @@ namespace MAMPCore.Model
             get { return _OverviewImageFromWebPage; }
             set { SetField(ref _OverviewImageFromWebPage, value, "OverviewImageFromWebPage"); }
         }
+
+        /// <summary>
+        /// True while a cloud operation of the host runs; the app's cloud state follows it.
+        /// </summary>
+        private bool _IsCloudWorking;
+        [NotMapped]
+        [JsonIgnore]
+        public bool IsCloudWorking
+        {
+            get { return _IsCloudWorking; }
+            set { SetField(ref _IsCloudWorking, value, "IsCloudWorking"); }
+        }
+
+        /// <summary>
+        /// Cancels the host's running cloud upload or download.
+        /// </summary>
+        [NotMapped]
+        [JsonIgnore]
+        public System.Threading.CancellationTokenSource CancelTokenSource { get; set; }
 
         #endregion
 

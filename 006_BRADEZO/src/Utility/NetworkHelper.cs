@@ -5,6 +5,7 @@ using System.Text;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Windows;
 
 namespace MAMPCore.Utility
@@ -127,6 +128,56 @@ namespace MAMPCore.Utility
             }
             return result;
         }
+        /// <summary>
+        /// The address of a host as CreateLinkToOpenSite gives it, with the ports of the web
+        /// server that serves it: nginx's for a host of nginx, else Apache's.
+        /// </summary>
+        public static string CreateLinkToOpenSite(int defapacheport, int defsslport, string servername, bool isSsl, string hostport,
+            bool nginxserver, int nginxport, int nginxsslport)
+        {
+            if (nginxserver)
+            {
+                return CreateLinkToOpenSite(nginxport, nginxsslport, servername, isSsl, hostport);
+            }
+            return CreateLinkToOpenSite(defapacheport, defsslport, servername, isSsl, hostport);
+        }
+
+        /// <summary>
+        /// The address of the host's site ending with a slash, so that a page's path appends
+        /// ("http://host:8888/").
+        /// </summary>
+        public static string GetWebUrlForSingleVirtualHost(MAMPCore.Model.VirtualHosts host, int apacheport, int nginxport, int sslport, int nginxsslport)
+        {
+            return CreateLinkToOpenSite(apacheport, sslport, host.servername, host.sslenabled, host.hostip,
+                host.nginxserver, nginxport, nginxsslport) + "/";
+        }
+
+        /// <summary>
+        /// True for an IPv4 address written as four numbers 0-255 separated by dots
+        /// ("192.168.0.1"); false for a name or anything else.
+        /// </summary>
+        public static bool ValidateIPv4(string address)
+        {
+            if (string.IsNullOrWhiteSpace(address))
+            {
+                return false;
+            }
+            string[] parts = address.Split('.');
+            if (parts.Length != 4)
+            {
+                return false;
+            }
+            foreach (string part in parts)
+            {
+                byte value;
+                if (part.Length == 0 || part.Length > 3 || !part.All(char.IsDigit) || !byte.TryParse(part, out value))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
         public static bool CheckIfInternetConnectionIsOn()
         {
             Ping ping = new Ping();

@@ -128,7 +128,11 @@ namespace MAMPCore.Utility
             return result;
         }
 
-        private static KeyValuePair<double, string> GetLatest54PHPVersion()
+        /// <summary>
+        /// The highest PHP version folder of the install below 5.6 (the 5.5 branch), by its
+        /// major.minor key; throws when the install has none.
+        /// </summary>
+        public static KeyValuePair<double, string> GetLatest54PHPVersion()
         {
             SimpleLogger.Add2LogDirectly("Checking Final phpversion in branch 55...");
             Dictionary<double, string> allVersions = FileManager.PHPVersionsFromDirectory(false);

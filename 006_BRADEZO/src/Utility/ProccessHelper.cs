@@ -507,5 +507,27 @@ namespace MAMPCore.Utility
                 System.Diagnostics.Debug.WriteLine(exc.Message.ToString());
             }
         }
+
+        /// <summary>
+        /// Starts a process from a whole command line, as a program's shell open command gives it
+        /// with the file filled in ("C:\Program Files\App\app.exe" "C:\a.pdf"): its program, quoted
+        /// or not, then its arguments. False when it cannot start, which is logged.
+        /// </summary>
+        public static bool CreateProcess(string commandLine)
+        {
+            try
+            {
+                string arguments;
+                string program = FileManager.SplitCommandLine(commandLine, out arguments);
+                Process.Start(new ProcessStartInfo(FileManager.LocalPath(program), arguments) { UseShellExecute = false });
+                return true;
+            }
+            catch (Exception exc)
+            {
+                WriteLine(exc.Message.ToString());
+                SimpleLogger.Add2LogDirectly("Could not start " + commandLine + ": " + exc.Message);
+            }
+            return false;
+        }
     }
 }

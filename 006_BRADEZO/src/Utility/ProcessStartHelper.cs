@@ -93,6 +93,45 @@ namespace  MAMPCore.Utility
             t.Start();
         }
 
+        /// <summary>
+        /// As DoShellExecuteCommandWithHandler, for a program of the install folder: filename is
+        /// taken under the install path of the settings (a leading backslash or a trailing space
+        /// of it does not count). The callback runs on the worker thread after the program exits;
+        /// a program that cannot start is only logged.
+        /// </summary>
+        public static void DoShellExecuteCommandWithHandlerExt(string filename, string arguments,
+            ServiceHelper.HandleRequest request)
+        {
+            var t = new Thread(() =>
+            {
+                try
+                {
+                    var info = new ProcessStartInfo
+                    {
+                        FileName = FileManager.LocalPath(FileManager.ClearExcessBackSlashes(Settings.Settings.GetBaseMampPath() + "\\" + filename.Trim())),
+                        Arguments = arguments,
+                        CreateNoWindow = true,
+                        UseShellExecute = false,
+                        Verb = "runas",
+                        WindowStyle = ProcessWindowStyle.Hidden
+                    };
+
+                    var process = Process.Start(info);
+
+                    process.WaitForExit();
+
+                    request?.Invoke();
+                }
+                catch (Exception ex)
+                {
+                    Debug.WriteLine(ex.Message.ToString());
+                    SimpleLogger.Add2LogDirectly("Could not run " + filename + " " + arguments + ": " + ex.Message);
+                }
+            });
+
+            t.Start();
+        }
+
         public static void DoShellExecuteCommandWithErrorHandler(string pathMamp, string filename, string arguments,
            ServiceHelper.HandleRequest request, ServiceHelper.HandleRequest errorquest)
         {
@@ -683,7 +722,7 @@ namespace  MAMPCore.Utility
         }
 
         public static void DoStartProcessShowWindowFromBackground(string pathMamp, string filename, string arguments,
-          ServiceHelper.HandleRequest resultquest, ServiceHelper.HandleErrorRequest errorquest)
+          ServiceHelper.HandleRequest resultquest = null, ServiceHelper.HandleErrorRequest errorquest = null)
         {
 
             var t = new Thread(() =>
@@ -717,6 +756,108 @@ namespace  MAMPCore.Utility
 
             t.Start();
 
+        }
+
+        /// <summary>
+        /// Runs the program on the calling thread until it exits, hands each line of its output
+        /// to ChunckOfData as it comes and then the whole output to resultquest, and returns its
+        /// process id. A failure goes to errorquest and gives -1.
+        /// </summary>
+        public static int DoShellExecuteCommandErrorResultEventOutputBlockUI(string pathMamp, string filename, string arguments,
+          ServiceHelper.HandleRequestWithResult resultquest, ServiceHelper.HandleErrorRequest errorquest, EventHandler<ProcessEventArgs> ChunckOfData)
+        {
+            try
+            {
+                var output = new StringBuilder();
+
+                var info = new ProcessStartInfo
+                {
+                    FileName = FileManager.LocalPath(pathMamp + filename),
+                    Arguments = arguments,
+                    CreateNoWindow = true,
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    Verb = "runas",
+                    WindowStyle = ProcessWindowStyle.Hidden
+                };
+
+                var process = new Process { StartInfo = info, EnableRaisingEvents = true };
+
+                process.OutputDataReceived += delegate (object sender, DataReceivedEventArgs ev)
+                {
+                    // A null Data marks end of stream and is not passed on.
+                    if (ev.Data == null)
+                        return;
+                    output.AppendLine(ev.Data);
+                    ChunckOfData?.Invoke("DoShellExecuteCommandErrorResultEventOutputBlockUI", new ProcessEventArgs(ev.Data));
+                };
+
+                process.Start();
+                int pid = process.Id;
+                process.BeginOutputReadLine();
+                // The parameterless wait also waits for the end of the redirected output.
+                process.WaitForExit();
+
+                resultquest?.Invoke(output.ToString());
+
+                return pid;
+            }
+            catch (Exception ex)
+            {
+                Debug.WriteLine(ex.Message.ToString());
+                errorquest?.Invoke(ex);
+            }
+
+            return -1;
+        }
+
+        /// <summary>
+        /// Runs the program on the calling thread and returns what it wrote: its standard output,
+        /// or its standard error when the output is empty. A failure is thrown to the caller.
+        /// </summary>
+        public static string DoShellExecuteCommandWithCommandOutputResultNonThread(string pathMamp, string filename, string arguments)
+        {
+            return RunAndReadOutput(FileManager.LocalPath(pathMamp + filename), arguments);
+        }
+
+        /// <summary>
+        /// As DoShellExecuteCommandWithCommandOutputResultNonThread, for a command of the system
+        /// (netstat, ...) found on the PATH.
+        /// </summary>
+        public static string DoShellExecuteSystemCommandWaitForOutputUIBlocking(string command, string arguments)
+        {
+            return RunAndReadOutput(command, arguments);
+        }
+
+        /// <summary>
+        /// Starts the program with both streams redirected, reads them to their end (error on a
+        /// task of its own, so neither pipe fills up) and waits for its exit.
+        /// </summary>
+        private static string RunAndReadOutput(string program, string arguments)
+        {
+            var info = new ProcessStartInfo
+            {
+                FileName = program,
+                Arguments = arguments,
+                CreateNoWindow = true,
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WindowStyle = ProcessWindowStyle.Hidden
+            };
+
+            using (var process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+
+                if (string.IsNullOrWhiteSpace(output))
+                {
+                    output = error.Result;
+                }
+                return output;
+            }
         }
 
         public static void DoShellExecuteCommandNonThreadRedirInput(string pathMamp, string filename, string arguments)

@@ -1,5 +1,8 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Security.AccessControl;
+using System.Security.Principal;
 using System.ServiceProcess;
 
 namespace MAMPCore.Utility
@@ -109,6 +112,35 @@ namespace MAMPCore.Utility
                 if (handler != null) handler(e);
             }
             return false;
+        }
+
+        /// <summary>
+        /// The rights the folder's access rules give the account (its own rules, inherited ones
+        /// too; the account as "DOMAIN\name", case not counting): what its allow rules grant less
+        /// what its deny rules take away. None when no rule names it. Rules that cannot be read
+        /// throw.
+        /// </summary>
+        public static FileSystemRights GetAllRulesForDirAndUser(string dir, string account)
+        {
+            FileSystemRights allowed = 0;
+            FileSystemRights denied = 0;
+            DirectorySecurity security = new DirectoryInfo(FileManager.LocalPath(dir)).GetAccessControl(AccessControlSections.Access);
+            foreach (FileSystemAccessRule rule in security.GetAccessRules(true, true, typeof(NTAccount)))
+            {
+                if (!rule.IdentityReference.Value.Equals(account, StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+                if (rule.AccessControlType == AccessControlType.Allow)
+                {
+                    allowed |= rule.FileSystemRights;
+                }
+                else
+                {
+                    denied |= rule.FileSystemRights;
+                }
+            }
+            return allowed & ~denied;
         }
     }
 }

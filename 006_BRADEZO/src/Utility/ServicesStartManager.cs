@@ -93,6 +93,29 @@ namespace MAMPCore.Utility
             }
         }
 
+        /// <summary>
+        /// Stops every service of the stack that runs (Apache, Nginx, MySQL, the MAMPPRO service,
+        /// DNS, the mail relay, Memcached), one after the other on the calling thread, and returns
+        /// when they have stopped. A service that fails to stop goes to
+        /// ServiceHelper.exceptionStopHandler and the others are still stopped.
+        /// </summary>
+        public static void StopAllServicesBlockUI()
+        {
+            string[] services =
+            {
+                Constants.apacheservicename, Constants.servicenamenginx, Constants.mysqlservicename,
+                Constants.servicenamemamppro, Constants.serviceNameMampDNS, Constants.servicenameemailrelay,
+                Constants.serviceNameMemcached
+            };
+            foreach (string service in services)
+            {
+                if (ServiceHelper.IsServiceActive(service))
+                {
+                    ServiceHelper.ServiceStop(service, null);
+                }
+            }
+        }
+
         private void FinishStart()
         {
             if (finishedrequest != null)
