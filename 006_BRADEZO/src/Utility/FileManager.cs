@@ -488,23 +488,6 @@ namespace MAMPCore.Utility
         }
 
         /// <summary>
-        /// The folder joined with the file name (the folder alone when the name is empty), a
-        /// relative folder taken under the base folder, as a chooser of a log's folder keeps the
-        /// log's name. With relativeToBase, a result below the base folder is given relative to
-        /// it.
-        /// </summary>
-        public static string CreateFullPath(string path, string fileName, string basePath, bool relativeToBase = false)
-        {
-            string folder = TrimEndSeparators(string.IsNullOrEmpty(path) ? basePath : CheckAndCreateRootedPath(path, basePath));
-            string result = string.IsNullOrEmpty(fileName) ? folder : folder + "\\" + fileName;
-            if (relativeToBase && IsPathChildOfBasePath(basePath, result))
-            {
-                result = result.Substring(TrimEndSeparators(basePath).Length + 1);
-            }
-            return result;
-        }
-
-        /// <summary>
         /// The full path of a log file of the settings: a relative one (logs\apache_error.log) is
         /// taken under the base folder. With createFolder the log's folder is made.
         /// </summary>
