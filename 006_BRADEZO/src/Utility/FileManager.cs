@@ -243,20 +243,20 @@ namespace MAMPCore.Utility
         /// The folders and then the files directly in the folder, each group by name, as the
         /// editor's file tree shows them; empty when the folder is missing.
         /// </summary>
-        public static List<FileDir> GetFilesDirsWrapped(string path)
+        public static List<Model.FileDir> GetFilesDirsWrapped(string path)
         {
-            var items = new List<FileDir>();
+            var items = new List<Model.FileDir>();
             if (!DoesDirectoryExists(path))
             {
                 return items;
             }
             foreach (string dir in Directory.GetDirectories(LocalPath(path)).OrderBy(d => d, StringComparer.OrdinalIgnoreCase))
             {
-                items.Add(new FileDir(Path.GetFileName(dir), dir, true));
+                items.Add(new Model.FileDir(Path.GetFileName(dir), dir, true));
             }
             foreach (string file in Directory.GetFiles(LocalPath(path)).OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
             {
-                items.Add(new FileDir(Path.GetFileName(file), file, false));
+                items.Add(new Model.FileDir(Path.GetFileName(file), file, false));
             }
             return items;
         }
@@ -1442,25 +1442,5 @@ namespace MAMPCore.Utility
         {
             return messages == null ? null : messages.ToString();
         }
-    }
-
-    /// <summary>
-    /// A file or folder of a folder's listing (FileManager.GetFilesDirsWrapped): its name, its
-    /// full path and whether it is a folder.
-    /// </summary>
-    public class FileDir
-    {
-        public FileDir(string name, string path, bool isDir)
-        {
-            Name = name;
-            Path = path;
-            IsDir = isDir;
-        }
-
-        public string Name { get; set; }
-
-        public string Path { get; set; }
-
-        public bool IsDir { get; set; }
     }
 }
