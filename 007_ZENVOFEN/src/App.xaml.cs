@@ -569,7 +569,7 @@ namespace ZENVOFEN
                     AppSettings tempAppSettings = new AppSettings();
                     // AutoMapper copies the matching members from the model into AppSettings. The
                     // two DNS fields are then assigned by hand after the mapping.
-                    Mapper.CreateMap<Infrastructure.Services.Model, AppSettings>();
+                    Mapper.Reset(); Mapper.Initialize(cfg => cfg.CreateMap<Infrastructure.Services.Model, AppSettings>());
                     tempAppSettings = Mapper.Map<Infrastructure.Services.Model, AppSettings>(dataContext);
 
                     tempAppSettings.dnsservicelogfile = dataContext.dnsservicelogfile;

@@ -658,7 +658,7 @@ namespace ZENVOFEN
 				if (dataContext != null)
 				{
 					var appSettings = new AppSettings();
-					Mapper.CreateMap<IModel, AppSettings>();
+					Mapper.Reset(); Mapper.Initialize(cfg => cfg.CreateMap<IModel, AppSettings>());
 					appSettings = Mapper.Map<IModel, AppSettings>(dataContext);
 					appSettings.dnsservicelogfile = dataContext.dnsservicelogfile;
 					appSettings.DnsUpdateInterval = dataContext.DnsUpdateInterval;
@@ -809,7 +809,7 @@ namespace ZENVOFEN
 						var appsettings1 = context.AppSettingsData.Select(a => a);
 						foreach (var appsettings in appsettings1)
 						{
-							Mapper.CreateMap<AppSettings, AppSettings>();
+							Mapper.Reset(); Mapper.Initialize(cfg => cfg.CreateMap<AppSettings, AppSettings>());
 							appSettings = Mapper.Map<AppSettings, AppSettings>(appsettings);
 						}
 					}

@@ -173,7 +173,7 @@ namespace ZENVOFEN.Views
 			{
 			ModelSmallForJson modelSmall = new ModelSmallForJson();
 			// The map is created again on every call before mapping.
-			Mapper.CreateMap<Infrastructure.Services.Model, ModelSmallForJson>();
+			Mapper.Reset(); Mapper.Initialize(cfg => cfg.CreateMap<Infrastructure.Services.Model, ModelSmallForJson>());
 			modelSmall = Mapper.Map<Infrastructure.Services.Model, ModelSmallForJson>(data);
 
 			string json = JsonConvert.SerializeObject(modelSmall, Newtonsoft.Json.Formatting.Indented);

@@ -220,7 +220,7 @@ namespace ZENVOFEN.Windows
                         {
                             if (apphostdata != null)
                             {
-                                Mapper.CreateMap<VirtualHosts, VirtualHosts>();
+                                Mapper.Reset(); Mapper.Initialize(cfg => cfg.CreateMap<VirtualHosts, VirtualHosts>());
                                 var index = this.data.HostsCollection.IndexOf(apphostdata);
                                 this.data.HostsCollection[index] = host;
                             }
