@@ -171,6 +171,15 @@ namespace MAMPCore.Utility
         }
 
         /// <summary>
+        /// The stored form of a settings file that the app writes for the services under the
+        /// install folder (bin\servicesdata\*.bin): as basicconverttoenc, Base64 of its UTF-8 bytes.
+        /// </summary>
+        public static string basicconverttoencfile(string data)
+        {
+            return basicconverttoenc(data);
+        }
+
+        /// <summary>
         /// Falls back to "en" when the current language has no entry. Returns null when neither key
         /// exists, because a failed TryGetValue sets the out value to its default.
         /// </summary>
