@@ -895,6 +895,10 @@ namespace MAMPCore
         /// </summary>
         public static string RegistryKey_MAMPInstallPath = "HKEY_LOCAL_MACHINE\\SOFTWARE\\calmero\\MAMP";
         public static string RegistryValue_MAMPInstallPath = "MAMPInstallPath";
+        /// <summary>
+        /// Beside the install path: the extras repository server to use instead of the vendor's.
+        /// </summary>
+        public static string RegistryValue_ExtrasRepositoryServer = "ExtrasRepositoryServer";
         #endregion
 
         #region SYSTRAY SECTION

@@ -1,3 +1,6 @@
+using System.Net;
+using System.Text.RegularExpressions;
+
 namespace MAMPCore.Helpers
 {
     /// <summary>
@@ -5,5 +8,14 @@ namespace MAMPCore.Helpers
     /// </summary>
     public static class BonjourHelper
     {
+        /// <summary>
+        /// The machine's host name without its domain, as a DNS label (what is no letter, digit
+        /// or '-' becomes '-'), the name under which it answers as name.local.
+        /// </summary>
+        public static string GetDnsName()
+        {
+            string name = Dns.GetHostName().Split('.')[0];
+            return Regex.Replace(name, "[^A-Za-z0-9-]", "-");
+        }
     }
 }

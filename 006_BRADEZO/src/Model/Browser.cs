@@ -5,5 +5,14 @@ namespace MAMPCore.Model
     /// </summary>
     public class Browser
     {
+        /// <summary>
+        /// The name the browser registers itself under.
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// The browser's program.
+        /// </summary>
+        public string Path { get; set; }
     }
 }

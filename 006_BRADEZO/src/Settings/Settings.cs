@@ -31,6 +31,21 @@ namespace MAMPCore.Settings
         }
 
         /// <summary>
+        /// The extras repository server, ending with '/': the registry value ExtrasRepositoryServer
+        /// beside the install path when it is set (a server of this machine, as in the tests), else
+        /// one of the vendor's package servers (Constants.mamprepository_server).
+        /// </summary>
+        public static string GetMAMPRepositoryServer()
+        {
+            string server = GetRegistryKey(Constants.RegistryKey_MAMPInstallPath, Constants.RegistryValue_ExtrasRepositoryServer);
+            if (string.IsNullOrEmpty(server))
+            {
+                return string.Format(Constants.mamprepository_server, Utility.NetworkHelper.RandomizeMAMPRepositoryServerName());
+            }
+            return server.EndsWith("/") ? server : server + "/";
+        }
+
+        /// <summary>
         /// The folder of MAMP PRO's own programs (MAMPPRO.exe, MAMPROSysTray.exe,
         /// servprocManagment.exe, MAMPPROService.exe), which lie in the install folder; ends with a
         /// backslash.
@@ -311,6 +326,17 @@ namespace MAMPCore.Settings
         public static string GetCurrentUserMAMPFolder()
         {
             return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + Constants.MAMPCurrentUserFolder;
+        }
+
+        /// <summary>
+        /// The current user's folder for the PHP files that the programs write and run
+        /// (php-temp\ in the user's MAMP folder), made when missing; ends with a backslash.
+        /// </summary>
+        public static string GetCurrentUserExecutePHPFolder()
+        {
+            string folder = GetCurrentUserMAMPFolder() + "php-temp\\";
+            Utility.FileManager.CheckAndCreateDirectory(folder);
+            return folder;
         }
 
         /// <summary>

@@ -26,6 +26,18 @@ namespace MAMPCore.Utility
         }
 
         /// <summary>
+        /// A name MySQL takes for a database without quoting: 1 to 64 letters, digits, '_' and
+        /// '$', not digits only.
+        /// </summary>
+        public static bool IsMySQLDatabaseNameValid(string dbname)
+        {
+            if (string.IsNullOrEmpty(dbname))
+                return false;
+            return System.Text.RegularExpressions.Regex.IsMatch(dbname, @"^[0-9A-Za-z_$]{1,64}$")
+                && !System.Text.RegularExpressions.Regex.IsMatch(dbname, @"^[0-9]+$");
+        }
+
+        /// <summary>
         /// Leaves out the built-in MySQL system schemas.
         /// </summary>
         public List<string> GetAllGeneralMySQLDatabases()

@@ -8,7 +8,7 @@ using MAMPCore.Utility.MySQLModel;
 
 namespace MAMPCore.Utility
 {
-    class MySQLDBConnection
+    public class MySQLDBConnection
     {
         private string server;
         private string database;
@@ -58,7 +58,7 @@ namespace MAMPCore.Utility
             SimpleLogger.Add2LogDirectly("Executing PHP file command .");
 
             //get temp folder inside user/Local Settings
-            string tempfolder = Settings.GetCurrentUserExecutePHPFolder();
+            string tempfolder = Settings.Settings.GetCurrentUserExecutePHPFolder();
             string tempfilenamephp = tempfolder + "file-" + Guid.NewGuid().ToString() + ".php";
 
 
@@ -66,7 +66,7 @@ namespace MAMPCore.Utility
             if (FileManager.SaveTextToFile(tempfilenamephp, phpinline))
             {
                 SimpleLogger.Add2LogDirectly("PHP command file execution from file.");
-                ProcessStartHelper.DoShellExecuteCommandBlockingUIAsString(Settings.GetBaseMampPath(),
+                ProcessStartHelper.DoShellExecuteCommandBlockingUIAsString(Settings.Settings.GetBaseMampPath(),
                     "bin\\php\\" + phpVer + "\\php.exe",
                     " -f \"" + tempfilenamephp + "\"" + " -c \"" + phpini + "\"");
             }
@@ -84,7 +84,7 @@ namespace MAMPCore.Utility
 
             //get result list is string for this execution
             string result = null;
-            result = ProcessStartHelper.DoShellExecuteCommandBlockingUIAsString(Settings.GetBaseMampPath(), "bin\\php\\" + phpVer + "\\php.exe",
+            result = ProcessStartHelper.DoShellExecuteCommandBlockingUIAsString(Settings.Settings.GetBaseMampPath(), "bin\\php\\" + phpVer + "\\php.exe",
                     " -r \"" + phpcommands + "\"" + " -c \"" + phpini + "\"");
 
             return result;
@@ -101,9 +101,103 @@ namespace MAMPCore.Utility
             return true;
         }
 
-        private bool CloseConnection()
+        public bool CloseConnection()
         {
             return true;
+        }
+
+        /// <summary>
+        /// Runs one statement that returns no rows (CREATE DATABASE, DROP DATABASE, ...) as a PHP
+        /// file through the install's PHP; what the script prints is the server's error, which is
+        /// thrown.
+        /// </summary>
+        public bool ExecuteSQLOnPHPInline(string query)
+        {
+            SimpleLogger.Add2LogDirectly("Executing query in script enviroment.");
+            string script = String.Format(MySQLiPHPConstants.executePHPNoDatabase, PHPSingleQuoted(password), port.ToString(), PHPSingleQuoted(query));
+
+            string tempfilenamephp = Settings.Settings.GetCurrentUserExecutePHPFolder() + "file-" + Guid.NewGuid().ToString() + ".php";
+            if (!FileManager.SaveTextToFile(tempfilenamephp, script))
+            {
+                SimpleLogger.Add2LogDirectly("Could not create php file for inline execution!");
+                throw new Exception("Could not create php file for inline execution!");
+            }
+            string result;
+            try
+            {
+                result = ProcessStartHelper.DoShellExecuteCommandBlockingUIAsString(Settings.Settings.GetBaseMampPath(),
+                    "bin\\php\\" + this.phpversion + "\\php.exe",
+                    " -f \"" + tempfilenamephp + "\"" + " -c \"" + this.phpIniPath + "\"");
+            }
+            finally
+            {
+                FileManager.DeleteFile(tempfilenamephp);
+            }
+            if (!string.IsNullOrWhiteSpace(result))
+            {
+                SimpleLogger.Add2LogDirectly("Query failed: " + result);
+                throw new Exception(result.Trim());
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A PHP single-quoted literal of the text: backslashes and quotes escaped.
+        /// </summary>
+        private static string PHPSingleQuoted(string text)
+        {
+            return "'" + (text ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'") + "'";
+        }
+
+        /// <summary>
+        /// The server's databases, as its "show databases" lists them.
+        /// </summary>
+        public List<MySQLDatabase> SelectToDataTableShowDatabasesAsList()
+        {
+            string tempdb = MySQLiPHPConstants.selectPHPNoDatabaseAsString;
+            string sqlselectwithdb = String.Format(tempdb, password, port.ToString(), "show databases;");
+            string jsondata = ExecutePHPCommandOnFly(this.phpversion, sqlselectwithdb, this.phpIniPath);
+
+            List<MySQLDatabase> listmysqldatabases = JsonConvert.DeserializeObject<List<MySQLDatabase>>(jsondata);
+            if (listmysqldatabases == null)
+            {
+                SimpleLogger.Add2LogDirectly("Databse list is null? MySQL not working?");
+                throw new Exception("No list of databases from MySQL: " + jsondata);
+            }
+            return listmysqldatabases;
+        }
+
+        /// <summary>
+        /// The names of the server's databases.
+        /// </summary>
+        public List<string> GetAllDatabasesOnServer()
+        {
+            return SelectToDataTableShowDatabasesAsList().Select(x => x.Database).ToList();
+        }
+
+        /// <summary>
+        /// The tables of this connection's database, one row each, the name in the first column.
+        /// </summary>
+        public DataTable SelectToDataTableShowTables()
+        {
+            string tempdb = MySQLiPHPConstants.selectPHPWithDatabaseAsString;
+            string sqlselectwithdb = String.Format(tempdb, password, database, port.ToString(), "show tables;");
+            string jsondata = ExecutePHPCommandOnFly(this.phpversion, sqlselectwithdb, this.phpIniPath);
+
+            DataTable dataTable = new DataTable();
+            dataTable.Columns.Add("Table");
+            List<Dictionary<string, string>> rows = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(jsondata);
+            if (rows == null)
+            {
+                throw new Exception("No list of tables from MySQL: " + jsondata);
+            }
+            foreach (var row in rows)
+            {
+                DataRow dr = dataTable.NewRow();
+                dr[0] = row.Values.FirstOrDefault();
+                dataTable.Rows.Add(dr);
+            }
+            return dataTable;
         }
 
         //change user password 

@@ -228,7 +228,7 @@ namespace  MAMPCore.Utility
                 {
                     var info = new ProcessStartInfo
                     {
-                        FileName = pathMamp + filename,
+                        FileName = FileManager.LocalPath(pathMamp + filename),
                         Arguments = arguments,
                         CreateNoWindow = true,
                         UseShellExecute = false,
@@ -312,7 +312,7 @@ namespace  MAMPCore.Utility
 
                     var info = new ProcessStartInfo
                     {
-                        FileName = pathMamp + filename,
+                        FileName = FileManager.LocalPath(pathMamp + filename),
                         Arguments = arguments,
 
                         CreateNoWindow = true,
@@ -329,14 +329,12 @@ namespace  MAMPCore.Utility
                     var error = string.Empty;
 
                     // ReadToEnd returns only when the stream is closed, so normally one pass
-                    // collects all output, then all of standard error. If the process has already
-                    // exited before the loop is reached, nothing is read and both strings stay
-                    // empty.
-                    while (!process.HasExited)
+                    // collects all output, then all of standard error.
+                    do
                     {
                         output += process.StandardOutput.ReadToEnd();
                         error += process.StandardError.ReadToEnd();
-                    }
+                    } while (!process.HasExited);
 
                     // When standard output holds only whitespace or is empty, standard error is
                     // reported as the result instead, so callers receive one string either way.
@@ -935,8 +933,8 @@ namespace  MAMPCore.Utility
             {
                 var info = new ProcessStartInfo
                 {
-                    FileName = pathMamp + filename,
-                    Arguments = arguments,
+                    FileName = FileManager.LocalPath(pathMamp + filename),
+                    Arguments = ArgumentsForThisSystem(arguments),
 
                     CreateNoWindow = true,
                     UseShellExecute = false,
@@ -951,12 +949,12 @@ namespace  MAMPCore.Utility
                 string output = string.Empty;
                 string error = string.Empty;
 
-                while (!process.HasExited)
+                do
                 {
                     output += process.StandardOutput.ReadToEnd();
                     error += process.StandardError.ReadToEnd();
 
-                }
+                } while (!process.HasExited);
 
                 if (string.IsNullOrEmpty(output) || string.IsNullOrWhiteSpace(output))
                 {
@@ -970,6 +968,58 @@ namespace  MAMPCore.Utility
                 Debug.WriteLine(ex.Message.ToString());
                 throw ex;
             }
+        }
+
+        /// <summary>
+        /// The arguments as the program gets them on Windows, where a program splits its command
+        /// line itself ("" inside quotes stands for a quote). Mono splits the line as a POSIX shell
+        /// does, so there each argument, split as Windows splits it, is handed on in single quotes.
+        /// </summary>
+        private static string ArgumentsForThisSystem(string arguments)
+        {
+            if (System.IO.Path.DirectorySeparatorChar == '\\' || arguments == null)
+                return arguments;
+
+            var result = new StringBuilder();
+            var current = new StringBuilder();
+            bool inQuotes = false;
+            bool any = false;
+            int i = 0;
+            while (i <= arguments.Length)
+            {
+                char c = i < arguments.Length ? arguments[i] : ' ';
+                if (i == arguments.Length || (!inQuotes && (c == ' ' || c == '\t')))
+                {
+                    if (any)
+                        result.Append(" '").Append(current.ToString().Replace("'", "'\\''")).Append('\'');
+                    current.Clear();
+                    any = false;
+                    i++;
+                    continue;
+                }
+                any = true;
+                if (c == '\\')
+                {
+                    // Backslashes are literal unless a quote follows: 2n of them then give n and
+                    // the quote opens or closes, 2n+1 give n and a quote.
+                    int n = 0;
+                    while (i < arguments.Length && arguments[i] == '\\') { n++; i++; }
+                    bool quoteFollows = i < arguments.Length && arguments[i] == '"';
+                    current.Append('\\', quoteFollows ? n / 2 : n);
+                    if (quoteFollows && n % 2 == 1) { current.Append('"'); i++; }
+                    continue;
+                }
+                if (c == '"')
+                {
+                    if (inQuotes && i + 1 < arguments.Length && arguments[i + 1] == '"') { current.Append('"'); i += 2; continue; }
+                    inQuotes = !inQuotes;
+                    i++;
+                    continue;
+                }
+                current.Append(c);
+                i++;
+            }
+            return result.ToString();
         }
 
         /// <summary>

@@ -290,6 +290,20 @@ namespace ZENVOFEN.Helper
             // Null when no icon is found for the path.
             return null;
         }
+
+        /// <summary>
+        /// The icon of a program given by its path, as a WPF image; null when the path is empty or
+        /// no icon is found.
+        /// </summary>
+        public static BitmapImage GetFileIconSimple(string filePath)
+        {
+            if (string.IsNullOrEmpty(filePath))
+                return null;
+            Icon wrappedIcon = FileManager.IconFromFilePath(filePath);
+            if (wrappedIcon == null)
+                return null;
+            return MAMPCore.Helpers.ImageHelper.ToBitmapImage(wrappedIcon.ToBitmap());
+        }
     }
 
     /// <summary>

@@ -40,7 +40,7 @@ namespace ZENVOFEN.Utility
 
         public void StartWordpressInstall() {
             var downloader = new FileDownloader();
-            repositoryServer = string.Format(Constants.mamprepository_server, NetworkHelper.RandomizeMAMPRepositoryServerName());
+            repositoryServer = Settings.GetMAMPRepositoryServer();
             var url = repositoryServer + string.Format(Constants.mamprepository_url, FileManager.GetMAMPFileVersion(Assembly.GetExecutingAssembly()));
             
             double MAMPVersion = FileManager.GetMAMPFileVersionAsDouble(Assembly.GetExecutingAssembly());
@@ -230,7 +230,7 @@ namespace ZENVOFEN.Utility
 
         private void NotCompletedJSONRepositoryTryFallbackVersion(object sender) {
             var downloader = new FileDownloader();
-            repositoryServer = String.Format(Constants.mamprepository_server, NetworkHelper.RandomizeMAMPRepositoryServerName());
+            repositoryServer = Settings.GetMAMPRepositoryServer();
             var url = repositoryServer + string.Format(Constants.mamprepository_url, Constants.versionFallbackTo);
             downloader.DownloadAsString(url, CompletedJSONRepository, NotCompletedJSONRepository);
         }

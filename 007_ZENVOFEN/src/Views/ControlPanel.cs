@@ -20,7 +20,7 @@ namespace ZENVOFEN.Views
         /// Removes this host's manual databases both from the in-memory collection and from the
         /// context.
         /// </summary>
-        private void DeleteAllManualDatabases()
+        private void DeleteAllManualDatabases(Infrastructure.Services.Model context, VirtualHosts host)
         {
             // delete all manual databases from virtual host
             foreach (var db in ManualDatabasesList)
@@ -39,7 +39,7 @@ namespace ZENVOFEN.Views
             }
         }
 
-        private void DeleteAllMappedDatabases()
+        private void DeleteAllMappedDatabases(Infrastructure.Services.Model context, VirtualHosts host)
         {
             // delete mapped databases as well from the host
             foreach (var db in MappedDatabases)
@@ -47,13 +47,12 @@ namespace ZENVOFEN.Views
                 data.DatabasesMapperCollection.Remove(db);
             }
 
-            // Mapper rows are matched by the host of the database they link to, not by a host
-            // field of their own.
-            var removeMapperDb = context.DatabasesMapperCollection.Where(x => x.databases.virtualhostguid == host.GUID).ToList();
+            // Mapper rows are matched by the host they link a database to.
+            var removeMapperDb = context.DatabasesMapperData.Where(x => x.guid_virtualhost == host.GUID).ToList();
 
             foreach (var db in removeMapperDb)
             {
-                context.DatabasesMapperCollection.Remove(db);
+                context.DatabasesMapperData.Remove(db);
             }
         }
     }

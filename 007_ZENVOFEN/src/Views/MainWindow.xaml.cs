@@ -406,7 +406,7 @@ namespace ZENVOFEN.Views
         {
             if (assetsWnd == null)
             {
-                assetsWnd = new AssetsWindow(this.data, this.log, eventAggregator);
+                assetsWnd = new AssetsWindow(this.data, log, eventAggregator);
                 assetsWnd.Closing += assetsWnd_Closing;
             }
             if (assetsWnd.IsVisible == false) 

@@ -43,6 +43,17 @@ namespace MAMPCore.Utility.MySQLModel
                 "print json_encode($rows);" +
                 "mysqli_close($con);";
 
+        /// <summary>
+        /// A PHP file that runs one statement returning no rows: password and query as PHP
+        /// literals, port; it prints nothing but the error when the statement fails.
+        /// </summary>
+        public static string executePHPNoDatabase =
+            "<?php\r\nmysqli_report(MYSQLI_REPORT_OFF);\r\n" +
+            "$con=mysqli_connect(\"localhost\",\"root\",{0}, \"mysql\", {1});\r\n" +
+            "if (mysqli_connect_errno())\r\n  {{\r\n  echo \"Failed to connect to MySQL: \" . mysqli_connect_error();\r\n  exit(1);\r\n  }}\r\n" +
+            "if (!mysqli_query($con,{2}))\r\n  {{\r\n  echo mysqli_error($con);\r\n  }}\r\n" +
+            "mysqli_close($con);\r\n";
+
         public static string selectPHPNoDatabaseChangeUserPassword = 
             "\r\n\r\n<?php $con=mysqli_connect(\"localhost\",\"root\",\"{0}\", \"mysql\", {1});\r\n" +
         "\r\nif (mysqli_connect_errno())\r\n  {{\r\n  echo \"Failed to connect to MySQL: \" . mysqli_connect_error();\r\n  }}\r\n" +

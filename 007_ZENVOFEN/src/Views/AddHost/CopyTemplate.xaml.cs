@@ -88,7 +88,7 @@ namespace ZENVOFEN.Views.AddHost
 
         private void Cancel_Click(object sender, RoutedEventArgs e)
         {
-
+            closeWindow?.Invoke();
         }
 
         private void Choose_Template_Click(object sender, RoutedEventArgs e)

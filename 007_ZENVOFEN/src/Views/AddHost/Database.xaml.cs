@@ -132,7 +132,7 @@ namespace ZENVOFEN.Views.AddHost
 
         private void Cancel_Click(object sender, RoutedEventArgs e)
         {
-
+            closeWindow?.Invoke();
         }
     }
 }

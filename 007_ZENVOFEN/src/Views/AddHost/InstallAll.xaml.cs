@@ -68,7 +68,7 @@ namespace ZENVOFEN.Views.AddHost
 
         private void Cancel_Click(object sender, RoutedEventArgs e)
         {
-            
+            closeWindow?.Invoke();
         }
 
         /// <summary>

@@ -128,7 +128,7 @@ namespace ZENVOFEN.Views.AddHost
 
         private void Cancel_Click(object sender, RoutedEventArgs e)
         {
-            
+            closeWindow?.Invoke();
         }
 
     }
