@@ -20,6 +20,8 @@ namespace Infrastructure.Model
         Ruby,
         Memcached,
         Cloud,
-        Extras
+        Extras,
+        /// <summary>The window that creates a host's self-signed certificate.</summary>
+        SSLCertificate
     }
 }
