@@ -141,10 +141,12 @@ namespace MAMPCore
         }
 
         /// <summary>
-        /// Sets MySQL's root password on the server on the port, through the install's
-        /// mysqladmin; true when it succeeded.
+        /// Sets MySQL's root password on the server on the port from the old password to the new
+        /// one, through the install's mysqladmin; true when it succeeded. The old one comes first,
+        /// as the control panel hands them: the password still stored in the settings database,
+        /// then the one the password window set.
         /// </summary>
-        public static bool ChangeMySQLPasswordOnServer(string newPassword, string oldPassword, int port)
+        public static bool ChangeMySQLPasswordOnServer(string oldPassword, string newPassword, int port)
         {
             try
             {

@@ -1118,16 +1118,16 @@ namespace MAMPCore
         /// {0} is inserted unquoted after --password=, so a value containing spaces splits into
         /// separate arguments.
         /// </summary>
-        public static string mysqlCmdCheckMysqlCommand = @"--user=root --password={0} --all-databases --check --check-upgrade";
+        public static string mysqlCmdCheckMysqlCommand = @"--user=root --password={0} --port={1} --all-databases --check --check-upgrade";
 
-        public static string mysqlCmdRepairMysqlCommand = @"--user=root --password={0} --all-databases --repair";
+        public static string mysqlCmdRepairMysqlCommand = @"--user=root --password={0} --port={1} --all-databases --repair";
 
         /// <summary>
         /// The mysql client needs the password directly after -p with no space. With a space, -p
         /// alone prompts for a password and the next token is read as something else. {0} is
         /// unquoted, so it must be a single token.
         /// </summary>
-        public static string mysqlCmdUpgradeMysqlCommand = @"-uroot -p{0} --force";
+        public static string mysqlCmdUpgradeMysqlCommand = @"-uroot -p{0} --port={1} --force";
 
         public static string Apache_ErrorLog = @"apache_error.log";
 

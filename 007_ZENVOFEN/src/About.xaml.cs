@@ -38,7 +38,7 @@ namespace ZENVOFEN
             base.OnContentRendered(e);
             log.Add2Log(SERIOUSNESS.I, String.Format("Cheking version number."));
 
-            lblVersion.Content = FileManager.GetBRIDATIAFileVersion(Assembly.GetExecutingAssembly());
+            lblVersion.Content = FileManager.GetMAMPFileVersion(Assembly.GetExecutingAssembly());
 
             betaVersion.Content = Settings.GetPROBetaVersionWithCaption();
 
@@ -62,7 +62,7 @@ namespace ZENVOFEN
             }
             appsnumber.Text = MessageForSerialBox;
 
-            buildNumber.Text = FileManager.GetBRIDATIABuildVersion(Assembly.GetExecutingAssembly());
+            buildNumber.Text = FileManager.GetMAMPBuildVersion(Assembly.GetExecutingAssembly());
             // The 64-bit caption is declared visible in XAML, so both branches are needed to hide
             // it on 32-bit builds.
             bool is64Bit = Settings.IsThis64BitBinariesDistro();

@@ -121,11 +121,11 @@ namespace ZENVOFEN
                         {
                             SimpleLogger.Add2LogDirectly("Copying all files from bridatia web app folder to bridatia pro web app folder.");
 
-                            string sourcePath = Settings.GetBaseBridatiaPath() + @"bin\bridatia" + "\\";
+                            string sourcePath = Settings.GetBaseMampPath() + @"bin\bridatia" + "\\";
                             FileManager.CopyAllFilesFromSourceToDestination(sourcePath, appFolder);
 
-                            string configTextForApp = ConfManager.GetConfigurationTextForApp(Constants.APP_BRIDATIA);
-                            string pathToSave = ConfManager.GetConfSavePathForApp(Constants.APP_BRIDATIA);
+                            string configTextForApp = ConfManager.GetConfigurationTextForApp(Constants.APP_MAMP);
+                            string pathToSave = ConfManager.GetConfSavePathForApp(Constants.APP_MAMP);
                             FileManager.SaveTextToFile(pathToSave, configTextForApp);
 
                             SimpleLogger.Add2LogDirectly("Finished copying bridatia web app folder.");
@@ -222,11 +222,11 @@ namespace ZENVOFEN
                 {
                     SimpleLogger.Add2LogDirectly("Copying all files from bridatia web app folder to bridatia pro web app folder.");
 
-                    string sourcePath = Settings.GetBaseBridatiaPath() + @"bin\bridatia" + "\\";
+                    string sourcePath = Settings.GetBaseMampPath() + @"bin\bridatia" + "\\";
                     FileManager.CopyAllFilesFromSourceToDestination(sourcePath, appFolder);
 
-                    string configTextForApp = ConfManager.GetConfigurationTextForApp(Constants.APP_BRIDATIA);
-                    string pathToSave = ConfManager.GetConfSavePathForApp(Constants.APP_BRIDATIA);
+                    string configTextForApp = ConfManager.GetConfigurationTextForApp(Constants.APP_MAMP);
+                    string pathToSave = ConfManager.GetConfSavePathForApp(Constants.APP_MAMP);
                     FileManager.SaveTextToFile(pathToSave, configTextForApp);
 
                     SimpleLogger.Add2LogDirectly("Finished copying bridatia web app folder.");

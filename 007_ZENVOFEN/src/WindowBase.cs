@@ -706,13 +706,15 @@ namespace ZENVOFEN
 		protected void workerLatestVersion_DoWork(object sender, DoWorkEventArgs e)
 		{
 			FileDownloader fileDownloader = new FileDownloader();
-			var url = Constants.mamp_latest;
+			var url = Settings.UpdateServerUrl(Constants.mamp_latest);
 			var arg = (VersionArgumentComplex)e.Argument;
 
 			try
 			{
 				string jsonstring = fileDownloader.DownloadAsStringNonThread(url, 20);
 				LatestBridatiaVersion latest = JsonConvert.DeserializeObject<LatestBridatiaVersion>(jsonstring);
+				// The download gives an empty text when the server can't be reached: no version.
+				if (latest == null || latest.latestVersion == null) return;
 				VersionResultComplex vrscomp = new VersionResultComplex();
 				vrscomp.argument = arg.argument;
 				vrscomp.dataContext = arg.dataContext;

@@ -249,7 +249,23 @@ namespace MAMPCore.Settings
         /// </summary>
         public static string GetRepositoryForMAMPPROPHPVersions()
         {
-            return IsThis64BitBinariesDistro() ? Constants.phpRepositoryDownload64 : Constants.phpRepositoryDownload;
+            return UpdateServerUrl(IsThis64BitBinariesDistro() ? Constants.phpRepositoryDownload64 : Constants.phpRepositoryDownload);
+        }
+
+        /// <summary>
+        /// An address of the vendor's download and update server (PHP versions, latest version) as
+        /// the program fetches it: unchanged, unless the environment variable MAMP_UPDATE_SERVER
+        /// names another server (http://127.0.0.1:8080/, a stand-in), which then takes the place
+        /// of the address's scheme, host and port; the path stays.
+        /// </summary>
+        public static string UpdateServerUrl(string url)
+        {
+            string server = Environment.GetEnvironmentVariable("MAMP_UPDATE_SERVER");
+            if (string.IsNullOrEmpty(server))
+            {
+                return url;
+            }
+            return server.TrimEnd('/') + new Uri(url).PathAndQuery;
         }
 
         /// <summary>

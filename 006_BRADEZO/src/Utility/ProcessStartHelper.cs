@@ -669,7 +669,7 @@ namespace  MAMPCore.Utility
 
                     var info = new ProcessStartInfo
                     {
-                        FileName = pathMamp + filename,
+                        FileName = FileManager.LocalPath(pathMamp + filename),
                         Arguments = arguments,
 
                         CreateNoWindow = true,

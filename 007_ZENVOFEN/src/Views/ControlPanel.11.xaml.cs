@@ -173,7 +173,8 @@ namespace ZENVOFEN.Views
 			{
 			ModelSmallForJson modelSmall = new ModelSmallForJson();
 			// The map is created again on every call before mapping.
-			Mapper.CreateMap<Infrastructure.Services.Model, ModelSmallForJson>();
+			Mapper.Reset();
+			Mapper.Initialize(cfg => cfg.CreateMap<Infrastructure.Services.Model, ModelSmallForJson>());
 			modelSmall = Mapper.Map<Infrastructure.Services.Model, ModelSmallForJson>(data);
 
 			string json = JsonConvert.SerializeObject(modelSmall, Newtonsoft.Json.Formatting.Indented);
@@ -208,17 +209,17 @@ namespace ZENVOFEN.Views
 
 		private void PythonCtl_Click(object sender, RoutedEventArgs e)
 			{
-
+			NavigationManager.NavigateToPage(PageSelect.PythonLang);
 		}
 
 		private void PerlCtl_Click(object sender, RoutedEventArgs e)
 			{
-
+			NavigationManager.NavigateToPage(PageSelect.PerlLang);
 		}
 		
 		private void RubyCtl_Click(object sender, RoutedEventArgs e)
 			{
-
+			NavigationManager.NavigateToPage(PageSelect.RubyLang);
 		}
 
 
@@ -423,7 +424,7 @@ namespace ZENVOFEN.Views
 				this.data.StopWhenMAMPStop = true;
 
 				// A restart is forced so the servers rebind to the new ports.
-				ApplyChangesAndRestartServers(restartserver:true);
+				ApplyChangesAndRestartServers(null, null, true, null);
 
 				}
 			}

@@ -133,6 +133,7 @@ namespace ZENVOFEN.Views
                 eventAggregator.GetEvent<OpenLogAggregator>().Subscribe(OpenLogWindowBasedOnType);
 
                 eventAggregator.GetEvent<SelectViewAggregator>().Subscribe(SelectPageBasedOnType);
+                eventAggregator.GetEvent<SelectViewAggregator>().Subscribe(SelectWindowBasedOnType);
 
                 eventAggregator.GetEvent<OpenHostInBrowserAggregator>().Subscribe(OpenSelectedHostInBrowser);
                 eventAggregator.GetEvent<AddExtraAggregator>().Subscribe(AddExtraToVirtualHost);
@@ -173,7 +174,7 @@ namespace ZENVOFEN.Views
                 eventAggregator.GetEvent<RecentHostsCollectionChangedAggregator>().Subscribe(RefreshRecentHosts);
                 eventAggregator.GetEvent<RecentVirtualHostSelectionChangedAggregator>().Subscribe(SelectVirtualHostBasedOnRecentHost);
 
-                eventAggregator.GetEvent<OpenBridatiaViewerStoresPagesAggregator>().Subscribe(OpenBridatiaViewerStoresPage);
+                eventAggregator.GetEvent<OpenBridatiaViewerStoresPagesAggregator>().Subscribe(OpenMampViewerStoresPage);
 
                 eventAggregator.GetEvent<CheckNewHostServerActiveAggregator>().Subscribe(CheckNewHostHasServerActiveGroup);
                 eventAggregator.GetEvent<GeneralWorkingStateAggregator>().Subscribe(GeneralWorkingStateChange);

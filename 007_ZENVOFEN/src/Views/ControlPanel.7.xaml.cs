@@ -127,6 +127,9 @@ namespace ZENVOFEN.Views
 
         private PostPHPSetActions CheckCurrentPHPVersion() 
         {
+            // The check picks among the installed versions.
+            InitPHPVersionLists();
+
             OSDetails osdet = SytemInformation.GetOSDetails();
 
             if (!osdet.VistaOrNewer)
@@ -706,7 +709,8 @@ namespace ZENVOFEN.Views
                 // Each row overwrites settings, so only the last row read counts.
                 foreach (AppSettings pref in inif)
                 {
-                    Mapper.CreateMap<AppSettings, AppSettings>();
+                    Mapper.Reset();
+                    Mapper.Initialize(cfg => cfg.CreateMap<AppSettings, AppSettings>());
                     settings = Mapper.Map<AppSettings, AppSettings>(pref);
                 }
             }

@@ -199,13 +199,14 @@ namespace ZENVOFEN.Windows
             //restore vhfolder && save vh
             var filespath = FileManager.ClearExcessBackSlashes(this.backupDirectory + "\\" + Constants.resourcescontents + Constants.resourcesvhpath);
             var vhsettingspath = FileManager.ClearExcessBackSlashes(filespath + Constants.resourcesVHSettingsFile);
-            if (File.Exists(backuppath))
+            // Only what the restore window's boxes chose is restored.
+            if (this.backupdb && File.Exists(backuppath))
             {
                 PostDataOnUIThread(this.ActionDescription, ZENVOFEN.Properties.Resources.BackupRestore_Restoringdatabase);
                 ZipBasicManager.DecompressToDirectory(backuppath, Settings.GetAllUsersDBFolder(), ShowZipFileNames);
             }
 
-            if (File.Exists(vhsettingspath))
+            if (this.backuphosts && File.Exists(vhsettingspath))
             {
                 string vhsettingsRaw = FileManager.LoadTextFromFile(vhsettingspath);
                 ICollection<MAMPCore.Model.VirtualHosts> vhosts = JsonConvert.DeserializeObject<ICollection<VirtualHosts>>(vhsettingsRaw);
@@ -220,7 +221,8 @@ namespace ZENVOFEN.Windows
                         {
                             if (apphostdata != null)
                             {
-                                Mapper.CreateMap<VirtualHosts, VirtualHosts>();
+                                Mapper.Reset();
+                                Mapper.Initialize(cfg => cfg.CreateMap<VirtualHosts, VirtualHosts>());
                                 var index = this.data.HostsCollection.IndexOf(apphostdata);
                                 this.data.HostsCollection[index] = host;
                             }

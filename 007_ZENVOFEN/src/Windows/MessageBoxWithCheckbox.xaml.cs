@@ -43,6 +43,18 @@ namespace ZENVOFEN.Windows
         }
 
         /// <summary>
+        /// A Yes/No question without a checkbox.
+        /// </summary>
+        /// <param name="context"> reference to IModel from MVVM pattern with IModelWindow </param>
+        /// <param name="message">the message</param>
+        /// <param name="caption">the title</param>
+        /// <param name="hasNoIcon">the box shows no icon (it has none to show)</param>
+        public MessageBoxWithCheckBox(IModel context, string message, string caption = null, bool hasNoIcon = true)
+            : this(context, message, null, caption, null, true, false, false)
+        {
+        }
+
+        /// <summary>
         /// Initilize MessageBoxWithCheckbox with parameters and show it.
         /// </summary>
         /// <param name="context"> reference to IModel from MVVM pattern with IModelWindow </param>

@@ -122,7 +122,7 @@ namespace ZENVOFEN.Windows
             // their arguments.
             if (commandType == MySQLToolsCommandEnum.Upgrade)
             {
-                ProcessStartHelper.DoShellExecuteCommandErrorResultEventOutput(Settings.GetBaseBridatiaPath(),
+                ProcessStartHelper.DoShellExecuteCommandErrorResultEventOutput(Settings.GetBaseMampPath(),
                     "bin\\mysql\\bin\\mysql_upgrade", formattedMySQLCommand,
                     new ServiceHelper.HandleRequestWithResult(ResultWithString),
                     new ServiceHelper.HandleErrorRequest(ExceptionResult),
@@ -130,7 +130,7 @@ namespace ZENVOFEN.Windows
             }
             else
             {
-                ProcessStartHelper.DoShellExecuteCommandErrorResultEventOutput(Settings.GetBaseBridatiaPath(),
+                ProcessStartHelper.DoShellExecuteCommandErrorResultEventOutput(Settings.GetBaseMampPath(),
                     "bin\\mysql\\bin\\mysqlcheck.exe", formattedMySQLCommand,
                     new ServiceHelper.HandleRequestWithResult(ResultWithString),
                     new ServiceHelper.HandleErrorRequest(ExceptionResult),

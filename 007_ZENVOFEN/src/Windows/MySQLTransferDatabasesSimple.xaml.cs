@@ -199,7 +199,7 @@ namespace ZENVOFEN.Windows
                     DispatchOnMainThread("Upgrading to new database version started.");
                     log.Add2Log("I", "Starting upgrade process.");
                     var formattedMySQLCommand = " " + string.Format(Constants.mysqlCmdUpgradeMysqlCommand, mysqlpasswordvalue, data.mysqlport.ToString());
-                    var pid = ProcessStartHelper.DoShellExecuteCommandErrorResultEventOutputBlockUIForSimpleNoWait(Settings.GetBaseBridatiaPath(),
+                    var pid = ProcessStartHelper.DoShellExecuteCommandErrorResultEventOutputBlockUIForSimpleNoWait(Settings.GetBaseMampPath(),
                         "bin\\" + appS + "\\bin\\mysql_upgrade.exe", formattedMySQLCommand,
                         null,
                         null,

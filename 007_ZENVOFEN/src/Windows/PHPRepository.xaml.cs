@@ -77,7 +77,8 @@ namespace ZENVOFEN.Windows
                 }
             }
 
-            
+            repoPHPUrl = Settings.UpdateServerUrl(repoPHPUrl);
+
             //Start repo data download
             var TaskDownload = Task.Factory.StartNew(() =>
             {

@@ -32,6 +32,10 @@ namespace ZENVOFEN.Windows
             this.DataContext = data;
 
             this.eventAggregator = eventAggregator;
+            // "Check now" runs the version check of the control panel, in a worker of this window.
+            workerLatestVersion = new BackgroundWorker();
+            workerLatestVersion.DoWork += workerLatestVersion_DoWork;
+            workerLatestVersion.RunWorkerCompleted += workerLatestVersion_RunWorkerCompleted;
             // The subscription is only made when an aggregator is supplied, so a window built with
             // null never offers the layout reset.
             if (this.eventAggregator != null)
@@ -75,7 +79,7 @@ namespace ZENVOFEN.Windows
             arg.dataContext = data;
 
             // check current version to see if any updates are available
-            if (workerLatestVersion != null) workerLatestVersion.RunWorkerAsync(arg);
+            if (workerLatestVersion != null && !workerLatestVersion.IsBusy) workerLatestVersion.RunWorkerAsync(arg);
         }
 
         private void Button_Click_2(object sender, RoutedEventArgs e)

@@ -73,7 +73,7 @@ namespace ZENVOFEN.Windows
         private bool CheckPathForRestore(string pathtext)
         {
             // fix path if it is relative
-            string folder = FileManager.CreateFullPath(pathtext, string.Empty, Settings.GetBaseBridatiaPath());
+            string folder = FileManager.CreateFullPath(pathtext, string.Empty, Settings.GetBaseMampPath());
 
             // check if backup restore is valid
             bool validFolder = CheckIfFolderIsValidBackup(folder);
@@ -97,7 +97,7 @@ namespace ZENVOFEN.Windows
         private bool CheckIfFolderIsValidBackup(string pathin)
         {
             // fix path if it is relative
-            string folder = FileManager.CreateFullPath(pathin, string.Empty, Settings.GetBaseBridatiaPath());
+            string folder = FileManager.CreateFullPath(pathin, string.Empty, Settings.GetBaseMampPath());
 
             // Both candidate folders are built from the same root, resources contents path and a
             // sub path, with doubled backslashes cleared so an entered path ending in a slash
