@@ -228,8 +228,7 @@ namespace ZENVOFEN.Views
         }
 
         /// <summary>
-        /// Only the new-cloud warning flag is cleared here; the answer must be Yes before anything
-        /// changes.
+        /// The answer must be Yes before anything changes.
         /// </summary>
         private void EnableAllWarnings()
         {
@@ -241,6 +240,9 @@ namespace ZENVOFEN.Views
             {
 
                 this.data.DisableCloudNewWarning = false;
+                // The other "Don't ask again" boxes: the template edit's and the group start's.
+                this.data.WarningTemplateEdit = true;
+                this.data.DisableWarningGroupStart = false;
                 MessageBox.Show(
                     "Warning message boxes were reset to visible state.",
                     "Reset warnings",
