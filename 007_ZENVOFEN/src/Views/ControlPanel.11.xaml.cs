@@ -208,17 +208,17 @@ namespace ZENVOFEN.Views
 
 		private void PythonCtl_Click(object sender, RoutedEventArgs e)
 			{
-
+			NavigationManager.NavigateToPage(PageSelect.PythonLang);
 		}
 
 		private void PerlCtl_Click(object sender, RoutedEventArgs e)
 			{
-
+			NavigationManager.NavigateToPage(PageSelect.PerlLang);
 		}
 		
 		private void RubyCtl_Click(object sender, RoutedEventArgs e)
 			{
-
+			NavigationManager.NavigateToPage(PageSelect.RubyLang);
 		}
 
 
@@ -423,7 +423,7 @@ namespace ZENVOFEN.Views
 				this.data.StopWhenMAMPStop = true;
 
 				// A restart is forced so the servers rebind to the new ports.
-				ApplyChangesAndRestartServers(restartserver:true);
+				ApplyChangesAndRestartServers(null, null, true, null);
 
 				}
 			}

@@ -127,6 +127,9 @@ namespace ZENVOFEN.Views
 
         private PostPHPSetActions CheckCurrentPHPVersion() 
         {
+            // The check picks among the installed versions.
+            InitPHPVersionLists();
+
             OSDetails osdet = SytemInformation.GetOSDetails();
 
             if (!osdet.VistaOrNewer)
