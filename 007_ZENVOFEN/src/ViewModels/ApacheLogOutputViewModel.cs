@@ -6,10 +6,13 @@ namespace ZENVOFEN.ViewModels
     /// <summary>
     /// The editor's pane with the web server's error log.
     /// </summary>
-    public class ApacheLogOutputViewModel : ToolViewModel
+    public class ApacheLogOutputViewModel : LogFileToolViewModel
     {
-        public ApacheLogOutputViewModel(IModel modeldata) : base("Apache Output")
+        public const string ToolContentId = "ApacheLogOutputTool";
+
+        public ApacheLogOutputViewModel(IModel modeldata) : base("Apache Output", modeldata.logfilesdir)
         {
+            ContentId = ToolContentId;
         }
     }
 }

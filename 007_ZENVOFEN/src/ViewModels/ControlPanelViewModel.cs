@@ -2,9 +2,11 @@ using Infrastructure.Services;
 using MAMPCore.Utility;
 using ZENVOFEN.Services;
 using Prism.Commands;
+using Prism.Events;
 using Prism.Interactivity.InteractionRequest;
 using Prism.Mvvm;
 using System.ComponentModel.Composition;
+using System.Linq;
 using System.Windows.Input;
 using System.Xml.Serialization;
 
@@ -20,6 +22,9 @@ namespace ZENVOFEN.ViewModels
 		private readonly ICommand openEditorWindow;
 
         private IWindowManager manager;
+
+        [Import]
+        private IEventAggregator eventAggregator;
 
 		#endregion Fields
 
@@ -78,6 +83,22 @@ namespace ZENVOFEN.ViewModels
 		{
 			// Content names the view to show and Title is the window caption.
 			HostsOverviewViewRequest.Raise(new Notification { Content = "HostsOverview", Title = "Hosts Overview"});
+		}
+
+		/// <summary>
+		/// Opens the editor of the host of that name, on the port its web server serves it on (as
+		/// the control panel's editor button does).
+		/// </summary>
+		void RaiseOpenEditorWindow(string servername)
+		{
+			var host = otherdata.HostsCollection.FirstOrDefault(x => x.servername == servername);
+			if (host == null) return;
+			int port = host.sslenabled ? otherdata.sslport : otherdata.apacheport;
+			if (host.nginxserver)
+			{
+				port = host.sslenabled ? otherdata.NginxSSLport : otherdata.NginxPort;
+			}
+			manager.CreateWindow(typeof(Views.ViewEditor), host, port, eventAggregator);
 		}
 
 		#endregion Private methods

@@ -149,6 +149,52 @@ namespace ZENVOFEN.ViewModels {
         /// </summary>
         public const string ToolContentId = "FileStatsTool";
 
+        /// <summary>
+        /// The host whose workspace this pane follows, and how its address is made: the host's
+        /// port (empty for the web server's port, defaultPort) and whether it is served over SSL.
+        /// </summary>
+        public string HostName { get; set; }
+
+        public string Port { get; set; }
+
+        public bool IsSSL { get; set; }
+
+        public int defaultPort { get; set; }
+
+        private string _activeFilePath;
+
+        /// <summary>
+        /// The address of the active document on the host, which the preview browser loads; null
+        /// when no document of the document root is active.
+        /// </summary>
+        public string ActiveFilePath
+        {
+            get { return _activeFilePath; }
+            set
+            {
+                if (_activeFilePath != value)
+                {
+                    _activeFilePath = value;
+                    RaisePropertyChanged(nameof(ActiveFilePath));
+                }
+            }
+        }
+
+        private bool _pathIsNotInDocumentRoot;
+
+        public bool PathIsNotInDocumentRoot
+        {
+            get { return _pathIsNotInDocumentRoot; }
+            set
+            {
+                if (_pathIsNotInDocumentRoot != value)
+                {
+                    _pathIsNotInDocumentRoot = value;
+                    RaisePropertyChanged(nameof(PathIsNotInDocumentRoot));
+                }
+            }
+        }
+
         private long _fileSize;
 
         public long FileSize

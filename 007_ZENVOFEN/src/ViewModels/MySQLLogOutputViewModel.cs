@@ -6,10 +6,13 @@ namespace ZENVOFEN.ViewModels
     /// <summary>
     /// The editor's pane with MySQL's log.
     /// </summary>
-    public class MySQLLogOutputViewModel : ToolViewModel
+    public class MySQLLogOutputViewModel : LogFileToolViewModel
     {
-        public MySQLLogOutputViewModel(IModel modeldata) : base("MySQL Output")
+        public const string ToolContentId = "MySQLLogOutputTool";
+
+        public MySQLLogOutputViewModel(IModel modeldata) : base("MySQL Output", modeldata.mysqlerrorloglocation)
         {
+            ContentId = ToolContentId;
         }
     }
 }

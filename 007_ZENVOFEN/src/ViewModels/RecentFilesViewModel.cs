@@ -42,7 +42,9 @@ namespace ZENVOFEN.ViewModels
 
     public void InitilizeChildrenItems()
     {
-      var docRootItems = FileManager.GetFilesDirsWrapped(this.documentRoot);
+      // The tree shows the host's editor root (its document root unless another folder was
+      // chosen for the editor).
+      var docRootItems = FileManager.GetFilesDirsWrapped(this.EditorDocumentRoot);
       this._items = new ObservableCollection<SingleItemViewModel>(docRootItems.Select(region => new SingleItemViewModel(region, this.workspace)).ToList());
     }
     [Import]
@@ -56,14 +58,14 @@ namespace ZENVOFEN.ViewModels
 
     void InitilizeFileSystemWatcher()
     {
-      var directory = FileManager.GetDirectoryPathFromFileNamePath(this.documentRoot);
+      var directory = FileManager.GetDirectoryPathFromFileNamePath(this.EditorDocumentRoot);
       this.watcher = new FileSystemWatcher();
       this.watcher.Created += watcher_Created;
       this.watcher.Deleted += watcher_Deleted;
       this.watcher.Renamed += watcher_Renamed;
-      // The watcher covers the folder containing documentRoot, not documentRoot itself, so a
-      // documentRoot given without a trailing backslash widens the watch to its parent folder.
-      this.watcher.Path = Path.GetDirectoryName(documentRoot);
+      // The watcher covers the folder containing the editor root, not the root itself, so a root
+      // given without a trailing backslash widens the watch to its parent folder.
+      this.watcher.Path = Path.GetDirectoryName(EditorDocumentRoot);
 
       // Subdirectories are included so that changes anywhere below the root reach the tree; each
       // event arrives on a watcher thread, which is why every change to a bound collection below
@@ -702,6 +704,18 @@ namespace ZENVOFEN.ViewModels
           ? DragDropEffects.Copy
           : DragDropEffects.None;
       }
+    }
+
+    /// <summary>
+    /// The host's document root, where dropped files are copied, and the folder the tree shows.
+    /// </summary>
+    public string documentRoot { get; set; }
+
+    public string EditorDocumentRoot { get; set; }
+
+    public string HostName
+    {
+      get { return workspace != null ? workspace.hostname : null; }
     }
 
     public Workspace workspace

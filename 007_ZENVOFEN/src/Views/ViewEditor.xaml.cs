@@ -38,8 +38,9 @@ namespace ZENVOFEN.Views
             eventAggregator = eventAgg;
             string dir = host.documentroot;
             // The editor's own root replaces the host document root only when
-            // EditorDocumentRootSelected is false; when true the host documentroot is used.
-            if (!host.EditorDocumentRootSelected)
+            // EditorDocumentRootSelected is false and a root is set; when true the host
+            // documentroot is used.
+            if (!host.EditorDocumentRootSelected && !string.IsNullOrEmpty(host.EditorDocumentRoot))
                 dir = host.EditorDocumentRoot;
 
             workspace = new Workspace(modeldata, eventAggregator, host.servername, host.documentroot, host.hostip, host.sslenabled, defaultPort, DialogCoordinator.Instance, dir, host);
@@ -79,6 +80,10 @@ namespace ZENVOFEN.Views
             // Registered on Loaded because dialogs from the workspace view model need the window
             // to exist; registering earlier leaves the coordinator no window to attach to.
             DialogParticipation.SetRegister(this, this.DataContext);
+
+            // The host's saved layout opens its documents again; with none, the index file is
+            // offered.
+            workspace.ADLayout.LoadLayoutCommand.Execute(this.mydockingmanager);
 
         }
         protected override void OnContentRendered(EventArgs e)

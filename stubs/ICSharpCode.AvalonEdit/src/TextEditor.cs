@@ -49,6 +49,9 @@ namespace ICSharpCode.AvalonEdit
 
         public static readonly DependencyProperty ShowLineNumbersProperty = DependencyProperty.Register("ShowLineNumbers", typeof(bool), typeof(TextEditor));
 
+        public static readonly DependencyProperty IsModifiedProperty = DependencyProperty.Register("IsModified", typeof(bool), typeof(TextEditor),
+            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
         public TextEditor()
         {
             TextArea = new TextArea();
@@ -104,6 +107,13 @@ namespace ICSharpCode.AvalonEdit
         {
             get { return (bool)GetValue(ShowLineNumbersProperty); }
             set { SetValue(ShowLineNumbersProperty, value); }
+        }
+
+        /// <summary>Set when the text of the document changes; the owner clears it once the text is saved.</summary>
+        public bool IsModified
+        {
+            get { return (bool)GetValue(IsModifiedProperty); }
+            set { SetValue(IsModifiedProperty, value); }
         }
 
         /// <summary>The document's text; setting it replaces the text and puts the caret at the start.</summary>
@@ -179,6 +189,7 @@ namespace ICSharpCode.AvalonEdit
 
         private void OnDocumentTextChanged(object sender, EventArgs e)
         {
+            SetCurrentValue(IsModifiedProperty, true);
             OnTextChanged(e);
         }
 

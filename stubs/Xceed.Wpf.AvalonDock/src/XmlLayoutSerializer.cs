@@ -26,6 +26,11 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
             root.Save(writer);
         }
 
+        // Raised for each saved document or pane before it is restored: the handler gives its
+        // content (a document's content joins the manager's documents, as the handler opens it)
+        // or cancels it.
+        public event System.EventHandler<LayoutSerializationCallbackEventArgs> LayoutSerializationCallback;
+
         // Selects again the documents and panes that were selected or active, found by ContentId
         // among the manager's current contents.
         public void Deserialize(TextReader reader)
@@ -41,8 +46,30 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
                 saved.Title = (string)element.Attribute("Title");
                 saved.IsSelected = (bool?)element.Attribute("IsSelected") ?? false;
                 saved.IsActive = (bool?)element.Attribute("IsActive") ?? false;
+                var handler = LayoutSerializationCallback;
+                if (handler != null)
+                {
+                    var args = new LayoutSerializationCallbackEventArgs(saved);
+                    handler(this, args);
+                    if (args.Cancel) continue;
+                }
                 manager.Select(saved);
             }
         }
+    }
+}
+
+namespace Xceed.Wpf.AvalonDock.Layout.Serialization
+{
+    public class LayoutSerializationCallbackEventArgs : System.ComponentModel.CancelEventArgs
+    {
+        public LayoutSerializationCallbackEventArgs(LayoutContent model)
+        {
+            Model = model;
+        }
+
+        public LayoutContent Model { get; private set; }
+
+        public object Content { get; set; }
     }
 }
