@@ -1,25 +1,52 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using Infrastructure.Services;
 using MAMPCore.Model;
 using Prism.Events;
+using ZENVOFEN.Aggregators;
+using ZENVOFEN.Model;
 using ZENVOFEN.ViewModels;
 
 namespace ZENVOFEN.Services
 {
     /// <summary>
     /// Keeps the editor windows that the control panel opens, one per host (by its GUID): a host's
-    /// window is made once and shown again on later requests; closing it only hides it.
+    /// window is made once and shown again on later requests; closing it only hides it. A change of
+    /// an editor setting of the model is passed on to the editors as the option it toggles.
     /// </summary>
     [Export(typeof(IWindowManager))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class WindowManager : IWindowManager
+    public class WindowManager : IWindowManager, IPartImportsSatisfiedNotification
     {
         [Import]
         private IModel modeldata;
+
+        [Import]
+        private IEventAggregator eventAggregator;
+
+        /// <summary>
+        /// The editor options each setting of the model sets (as Workspace.ChangeDocumentEditorOptions
+        /// reads them).
+        /// </summary>
+        private static readonly Dictionary<string, ToggleEditorOption[]> optionsOfSetting = new Dictionary<string, ToggleEditorOption[]>
+        {
+            { "EditorWrapLine", new[] { ToggleEditorOption.WordWrap } },
+            { "EditorLineNum", new[] { ToggleEditorOption.LineNumbers } },
+            { "EditorShowInv", new[] { ToggleEditorOption.ShowSpaces, ToggleEditorOption.ShowTabs, ToggleEditorOption.ShowEndOfLine } },
+            { "EditorCodeFold", new[] { ToggleEditorOption.CodeFold } },
+            { "EditorPageGuide", new[] { ToggleEditorOption.PageGuide } },
+            { "EditorPageGuideColumn", new[] { ToggleEditorOption.PageGuideColumn } },
+            { "EditorIdentSpaces", new[] { ToggleEditorOption.IndentSpaces } },
+            { "EditorIndentNewLinesSame", new[] { ToggleEditorOption.IndentWidth } },
+            { "EditorIndentWidth", new[] { ToggleEditorOption.IndentSpaceWidth } },
+            { "EditorHighlightCurrentLine", new[] { ToggleEditorOption.HighlightCurrentLine } },
+            { "EditorEnableRectangularSelection", new[] { ToggleEditorOption.EnableRectangularSelection } },
+            { "EditorEnableTextDragDrop", new[] { ToggleEditorOption.EnableTextDragDrop } },
+        };
 
         private readonly Dictionary<string, Window> windows = new Dictionary<string, Window>();
 
@@ -37,6 +64,22 @@ namespace ZENVOFEN.Services
             }
             if (!window.IsVisible) window.Show();
             window.Activate();
+        }
+
+        public void OnImportsSatisfied()
+        {
+            INotifyPropertyChanged model = modeldata as INotifyPropertyChanged;
+            if (model != null && eventAggregator != null) model.PropertyChanged += EditorSettingChanged;
+        }
+
+        private void EditorSettingChanged(object sender, PropertyChangedEventArgs e)
+        {
+            ToggleEditorOption[] options;
+            if (e.PropertyName == null || !optionsOfSetting.TryGetValue(e.PropertyName, out options)) return;
+            foreach (ToggleEditorOption option in options)
+            {
+                eventAggregator.GetEvent<ToggleEditorOptionsAggregator>().Publish(option);
+            }
         }
 
         public bool CheckIfAnyFileIsDirty()
