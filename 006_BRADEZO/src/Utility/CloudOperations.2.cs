@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using MAMPCore.Entities;
-using MAMPCore.Logging;
 
 using System.Net.Http;
 using System.Diagnostics;
@@ -39,7 +37,7 @@ namespace MAMPCore.Utility
             catch (Exception ex)
             {
                 log.Add2Log("E", "Error in deleting file on server.");
-                log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerExceptionAsString(ex));
+                log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerException(ex).ToString());
             }
 
             return flag;

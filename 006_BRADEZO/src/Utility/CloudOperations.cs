@@ -60,7 +60,7 @@ namespace MAMPCore.Utility
         public async Task<string> Login()
         {
             string cloudtoken = CloudSettings.AccessToken;
-            string pathtofile = Settings.GetBaseBridatiaPath() + Constants.servicestokendropboxBridatiaFree;
+            string pathtofile = Settings.Settings.GetBaseMampPath() + Constants.servicestokendropbox;
             if(String.IsNullOrEmpty(cloudtoken) && FileManager.FileExists(pathtofile))
             {
                 //get the value from the file
@@ -162,7 +162,7 @@ namespace MAMPCore.Utility
                     exLogin = exLogin.InnerException ?? exLogin;
                     Console.WriteLine("Error: {0}", exLogin.Message);
                     log.Add2Log("E", String.Format("Dropbox login error !!!"));
-                    log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerExceptionAsString(exLogin));
+                    log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerException(exLogin).ToString());
                     cloudtoken = null;
                 }
             }
@@ -185,7 +185,7 @@ namespace MAMPCore.Utility
             log.Add2Log("I", "Writing response to redirect browser.");
             context.Response.ContentType = "text/html";
 
-            string loginPagePath = Settings.GetBaseBridatiaPath() + Constants.servicesindexCloudLogin;
+            string loginPagePath = Settings.Settings.GetBaseMampPath() + Constants.servicesindexCloudLogin;
             log.Add2Log("I", "Path to cloud login file: " + loginPagePath);
             // A missing page is only logged here. File.OpenRead below still throws for it.
             if (!FileManager.FileExists(loginPagePath))
@@ -222,7 +222,7 @@ namespace MAMPCore.Utility
                 log.Add2Log("I", "User has disabled logging to Dropbox.");
                 context.Response.ContentType = "text/html";
 
-                string failedPagePath = Settings.GetBaseBridatiaPath() + Constants.servicesindexCloudLoginFailed;
+                string failedPagePath = Settings.Settings.GetBaseMampPath() + Constants.servicesindexCloudLoginFailed;
                 log.Add2Log("I", "Path to cloud finished file: " + failedPagePath);
                 if (!FileManager.FileExists(failedPagePath))
                 {
@@ -243,7 +243,7 @@ namespace MAMPCore.Utility
 
             context.Response.ContentType = "text/html";
 
-            string finishedPagePath = Settings.GetBaseBridatiaPath() + Constants.servicesindexCloudFinished;
+            string finishedPagePath = Settings.Settings.GetBaseMampPath() + Constants.servicesindexCloudFinished;
             log.Add2Log("I", "Path to cloud finished file: " + finishedPagePath);
             if (!FileManager.FileExists(finishedPagePath))
             {

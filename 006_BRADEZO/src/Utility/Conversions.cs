@@ -171,6 +171,163 @@ namespace MAMPCore.Utility
         }
 
         /// <summary>
+        /// The stored form of the data files the app writes for its services (settings, hosts and
+        /// DNS providers as JSON), as basicconverttoenc stores a secret.
+        /// </summary>
+        public static string basicconverttoencfile(string data)
+        {
+            return basicconverttoenc(data);
+        }
+
+        /// <summary>
+        /// Encrypts a file (a host's cloud copy) with the user's key: AES-256 in CBC mode with a
+        /// key derived from the user's key (PBKDF2 over a random salt), then an HMAC-SHA256 over
+        /// what was written. The target holds the salt, the IV, the encrypted bytes and the HMAC.
+        /// False when it fails.
+        /// </summary>
+        public static bool basicconverttoencfile(string sourceFile, string targetFile, string key)
+        {
+            try
+            {
+                byte[] salt = new byte[FileSaltSize];
+                using (var random = RandomNumberGenerator.Create())
+                {
+                    random.GetBytes(salt);
+                }
+                byte[] encryptionKey, macKey;
+                DeriveFileKeys(key, salt, out encryptionKey, out macKey);
+                string target = FileManager.LocalPath(targetFile);
+                using (var aes = Aes.Create())
+                {
+                    aes.Key = encryptionKey;
+                    aes.GenerateIV();
+                    using (var output = new FileStream(target, FileMode.Create, FileAccess.Write))
+                    {
+                        output.Write(salt, 0, salt.Length);
+                        output.Write(aes.IV, 0, aes.IV.Length);
+                        using (var input = File.OpenRead(FileManager.LocalPath(sourceFile)))
+                        using (var crypto = new CryptoStream(output, aes.CreateEncryptor(), CryptoStreamMode.Write))
+                        {
+                            input.CopyTo(crypto);
+                        }
+                    }
+                }
+                byte[] mac = FileMac(target, macKey, new FileInfo(target).Length);
+                using (var output = new FileStream(target, FileMode.Append, FileAccess.Write))
+                {
+                    output.Write(mac, 0, mac.Length);
+                }
+                return true;
+            }
+            catch (Exception e1)
+            {
+                SimpleLogger.Add2LogDirectly("Could not encrypt " + sourceFile + ": " + e1.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Decrypts what basicconverttoencfile wrote with the same key into the target file. False
+        /// for a wrong key or a changed file (the HMAC does not match), and when it fails.
+        /// </summary>
+        public static bool basicconverttodecfile(string sourceFile, string targetFile, string key)
+        {
+            try
+            {
+                string source = FileManager.LocalPath(sourceFile);
+                long length = new FileInfo(source).Length;
+                int headerSize = FileSaltSize + FileIVSize;
+                if (string.IsNullOrEmpty(key) || length < headerSize + FileMacSize)
+                {
+                    return false;
+                }
+                byte[] salt = new byte[FileSaltSize];
+                byte[] iv = new byte[FileIVSize];
+                byte[] storedMac = new byte[FileMacSize];
+                using (var input = File.OpenRead(source))
+                {
+                    input.Read(salt, 0, salt.Length);
+                    input.Read(iv, 0, iv.Length);
+                    input.Seek(length - FileMacSize, SeekOrigin.Begin);
+                    input.Read(storedMac, 0, storedMac.Length);
+                }
+                byte[] encryptionKey, macKey;
+                DeriveFileKeys(key, salt, out encryptionKey, out macKey);
+                byte[] mac = FileMac(source, macKey, length - FileMacSize);
+                int difference = 0;
+                for (int i = 0; i < FileMacSize; i++)
+                {
+                    difference |= mac[i] ^ storedMac[i];
+                }
+                if (difference != 0)
+                {
+                    return false;
+                }
+                using (var aes = Aes.Create())
+                using (var input = File.OpenRead(source))
+                using (var output = new FileStream(FileManager.LocalPath(targetFile), FileMode.Create, FileAccess.Write))
+                {
+                    aes.Key = encryptionKey;
+                    aes.IV = iv;
+                    input.Seek(headerSize, SeekOrigin.Begin);
+                    using (var crypto = new CryptoStream(output, aes.CreateDecryptor(), CryptoStreamMode.Write))
+                    {
+                        CopyBytes(input, length - FileMacSize - headerSize, (buffer, read) => crypto.Write(buffer, 0, read));
+                    }
+                }
+                return true;
+            }
+            catch (Exception e1)
+            {
+                SimpleLogger.Add2LogDirectly("Could not decrypt " + sourceFile + ": " + e1.Message);
+                return false;
+            }
+        }
+
+        private const int FileSaltSize = 16;
+
+        private const int FileIVSize = 16;
+
+        private const int FileMacSize = 32;
+
+        private static void DeriveFileKeys(string key, byte[] salt, out byte[] encryptionKey, out byte[] macKey)
+        {
+            using (var derive = new Rfc2898DeriveBytes(key, salt, 100000))
+            {
+                encryptionKey = derive.GetBytes(32);
+                macKey = derive.GetBytes(32);
+            }
+        }
+
+        /// <summary>
+        /// The HMAC-SHA256 of the first length bytes of the file.
+        /// </summary>
+        private static byte[] FileMac(string file, byte[] macKey, long length)
+        {
+            using (var hmac = new HMACSHA256(macKey))
+            using (var input = File.OpenRead(file))
+            {
+                CopyBytes(input, length, (buffer, read) => hmac.TransformBlock(buffer, 0, read, null, 0));
+                hmac.TransformFinalBlock(new byte[0], 0, 0);
+                return hmac.Hash;
+            }
+        }
+
+        /// <summary>
+        /// Reads count bytes of the stream, handing each piece read to the action.
+        /// </summary>
+        private static void CopyBytes(Stream input, long count, Action<byte[], int> write)
+        {
+            byte[] buffer = new byte[81920];
+            int read;
+            while (count > 0 && (read = input.Read(buffer, 0, (int)Math.Min(buffer.Length, count))) > 0)
+            {
+                write(buffer, read);
+                count -= read;
+            }
+        }
+
+        /// <summary>
         /// Falls back to "en" when the current language has no entry. Returns null when neither key
         /// exists, because a failed TryGetValue sets the out value to its default.
         /// </summary>

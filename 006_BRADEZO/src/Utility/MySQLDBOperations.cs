@@ -16,7 +16,7 @@ namespace MAMPCore.Utility
         public string DoMySQLDumpDatabases(string databases)
         {
             string arguments = string.Format("-uroot -p{0} -P{1} --databases {2} ", mysqlpassword, mysqlport, " " + databases + " ");
-            string result = ProcessStartHelper.DoShellExecuteCommandWithResultNonThread(Settings.GetBaseMampPath(), 
+            string result = ProcessStartHelper.DoShellExecuteCommandWithResultNonThread(Settings.Settings.GetBaseMampPath(), 
                 Constants.mysqlfolder + "bin\\mysqldump.exe", arguments);
 
             return result;
@@ -24,7 +24,7 @@ namespace MAMPCore.Utility
 
         public bool ImportMySQLDumpDatabases(string databaseImportFile)
         {
-            string mysqlexecutable = Settings.GetBaseMampPath() + Constants.mysqlfolder + "bin\\mysql.exe";
+            string mysqlexecutable = FileManager.LocalPath(Settings.Settings.GetBaseMampPath() + Constants.mysqlfolder + "bin\\mysql.exe");
             if (ProcessStartHelper.RunMySql("localhost", mysqlport, "root", mysqlpassword, "", databaseImportFile,
                 mysqlexecutable) != 0)
             {
@@ -40,7 +40,7 @@ namespace MAMPCore.Utility
         {
             string arguments = string.Format(" -uroot -p{0} -P{1} < \"{2}\" ",
                 mysqlpassword, mysqlport, databaseImportFile);
-            ProcessStartHelper.DoShellExecuteCommandNonThreadRedirInput(Settings.GetBaseMampPath(),
+            ProcessStartHelper.DoShellExecuteCommandNonThreadRedirInput(Settings.Settings.GetBaseMampPath(),
                 Constants.mysqlfolder + "bin\\mysql.exe", arguments);
 
             return true;

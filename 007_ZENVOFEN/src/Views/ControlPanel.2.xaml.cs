@@ -401,9 +401,9 @@ namespace ZENVOFEN.Views
                                 HandleFlyOutMessageDetail, cancelTokenSrcRemoteOperation, OpenDocumentOnSystem,
                                 RemoteInitOperationProgress, RemoteOperationProgressChange, false, UpdatePublicUrl);
 
-                    // Download of the remote scripts is attempted up to 3 times, set by
-                    // retryCount. The task is started without being awaited, so failures surface
-                    // only through the callbacks passed to RemoteOperations.
+                    // Operation 3 detects the remote document root (0 publish, 1 import, 2 verify).
+                    // The task is started without being awaited, so failures surface only through
+                    // the callbacks passed to RemoteOperations.
                     int retryCount = 3;
                     remoteOps.DownloadCurrentVersionRemoteScripts(retryCount);
                 });

@@ -24,6 +24,7 @@ namespace ZENVOFEN.Views
     using MAMPCore.Utility;
 
     using ZENVOFEN.Utility;
+    using CloudOperations = ZENVOFEN.Utility.CloudOperations;
     using ZENVOFEN.ViewModels;
     using ZENVOFEN.Windows;
 

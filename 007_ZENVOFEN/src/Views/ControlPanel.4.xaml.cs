@@ -27,6 +27,7 @@ namespace ZENVOFEN.Views
     using Exception = System.Exception;
     using Infrastructure.Services;
     using ZENVOFEN.Utility;
+    using CloudOperations = ZENVOFEN.Utility.CloudOperations;
     using Prism.Events;
     using AutoMapper;
     using MAMPCore.Interfaces;

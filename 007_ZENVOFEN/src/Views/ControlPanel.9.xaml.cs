@@ -9,6 +9,7 @@ namespace ZENVOFEN.Views
     using MAMPCore.Utility;
     using ZENVOFEN.Properties;
     using ZENVOFEN.Utility;
+    using CloudOperations = ZENVOFEN.Utility.CloudOperations;
     using ZENVOFEN.ViewModels;
     using ZENVOFEN.Windows;
     using Microsoft.Win32;
@@ -136,8 +137,8 @@ namespace ZENVOFEN.Views
                             remoteMySqlPassword = hoster.remoteMySqlPassword,
                             remoteMySQLDBname = hoster.remoteMySQLDBname,
                             remoteMySQLDBhost = hoster.remoteMySQLDBhost,
-                            VirtualHostServerAliases = new SortableBindingList<VirtualHostServerAlias>(),
-                            installedPackages = new SortableBindingList<PackageInstalled>(),
+                            VirtualHostServerAliases = new System.Collections.ObjectModel.ObservableCollection<VirtualHostServerAlias>(),
+                            installedPackages = new System.Collections.ObjectModel.ObservableCollection<PackageInstalled>(),
                         };
 
                         // A host that already has an id but no database row keeps that id.
@@ -247,7 +248,7 @@ namespace ZENVOFEN.Views
                             host.DirectoryOrder = hoster.DirectoryOrder;
                             host.DirectoryOrderText = hoster.DirectoryOrderText;
                             host.phpversion = hoster.phpversion != null ? hoster.phpversion : null;
-                            host.nginxserver = hoster.nginxserver != null ? hoster.nginxserver : null;
+                            host.nginxserver = hoster.nginxserver;
                             host.zeroconf = hoster.zeroconf;
                             host.NginxDirectoryIndex = hoster.NginxDirectoryIndex;
                             host.NginxAutoIndex = hoster.NginxAutoIndex;

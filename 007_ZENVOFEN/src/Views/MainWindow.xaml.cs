@@ -24,6 +24,7 @@ using MAMPCore.Settings;
 using MAMPCore.Utility;
 using MAMPCore.Utility.MySQLModel;
 using ZENVOFEN.Utility;
+using CloudOperations = ZENVOFEN.Utility.CloudOperations;
 using ZENVOFEN.Windows;
 using Prism.Events;
 using Clipboard = System.Windows.Clipboard;
