@@ -5,6 +5,9 @@ using ModuleDynDNS.Views;
 using System.Windows.Forms;
 using ZENVOFEN.Properties;
 using MAMPCore.Utility;
+using Infrastructure.Aggregators;
+using Infrastructure.Model;
+using Infrastructure.Services;
 using MessageBox = System.Windows.MessageBox;
 using UserControl = System.Windows.Controls.UserControl;
 
@@ -24,21 +27,71 @@ namespace ZENVOFEN.Pages
             InitializeComponent();
         }
 
+        private bool fillingPasswords;
+
+        private IModel data
+        {
+            get { return DataContext as IModel; }
+        }
+
+        /// <summary>
+        /// The providers' passwords: a PasswordBox has no binding, so each box takes the model's
+        /// password, and Password_Changed hands the boxes' changes back.
+        /// </summary>
+        private void DynDNSPage_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (data == null)
+            {
+                return;
+            }
+            fillingPasswords = true;
+            dnsomaticpassword.Password = data.DnsOMaticPassword ?? string.Empty;
+            noippassword.Password = data.NoIpPassword ?? string.Empty;
+            dyndnspassword.Password = data.DynDnsPassword ?? string.Empty;
+            easydyndnspassword.Password = data.EasyDynDnsPassword ?? string.Empty;
+            fillingPasswords = false;
+        }
+
+        private void Password_Changed(object sender, RoutedEventArgs e)
+        {
+            if (data == null || fillingPasswords)
+            {
+                return;
+            }
+            data.DnsOMaticPassword = dnsomaticpassword.Password;
+            data.NoIpPassword = noippassword.Password;
+            data.DynDnsPassword = dyndnspassword.Password;
+            data.EasyDynDnsPassword = easydyndnspassword.Password;
+        }
+
         private void Hyperlink_RequestNavigate_4(object sender, RequestNavigateEventArgs e)
         {
+            NetworkHelper.OpenDocumentOnSystem(e.Uri.ToString());
         }
         
 
+        /// <summary>
+        /// Keeps the log's file name and puts it into the chosen folder.
+        /// </summary>
         private void dnsservicelogChooseDir_Click(object sender, RoutedEventArgs e)
         {
+            ConstructFilePathsAndNames filepath = new ConstructFilePathsAndNames(data.dnsservicelogfile, null, MAMPCore.Settings.Settings.GetBaseMampPath());
+            FolderBrowserDialog folderbrowser = new FolderBrowserDialog();
+            folderbrowser.SelectedPath = filepath.path;
+            if (folderbrowser.ShowDialog() == DialogResult.OK)
+            {
+                data.dnsservicelogfile = FileManager.CreateFullPath(folderbrowser.SelectedPath, filepath.filename, MAMPCore.Settings.Settings.GetBaseMampPath(), false);
+            }
         }
 
         private void dnsservicelogOpen_Click(object sender, RoutedEventArgs e)
         {
+            data.eventAggregator.GetEvent<OpenLogAggregator>().Publish(LogOpenType.DynamicDNS);
         }
 
         private void Hyperlink_RequestNavigate_3(object sender, RequestNavigateEventArgs e)
         {
+            NetworkHelper.OpenDocumentOnSystem(e.Uri.ToString());
         }
 
         private void phpVersion_Check(object sender, RoutedEventArgs e)
