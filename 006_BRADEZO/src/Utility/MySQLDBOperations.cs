@@ -24,7 +24,7 @@ namespace MAMPCore.Utility
 
         public bool ImportMySQLDumpDatabases(string databaseImportFile)
         {
-            string mysqlexecutable = Settings.Settings.GetBaseMampPath() + Constants.mysqlfolder + "bin\\mysql.exe";
+            string mysqlexecutable = FileManager.LocalPath(Settings.Settings.GetBaseMampPath() + Constants.mysqlfolder + "bin\\mysql.exe");
             if (ProcessStartHelper.RunMySql("localhost", mysqlport, "root", mysqlpassword, "", databaseImportFile,
                 mysqlexecutable) != 0)
             {

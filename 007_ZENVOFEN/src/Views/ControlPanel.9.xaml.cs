@@ -9,6 +9,7 @@ namespace ZENVOFEN.Views
     using MAMPCore.Utility;
     using ZENVOFEN.Properties;
     using ZENVOFEN.Utility;
+    using CloudOperations = ZENVOFEN.Utility.CloudOperations;
     using ZENVOFEN.ViewModels;
     using ZENVOFEN.Windows;
     using Microsoft.Win32;
