@@ -20,13 +20,24 @@ namespace MAMPCore.Helpers
         /// </summary>
         IDictionary<string, FileSystemRights> rightsForAccess;
         string mampPath;
+        string mampproPath;
         private string NtAccountName;
 
         public FileSystemAccessRights(string path, string NtAccountName)
         {
             rightsForAccess = new Dictionary<string, FileSystemRights>();
             mampPath = path;
+            mampproPath = path;
             this.NtAccountName = NtAccountName;
+        }
+
+        /// <summary>
+        /// With MAMP PRO's own folder (Settings.GetBaseMAMPPROFolder), where the app's config file
+        /// lies; the other folders are those of the install path.
+        /// </summary>
+        public FileSystemAccessRights(string path, string mampproPath, string NtAccountName) : this(path, NtAccountName)
+        {
+            this.mampproPath = mampproPath;
         }
         /// <summary>
         /// Checks premission on MAMP main directory
@@ -75,7 +86,7 @@ namespace MAMPCore.Helpers
             {
                 result = false;
             }
-            dir = mampPath + "MAMP.exe.config";
+            dir = mampproPath + "MAMP.exe.config";
             if (!IsRightsAvailableForFile(dir, NtAccountName, FileSystemRights.Modify))
             {
                 result = false;
@@ -88,6 +99,11 @@ namespace MAMPCore.Helpers
         /// and files, and then Modify on the config file. It stops and returns the first path that
         /// fails.
         /// </summary>
+        public FileSystemAccessRightsData CheckAndSetACL()
+        {
+            return CheckAndSetACL(false);
+        }
+
         public FileSystemAccessRightsData CheckAndSetACL(bool sethtdocs)
         {
             string dir = mampPath + "logs";
@@ -152,7 +168,7 @@ namespace MAMPCore.Helpers
                 }
             }
 
-            dir = mampPath + "MAMP.exe.config";
+            dir = mampproPath + "MAMP.exe.config";
             if (!IsRightsAvailableForFile(dir, NtAccountName, FileSystemRights.Modify))
             {
                 SimpleLogger.Add2LogDirectly("Setting access rights:" + dir);

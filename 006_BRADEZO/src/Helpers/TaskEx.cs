@@ -1,3 +1,6 @@
+using System.Threading;
+using System.Threading.Tasks;
+
 namespace MAMPCore.Helpers
 {
     /// <summary>
@@ -5,5 +8,12 @@ namespace MAMPCore.Helpers
     /// </summary>
     public static class TaskEx
     {
+        /// <summary>
+        /// A task that completes after the given milliseconds, or is cancelled with the token.
+        /// </summary>
+        public static Task Delay(int milliseconds, CancellationToken cancellationToken)
+        {
+            return Task.Delay(milliseconds, cancellationToken);
+        }
     }
 }
