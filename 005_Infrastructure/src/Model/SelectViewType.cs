@@ -20,6 +20,24 @@ namespace Infrastructure.Model
         Ruby,
         Memcached,
         Cloud,
-        Extras
+        Extras,
+        // The jobs and windows that the model's other select commands name.
+        StartOrStopServers,
+        WebStart,
+        Editor,
+        OpenHostInBrowser,
+        SSLCertificate,
+        SSLKey,
+        SSLChainCertificate,
+        SSLCreateCertificate,
+        MAMPPorts,
+        StandardPorts,
+        ExchangePorts,
+        FindFreePorts,
+        DBDirectory,
+        MySQLPassword,
+        PHPMyAdmin,
+        PHPVersions,
+        Overview
     }
 }
