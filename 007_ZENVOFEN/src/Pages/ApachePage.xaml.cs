@@ -8,7 +8,7 @@ namespace ZENVOFEN.Pages
     public partial class ApachePage : UserControl
     {
         /// <summary>
-        /// Loads the XAML, which holds only an empty grid.
+        /// Loads the XAML: the settings of its server, bound to the window's model.
         /// </summary>
         public ApachePage()
         {

@@ -1,3 +1,6 @@
+using System.Windows;
+using System.Windows.Controls;
+
 namespace ZENVOFEN.Utility
 {
     /// <summary>
@@ -5,5 +8,21 @@ namespace ZENVOFEN.Utility
     /// </summary>
     public static class Validator
     {
+        /// <summary>
+        /// False when the element or any element of its logical tree has a binding validation
+        /// error.
+        /// </summary>
+        public static bool IsValid(DependencyObject parent)
+        {
+            if (Validation.GetHasError(parent))
+                return false;
+            foreach (object child in LogicalTreeHelper.GetChildren(parent))
+            {
+                DependencyObject element = child as DependencyObject;
+                if (element != null && !IsValid(element))
+                    return false;
+            }
+            return true;
+        }
     }
 }

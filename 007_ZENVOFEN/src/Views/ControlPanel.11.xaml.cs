@@ -423,7 +423,7 @@ namespace ZENVOFEN.Views
 				this.data.StopWhenMAMPStop = true;
 
 				// A restart is forced so the servers rebind to the new ports.
-				ApplyChangesAndRestartServers(restartserver:true);
+				ApplyChangesAndRestartServers(null, null, true, null);
 
 				}
 			}

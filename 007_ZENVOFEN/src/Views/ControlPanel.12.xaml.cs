@@ -770,7 +770,7 @@ namespace ZENVOFEN.Views
                                 if (data.SavingIsEnabled == false)
                                 {
                                     SaveContext(_modeldb, data);
-                                    ApplyChangesAndRestartServers();
+                                    ApplyChangesAndRestartServers(null, null, false, null);
                                 }
                             }
                         }

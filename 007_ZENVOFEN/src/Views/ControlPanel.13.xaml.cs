@@ -841,6 +841,15 @@ namespace ZENVOFEN.Views
                 }
                 else if (servicename == Constants.mysqlservicename)
                 {
+                    if (start)
+                    {
+                        // mysqld of the install on its my.ini, as the servers' start runs it;
+                        // mysqlstartedprocess and mysqlnotstartedprocess set its state.
+                        ProcessStartHelper.DoShellExecuteCommandProcessIDErrorResultHandler(Settings.GetBaseMampPath(), @"bin\mysql\bin\mysqld.exe",
+                            " --defaults-file=\"" + FileManager.ChangeBackSlashToSlash(ConfManager.GetConfSavePathForApp(Constants.APP_MYSQL)) + "\"",
+                            mysqlstartedprocess, mysqlnotstartedprocess);
+                        return;
+                    }
                     // A new manager is built for each call. The stored MySQL password is converted
                     // before being passed on, together with both web process managers.
                     MAMPCore.Utility.ProccessStartManagerFour hostserver = new MAMPCore.Utility.ProccessStartManagerFour(stoppedMAMPProcessesManual,
@@ -873,14 +882,13 @@ namespace ZENVOFEN.Views
 
 
         /// <summary>
-        /// Logs that the stop came from the manual path, then delegates with the same arguments to
-        /// the shared handler.
+        /// Logs that the stop came from the manual path. The stop of the one server ends here: the
+        /// shared handler of the stop of all would go on to stop every service.
         /// </summary>
         private void stoppedMAMPProcessesManual(ServiceHelper.HandleRequestWithBool request, ServiceHelper.HandleRequestWithBoolAndDelegateAsArgumentAndBool changeFoldersHandler,
                                               bool changeFolderFileRights, bool IsSMTPEnabled)
         {
             log.Add2Log("I", "Stopped mysql process started as process from MAMP PRO.");
-            stoppedMAMPProcesses(request, changeFoldersHandler, changeFolderFileRights, IsSMTPEnabled);
         }
 
         /// <summary>

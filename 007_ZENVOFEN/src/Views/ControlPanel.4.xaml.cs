@@ -490,7 +490,7 @@ namespace ZENVOFEN.Views
                     {
                         // Each row is copied through AutoMapper so the settings outlive the
                         // disposed context. When there are several rows, the last one wins.
-                        Mapper.CreateMap<AppSettings, AppSettings>();
+                        Mapper.Reset(); Mapper.Initialize(cfg => cfg.CreateMap<AppSettings, AppSettings>());
                         appDataSettings = Mapper.Map<AppSettings, AppSettings>(appSet);
                     }
                 }

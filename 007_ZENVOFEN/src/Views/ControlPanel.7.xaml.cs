@@ -106,6 +106,7 @@ namespace ZENVOFEN.Views
         private void InitUISettings()
         {
             OneTimeStartInitialization();
+            InitNavigationPages();
         }
 
         private void OneTimeStartInitialization()
@@ -119,7 +120,7 @@ namespace ZENVOFEN.Views
                 // separate copy that stays usable after the context is disposed.
                 foreach (AppSettings item in inif)
                 {
-                    Mapper.CreateMap<AppSettings, AppSettings>();
+                    Mapper.Reset(); Mapper.Initialize(cfg => cfg.CreateMap<AppSettings, AppSettings>());
                     appDataSettings = Mapper.Map<AppSettings, AppSettings>(item);
                 }
             }
@@ -706,7 +707,7 @@ namespace ZENVOFEN.Views
                 // Each row overwrites settings, so only the last row read counts.
                 foreach (AppSettings pref in inif)
                 {
-                    Mapper.CreateMap<AppSettings, AppSettings>();
+                    Mapper.Reset(); Mapper.Initialize(cfg => cfg.CreateMap<AppSettings, AppSettings>());
                     settings = Mapper.Map<AppSettings, AppSettings>(pref);
                 }
             }

@@ -590,7 +590,7 @@ namespace ZENVOFEN.Views
             else
             {
                 // Any mode other than 1 clears both fields and hands the manager 0 and nulls in
-                // their place.
+                // their place; Memcached starts when it is switched on, as in process mode.
                 this.webprocserverApache = null;
                 this.webprocserverNginx = null;
                 ServicesStartManagerFour.exceptionHandler = ShowStartServicesExceptions;
@@ -598,7 +598,7 @@ namespace ZENVOFEN.Views
                 ServicesStartManagerFour mgr = new ServicesStartManagerFour(
                     WindowBase.appDataSettings,
                     finishedrequest,
-                    isDNSForServicesNeeded, null, false, data.ActiveServers, data.IsSMTPEnabled, data.ActivateApache, data.ActivateNginx, data.ActivateMySQL, data.ActivateDynDNS, true, 0, null, null, null);
+                    isDNSForServicesNeeded, null, false, data.ActiveServers, data.IsSMTPEnabled, data.ActivateApache, data.ActivateNginx, data.ActivateMySQL, data.ActivateDynDNS, data.ActivateMemcached, 0, null, null, null);
                 mgr.StartServices();
             }
         }

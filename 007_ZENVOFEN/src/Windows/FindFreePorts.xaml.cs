@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Text;
 using System.Threading.Tasks;
+// The model's side of the core's NetworkHelper: the busy ports of the settings and their new ones.
+using NetworkHelper = Infrastructure.Utility.ModelNetworkHelper;
 
 namespace ZENVOFEN.Windows
 {
