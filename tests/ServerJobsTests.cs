@@ -122,6 +122,32 @@ namespace MAMP.Tests
         }
 
         [Fact]
+        public void ProcessModesMySQLToggleStartsAndStopsMySQLAlone()
+        {
+            new ConfiguratorFour(Settings.GetAllUsersMAMPFolder(), true).LoadAppPredefineds();
+            var servers = Servers();
+            var started = new ManualResetEventSlim();
+            Exception failure = null;
+
+            // As ControlPanel.ManualStartOfServiceOrProcess starts it, and as it stops it.
+            ProcessStartHelper.DoShellExecuteCommandProcessIDErrorResultHandler(Settings.GetBaseMampPath(), @"bin\mysql\bin\mysqld.exe",
+                " --defaults-file=\"" + FileManager.ChangeBackSlashToSlash(ConfManager.GetConfSavePathForApp(Constants.APP_MYSQL)) + "\"",
+                id => { servers[2].serverstate = ServerState.Running; started.Set(); }, e => { failure = e; started.Set(); });
+            Assert.True(started.Wait(TimeSpan.FromSeconds(30)) && failure == null, "not started: " + failure);
+            for (int i = 0; i < 40 && !MySQLRunning(); i++) Thread.Sleep(250);
+            Assert.True(MySQLRunning());
+            Assert.False(ParserMAMPConfFiles.ChooseWebServerCustom("apache", settings.apacheport, null).IsRunning());
+
+            var stopped = new ManualResetEventSlim();
+            new ProccessStartManagerFour((request, handler, rights, smtp) => stopped.Set(), null, settings.mysqlport, null, false, servers,
+                Settings.GetAllUsersDBFolder(), Settings.GetAllUsersDBFolder(), "root", settings.mysqlport, false, null, null).StopMySQLManualMode();
+
+            Assert.True(stopped.Wait(TimeSpan.FromSeconds(30)));
+            Assert.False(MySQLRunning());
+            Assert.Equal(ServerState.NotRunning, servers[2].serverstate);
+        }
+
+        [Fact]
         public void AStopForARestartHandsTheRequestToTheFolderRightsHandler()
         {
             foreach (string service in new[] { Constants.apacheservicename, Constants.mysqlservicename })

@@ -119,12 +119,22 @@ namespace ZENVOFEN.Views
                     FileManager.OpenFileInExplorerWinShell(Settings.GetAllUsersDBFolder());
                     break;
                 case SelectViewType.MySQLPassword:
-                    // The window sets the cached settings' password; the save sends it to the
-                    // server (UpdateMySQLPassword) and stores it (SaveAppData).
-                    var passwordWindow = new ChangeMySQLPassword(appDataSettings);
-                    passwordWindow.ShowDialog();
-                    if (passwordWindow.changePassword)
-                        data.mysqlpassword = appDataSettings.mysqlpassword;
+                    // The window sets the stored settings' password; the next save sends it to the
+                    // server in place of the one cached at the start (UpdateMySQLPassword).
+                    using (var context = new Infrastructure.Services.Model())
+                    {
+                        int id = Settings.GetActiveConfigurationId();
+                        AppSettings stored = context.AppSettingsData.SingleOrDefault(x => x.id == id);
+                        if (stored == null)
+                            break;
+                        var passwordWindow = new ChangeMySQLPassword(stored);
+                        passwordWindow.ShowDialog();
+                        if (passwordWindow.changePassword)
+                        {
+                            context.SaveChanges();
+                            data.mysqlpassword = stored.mysqlpassword;
+                        }
+                    }
                     break;
                 case SelectViewType.PHPMyAdmin:
                     OpenDocumentOnSystem("http://localhost:" + data.apacheport + "/phpMyAdmin/");

@@ -723,6 +723,8 @@ namespace ZENVOFEN.Views
                 if (ConfiguratorFour.ChangeMySQLPasswordOnServer(Conversions.basicconverttodec(settings.mysqlpassword),
                                                 Conversions.basicconverttodec(ControlPanel.appDataSettings.mysqlpassword), data.mysqlport))
                 {
+                    // The cache follows the server's password, which SaveAppData then stores.
+                    ControlPanel.appDataSettings.mysqlpassword = settings.mysqlpassword;
                     return true;
                 }
             }
