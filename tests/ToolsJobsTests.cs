@@ -114,13 +114,14 @@ namespace MAMP.Tests
         {
             try
             {
-                // UpdateMySQLPassword: the password stored in the settings, then the window's.
-                Assert.True(ConfiguratorFour.ChangeMySQLPasswordOnServer("root", "t0ols-new", 3306));
+                // UpdateMySQLPassword: the password the window stored in the settings, then the one
+                // cached at the start.
+                Assert.True(ConfiguratorFour.ChangeMySQLPasswordOnServer("t0ols-new", "root", 3306));
 
                 Assert.Equal(0, Mariadb("t0ols-new", "SELECT 1"));
                 Assert.NotEqual(0, Mariadb("root", "SELECT 1"));
                 Assert.Contains("password", File.ReadAllText(stack.File(@"logs\mysqladmin.log")));
-                Assert.False(ConfiguratorFour.ChangeMySQLPasswordOnServer("wrong", "root", 3306));
+                Assert.False(ConfiguratorFour.ChangeMySQLPasswordOnServer("root", "wrong", 3306));
             }
             finally
             {

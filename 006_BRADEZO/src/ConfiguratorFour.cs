@@ -142,11 +142,11 @@ namespace MAMPCore
 
         /// <summary>
         /// Sets MySQL's root password on the server on the port from the old password to the new
-        /// one, through the install's mysqladmin; true when it succeeded. The old one comes first,
-        /// as the control panel hands them: the password still stored in the settings database,
-        /// then the one the password window set.
+        /// one, through the install's mysqladmin; true when it succeeded. The new one comes first,
+        /// as the control panel hands them: the password the password window stored in the
+        /// settings database, then the one cached at the start.
         /// </summary>
-        public static bool ChangeMySQLPasswordOnServer(string oldPassword, string newPassword, int port)
+        public static bool ChangeMySQLPasswordOnServer(string newPassword, string oldPassword, int port)
         {
             try
             {

@@ -24,7 +24,21 @@ namespace Infrastructure.Model
         Memcached,
         Cloud,
         Extras,
-        /// <summary>The window that creates a host's self-signed certificate.</summary>
-        SSLCertificate
+        // The jobs and windows that the model's other select commands name.
+        StartOrStopServers,
+        WebStart,
+        Editor,
+        OpenHostInBrowser,
+        SSLCertificate,
+        SSLKey,
+        SSLChainCertificate,
+        SSLCreateCertificate,
+        MAMPPorts,
+        StandardPorts,
+        ExchangePorts,
+        FindFreePorts,
+        DBDirectory,
+        PHPMyAdmin,
+        Overview
     }
 }

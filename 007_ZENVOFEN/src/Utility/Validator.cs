@@ -1,8 +1,5 @@
-using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 
 namespace ZENVOFEN.Utility
 {
@@ -12,29 +9,20 @@ namespace ZENVOFEN.Utility
     public static class Validator
     {
         /// <summary>
-        /// False when the element or any element below it (in the visual and logical trees) has
-        /// a validation error on one of its bindings.
+        /// False when the element or any element of its logical tree has a binding validation
+        /// error.
         /// </summary>
         public static bool IsValid(DependencyObject parent)
         {
-            return IsValid(parent, new HashSet<DependencyObject>());
-        }
-
-        private static bool IsValid(DependencyObject element, HashSet<DependencyObject> seen)
-        {
-            if (element == null || !seen.Add(element))
-                return true;
-            if (Validation.GetHasError(element))
+            if (Validation.GetHasError(parent))
                 return false;
-
-            var children = new List<DependencyObject>();
-            if (element is Visual || element is System.Windows.Media.Media3D.Visual3D)
+            foreach (object child in LogicalTreeHelper.GetChildren(parent))
             {
-                for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
-                    children.Add(VisualTreeHelper.GetChild(element, i));
+                DependencyObject element = child as DependencyObject;
+                if (element != null && !IsValid(element))
+                    return false;
             }
-            children.AddRange(LogicalTreeHelper.GetChildren(element).OfType<DependencyObject>());
-            return children.All(child => IsValid(child, seen));
+            return true;
         }
     }
 }

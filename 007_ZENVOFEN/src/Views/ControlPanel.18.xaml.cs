@@ -13,48 +13,10 @@ namespace ZENVOFEN.Views
 {
     /// <summary>
     /// Interaction logic for ControlPanel.xaml: the installed PHP versions, the logs and texts the
-    /// model asks to show, and the windows its select commands open.
+    /// model asks to show.
     /// </summary>
     public partial class ControlPanel : WindowBase
     {
-        /// <summary>
-        /// The windows the model's select commands ask for (SelectViewAggregator) beside the pages
-        /// that SelectPageBasedOnType shows: the PHP versions of the repository, the php.ini
-        /// template of the selected PHP version and the MySQL root password. Other types are
-        /// SelectPageBasedOnType's.
-        /// </summary>
-        private void SelectWindowBasedOnType(SelectViewType? type)
-        {
-            if (type == SelectViewType.AddPHPVersions)
-            {
-                // A version added from the repository is taken in at the restart its download
-                // window offers.
-                PHPRepository repository = new PHPRepository(data, RestartMAMPPROApplication);
-                repository.Owner = this;
-                repository.ShowDialog();
-            }
-            else if (type == SelectViewType.EditPHPIniTemplate)
-            {
-                // The path of the templates menu's php.ini items, which name the version as
-                // CheckAndHideMenuPHPItems does ("php7x4x1").
-                MenuItem_Template_Click(new MenuItem { Name = ("php" + data.PhpVersionSelectedText).Replace(".", "x") }, null);
-            }
-            else if (type == SelectViewType.ChangeMySQLPassword)
-            {
-                ChangeMySQLPassword passwordWindow = new ChangeMySQLPassword(appDataSettings);
-                passwordWindow.Owner = this;
-                passwordWindow.ShowDialog();
-                // The window leaves the new password in appDataSettings: the next save hands it
-                // with the stored one to the server (UpdateMySQLPassword) and then stores it. The
-                // model takes it too, for the parts that log in with it, and the save is offered.
-                if (passwordWindow.changePassword)
-                {
-                    data.mysqlpassword = appDataSettings.mysqlpassword;
-                    data.DataContextChangedState = true;
-                }
-            }
-        }
-
         /// <summary>
         /// Opens the log the model asks for (OpenLogAggregator) in a log viewer, which reads it
         /// while its server still writes it; a relative path lies under the install folder, and a

@@ -133,7 +133,6 @@ namespace ZENVOFEN.Views
                 eventAggregator.GetEvent<OpenLogAggregator>().Subscribe(OpenLogWindowBasedOnType);
 
                 eventAggregator.GetEvent<SelectViewAggregator>().Subscribe(SelectPageBasedOnType);
-                eventAggregator.GetEvent<SelectViewAggregator>().Subscribe(SelectWindowBasedOnType);
 
                 eventAggregator.GetEvent<OpenHostInBrowserAggregator>().Subscribe(OpenSelectedHostInBrowser);
                 eventAggregator.GetEvent<AddExtraAggregator>().Subscribe(AddExtraToVirtualHost);
