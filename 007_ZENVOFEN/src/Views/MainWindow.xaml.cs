@@ -281,7 +281,7 @@ namespace ZENVOFEN.Views
                 MessageBox.Show(Properties.Resources.ControlPanel_OldTemplatesbackup, Properties.Resources.ControlPanel_OldTemplatesbackupCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
                 FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
                 DialogResult folderBrowserDialogResult = folderBrowserDialog.ShowDialog();
-                if (folderBrowserDialogResult == DialogResult.OK)
+                if (folderBrowserDialogResult == System.Windows.Forms.DialogResult.OK)
                 {
                     string dialogpath = folderBrowserDialog.SelectedPath;
                     // Files are copied to the backup folder before any are deleted. Reversing
