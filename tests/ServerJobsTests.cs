@@ -105,6 +105,8 @@ namespace MAMP.Tests
                 ServiceHelper.StartProgramType.ProcessMode, apache, Settings.GetAllUsersDBFolder(), nginx).StartServices();
 
             Assert.True(started.Wait(TimeSpan.FromSeconds(60)), "not started: " + failure);
+            // A started server writes its pid file a moment later, as the status polling finds it.
+            for (int i = 0; i < 40 && !(apache.IsRunning() && nginx.IsRunning() && MySQLRunning()); i++) Thread.Sleep(250);
             Assert.True(apache.IsRunning() && nginx.IsRunning() && MySQLRunning());
             Assert.Equal(2, ProccessHelper.GetProccessIDsByName(Constants.PROC_PHP_CGI).Count);
             Assert.Equal(new[] { 2, 2, 2 }, servers.Take(3).Select(s => s.serverstate));
