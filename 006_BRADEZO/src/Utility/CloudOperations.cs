@@ -3,7 +3,6 @@ using Dropbox.Api.Files;
 using Dropbox.Api.Users;
 using Dropbox.Api.Team;
 using MAMPCore.Utility;
-using MAMPCore.Utility;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.ServiceProcess;
 
 namespace MAMPCore.Utility
 {
@@ -113,21 +112,7 @@ namespace MAMPCore.Utility
         /// </summary>
         public bool AreAllMAMPPROServicesInstalledExt()
         {
-            return IsServiceInstalled(Constants.apacheservicename) && IsServiceInstalled(Constants.mysqlservicename);
-        }
-
-        private static bool IsServiceInstalled(string serviceName)
-        {
-            try
-            {
-                ServiceController sc = new ServiceController();
-                sc.ServiceName = serviceName;
-                return sc.Status > 0;
-            }
-            catch (InvalidOperationException)
-            {
-                return false;
-            }
+            return ServiceHelper.IsServiceInstalled(Constants.apacheservicename) && ServiceHelper.IsServiceInstalled(Constants.mysqlservicename);
         }
     }
 }

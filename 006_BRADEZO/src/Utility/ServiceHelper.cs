@@ -59,6 +59,23 @@ namespace MAMPCore.Utility
         }
 
         /// <summary>
+        /// True when the service is installed, whatever its state.
+        /// </summary>
+        public static bool IsServiceInstalled(string serviceName)
+        {
+            try
+            {
+                ServiceController sc = new ServiceController();
+                sc.ServiceName = serviceName;
+                return sc.Status > 0;
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
         /// Starts a stopped service and waits Constants.serviceruntimeout seconds for it to run.
         /// Any failure is thrown as "ServiceStartFailed:&lt;name&gt;".
         /// </summary>

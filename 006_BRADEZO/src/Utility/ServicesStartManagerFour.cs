@@ -245,17 +245,17 @@ namespace MAMPCore.Utility
             try
             {
                 string mampPath = Settings.Settings.GetBaseMampPath();
-                if (!IsServiceInstalled(Constants.apacheservicename))
+                if (!ServiceHelper.IsServiceInstalled(Constants.apacheservicename))
                 {
                     ProcessStartHelper.DoShellExecuteCommandWithResultNonThread(mampPath, Constants.ApacheExePath, " -k install -n \"" + Constants.apacheservicename +
                         "\" -f \"" + FileManager.ChangeBackSlashToSlash(ConfManager.GetConfSavePathForApp(Constants.APP_APACHE)) + "\"");
                 }
-                if (!IsServiceInstalled(Constants.mysqlservicename))
+                if (!ServiceHelper.IsServiceInstalled(Constants.mysqlservicename))
                 {
                     ProcessStartHelper.DoShellExecuteCommandWithResultNonThread(mampPath, @"bin\mysql\bin\mysqld.exe", " --install " + Constants.mysqlservicename +
                         " --defaults-file=\"" + FileManager.ChangeBackSlashToSlash(ConfManager.GetConfSavePathForApp(Constants.APP_MYSQL)) + "\"");
                 }
-                if (!IsServiceInstalled(Constants.apacheservicename) || !IsServiceInstalled(Constants.mysqlservicename))
+                if (!ServiceHelper.IsServiceInstalled(Constants.apacheservicename) || !ServiceHelper.IsServiceInstalled(Constants.mysqlservicename))
                     throw new Exception("ServiceInstallFailed");
             }
             catch (Exception e)
@@ -268,19 +268,6 @@ namespace MAMPCore.Utility
                 finishedrequest();
         }
 
-        private static bool IsServiceInstalled(string serviceName)
-        {
-            try
-            {
-                ServiceController sc = new ServiceController();
-                sc.ServiceName = serviceName;
-                return sc.Status > 0;
-            }
-            catch (InvalidOperationException)
-            {
-                return false;
-            }
-        }
 
         /// <summary>
         /// A service that is neither running nor stopped (pending, paused) cannot be started and
