@@ -102,34 +102,9 @@ namespace  MAMPCore.Utility
         public static void DoShellExecuteCommandWithHandlerExt(string filename, string arguments,
             ServiceHelper.HandleRequest request)
         {
-            var t = new Thread(() =>
-            {
-                try
-                {
-                    var info = new ProcessStartInfo
-                    {
-                        FileName = FileManager.LocalPath(FileManager.ClearExcessBackSlashes(Settings.Settings.GetBaseMampPath() + "\\" + filename.Trim())),
-                        Arguments = arguments,
-                        CreateNoWindow = true,
-                        UseShellExecute = false,
-                        Verb = "runas",
-                        WindowStyle = ProcessWindowStyle.Hidden
-                    };
-
-                    var process = Process.Start(info);
-
-                    process.WaitForExit();
-
-                    request?.Invoke();
-                }
-                catch (Exception ex)
-                {
-                    Debug.WriteLine(ex.Message.ToString());
-                    SimpleLogger.Add2LogDirectly("Could not run " + filename + " " + arguments + ": " + ex.Message);
-                }
-            });
-
-            t.Start();
+            string program = FileManager.LocalPath(FileManager.ClearExcessBackSlashes(Settings.Settings.GetBaseMampPath() + "\\" + filename.Trim()));
+            DoShellExecuteCommandWithErrorHandlerOkHandler(string.Empty, program, arguments, request,
+                () => SimpleLogger.Add2LogDirectly("Could not run " + filename + " " + arguments + "."));
         }
 
         public static void DoShellExecuteCommandWithErrorHandler(string pathMamp, string filename, string arguments,
