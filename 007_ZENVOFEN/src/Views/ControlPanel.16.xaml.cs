@@ -186,6 +186,7 @@ namespace ZENVOFEN.Views
             NavigationManager.pagePython = new PythonPage();
             NavigationManager.pageRuby = new RubyPage();
             NavigationManager.pageEditorSettings = new EditorSettingsPage();
+            NavigationManager.pageEditor = new Editor();
         }
     }
 }
