@@ -1,6 +1,7 @@
 // Stand-in for Xceed.Wpf.AvalonDock.DockingManager: documents as tabs above, tool panes as tabs below.
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
@@ -38,19 +39,48 @@ namespace Xceed.Wpf.AvalonDock
             bottom.SetValue(RowDefinition.HeightProperty, new GridLength(1, GridUnitType.Star));
             grid.AppendChild(top);
             grid.AppendChild(bottom);
-            grid.AppendChild(Tabs("PART_Documents", nameof(DocumentsSource), 0));
-            grid.AppendChild(Tabs("PART_Anchorables", nameof(AnchorablesSource), 1));
+            grid.AppendChild(Tabs(typeof(DocumentTabs), "PART_Documents", nameof(DocumentsSource), 0));
+            var anchorables = Tabs(typeof(TabControl), "PART_Anchorables", nameof(AnchorablesSource), 1);
+            anchorables.SetBinding(TabControl.ContentTemplateSelectorProperty, new Binding(nameof(LayoutItemTemplateSelector)) { RelativeSource = RelativeSource.TemplatedParent });
+            grid.AppendChild(anchorables);
             Template = new ControlTemplate(typeof(DockingManager)) { VisualTree = grid };
         }
 
-        static FrameworkElementFactory Tabs(string name, string sourceProperty, int row)
+        static FrameworkElementFactory Tabs(System.Type type, string name, string sourceProperty, int row)
         {
-            var tabs = new FrameworkElementFactory(typeof(TabControl), name);
+            var tabs = new FrameworkElementFactory(type, name);
             tabs.SetValue(Grid.RowProperty, row);
             tabs.SetValue(ItemsControl.DisplayMemberPathProperty, "Title");
             tabs.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(sourceProperty) { RelativeSource = RelativeSource.TemplatedParent });
-            tabs.SetBinding(TabControl.ContentTemplateSelectorProperty, new Binding(nameof(LayoutItemTemplateSelector)) { RelativeSource = RelativeSource.TemplatedParent });
             return tabs;
+        }
+
+        // The documents' tabs. Each document has a view of its own, kept while it is open, so that
+        // the bindings of its view (its text editor's print, find and replace triggers among them)
+        // act on that document alone and never on the next one shown.
+        internal sealed class DocumentTabs : TabControl
+        {
+            readonly Dictionary<object, ContentPresenter> views = new Dictionary<object, ContentPresenter>();
+
+            protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+            {
+                base.PrepareContainerForItemOverride(element, item);
+                ContentPresenter view;
+                if (!views.TryGetValue(item, out view))
+                {
+                    view = new ContentPresenter { Content = item };
+                    view.SetBinding(ContentPresenter.ContentTemplateSelectorProperty, new Binding(nameof(DockingManager.LayoutItemTemplateSelector)) { Source = TemplatedParent });
+                    views[item] = view;
+                }
+                ((TabItem)element).Content = view;
+            }
+
+            protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
+            {
+                base.OnItemsChanged(e);
+                foreach (object closed in views.Keys.Where(item => !Items.Contains(item)).ToList())
+                    views.Remove(closed);
+            }
         }
 
         public IEnumerable DocumentsSource
@@ -89,13 +119,20 @@ namespace Xceed.Wpf.AvalonDock
             SelectInTabs(ActiveContent);
         }
 
-        // A tab the user picks becomes the active content; the tab a tab control selects by itself
-        // when its items change does not, unless nothing is active yet.
+        // The selected document is the active content: the tab picked, the one selected for a
+        // document opened, or the one left after a close (none when the last one closes). A pane
+        // becomes it when the user picks its tab, or when nothing is active yet.
         void TabSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var tabs = (TabControl)sender;
-            if (e.OriginalSource != tabs || tabs.SelectedItem == null) return;
-            if (tabs.IsKeyboardFocusWithin || ActiveContent == null)
+            if (e.OriginalSource != tabs) return;
+            if (tabs.SelectedItem == null)
+            {
+                if (tabs == documents && tabs.Items.Count == 0 && !Contains(AnchorablesSource, ActiveContent))
+                    ActiveContent = null;
+                return;
+            }
+            if (tabs == documents || tabs.IsKeyboardFocusWithin || ActiveContent == null)
                 ActiveContent = tabs.SelectedItem;
         }
 
