@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using MAMPCore.Helpers;
+using MAMPCore.Model;
 using MAMPCore.Utility;
 using Xunit;
 
@@ -99,6 +100,32 @@ namespace MAMP.Tests
             list[0] = new Item();
 
             Assert.Equal(new[] { NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Replace }, changes.ToArray());
+        }
+
+        /// <summary>
+        /// As the main app's HostsCollection marks the model changed on an edited host, and its
+        /// compare then finds the host unlike its saved copy.
+        /// </summary>
+        [Fact]
+        public void AnAliasAddedEditedOrRemovedIsAChangeOfItsHost()
+        {
+            var host = new VirtualHosts { GUID = "g", servername = "site.test" };
+            var saved = new VirtualHosts { GUID = "g", servername = "site.test" };
+            saved.VirtualHostServerAliases.Add(new VirtualHostServerAlias { serveralias = "www.site.test" });
+            var hosts = new SortableBindingList<VirtualHosts> { host };
+            int changes = 0;
+            hosts.ListChanged += (s, e) => { if (e.ListChangedType == ListChangedType.ItemChanged) changes++; };
+
+            host.VirtualHostServerAliases.Add(new VirtualHostServerAlias { serveralias = "www.site.test" });
+            Assert.Equal(1, changes);
+            Assert.Equal(saved, host);
+
+            host.VirtualHostServerAliases[0].serveralias = "blog.site.test";
+            Assert.Equal(2, changes);
+            Assert.NotEqual(saved, host);
+
+            host.VirtualHostServerAliases.RemoveAt(0);
+            Assert.Equal(3, changes);
         }
     }
 }

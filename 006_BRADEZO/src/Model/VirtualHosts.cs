@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -571,9 +572,37 @@ namespace MAMPCore.Model
         }
 
         /// <summary>
-        /// Aliases of the server name (table VirtualHostServerAlias, by hostid).
+        /// Aliases of the server name (table VirtualHostServerAlias, by hostid). An alias added,
+        /// removed or edited is a change of the host.
         /// </summary>
-        public ObservableCollection<VirtualHostServerAlias> VirtualHostServerAliases { get; set; }
+        private ObservableCollection<VirtualHostServerAlias> _VirtualHostServerAliases;
+        public ObservableCollection<VirtualHostServerAlias> VirtualHostServerAliases
+        {
+            get { return _VirtualHostServerAliases; }
+            set
+            {
+                _VirtualHostServerAliases = value;
+                if (value == null)
+                    return;
+                value.CollectionChanged += VirtualHostServerAliases_CollectionChanged;
+                foreach (VirtualHostServerAlias alias in value)
+                    alias.PropertyChanged += Alias_PropertyChanged;
+            }
+        }
+
+        private void VirtualHostServerAliases_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            foreach (VirtualHostServerAlias alias in e.OldItems ?? new VirtualHostServerAlias[0])
+                alias.PropertyChanged -= Alias_PropertyChanged;
+            foreach (VirtualHostServerAlias alias in e.NewItems ?? new VirtualHostServerAlias[0])
+                alias.PropertyChanged += Alias_PropertyChanged;
+            OnPropertyChanged("VirtualHostServerAliases");
+        }
+
+        private void Alias_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            OnPropertyChanged("VirtualHostServerAliases");
+        }
 
         /// <summary>
         /// Web apps installed into the host (table PackageInstalled, by virtualhostid).
