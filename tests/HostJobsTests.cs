@@ -253,17 +253,22 @@ namespace MAMP.Tests
         [Fact]
         public void RecentHostsKeepTheLatestFirstAndLoseRemovedHosts()
         {
-            var one = new VirtualHosts { GUID = "one" };
-            var two = new VirtualHosts { GUID = "two" };
+            var one = new VirtualHosts { GUID = "one", servername = "one.test" };
+            var two = new VirtualHosts { GUID = "two", servername = "two.test" };
             var recent = new List<RecentVirtualHost>();
             RecentHostsManager.AddToRecent(recent, one);
             RecentHostsManager.AddToRecent(recent, two);
+            one.servername = "first.test";
             RecentHostsManager.AddToRecent(recent, one);
             Assert.Equal(new[] { "one", "two" }, recent.OrderByDescending(r => r.Sort).Select(r => r.Guid));
+            // The list shows the hosts' names as they are now.
+            Assert.Equal(new[] { "first.test", "two.test" }, recent.OrderByDescending(r => r.Sort).Select(r => r.Name));
 
             var loaded = new List<RecentVirtualHost>();
+            two.servername = "second.test";
             RecentHostsManager.LoadFromFileClearOld(loaded, new[] { two });
             Assert.Equal("two", loaded.Single().Guid);
+            Assert.Equal("second.test", loaded.Single().Name);
             loaded.Clear();
             RecentHostsManager.LoadFromFileClearOld(loaded, new[] { one, two });
             Assert.Equal("two", loaded.Single().Guid);

@@ -2062,6 +2062,10 @@ namespace Infrastructure.Services
             {
                 _SelectedVirtualHost = value;
                 OnPropertyChanged("SelectedVirtualHost");
+                // Once the start is done, a chosen host goes to the recent hosts through the
+                // control panel's subscriber.
+                if (finishedInitializationForRecentHosts && value != null)
+                    eventAggregator?.GetEvent<SelectHostInUIEventAggregator>().Publish(value);
             }
         }
 

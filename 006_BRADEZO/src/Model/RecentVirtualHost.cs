@@ -9,5 +9,10 @@ namespace MAMPCore.Model
         public string Guid { get; set; }
 
         public long Sort { get; set; }
+
+        /// <summary>
+        /// The host's server name, which the recent hosts list shows.
+        /// </summary>
+        public string Name { get; set; }
     }
 }

@@ -29,11 +29,12 @@ namespace MAMPCore.Utility
             var entry = recentHosts.FirstOrDefault(x => x.Guid == host.GUID);
             if (entry == null)
             {
-                recentHosts.Add(new RecentVirtualHost { Guid = host.GUID, Sort = sort });
+                recentHosts.Add(new RecentVirtualHost { Guid = host.GUID, Sort = sort, Name = host.servername });
             }
             else
             {
                 entry.Sort = sort;
+                entry.Name = host.servername;
             }
             SaveToFile(recentHosts);
         }
@@ -60,6 +61,7 @@ namespace MAMPCore.Utility
             {
                 if (guids.Contains(entry.Guid) && !recentHosts.Any(x => x.Guid == entry.Guid))
                 {
+                    entry.Name = hosts.First(h => h.GUID == entry.Guid).servername;
                     recentHosts.Add(entry);
                 }
             }
