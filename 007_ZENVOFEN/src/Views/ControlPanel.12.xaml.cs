@@ -293,9 +293,9 @@ namespace ZENVOFEN.Views
         private void OpenEditorWithVirtualHost(VirtualHosts singleHost)
         {
             //Find virtual host
-            VirtualHosts host = data.HostsCollection.SingleOrDefault(x => x.GUID == singleHost.GUID);
-            // Also reached when the selected host is no longer in HostsCollection, since the
-            // lookup is by GUID.
+            VirtualHosts host = singleHost == null ? null : data.HostsCollection.SingleOrDefault(x => x.GUID == singleHost.GUID);
+            // Reached with no host selected, and when the selected host is no longer in
+            // HostsCollection, since the lookup is by GUID.
             if (host == null)
             {
                 MessageBox.Show("Please select virtual host", "Selection");

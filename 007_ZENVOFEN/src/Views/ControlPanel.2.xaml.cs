@@ -173,7 +173,7 @@ namespace ZENVOFEN.Views
                 eventAggregator.GetEvent<RecentHostsCollectionChangedAggregator>().Subscribe(RefreshRecentHosts);
                 eventAggregator.GetEvent<RecentVirtualHostSelectionChangedAggregator>().Subscribe(SelectVirtualHostBasedOnRecentHost);
 
-                eventAggregator.GetEvent<OpenBridatiaViewerStoresPagesAggregator>().Subscribe(OpenMampViewerStoresPage);
+                eventAggregator.GetEvent<OpenMampViewerStoresPagesAggregator>().Subscribe(OpenMampViewerStoresPage);
 
                 eventAggregator.GetEvent<CheckNewHostServerActiveAggregator>().Subscribe(CheckNewHostHasServerActiveGroup);
                 eventAggregator.GetEvent<GeneralWorkingStateAggregator>().Subscribe(GeneralWorkingStateChange);

@@ -38,6 +38,7 @@ namespace ZENVOFEN.Windows
             //fill out panel first time
             datax.FirstCode = MAMPCore.Utility.Conversions.basicconverttodec(this.datax.dataMAMP.CloudEncryptionKey);
             datax.SecondCode = MAMPCore.Utility.Conversions.basicconverttodec(this.datax.dataMAMP.CloudEncryptionKey);
+            ShowCodes();
             DataContext = datax;
 
             this.Closing += CloudSetEncryption_Closing;
@@ -76,8 +77,18 @@ namespace ZENVOFEN.Windows
                     // Both codes get the same text so the equality check in OK_Click passes.
                     datax.FirstCode = text;
                     datax.SecondCode = text;
+                    ShowCodes();
                 }
             }
+        }
+
+        /// <summary>
+        /// A password box takes no binding: the codes are put into the boxes that OK reads.
+        /// </summary>
+        private void ShowCodes()
+        {
+            tbFirstKey.Password = datax.FirstCode ?? string.Empty;
+            tbSecondKey.Password = datax.SecondCode ?? string.Empty;
         }
 
         private string GetEncryptionFileName()
