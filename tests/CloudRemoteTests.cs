@@ -54,7 +54,7 @@ namespace MAMP.Tests
         [InlineData(true)]
         public async Task AHostSavedToTheCloudLoadsBackEqualAndIsDeleted(bool encrypted)
         {
-            CloudSettings.AccessToken = "stand-in token";
+            CloudSettings.AccessToken = SignIn();
             var data = new CloudData { IsCloudEncrypted = encrypted, Hosts = { host }, Databases = { database } };
             var cloud = new CloudOperations(null, data, host, null, null, null, null, null, SaveMetaData, null);
             string fileName = encrypted ? cloud.GetCloudFileNameEncrypted(host) : cloud.GetCloudFileNameNormal(host);
@@ -148,6 +148,31 @@ namespace MAMP.Tests
             MySQL("DROP DATABASE " + remoteDatabase);
         }
 
+        [Fact]
+        public async Task AHostRenamedOnTheCloudIsStillFoundByItsIdInTheChangeCheck()
+        {
+            // The login as Login leaves it for later runs: the sign-in's token, kept protected in the token file.
+            File.WriteAllText(stack.File(Constants.servicestokendropbox), UtilityHelper.EncryptString(SignIn()));
+            var data = new CloudData { Hosts = { host } };
+            var changes = new List<HostCloudChange>();
+            var cloud = new CloudOperations(null, data, host, null, null, null, null, null, SaveMetaData, null);
+            Assert.True(await cloud.LogAndSave(cloud.GetCloudFileNameNormal(host), cloud.PackFolder(host, 3306, password, false, false), host.servername));
+
+            // Renamed on the cloud (ChangeFileOnCloud), then the change check of the app's start (CheckChangesOnce).
+            bool renamed = false;
+            cloud.handlerAfterCloudNameChange = (guid, ok) => renamed = ok && guid == host.GUID;
+            await cloud.ChangeFileOnCloud("renamed" + suffix + ".test", host.servername, host.GUID);
+            Assert.True(renamed);
+            string nameOnCloud = null;
+            cloud = new CloudOperations(null, data, null, null, null, null, null, null, null, changes.AddRange) { hanlderUpdateVirtualHostProperty = (h, name) => nameOnCloud = name };
+            await cloud.CheckChangesOnce();
+
+            HostCloudChange change = Assert.Single(changes);
+            Assert.Same(host, change.host);
+            Assert.True(change.rename);
+            Assert.Equal("renamed" + suffix + ".test.zip", nameOnCloud);
+        }
+
         /// <summary>Runs a remote operation as the control panel does; null when it succeeded, else its result.</summary>
         RemoteResult Run(int operation)
         {
@@ -158,6 +183,10 @@ namespace MAMP.Tests
             remote.DownloadCurrentVersionRemoteScripts(operation);
             return failure;
         }
+
+        /// <summary>The access token of the cloud stand-in's answer to Login's sign-in.</summary>
+        static string SignIn() => Dropbox.Api.DropboxOAuth2Helper.ParseTokenFragment(Dropbox.Api.DropboxOAuth2Helper.GetAuthorizeUri(
+            Dropbox.Api.OAuthResponseType.Token, "app", new Uri("http://localhost/authorize"), "state")).AccessToken;
 
         /// <summary>What the control panel's SaveMetaData keeps of the cloud copy.</summary>
         static void SaveMetaData(VirtualHosts host, Dropbox.Api.Files.Metadata result, int typeOfOperation)

@@ -119,7 +119,7 @@ namespace MAMPCore.Utility
                 http.Prefixes.Add(LoopbackHost);
                 http.Start();
                 log.Add2Log("I", "Starting browser to login.");
-                System.Diagnostics.Process.Start(authorizeUri.ToString());
+                FileManager.ShellStart(new ProcessStartInfo(authorizeUri.ToString()) { UseShellExecute = true });
                 // Order matters. The token comes back in the URL fragment, which browsers never
                 // send to the server. The first page served must pass it on to JSRedirectUri,
                 // which the second call then waits for.
@@ -191,7 +191,7 @@ namespace MAMPCore.Utility
             {
                 log.Add2Log("E", "Cloud login file does not exist!");
             }
-            using (var fileStream = File.OpenRead(loginPagePath))
+            using (var fileStream = File.OpenRead(FileManager.LocalPath(loginPagePath)))
             {
                 fileStream.CopyTo(context.Response.OutputStream);
             }
@@ -227,7 +227,7 @@ namespace MAMPCore.Utility
                 {
                     log.Add2Log("E", "Cloud finished file does not exist!");
                 }
-                using (var fileStream = File.OpenRead(failedPagePath))
+                using (var fileStream = File.OpenRead(FileManager.LocalPath(failedPagePath)))
                 {
                     fileStream.CopyTo(context.Response.OutputStream);
                 }
@@ -248,7 +248,7 @@ namespace MAMPCore.Utility
             {
                 log.Add2Log("E", "Cloud finished file does not exist!");
             }
-            using (var fileStream = File.OpenRead(finishedPagePath))
+            using (var fileStream = File.OpenRead(FileManager.LocalPath(finishedPagePath)))
             {
                 fileStream.CopyTo(context.Response.OutputStream);
             }

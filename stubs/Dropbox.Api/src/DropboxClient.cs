@@ -7,7 +7,10 @@ using Dropbox.Api.Users.Routes;
 
 namespace Dropbox.Api
 {
-    /// <summary>A user's client. Any token opens the one local account (see LocalStore).</summary>
+    /// <summary>
+    /// A user's client. Any token opens the files of the one local account (see LocalStore); the
+    /// account check (Users) accepts only the tokens that the sign-in gave.
+    /// </summary>
     public class DropboxClient : IDisposable
     {
         public DropboxClient(string oauth2AccessToken) : this(oauth2AccessToken, new DropboxClientConfig())
@@ -18,7 +21,7 @@ namespace Dropbox.Api
         {
             if (string.IsNullOrEmpty(oauth2AccessToken)) throw new ArgumentNullException("oauth2AccessToken");
             Files = new FilesUserRoutes();
-            Users = new UsersUserRoutes();
+            Users = new UsersUserRoutes(oauth2AccessToken);
         }
 
         public FilesUserRoutes Files { get; private set; }

@@ -1,4 +1,4 @@
-// Stand-in for Dropbox.Api's sign-in helpers (DropboxOAuth2Helper, OAuth2Response, OAuthResponseType, DropboxCertHelper): a sign-in service that never signs anyone in.
+// Stand-in for Dropbox.Api's sign-in helpers (DropboxOAuth2Helper, OAuth2Response, OAuthResponseType, DropboxCertHelper): a sign-in that lets the local account in at once, with no security.
 using System;
 using System.Collections.Generic;
 
@@ -14,13 +14,15 @@ namespace Dropbox.Api
     {
         /// <summary>
         /// There is no sign-in page: the returned address is the redirect URI itself, carrying the
-        /// answer of a refused sign-in (error=access_denied and the state), as the service would
-        /// redirect after the user declined. Nothing outside this machine is contacted.
+        /// answer the service redirects with once the user allowed the app: a new access token of the
+        /// local account (recorded, so that the account check accepts it), its uid and the request's
+        /// state. Nothing outside this machine is contacted.
         /// </summary>
         public static Uri GetAuthorizeUri(OAuthResponseType oauthResponseType, string clientId, Uri redirectUri, string state = null)
         {
             if (redirectUri == null) throw new ArgumentNullException("redirectUri");
-            string answer = "error=access_denied&error_description=The+stand-in+signs+no+one+in&state=" + Uri.EscapeDataString(state ?? string.Empty);
+            string answer = "access_token=" + Uri.EscapeDataString(LocalStore.IssueToken()) + "&token_type=bearer&uid="
+                + Uri.EscapeDataString(LocalStore.AccountId) + "&state=" + Uri.EscapeDataString(state ?? string.Empty);
             var builder = new UriBuilder(redirectUri);
             if (oauthResponseType == OAuthResponseType.Token)
                 builder.Fragment = answer;

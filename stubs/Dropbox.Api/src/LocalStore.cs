@@ -13,10 +13,14 @@ namespace Dropbox.Api
     /// The account's root is the folder DROPBOX_STANDIN_ROOT names, else ~/DropboxStandIn (made when
     /// missing). Dropbox path "/a/b.zip" is the file a/b.zip under it, "" the root itself. A file's rev
     /// is its last write time in milliseconds (hex); each upload moves that time on by at least 1 ms.
+    /// The stand-in's own records (the entries' ids, the access tokens it gave) lie in the folder
+    /// MetaFolder under the root, which is no entry of the account.
     /// </summary>
     internal static class LocalStore
     {
         internal const string RootVariable = "DROPBOX_STANDIN_ROOT";
+
+        internal const string MetaFolder = ".dropbox.standin";
 
         private const int HashBlockSize = 4 * 1024 * 1024;
 
@@ -44,7 +48,7 @@ namespace Dropbox.Api
             if (path.Length == 0 || path == "/") return string.Empty;
             if (path[0] != '/') return null;
             string[] parts = path.TrimEnd('/').Substring(1).Split('/');
-            if (parts.Any(p => p.Length == 0 || p == "." || p == ".." || p.IndexOf('\\') >= 0)) return null;
+            if (parts[0] == MetaFolder || parts.Any(p => p.Length == 0 || p == "." || p == ".." || p.IndexOf('\\') >= 0)) return null;
             return "/" + string.Join("/", parts);
         }
 
@@ -95,8 +99,10 @@ namespace Dropbox.Api
                 string local = LocalPath(normalizedFolder);
                 if (!Directory.Exists(local)) return state;
                 var option = recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
+                string meta = Path.Combine(Root, MetaFolder);
                 foreach (string entry in Directory.EnumerateFileSystemEntries(local, "*", option))
                 {
+                    if (entry == meta || entry.StartsWith(meta + Path.DirectorySeparatorChar)) continue;
                     string relative = entry.Substring(local.Length).Replace(Path.DirectorySeparatorChar, '/').TrimStart('/');
                     state[normalizedFolder + "/" + relative] = File.Exists(entry) ? RevOf(new FileInfo(entry)) : "/";
                 }
@@ -177,14 +183,93 @@ namespace Dropbox.Api
             return normalizedPath.Substring(normalizedPath.LastIndexOf('/') + 1);
         }
 
-        /// <summary>An entry's id follows its path, so it stays the same across uploads.</summary>
+        /// <summary>
+        /// An entry's id, given when the entry is first seen and kept in the records (file "ids": the
+        /// path in lower case, a tab, the id), so it stays across uploads, moves and renames.
+        /// </summary>
         private static string IdOf(string normalizedPath)
         {
-            using (var sha = SHA1.Create())
+            string key = normalizedPath.ToLowerInvariant();
+            Dictionary<string, string> ids = ReadIds();
+            string id;
+            if (!ids.TryGetValue(key, out id))
             {
-                byte[] digest = sha.ComputeHash(Encoding.UTF8.GetBytes(normalizedPath.ToLowerInvariant()));
-                return "id:" + Convert.ToBase64String(digest, 0, 12).Replace('+', '-').Replace('/', '_');
+                id = "id:" + Convert.ToBase64String(Guid.NewGuid().ToByteArray(), 0, 12).Replace('+', '-').Replace('/', '_');
+                ids[key] = id;
+                WriteIds(ids);
             }
+            return id;
+        }
+
+        /// <summary>The ids of an entry and of all under it go with it to its new path; to null drops them (a delete).</summary>
+        internal static void MoveIds(string from, string to)
+        {
+            lock (Gate)
+            {
+                string key = from.ToLowerInvariant();
+                Dictionary<string, string> ids = ReadIds();
+                var moved = ids.Where(p => p.Key == key || p.Key.StartsWith(key + "/", StringComparison.Ordinal)).ToList();
+                foreach (KeyValuePair<string, string> entry in moved)
+                    ids.Remove(entry.Key);
+                if (to != null)
+                    foreach (KeyValuePair<string, string> entry in moved)
+                        ids[to.ToLowerInvariant() + entry.Key.Substring(key.Length)] = entry.Value;
+                WriteIds(ids);
+            }
+        }
+
+        /// <summary>The local account's id, as the account check names it.</summary>
+        internal static string AccountId
+        {
+            get { return "dbid:local-" + Environment.UserName; }
+        }
+
+        /// <summary>A new access token of the local account, recorded in the file "tokens".</summary>
+        internal static string IssueToken()
+        {
+            lock (Gate)
+            {
+                string token = "standin." + Guid.NewGuid().ToString("N");
+                File.AppendAllText(MetaFile("tokens"), token + "\n");
+                return token;
+            }
+        }
+
+        /// <summary>Whether the token is one that IssueToken gave.</summary>
+        internal static bool IsIssued(string token)
+        {
+            lock (Gate)
+            {
+                string file = MetaFile("tokens");
+                return File.Exists(file) && File.ReadAllLines(file).Contains(token);
+            }
+        }
+
+        private static string MetaFile(string name)
+        {
+            string folder = Path.Combine(Root, MetaFolder);
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, name);
+        }
+
+        private static Dictionary<string, string> ReadIds()
+        {
+            var ids = new Dictionary<string, string>(StringComparer.Ordinal);
+            string file = MetaFile("ids");
+            if (File.Exists(file))
+            {
+                foreach (string line in File.ReadAllLines(file))
+                {
+                    int tab = line.LastIndexOf('\t');
+                    if (tab > 0) ids[line.Substring(0, tab)] = line.Substring(tab + 1);
+                }
+            }
+            return ids;
+        }
+
+        private static void WriteIds(Dictionary<string, string> ids)
+        {
+            File.WriteAllLines(MetaFile("ids"), ids.Select(p => p.Key + "\t" + p.Value));
         }
 
         private static int ReadBlock(Stream stream, byte[] block)

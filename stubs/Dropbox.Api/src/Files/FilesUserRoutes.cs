@@ -67,6 +67,7 @@ namespace Dropbox.Api.Files.Routes
                         File.Delete(local);
                     else
                         Directory.Delete(local, true);
+                    LocalStore.MoveIds(normalized, null);
                     return new DeleteResult(metadata);
                 }
             });
@@ -155,6 +156,7 @@ namespace Dropbox.Api.Files.Routes
             });
         }
 
+        /// <summary>Moves or renames a file or folder; it keeps its id.</summary>
         public Task<RelocationResult> MoveV2Async(string fromPath, string toPath, bool allowSharedFolder = false, bool autorename = false)
         {
             return Task.Run(() =>
@@ -178,6 +180,7 @@ namespace Dropbox.Api.Files.Routes
                         File.Move(source, target);
                     else
                         Directory.Move(source, target);
+                    LocalStore.MoveIds(from, to);
                     return new RelocationResult(LocalStore.MetadataOf(to));
                 }
             });

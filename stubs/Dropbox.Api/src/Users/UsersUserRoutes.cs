@@ -6,16 +6,27 @@ namespace Dropbox.Api.Users.Routes
 {
     public class UsersUserRoutes
     {
-        internal UsersUserRoutes()
+        private readonly string token;
+
+        internal UsersUserRoutes(string token)
         {
+            this.token = token;
         }
 
-        /// <summary>The account of the local folder: named after the system user, in no team.</summary>
+        /// <summary>
+        /// The account of the local folder: named after the system user, in no team. A token that the
+        /// sign-in (DropboxOAuth2Helper.GetAuthorizeUri) did not give is refused, as an invalid token is.
+        /// </summary>
         public Task<FullAccount> GetCurrentAccountAsync()
         {
-            string user = Environment.UserName;
-            return Task.FromResult(new FullAccount("dbid:local-" + user, new Name(user, user, user, string.Empty),
-                user + "@localhost", null, "en", string.Empty, false, null));
+            return Task.Run(() =>
+            {
+                if (!LocalStore.IsIssued(token))
+                    throw new DropboxException("invalid_access_token/");
+                string user = Environment.UserName;
+                return new FullAccount(LocalStore.AccountId, new Name(user, user, user, string.Empty),
+                    user + "@localhost", null, "en", string.Empty, false, null);
+            });
         }
     }
 }
