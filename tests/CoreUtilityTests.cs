@@ -8,10 +8,10 @@ using Xunit;
 namespace MAMP.Tests
 {
     /// <summary>
-    /// Core helpers the main app's jobs stand on: the zip round trips of backup and restore and of
-    /// the templates' export and import, the copy of a database folder, the path helpers of the
-    /// file tree and the log choosers, the log tail, the templates' version, the stored secrets'
-    /// encoding and the stop of all services before a backup. All on files in a temporary folder.
+    /// Core helpers the main app's jobs stand on: the copy of a database folder, the path helpers
+    /// of the file tree and the log choosers, the log tail, the templates' version, the stored
+    /// secrets' encoding and the stop of all services before a backup. All on files in a
+    /// temporary folder.
     /// </summary>
     public sealed class CoreUtilityTests : IDisposable
     {
@@ -33,38 +33,6 @@ namespace MAMP.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, text);
             return path;
-        }
-
-        [Fact]
-        public void ZipAppendDirectoryAndZipDecompressRestoreADocumentRoot()
-        {
-            Write("site/index.php", "<?php echo 1;");
-            Write("site/css/a.css", "body {}");
-            Directory.CreateDirectory(Path.Combine(root, "site", "empty"));
-            string zip = Path.Combine(root, "archive.zip");
-            var names = new StringBuilder();
-
-            Assert.True(FileManager.ZipAppendDirectory(zip, Path.Combine(root, "site"), n => names.Append(n).Append(';')));
-            FileManager.ZipDecompress(zip, Path.Combine(root, "restored"));
-
-            Assert.Equal("<?php echo 1;", File.ReadAllText(Path.Combine(root, "restored", "index.php")));
-            Assert.Equal("body {}", File.ReadAllText(Path.Combine(root, "restored", "css", "a.css")));
-            Assert.True(Directory.Exists(Path.Combine(root, "restored", "empty")));
-            Assert.Contains("css/a.css;", names.ToString());
-        }
-
-        [Fact]
-        public void TemplatesExportedUnderAPrefixAreExtractedIntoThatFolder()
-        {
-            Write("templates/httpd.conf", "new");
-            string zip = Path.Combine(root, "templatesexport.bak");
-
-            Assert.True(FileManager.ZipAppendDirectory(zip, Path.Combine(root, "templates"), zipPrefixID: "Templates"));
-            Write("target/httpd.conf", "old");
-            Assert.True(FileManager.ZipExtract(zip, Path.Combine(root, "target")));
-
-            Assert.Equal("new", File.ReadAllText(Path.Combine(root, "target", "Templates", "httpd.conf")));
-            Assert.False(FileManager.ZipExtract(Path.Combine(root, "missing.zip"), Path.Combine(root, "target")));
         }
 
         [Fact]

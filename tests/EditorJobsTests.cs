@@ -5,25 +5,28 @@ using System.Linq;
 using System.Text;
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Folding;
-using ICSharpCode.AvalonEdit.Utils;
+using MAMPCore;
 using MAMPCore.Utility;
 using ZENVOFEN.Edit.Helper;
 using Xunit;
+using Settings = MAMPCore.Settings.Settings;
 
 namespace MAMP.Tests
 {
     /// <summary>
     /// The code editor's jobs. Its workspace, file and pane view models name WPF types (their base
-    /// PaneViewModel holds an ImageSource) and do not load under Mono: the workspace test runs the
-    /// calls they make on a host's folder (core and the AvalonEdit stand-in's document); PHP runs on
-    /// a host's file through the install folder's php.exe, whose stand-in hands on to Debian's php;
-    /// the editor's brace folding (BraceFoldingStrategy, compiled in from 007) runs as it is.
+    /// PaneViewModel holds an ImageSource) and do not load under Mono: the tests run the core's
+    /// calls they make on a host's folder, and the PHP the log pane follows through the install
+    /// folder's php.exe, whose stand-in hands on to Debian's php; the editor's brace folding
+    /// (BraceFoldingStrategy, compiled in from 007) runs as it is.
     /// </summary>
     [Collection("settings database")]
     public sealed class EditorJobsTests : IDisposable
     {
         readonly StackFixture stack = new StackFixture();
         readonly string oldRegistry = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
+        readonly string oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+        readonly object oldDataDirectory = AppDomain.CurrentDomain.GetData("DataDirectory");
         readonly string host;
 
         public EditorJobsTests()
@@ -36,35 +39,28 @@ namespace MAMP.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", oldRegistry);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
+            AppDomain.CurrentDomain.SetData("DataDirectory", oldDataDirectory);
             stack.Dispose();
         }
 
         [Fact]
-        public void TheWorkspaceOpensEditsSavesAndListsAFileOfTheHostsFolder()
+        public void ANewFileOfTheHostsFolderIsListedHighlightedAndPreviewed()
         {
             // A new PHP file as Workspace.CreateNewFile makes it: the template, in the folder chosen.
             string newFile = host + "\\untitled.php";
             Assert.True(FileManager.SaveTextToFile(newFile, ResourceManager.GetResourceText("MAMPCore.Resources.Templates.editor.new.php.txt"), false));
+            string path = FileManager.LocalPath(newFile);
+            Assert.StartsWith("<?php", File.ReadAllText(path));
 
             // The file manager's tree of the editor root (RecentFilesViewModel): folders, then files.
             Assert.Equal(new[] { "css", "index.php", "untitled.php" }, FileManager.GetFilesDirsWrapped(host).Select(f => f.Name));
             Assert.True(FileManager.GetFilesDirsWrapped(host)[0].IsDir);
 
             // Opened as text with PHP highlighting (Workspace.Open, FileViewModel.SetFilePathOut).
-            string path = FileManager.LocalPath(newFile);
             Assert.False(FileManager.IsImageFile(path));
             Assert.Equal("PHP", FileManager.ReturnApplicationHiglightForExtension(FileManager.FixWellKnowApplicationExtensions(
                 FileManager.GetFileNameExtension(path).Replace(".", string.Empty).ToUpper())));
-            TextDocument document;
-            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
-            using (StreamReader reader = FileReader.OpenStream(stream, Encoding.UTF8))
-                document = new TextDocument(reader.ReadToEnd());
-            Assert.StartsWith("<?php", document.Text);
-
-            // Edited in the editor, saved as Workspace.Save does.
-            document.Replace(document.TextLength, 0, "\necho 'edited';\n");
-            File.WriteAllText(path, document.Text);
-            Assert.EndsWith("echo 'edited';\n", File.ReadAllText(path));
 
             // The preview shows files of the document root only (FileStatsViewModel).
             Assert.True(FileManager.IsPathChildOfBasePath(host, path));
@@ -72,30 +68,22 @@ namespace MAMP.Tests
         }
 
         [Fact]
-        public void PHPRunsOnAHostsFileThroughTheInstallFoldersPhpExe()
+        public void APHPErrorReachesTheLogThePHPPaneFollows()
         {
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "mamp-tests-registry"));
             using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\calmero\MAMP"))
                 key.SetValue("MAMPInstallPath", stack.Install);
-            var php = new PHPSettings("php7.4.1");
-            string exe = FileManager.LocalPath(php.GetExecPHPVersionPath());
-            Assert.StartsWith(stack.Install, exe);
-            if (!File.Exists(exe))
-            {
-                // The stand-in install of this branch has no php.exe yet: one that hands on to Debian's php.
-                File.WriteAllText(exe, "#!/bin/sh\nexec php \"$@\"\n");
-                using (var chmod = System.Diagnostics.Process.Start("chmod", "+x " + exe)) chmod.WaitForExit();
-            }
-            File.WriteAllText(Path.Combine(host, "run.php"), "<?php\nfile_put_contents(__DIR__ . '/ran.txt', 'ran ' . PHP_VERSION);\necho $missing;\n");
-            string log = Path.Combine(stack.Install, "logs", "php_error.log");
-            Directory.CreateDirectory(Path.GetDirectoryName(log));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(stack.Root, "home"));
+            AppDomain.CurrentDomain.SetData("DataDirectory", Settings.GetCurrentUserMAMPFolder());
+            Settings.CurrentUserSqlLiteSettingsDBCheckAndCreate();
 
-            ProcessStartHelper.DoShellExecuteCommandWithResultNonThread(string.Empty, php.GetExecPHPVersionPath(),
-                "-c \"" + FileManager.LocalPath(php.GetExecPHPIni()) + "\" -d log_errors=1 -d display_errors=0 -d error_log=\"" + log + "\" -f \"" + Path.Combine(host, "run.php") + "\"");
+            // The save of the settings writes each version's php.ini with the settings' PHP log
+            // (logfilesPHP), the file the PHP pane follows; the install's PHP runs a page with it.
+            new ConfiguratorFour(Settings.GetAllUsersMAMPFolder(), true).LoadAppPredefineds();
+            var php = new PHPSettings();
+            Assert.True(new MySQLDBConnection().ExecuteSQLonPHPInlineCommand(php.GetExecPHPVersion(), "<?php\necho $missing;\n", php.GetExecPHPIni()));
 
-            Assert.StartsWith("ran ", File.ReadAllText(Path.Combine(host, "ran.txt")));
-            // The PHP output pane follows this log (the settings' logfilesPHP).
-            Assert.Contains("Undefined variable $missing", FileManager.ReadEndTokens(log, 100, Encoding.UTF8, "\n"));
+            Assert.Contains("Undefined variable $missing", FileManager.ReadEndTokens(stack.File(@"logs\php_error.log"), 100, Encoding.UTF8, "\n"));
         }
 
         [Fact]

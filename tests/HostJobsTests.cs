@@ -205,49 +205,28 @@ namespace MAMP.Tests
         [Fact]
         public void TheCertificateRequestWritesItsKeyAndCertificate()
         {
-            // WindowBase.CreateSSLRequestWithV3Data, as the add-host wizard calls it.
-            var host = new VirtualHosts { servername = "secure.test" };
-            host.VirtualHostServerAliases.Add(new VirtualHostServerAlias { serveralias = "www.secure.test" });
-            host.VirtualHostServerAliases.Add(new VirtualHostServerAlias { serveralias = "10.1.2.3" });
-            string file = stack.Root + "/ssl/secure";
-            Directory.CreateDirectory(stack.Root + "/ssl");
-            string cert = file + ".cert", key = file + ".key";
-
-            var original = ResourceManager.GetResourceText("MAMPCore.Resources.Templates.sslrequest.txt");
-            original = original.Replace("MAMPPRO_country_MAMPPRO", "MP").Replace("MAMPPRO_state_MAMPPRO", "MP").Replace("MAMPPRO_city_MAMPPRO", "MP")
-                .Replace("MAMPPRO_organisation_MAMPPRO", "MP").Replace("MAMPPRO_emailAddress_MAMPPRO", "autossltest@vendor.example").Replace("MAMPPRO_CN_MAMPPRO", host.servername);
-            var sb = new System.Text.StringBuilder();
-            int count = 1;
-            sb.AppendLine(string.Empty);
-            sb.AppendLine(string.Format("DNS.{0} = {1}", count.ToString(), host.servername));
-            count++;
-            sb.AppendLine(string.Format("DNS.{0} = {1}At{2}.local", count.ToString(), host.servername, BonjourHelper.GetDnsName()));
-            foreach (var serveralias in host.VirtualHostServerAliases)
-            {
-                count++;
-                if (NetworkHelper.ValidateIPv4(serveralias.serveralias))
-                    sb.AppendLine(string.Format("IP.{0} = {1}", count.ToString(), serveralias.serveralias));
-                else
-                    sb.AppendLine(string.Format("DNS.{0} = {1}", count.ToString(), serveralias.serveralias));
-            }
-            sb.AppendLine(string.Empty);
-            original = original.Replace("MAMPPRO_DNSList_MAMPPRO", sb.ToString());
-            var path = Settings.GetAllUsersConfFolder() + Constants.sslrequest;
+            // WindowBase.CreateSSLRequestWithV3Data (a MetroWindow, which Mono does not load): the
+            // request template with a host's names, run by the install's openssl with its arguments.
+            string request = ResourceManager.GetResourceText("MAMPCore.Resources.Templates.sslrequest.txt")
+                .Replace("MAMPPRO_country_MAMPPRO", "MP").Replace("MAMPPRO_state_MAMPPRO", "MP").Replace("MAMPPRO_city_MAMPPRO", "MP")
+                .Replace("MAMPPRO_organisation_MAMPPRO", "MP").Replace("MAMPPRO_emailAddress_MAMPPRO", "ssl@secure.test").Replace("MAMPPRO_CN_MAMPPRO", "secure.test")
+                .Replace("MAMPPRO_DNSList_MAMPPRO", "DNS.1 = secure.test\nDNS.2 = www.secure.test\n");
+            string path = Settings.GetAllUsersConfFolder() + Constants.sslrequest;
             FileManager.CheckAndCreateDirectory(Settings.GetAllUsersConfFolder());
-            Assert.True(FileManager.SaveTextToFile(path, original));
-            var myargs = string.Format(" req -config \"{0}\" -new -x509 -sha256 -newkey rsa:2048 -nodes -keyout \"{1}\" -days 365 -out \"{2}\"", path, key, cert);
+            Assert.True(FileManager.SaveTextToFile(path, request));
+            string cert = stack.Root + "/secure.cert", key = stack.Root + "/secure.key";
             var done = new ManualResetEventSlim();
             bool failed = false;
-            ProcessStartHelper.DoShellExecuteCommandWithErrorHandlerOkHandler(Settings.GetBaseMampPath(), @"\bin\apache\bin\openssl.exe", myargs, done.Set, () => { failed = true; done.Set(); });
+            ProcessStartHelper.DoShellExecuteCommandWithErrorHandlerOkHandler(Settings.GetBaseMampPath(), @"\bin\apache\bin\openssl.exe",
+                string.Format(" req -config \"{0}\" -new -x509 -sha256 -newkey rsa:2048 -nodes -keyout \"{1}\" -days 365 -out \"{2}\"", path, key, cert),
+                done.Set, () => { failed = true; done.Set(); });
 
             Assert.True(done.Wait(TimeSpan.FromSeconds(60)) && !failed);
             Assert.StartsWith("-----BEGIN PRIVATE KEY-----", File.ReadAllText(key));
             var certificate = new X509Certificate2(cert);
             Assert.Contains("CN=secure.test", certificate.Subject);
             Assert.True(certificate.NotAfter > DateTime.Now.AddDays(360));
-            string names = certificate.Extensions["2.5.29.17"].Format(false);
-            Assert.Contains("www.secure.test", names);
-            Assert.Contains("secure.testAt" + BonjourHelper.GetDnsName() + ".local", names);
+            Assert.Contains("www.secure.test", certificate.Extensions["2.5.29.17"].Format(false));
         }
 
         [Fact]

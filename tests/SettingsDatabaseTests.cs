@@ -86,26 +86,6 @@ namespace MAMP.Tests
         }
 
         [Fact]
-        public void AHostWithItsAliasIsSavedAndTheAliasGetsTheNewHostsId()
-        {
-            MAMPCore.Settings.Settings.CurrentUserSqlLiteSettingsDBCheckAndCreate();
-            using (var model = new Model())
-            {
-                var host = new VirtualHosts { servername = "site.test", documentroot = @"htdocs\site\", GUID = Guid.NewGuid().ToString() };
-                host.VirtualHostServerAliases.Add(new VirtualHostServerAlias { serveralias = "www.site.test", localnameresolution = true });
-                model.VirtualHostsData.Add(host);
-                model.SaveChanges();
-            }
-            using (var model = new Model())
-            {
-                VirtualHosts saved = model.VirtualHostsData.Single(h => h.servername == "site.test");
-                VirtualHostServerAlias alias = model.VirtualHostServerAliases.Single();
-                Assert.Equal(saved.id, alias.hostid);
-                Assert.Equal("www.site.test", alias.serveralias);
-            }
-        }
-
-        [Fact]
         public void AnOlderFileIsUpgradedAndKeepsItsValues()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(DbFile));

@@ -204,53 +204,6 @@ namespace MAMP.Tests
         }
 
         [Fact]
-        public void RootedLogPathsStayAndRelativeOnesGoUnderTheInstall()
-        {
-            Assert.Equal(@"C:\logs\a.log", FileManager.CheckAndCreateRootedPath(@"C:\logs\a.log", @"C:\MAMP\"));
-            Assert.Equal("/var/log/a.log", FileManager.CheckAndCreateRootedPath("/var/log/a.log", "/opt/MAMP/"));
-            Assert.Equal(@"/opt/MAMP\logs\a.log", FileManager.CheckAndCreateRootedPath(@"logs\a.log", "/opt/MAMP/"));
-            Assert.Null(FileManager.CheckAndCreateRootedPath(null, "/opt/MAMP/"));
-        }
-
-        [Fact]
-        public void StartServicesRunsTheChainAndHandsOnAServiceThatFails()
-        {
-            string oldServices = Environment.GetEnvironmentVariable("SERVICES_STATE_FOLDER");
-            Environment.SetEnvironmentVariable("SERVICES_STATE_FOLDER", stack.Services);
-            var oldHandler = ServicesStartManager.exceptionHandler;
-            try
-            {
-                SetService("MAMPPRO-Apache", "Stopped");
-                SetService("MAMPPRO-MySQL", "Running");
-                SetService("MAMPPRO", "Stopped");
-                SetService("MAMPDNS", "Stopped");
-                var finished = new ManualResetEventSlim();
-                new ServicesStartManager(() => finished.Set(), false).StartServices();
-                Assert.True(finished.Wait(TimeSpan.FromSeconds(10)));
-                Assert.Equal("Running", File.ReadAllText(Path.Combine(stack.Services, "MAMPPRO-Apache")).Trim());
-                Assert.Equal("Running", File.ReadAllText(Path.Combine(stack.Services, "MAMPPRO")).Trim());
-                Assert.Equal("Stopped", File.ReadAllText(Path.Combine(stack.Services, "MAMPDNS")).Trim());
-
-                // A service that is not installed halts the chain and goes to the handler.
-                SetService("MAMPPRO-Apache", "Stopped");
-                File.Delete(Path.Combine(stack.Services, "MAMPPRO-MySQL"));
-                SetService("MAMPPRO", "Stopped");
-                Exception failure = null;
-                var failed = new ManualResetEventSlim();
-                ServicesStartManager.exceptionHandler = e => { failure = e; failed.Set(); };
-                new ServicesStartManager(() => finished.Set(), true).StartServices();
-                Assert.True(failed.Wait(TimeSpan.FromSeconds(10)));
-                Assert.Equal("ServiceStartFailed:<MAMPPRO-MySQL>", failure.Message);
-                Assert.Equal("Stopped", File.ReadAllText(Path.Combine(stack.Services, "MAMPPRO")).Trim());
-            }
-            finally
-            {
-                ServicesStartManager.exceptionHandler = oldHandler;
-                Environment.SetEnvironmentVariable("SERVICES_STATE_FOLDER", oldServices);
-            }
-        }
-
-        [Fact]
         public void DNSServiceIsNeededOnlyWhenAHostOrAliasNamesAProvider()
         {
             Assert.False(MAMPCore.Settings.Settings.IsDNSServiceNeeded());

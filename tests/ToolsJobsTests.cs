@@ -163,7 +163,7 @@ namespace MAMP.Tests
 
             // WindowBase.workerLatestVersion_DoWork and _RunWorkerCompleted.
             string json = new FileDownloader().DownloadAsStringNonThread(Settings.UpdateServerUrl(Constants.mamp_latest), 20);
-            string latest = JsonConvert.DeserializeAnonymousType(json, new { latestVersion = "" }).latestVersion.Trim();
+            string latest = JsonConvert.DeserializeObject<ZENVOFEN.Model.LatestBridatiaVersion>(json).latestVersion.Trim();
 
             Assert.Equal(File.ReadAllText(Path.Combine(StackFixture.RepoRoot(), "stubs", "UpdateServer", "latest-version.txt")).Trim(), latest);
             Assert.True(FileManager.GetDoubleFromFileVersion(latest) > FileManager.GetDoubleFromFileVersion("4.2"));
