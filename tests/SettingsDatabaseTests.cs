@@ -43,6 +43,8 @@ namespace MAMP.Tests
                 AppSettings settings = model.AppSettingsData.SingleOrDefault(a => a.id == active);
                 Assert.Equal(80, settings.apacheport);
                 Assert.Equal(@"logs\apache_error.log", settings.logfilesdir);
+                // The main app's Web Start opens this page on Apache's port.
+                Assert.Equal("/MAMP/", settings.StartPageForMAMP);
                 settings.apacheport = 8888;
                 settings.phpversion = "7.4.1";
                 model.SaveChanges();
@@ -64,6 +66,8 @@ namespace MAMP.Tests
             {
                 VirtualHosts localhost = model.VirtualHostsData.Single(h => h.id == 1);
                 Assert.Equal("localhost", localhost.servername);
+                // Stored, so the shown model and its compare copy load the same GUID.
+                Assert.Matches("^[0-9a-f]{8}(-[0-9a-f]{4}){3}-[0-9a-f]{12}$", localhost.GUID);
                 Assert.Empty(model.VirtualHostServerAliases.ToList());
                 Assert.Empty(model.installedPackages.ToList());
                 Assert.Empty(model.DatabasesData.ToList());

@@ -1,3 +1,6 @@
+using System.Linq;
+using MAMPCore.Model;
+
 namespace Infrastructure.Services
 {
     /// <summary>
@@ -9,11 +12,435 @@ namespace Infrastructure.Services
         public static Model Data { get; private set; }
 
         /// <summary>
-        /// Takes the model the control panel shows; null leaves no model.
+        /// Takes the model the control panel shows and loads it from the settings database (at the
+        /// start and at a revert); null leaves no model. The load marks nothing as changed, as
+        /// during the start (Model.finishedInitialization).
         /// </summary>
         public static void InitilizeData(Model data)
         {
             Data = data;
+            if (data != null)
+            {
+                bool finished = Model.finishedInitialization;
+                Model.finishedInitialization = false;
+                try
+                {
+                    LoadFromDbContext(data);
+                }
+                finally
+                {
+                    Model.finishedInitialization = finished;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Fills a model with what the settings database holds: the settings row, the hosts with
+        /// their aliases, installed packages and databases, the assets, PHP versions and caches,
+        /// DNS providers, databases, tables and Apache modules. The shown model and the control
+        /// panel's compare copy (clone) are filled alike, so right after a load they compare equal.
+        /// </summary>
+        public static void LoadFromDbContext(IModel model)
+        {
+            model.HostsCollection.Clear();
+            // Each section opens its own short-lived context. The entities added to the model's
+            // collections come from contexts that are disposed at the end of each using block,
+            // so lazy navigation on them after that point cannot load from the database.
+            using (var dbcontext = new Model(true))
+            {
+                var hosts = from host in dbcontext.VirtualHostsData select host;
+                // The host query is still open while the nested installedPackages, alias and
+                // database queries run on the same context, so the connection must allow
+                // several active result sets.
+                foreach (var hoster in hosts)
+                {
+                    var vh = new VirtualHosts();
+                    vh.id = hoster.id;
+                    vh.hostname = hoster.hostname;
+                    vh.hostip = hoster.hostip;
+                    vh.servername = hoster.servername;
+                    vh.documentroot = hoster.documentroot;
+                    vh.localnameresolution = hoster.localnameresolution;
+                    vh.sslenabled = hoster.sslenabled;
+                    vh.phpVersionId = hoster.phpVersionId;
+                    vh.ipport = hoster.ipport;
+                    vh.dnsprovider = hoster.dnsprovider;
+                    vh.bonjour = hoster.bonjour;
+                    vh.directory = hoster.directory;
+                    vh.certificatefilename = hoster.certificatefilename;
+                    vh.certificatekeyfilename = hoster.certificatekeyfilename;
+                    vh.DirectoryIndex = hoster.DirectoryIndex;
+                    vh.ServerAdmin = hoster.ServerAdmin;
+                    vh.countrycodetext = hoster.countrycodetext;
+                    vh.statetext = hoster.statetext;
+                    vh.cityssltext = hoster.cityssltext;
+                    vh.organisationtext = hoster.organisationtext;
+                    vh.emailssltext = hoster.emailssltext;
+                    vh.pathtosslcert = hoster.pathtosslcert;
+                    vh.xipio = hoster.xipio;
+                    vh.XipIoPath = hoster.XipIoPath;
+                    vh.Indexes = hoster.Indexes;
+                    vh.Includes = hoster.Includes;
+                    vh.FollowSymLinks = hoster.FollowSymLinks;
+                    vh.SymLinksIfOwnerMatch = hoster.SymLinksIfOwnerMatch;
+                    vh.ExecCGI = hoster.ExecCGI;
+                    vh.MultiViews = hoster.MultiViews;
+                    vh.hostdirectorysettingstext = hoster.hostdirectorysettingstext;
+                    vh.hostgeneralsettingstext = hoster.hostgeneralsettingstext;
+                    vh.DirectoryAllow = hoster.DirectoryAllow;
+                    vh.DirectoryAllowText = hoster.DirectoryAllowText;
+                    vh.DirectoryAllowOverride = hoster.DirectoryAllowOverride;
+                    vh.DirectoryAllowOverrideText = hoster.DirectoryAllowOverrideText;
+                    vh.DirectoryOrder = hoster.DirectoryOrder;
+                    vh.DirectoryOrderText = hoster.DirectoryOrderText;
+                    // Packages are matched by the host's integer id, and aliases below are
+                    // matched the same way, while databases are matched by the host's GUID.
+                    // Changing either key on a host breaks a different set of links.
+                    var PackageInstalled = from al in dbcontext.installedPackages
+                        where
+                            al.virtualhostid == hoster.id
+                        select al;
+
+
+                    foreach (var y in PackageInstalled)
+                    {
+                        // These are the context's own entity instances, not copies, unlike the
+                        // field-by-field copy of the host itself.
+                        vh.installedPackages.Add(y);
+                    }
+
+
+                    vh.phpversion = hoster.phpversion;
+                    vh.nginxserver = hoster.nginxserver;
+                    vh.zeroconf = hoster.zeroconf;
+
+                    vh.NginxDirectoryIndex = hoster.NginxDirectoryIndex;
+                    vh.NginxAutoIndex = hoster.NginxAutoIndex;
+                    vh.NginxTryFiles = hoster.NginxTryFiles;
+                    vh.NginxCustom = hoster.NginxCustom;
+                    vh.NginxAllow = hoster.NginxAllow;
+                    vh.NginxDeny = hoster.NginxDeny;
+                    vh.NginxAllowText = hoster.NginxAllowText;
+                    vh.NginxDenyText = hoster.NginxDenyText;
+                    vh.NginxAdditionalParameters = hoster.NginxAdditionalParameters;
+
+                    vh.EditorDocumentRootSelected = hoster.EditorDocumentRootSelected;
+                    vh.EditorDocumentRoot = hoster.EditorDocumentRoot;
+
+                    vh.GUID = hoster.GUID;
+                    vh.IsSSLCertificateChainFile = hoster.IsSSLCertificateChainFile;
+                    vh.SSLCertificateChainFile = hoster.SSLCertificateChainFile;
+                    vh.IsOnlyAllowTLS = hoster.IsOnlyAllowTLS;
+
+
+                    vh.cloudFileId = hoster.cloudFileId;
+                    vh.cloudLastSave = hoster.cloudLastSave;
+                    vh.cloudFileRev = hoster.cloudFileRev;
+                    vh.cloudFileSizeExt = hoster.cloudFileSizeExt;
+                    vh.cloudLastSaveDateTime = hoster.cloudLastSaveDateTime;
+                    vh.cloudLastLoadDateTime = hoster.cloudLastLoadDateTime;
+                    vh.ContentHash = hoster.ContentHash;
+                    vh.IncludesNOEXEC = hoster.IncludesNOEXEC;
+                    vh.remoteEnable = hoster.remoteEnable;
+                    vh.publicUrl = hoster.publicUrl;
+
+
+                    vh.protocolType = hoster.protocolType;
+                    vh.remotePort = hoster.remotePort;
+                    vh.remoteServer = hoster.remoteServer;
+                    vh.remoteUsername = hoster.remoteUsername;
+                    vh.remotePassword = hoster.remotePassword;
+                    vh.remotePath = hoster.remotePath;
+                    vh.remoteMySqlUsername = hoster.remoteMySqlUsername;
+                    vh.remoteMySqlPassword = hoster.remoteMySqlPassword;
+                    vh.remoteMySQLDBname = hoster.remoteMySQLDBname;
+                    vh.remoteMySQLDBhost = hoster.remoteMySQLDBhost;
+
+
+                    var aliases = from al in dbcontext.VirtualHostServerAliases where al.hostid == hoster.id select al;
+
+                    foreach (var z in aliases)
+                    {
+                        vh.VirtualHostServerAliases.Add(z);
+                    }
+
+
+                    // Databases reach a host in two ways: directly through
+                    // DatabasesData.virtualhostguid, or indirectly through
+                    // DatabasesMapperData. Both sets are merged into VirtualHostDatabases
+                    // below.
+                    var dbaliases = from al in dbcontext.DatabasesMapperData
+                        where
+                            al.guid_virtualhost == hoster.GUID
+                        select al;
+
+                    // This query is not run here; it runs once for the ToList below and again
+                    // for every mapping row in the loop further down, so each mapped database
+                    // costs a separate query.
+                    var databases_ = from xhosts in dbcontext.DatabasesData select xhosts;
+                    var all_dbs = databases_.Where(x => x.virtualhostguid == hoster.GUID).ToList();
+
+                    foreach (var z in all_dbs)
+                    {
+                        vh.VirtualHostDatabases.Add(z);
+                    }
+
+
+                    foreach (var dbmap in dbaliases)
+                    {
+                        // Resolve each mapped database by GUID. SingleOrDefault throws if two
+                        // DatabasesData rows share a GUID, so GUIDs are expected to be unique.
+                        // A mapping whose database row no longer exists yields null and is
+                        // skipped.
+                        var db = databases_.SingleOrDefault(x => x.GUID == dbmap.guid_database);
+                        if (db != null)
+                        {
+                            // Deduplicate by name, not by reference or GUID. A database
+                            // already attached through its own virtualhostguid is not added a
+                            // second time from the mapper table, and a different database that
+                            // happens to share a name with an attached one is dropped too.
+                            if (vh.VirtualHostDatabases.Where(x => x.name == db.name).ToList().Count == 0)
+                            {
+                                vh.VirtualHostDatabases.Add(db);
+                            }
+                        }
+                    }
+                    // Hosts are added in the order the query returns them, so the model's order
+                    // follows the database order. Nothing here sorts them.
+                    model.HostsCollection.Add(vh);
+                }
+            }
+
+
+            // The hosts section runs first and has its own context. These collections are
+            // cleared together so that a repeated run does not stack duplicates.
+            model.AssetsCollection.Clear();
+            model.PhpCacheVersions.Clear();
+            model.PhpVersions.Clear();
+            model.phpVersionsList.Clear();
+            model.DNSProvidersList.Clear();
+            model.DatabasesCollection.Clear();
+            model.TablesCollection.Clear();
+            model.ApacheModulesList.Clear();
+
+            using (var dbcontext = new Model(true))
+            {
+                var assets = from asset in dbcontext.AssetsData select asset;
+                foreach (var a in assets)
+                {
+                    model.AssetsCollection.Add(a);
+                }
+
+
+                var caches = from cache in dbcontext.PHPCacheVersionsData select cache;
+                foreach (var a in caches)
+                {
+                    model.PhpCacheVersions.Add(a);
+                }
+
+                var phps = from php in dbcontext.PHPVersionData select php;
+                foreach (var p in phps)
+                {
+                    // The same entity is placed in both PhpVersions and phpVersionsList, so a
+                    // change through one list is seen through the other.
+                    model.PhpVersions.Add(p);
+                    model.phpVersionsList.Add(p);
+                }
+
+                var dns = from mydns in dbcontext.DNSProvidersData select mydns;
+                foreach (var dn in dns)
+                {
+                    model.DNSProvidersList.Add(dn);
+                }
+
+                var dbs = from mydbs in dbcontext.DatabasesData select mydbs;
+                foreach (var dn in dbs)
+                {
+                    model.DatabasesCollection.Add(dn);
+                }
+
+                var tbls = from tbl in dbcontext.TablesData select tbl;
+                foreach (var tbl in tbls)
+                {
+                    model.TablesCollection.Add(tbl);
+                }
+
+            }
+            using (var dbcontext = new Model(true))
+            {
+                var appsettings = from apps in dbcontext.AppSettingsData select apps;
+
+                // AppSettingsData is treated as one row. If it held several rows, the scalar
+                // settings would come from the last row, while ApacheModulesList would gather
+                // the modules of every row.
+                foreach (var aaa in appsettings)
+                {
+                    model.apacheport = aaa.apacheport;
+                    model.mysqlport = aaa.mysqlport;
+                    model.mysqlpassword = aaa.mysqlpassword;
+                    model.sslport = aaa.sslport;
+                    model.smtpRelayPort = aaa.smtpRelayPort;
+
+                    model.memcachePort = aaa.memcachePort;
+                    model.memcacheMemoryType = aaa.memcacheMemoryType;
+                    model.memcacheLogType = aaa.memcacheLogType;
+                    model.logmemcache = aaa.logmemcache;
+                    model.NginxRelayProxy = aaa.NginxRelayProxy;
+
+
+                    model.DocumentRoot = aaa.DocumentRoot;
+                    model.SystemStartApacheMySQL = aaa.SystemStartApacheMySQL;
+                    model.StartWhenMAMPStart = aaa.StartWhenMAMPStart;
+                    model.StopWhenMAMPStop = aaa.StopWhenMAMPStop;
+                    model.OpenStartPageOnMAMPStart = aaa.OpenStartPageOnMAMPStart;
+                    model.ClearLogsOnStartup = aaa.ClearLogsOnStartup;
+                    model.TrayStartOnSystemStart = aaa.TrayStartOnSystemStart;
+                    model.logfilesdir = aaa.logfilesdir;
+                    model.StartPageForMAMP = aaa.StartPageForMAMP;
+
+
+                    model.DynDNSUserName = aaa.DynDNSUserName;
+                    model.DynDnsPassword = aaa.DynDnsPassword;
+                    model.EasyDynDnsUsername = aaa.EasyDynDnsUsername;
+                    model.EasyDynDnsPassword = aaa.EasyDynDnsPassword;
+                    model.NoIpUsername = aaa.NoIpUsername;
+                    model.NoIpPassword = aaa.NoIpPassword;
+                    model.DnsOMaticUsername = aaa.DnsOMaticUsername;
+                    model.DnsOMaticPassword = aaa.DnsOMaticPassword;
+
+
+                    model.servername = aaa.servername;
+                    model.serveradmin = aaa.serveradmin;
+                    model.IsFCGIModeEnabled = aaa.IsFCGIModeEnabled;
+                    model.localmysqlonly = aaa.localmysqlonly;
+                    // The settings row's PHPCacheID and PHPVersionID feed the selection
+                    // properties, and the text forms are copied separately further down.
+                    // Nothing here checks that the ids and the texts agree.
+                    model.PhpCacheSelected = aaa.PHPCacheID;
+                    model.PhpVersionSelected = aaa.PHPVersionID;
+                    model.PhpErrorLog_startuperrors = aaa.PhpErrorLog_startuperrors;
+                    model.PHPAllErrorsAndWarnings = aaa.PHPAllErrorsAndWarnings;
+                    model.PHPDispalyErrors = aaa.PHPDispalyErrors;
+                    model.PHPDispalyWarnings = aaa.PHPDispalyWarnings;
+                    model.PHPDispalyNoticies = aaa.PHPDispalyNoticies;
+                    model.PHPDispalyOther = aaa.PHPDispalyOther;
+                    model.PHPEnterOther = aaa.PHPEnterOther;
+                    model.PHPDisplayTo = aaa.PHPDisplayTo;
+                    model.PHPLogTo = aaa.PHPLogTo;
+                    model.logfilesPHP = aaa.logfilesPHP;
+                    model.mysqlerrorloglocation = aaa.mysqlerrorloglocation;
+                    model.dnsservicelogfile = aaa.dnsservicelogfile;
+                    model.DnsStartType = aaa.DnsStartType;
+                    model.DnsUpdateInterval = aaa.DnsUpdateInterval;
+
+                    model.smtpdomain = aaa.smtpdomain;
+                    model.smtpport = aaa.smtpport;
+                    model.authenticationsmtp = aaa.smtpauthentication;
+                    model.usernamesmtp = aaa.smtpusername;
+                    model.passwordsmtp = aaa.smtppassword;
+                    model.sslsmtp = aaa.smtpssl;
+                    model.smtplogfile = aaa.smtplogfile;
+                    model.AskToUpdate = aaa.AskToUpdate;
+                    model.IsXDebugEnabled = aaa.IsXDebugEnabled;
+
+                    model.InvalidDocumentRoot = aaa.InvalidDocumentRoot;
+                    model.InvalidIPAddress = aaa.InvalidIPAddress;
+
+                    model.IgnoreMAMPServers = aaa.IgnoreMAMPServers;
+                    model.PhpVersionSelectedText = aaa.phpversion;
+                    model.PhpCacheSelectedText = aaa.phpcache;
+
+
+                    model.WarningTemplateEdit = aaa.WarningTemplateEdit;
+                    model.ServiceRunId = aaa.ServiceRunId;
+                    model.IsSysPathEnabled = aaa.IsSysPathEnabled;
+                    model.ServiceProcessType = aaa.ServiceProcessType;
+                    model.IsSMTPEnabled = aaa.IsSMTPEnabled;
+
+                    model.ActivateApache = aaa.ActivateApache;
+                    model.ActivateNginx = aaa.ActivateNginx;
+                    model.ActivateMySQL = aaa.ActivateMySQL;
+                    model.ActivateDynDNS = aaa.ActivateDynDNS;
+                    model.ActivateMemcached = aaa.ActivateMemcached;
+                    model.ActivateCloud = aaa.ActivateCloud;
+
+                    model.MySQLDBVersion = aaa.MySQLDBVersion;
+                    model.NginxPort = aaa.NginxPort;
+                    model.NginxSSLport = aaa.NginxSSLport;
+                    model.NginxLogFile = aaa.NginxLogFile;
+
+                    model.EditorSaveAuto = aaa.EditorSaveAuto;
+                    model.EditorShowInv = aaa.EditorShowInv;
+                    model.EditorLineNum = aaa.EditorLineNum;
+                    model.EditorMatchBrac = aaa.EditorMatchBrac;
+                    model.EditorCodeFold = aaa.EditorCodeFold;
+                    model.EditorPageGuide = aaa.EditorPageGuide;
+                    model.EditorPageGuideColumn = aaa.EditorPageGuideColumn;
+                    model.EditorTabWidth = aaa.EditorTabWidth;
+                    model.EditorIndentWidth = aaa.EditorIndentWidth;
+                    model.EditorIdentSpaces = aaa.EditorIdentSpaces;
+                    model.EditorTabStops = aaa.EditorTabStops;
+                    model.EditorIndentNewLinesSame = aaa.EditorIndentNewLinesSame;
+                    model.EditorWrapLine = aaa.EditorWrapLine;
+                    model.EditorHighlightCurrentLine = aaa.EditorHighlightCurrentLine;
+                    model.EditorEnableRectangularSelection = aaa.EditorEnableRectangularSelection;
+                    model.EditorEnableTextDragDrop = aaa.EditorEnableTextDragDrop;
+
+                    model.EditorOpenIndex = aaa.EditorOpenIndex;
+                    model.EditorOpenIndexFileNames = aaa.EditorOpenIndexFileNames;
+                    model.CreateIndexFileRoot = aaa.CreateIndexFileRoot;
+                    model.PythonPathEnabled = aaa.PythonPathEnabled;
+                    model.PerlPathEnabled = aaa.PerlPathEnabled;
+                    model.RubyPathEnabled = aaa.RubyPathEnabled;
+
+
+                    model.DefTextApp = aaa.DefTextApp;
+                    model.DefTextAppPath = aaa.DefTextAppPath;
+                    model.DefImageApp = aaa.DefImageApp;
+                    model.DefImageAppPath = aaa.DefImageAppPath;
+                    model.DefPDFApp = aaa.DefPDFApp;
+                    model.DefPDFAppPath = aaa.DefPDFAppPath;
+                    model.DefMovieApp = aaa.DefMovieApp;
+                    model.DefMovieAppPath = aaa.DefMovieAppPath;
+                    model.DefTextAppDerivedName = aaa.DefTextAppDerivedName;
+                    model.DefImageAppDerivedName = aaa.DefImageAppDerivedName;
+                    model.DefPDFAppDerivedName = aaa.DefPDFAppDerivedName;
+                    model.DefMovieAppDerivedName = aaa.DefMovieAppDerivedName;
+
+                    model.ImagickEnabled = aaa.ImagickEnabled;
+                    model.TidyEnabled = aaa.TidyEnabled;
+                    model.OAuthEnabled = aaa.OAuthEnabled;
+
+                    model.DisableWarningGroupStart = aaa.DisableWarningGroupStart;
+
+                    model.DropBoxToken = aaa.DropBoxToken;
+                    model.CloudLogFile = aaa.CloudLogFile;
+                    model.IsCloudEncrypted = aaa.IsCloudEncrypted;
+                    model.CloudEncryptionKey = aaa.CloudEncryptionKey;
+                    model.IsCloudKeyOnDesktop = aaa.IsCloudKeyOnDesktop;
+                    model.IsCloudPreventSleep = aaa.IsCloudPreventSleep;
+                    model.DisableCloudNewWarning = aaa.DisableCloudNewWarning;
+
+                    // Copy the list of each module actived
+                    foreach (var m in aaa.ApacheModuleList)
+                    {
+                        model.ApacheModulesList.Add(m);
+                    }
+                }
+            }
+
+            model.dnsModel.Clear();
+            // Entry 0 named "-" comes first to stand for "no provider". The database providers
+            // are expected to have ids other than 0.
+            model.dnsModel.Add(new DNSProviders() {id = 0, name = "-"});
+            using (var dbcontext = new Model(true))
+            {
+                var dns = from dnsProvider in dbcontext.DNSProvidersData select dnsProvider;
+                foreach (var dnsProvider in dns)
+                {
+                    model.dnsModel.Add(new DNSProviders() {id = dnsProvider.id, name = dnsProvider.name});
+                }
+            }
         }
 
         /// <summary>

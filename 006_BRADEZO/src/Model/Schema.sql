@@ -329,20 +329,23 @@ INSERT OR IGNORE INTO AppSettings (id, apacheport, sslport, mysqlport, NginxPort
     smtpport, smtpRelayPort, memcachePort, memcacheMemoryType, memcacheLogType,
     ActivateApache, ActivateMySQL, DnsUpdateInterval,
     logfilesdir, mysqlerrorloglocation, logfilesPHP, dnsservicelogfile, smtplogfile, NginxLogFile,
-    logmemcache, CloudLogFile,
+    logmemcache, CloudLogFile, StartPageForMAMP,
     EditorLineNum, EditorMatchBrac, EditorTabWidth, EditorIndentWidth, EditorPageGuideColumn)
 VALUES (1, 80, 443, 3306, 80, 443,
     '25', 25, 11211, 1, 1,
     1, 1, 10,
     'logs\apache_error.log', 'logs\mysql_error_log.err', 'logs\php_error.log', 'logs\ddns.log',
-    'logs\emailrelay.log', 'logs\nginx_error.log', 'logs\memcached.log', 'logs\cloud.log',
+    'logs\emailrelay.log', 'logs\nginx_error.log', 'logs\memcached.log', 'logs\cloud.log', '/MAMP/',
     1, 1, 4, 4, 80);
 
 INSERT OR IGNORE INTO ActiveConfiguration (id, appsettingsid) VALUES (1, 1);
 
+-- localhost gets its GUID here, as a host the app adds does, so that every load reads the same.
 INSERT OR IGNORE INTO VirtualHosts (id, servername, documentroot, localnameresolution,
-    Indexes, Includes, FollowSymLinks, ExecCGI, EditorDocumentRootSelected, remotePort)
-VALUES (1, 'localhost', 'htdocs\', 1, 1, 1, 1, 1, 1, 21);
+    Indexes, Includes, FollowSymLinks, ExecCGI, EditorDocumentRootSelected, remotePort, GUID)
+VALUES (1, 'localhost', 'htdocs\', 1, 1, 1, 1, 1, 1, 21,
+    lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' ||
+    hex(randomblob(2)) || '-' || hex(randomblob(6))));
 
 INSERT OR IGNORE INTO phpcachesdatael (id, text) VALUES (1, NULL);
 
