@@ -353,7 +353,10 @@ namespace ZENVOFEN.Views
                             // Packages are matched by virtualhostid, sitepath and sitename rather
                             // than by id. Two packages with the same three values count as one,
                             // and SingleOrDefault throws if the host already holds more than one
-                            // of them.
+                            // of them. The host's stored packages are read into the context first,
+                            // which puts them in its navigation collection (it is not loaded by
+                            // itself, and a stored package would be added again).
+                            db.installedPackages.Where(b => b.virtualhostid == host.id).ToList();
                             foreach (PackageInstalled pack in hoster.installedPackages)
                             {
                                 // The match runs against host.installedPackages, the host's
