@@ -264,7 +264,6 @@ namespace Infrastructure.Services
                 {
                     model.TablesCollection.Add(tbl);
                 }
-
             }
             using (var dbcontext = new Model(true))
             {
