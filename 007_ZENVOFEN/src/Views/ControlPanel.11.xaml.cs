@@ -196,7 +196,7 @@ namespace ZENVOFEN.Views
 
 		private void OpenHostsPage_Click(object sender, RoutedEventArgs e)
 			{
-				   NavigationManager.NavigateToPage(PageSelect.Hosts);
+				   SelectPageBasedOnType(SelectViewType.Hosts);
 
 		}
 

@@ -228,7 +228,7 @@ namespace ZENVOFEN.Views
                 {
                     if (setting.SettingsName == Constants.sectionHosts)
                     {
-                        Navigation.NavigationManager.NavigateToPage(Navigation.PageSelect.Hosts);
+                        SelectPageBasedOnType(SelectViewType.Hosts);
                     }
                     else if (setting.SettingsName == Constants.sectionPorts)
                     {

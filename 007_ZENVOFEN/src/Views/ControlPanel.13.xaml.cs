@@ -445,7 +445,7 @@ namespace ZENVOFEN.Views
 
         private void OpenHostsPage_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            NavigationManager.NavigateToPage(PageSelect.Hosts);
+            SelectPageBasedOnType(Infrastructure.Model.SelectViewType.Hosts);
         }
 
         private void OpenPortsPage_CanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -778,9 +778,9 @@ namespace ZENVOFEN.Views
         private void OpenEmailUrlOnSytem(string url)
         {
 
-            string subject = string.Format(Properties.Resources.ControlPanel_XipIOEmailSubject, WindowBase.selectedVirtualHostData.servername);           
+            string subject = string.Format(Properties.Resources.ControlPanel_XipIOEmailSubject, data.SelectedVirtualHost.servername);           
 
-            string body = string.Format(Properties.Resources.ControlPanel_XipIOEmailBody, WindowBase.selectedVirtualHostData.servername, url);
+            string body = string.Format(Properties.Resources.ControlPanel_XipIOEmailBody, data.SelectedVirtualHost.servername, url);
 
             OpenDocumentOnSystem("mailto:" + string.Empty + "?subject=" + subject + "&body=" + body);
         }

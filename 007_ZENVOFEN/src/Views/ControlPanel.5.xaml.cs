@@ -145,9 +145,9 @@ namespace ZENVOFEN.Views
         public string GetXIOPathForVirtualHost()
         {
             string response = string.Empty;
-            if (!string.IsNullOrEmpty(selectedVirtualHostData.servername))
+            if (!string.IsNullOrEmpty(data.SelectedVirtualHost.servername))
             {
-                response = selectedVirtualHostData.servername.Trim();
+                response = data.SelectedVirtualHost.servername.Trim();
 
                 // "*" means any host, so there is no address to pull out of it and the fallback is
                 // used.
@@ -156,7 +156,7 @@ namespace ZENVOFEN.Views
                     response = Regex.Replace(response, "[^0-9.]+", string.Empty);
                     if (!string.IsNullOrEmpty(response))
                     {
-                        response = String.Format("http://{0}.{1}.{2}", selectedVirtualHostData.servername, response, "xip.io");
+                        response = String.Format("http://{0}.{1}.{2}", data.SelectedVirtualHost.servername, response, "xip.io");
                         return response;
                     }
                 }
@@ -169,7 +169,7 @@ namespace ZENVOFEN.Views
                 response = adress;
                 break;
             }
-            response = String.Format("http://{0}.{1}.{2}", selectedVirtualHostData.servername, response, "xip.io");
+            response = String.Format("http://{0}.{1}.{2}", data.SelectedVirtualHost.servername, response, "xip.io");
 
             return response;
         }

@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
+using Infrastructure.Services;
+using ModuleDynDNS.ViewModels;
 
 namespace ModuleDynDNS.Views
 {
@@ -16,6 +18,39 @@ namespace ModuleDynDNS.Views
         public ViewDynDNS()
         {
             InitializeComponent();
+        }
+
+        private bool fillingPasswords;
+
+        private IModel data
+        {
+            get { return DataContext is ViewDynDNSViewModel ? ((ViewDynDNSViewModel)DataContext).data : null; }
+        }
+
+        /// <summary>
+        /// The providers' passwords: a PasswordBox has no binding, so each shown view gives the
+        /// boxes the model's passwords, and Password_Changed hands the boxes' changes back.
+        /// </summary>
+        private void ViewDynDNS_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (data == null)
+                return;
+            fillingPasswords = true;
+            dnsomaticpassword.Password = data.DnsOMaticPassword ?? string.Empty;
+            noippassword.Password = data.NoIpPassword ?? string.Empty;
+            dyndnspassword.Password = data.DynDnsPassword ?? string.Empty;
+            easydyndnspassword.Password = data.EasyDynDnsPassword ?? string.Empty;
+            fillingPasswords = false;
+        }
+
+        private void Password_Changed(object sender, RoutedEventArgs e)
+        {
+            if (data == null || fillingPasswords)
+                return;
+            data.DnsOMaticPassword = dnsomaticpassword.Password;
+            data.NoIpPassword = noippassword.Password;
+            data.DynDnsPassword = dyndnspassword.Password;
+            data.EasyDynDnsPassword = easydyndnspassword.Password;
         }
 
         private void Hyperlink_RequestNavigate_4(object sender, RequestNavigateEventArgs e)

@@ -22,5 +22,41 @@ namespace ModuleHosts.Views
             // The named XAML controls stay null until this runs.
             InitializeComponent();
         }
+
+        private Infrastructure.Services.IModel data
+        {
+            get { return ((ViewHostsViewModel)DataContext).data; }
+        }
+
+        /// <summary>
+        /// Turning xip.io on makes the host's xip.io address (the control panel's XioPathHandler).
+        /// </summary>
+        private void xipioforthisnetwork_Click(object sender, RoutedEventArgs e)
+        {
+            MAMPCore.Model.VirtualHosts host = data.SelectedVirtualHost;
+            if (host != null && host.xipio && data.XioPathHandler != null)
+                host.XipIoPath = data.XioPathHandler();
+        }
+
+        /// <summary>
+        /// Entry 0 is the default version (its text the caption with the version in use): the host
+        /// then names no version of its own.
+        /// </summary>
+        private void choosephpversionSingle_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (choosephpversionSingle.SelectedIndex == 0 && data.SelectedVirtualHost != null)
+                data.SelectedVirtualHost.phpversion = null;
+        }
+
+        /// <summary>
+        /// A protocol chosen in the list sets the host's remote port to that protocol's
+        /// (ChangeRemoteProtocolCommand, before the choice reaches the host).
+        /// </summary>
+        private void RemoteProtocol_DropDownOpened(object sender, System.EventArgs e)
+        {
+            var model = ((FrameworkElement)sender).DataContext as Infrastructure.Services.IModel;
+            if (model != null)
+                model.ChangeRemoteProtocolCommand.Execute(model.SelectedVirtualHost);
+        }
     }
 }

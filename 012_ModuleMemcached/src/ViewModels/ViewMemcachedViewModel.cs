@@ -36,6 +36,16 @@ namespace ModuleMemcached.ViewModels
 			TelnetFlushCacheCommand = new DelegateCommand(FlushCacheGetResponse);
             ChooseMemcachedLogCommand = new DelegateCommand(openChooseDir);
 
+            // The memory sizes and log levels Memcached can run with, which the view's two lists
+            // offer (memcacheMemoryType and memcacheLogType hold the chosen ids).
+            using (var ctx = new Model())
+            {
+                foreach (var memoryType in ctx.memcacheMemoryTypesData)
+                    (data as Model).MemcacheMemoryTypesList.Add(memoryType);
+                foreach (var logType in ctx.memcacheLogTypesData)
+                    (data as Model).MemcacheLogTypesList.Add(logType);
+            }
+
             if (this.eventAggregator != null)
             {
                 this.eventAggregator.GetEvent<ShowTextInViewerAgreggator>().Subscribe(x => TelnetResponseText = x);
