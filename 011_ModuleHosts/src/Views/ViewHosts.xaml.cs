@@ -49,6 +49,15 @@ namespace ModuleHosts.Views
         }
 
         /// <summary>
+        /// The state a database's box was clicked to, which the box's command
+        /// (CheckedDatabaseVirtualHostCommand) reads as the model's LastCheckBoxState right after.
+        /// </summary>
+        private void DatabaseCheck_Click(object sender, RoutedEventArgs e)
+        {
+            data.LastCheckBoxState = ((CheckBox)sender).IsChecked == true;
+        }
+
+        /// <summary>
         /// A protocol chosen in the list sets the host's remote port to that protocol's
         /// (ChangeRemoteProtocolCommand, before the choice reaches the host).
         /// </summary>
