@@ -50,7 +50,7 @@ namespace servprocManagmentBRIDATIA.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to A port required by the BRIDATIA servers could not be started 
+        ///   Looks up a localized string similar to A port required by the BRIDATIA servers ({0} port {1}) could not be started 
         ///
         ///It is possible that another program is using this port. This port cannot be in use to start BRIDATIA servers..
         /// </summary>
