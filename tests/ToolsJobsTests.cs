@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using MAMPCore;
@@ -166,7 +167,12 @@ namespace MAMP.Tests
             string latest = JsonConvert.DeserializeAnonymousType(json, new { latestVersion = "" }).latestVersion.Trim();
 
             Assert.Equal(File.ReadAllText(Path.Combine(StackFixture.RepoRoot(), "stubs", "UpdateServer", "latest-version.txt")).Trim(), latest);
-            Assert.True(FileManager.GetDoubleFromFileVersion(latest) > FileManager.GetDoubleFromFileVersion("4.2"));
+            // Compared with the program's own version, as the check compares it with ZENVOFEN.exe's.
+            Assembly program = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/')
+                .Replace(Path.Combine("tests", "bin"), Path.Combine("007_ZENVOFEN", "bin")), "ZENVOFEN.exe"));
+            double own = FileManager.GetMAMPFileVersionAsDouble(program);
+            Assert.NotEqual(0, own);
+            Assert.True(FileManager.GetDoubleFromFileVersion(latest) > own);
         }
 
         [Fact]
