@@ -17,9 +17,10 @@ namespace MAMP.Tests
 {
     /// <summary>
     /// The main app's server jobs through the core as the control panel calls it, in this process:
-    /// a copy of the stand-in install folder (whose httpd, nginx, php-cgi and mysqld stand-ins run
-    /// in process mode), the registry pointing at it, and a settings database in a temporary user
-    /// folder with two hosts, one on Apache and one on nginx, on free ports of this machine.
+    /// a copy of the stand-in install folder (whose httpd, nginx, php-cgi and mysqld hand on to
+    /// Debian's servers in process mode), the registry pointing at it, and a settings database in a
+    /// temporary user folder with two hosts, one on Apache and one on nginx, on free ports of this
+    /// machine.
     /// </summary>
     [Collection("settings database")]
     public sealed class ServerJobsTests : IDisposable
@@ -54,6 +55,7 @@ namespace MAMP.Tests
                 s.NginxPort = ports[3];
                 s.NginxSSLport = ports[4];
                 s.phpversion = "7.4.1";
+                s.mysqlpassword = "root".basicconverttoenc();
                 s.ActivateApache = s.ActivateNginx = s.ActivateMySQL = true;
                 s.ServiceProcessType = ServiceHelper.StartProgramType.ProcessMode;
                 var one = new VirtualHosts { servername = "one.test", documentroot = stack.Root + "/www/one", GUID = Guid.NewGuid().ToString() };
@@ -62,6 +64,11 @@ namespace MAMP.Tests
                 model.VirtualHostsData.Add(new VirtualHosts { servername = "two.test", documentroot = stack.Root + "/www/two", nginxserver = true, phpversion = "8.1.0", GUID = Guid.NewGuid().ToString() });
                 model.SaveChanges();
                 settings = s;
+            }
+            foreach (string host in new[] { "one", "two" })
+            {
+                Directory.CreateDirectory(stack.Root + "/www/" + host);
+                File.WriteAllText(stack.Root + "/www/" + host + "/index.php", "<?php echo '" + host + " ' . (6 * 7);");
             }
         }
 
@@ -106,10 +113,13 @@ namespace MAMP.Tests
 
             Assert.True(started.Wait(TimeSpan.FromSeconds(60)), "not started: " + failure);
             // A started server writes its pid file a moment later, as the status polling finds it.
-            for (int i = 0; i < 40 && !(apache.IsRunning() && nginx.IsRunning() && MySQLRunning()); i++) Thread.Sleep(250);
+            for (int i = 0; i < 40 && !(apache.IsRunning() && nginx.IsRunning() && MySQLRunning() && NetworkHelper.CheckIfLocalPortIsOpen(settings.mysqlport)); i++) Thread.Sleep(250);
             Assert.True(apache.IsRunning() && nginx.IsRunning() && MySQLRunning());
             Assert.Equal(2, ProccessHelper.GetProccessIDsByName(Constants.PROC_PHP_CGI).Count);
             Assert.Equal(new[] { 2, 2, 2 }, servers.Take(3).Select(s => s.serverstate));
+            Assert.Equal("one 42", Page(settings.apacheport, "one.test"));
+            Assert.Equal("two 42", Page(settings.NginxPort, "two.test"));
+            Assert.Contains("mysql", new MySQLDBConnection("127.0.0.1", "mysql", "root", Conversions.basicconverttodec(settings.mysqlpassword), settings.mysqlport).GetAllDatabasesOnServer());
 
             var stopped = new ManualResetEventSlim();
             new ProccessStartManagerFour((request, handler, rights, smtp) => stopped.Set(), null, settings.mysqlport, null, false, servers,
@@ -121,6 +131,7 @@ namespace MAMP.Tests
             Assert.Equal(new[] { 0, 0, 0 }, servers.Take(3).Select(s => s.serverstate));
             Assert.False(File.Exists(stack.File(Constants.apacheprocesspidpath)) || File.Exists(stack.File(Constants.NginxProcessPidPath)));
             Assert.Contains("--port=" + settings.mysqlport + " shutdown", File.ReadAllText(stack.File(@"logs\mysqladmin.log")));
+            Assert.DoesNotContain(new[] { settings.apacheport, settings.NginxPort, settings.mysqlport }, NetworkHelper.CheckIfLocalPortIsOpen);
         }
 
         [Fact]
@@ -136,9 +147,15 @@ namespace MAMP.Tests
                 " --defaults-file=\"" + FileManager.ChangeBackSlashToSlash(ConfManager.GetConfSavePathForApp(Constants.APP_MYSQL)) + "\"",
                 id => { servers[2].serverstate = ServerState.Running; started.Set(); }, e => { failure = e; started.Set(); });
             Assert.True(started.Wait(TimeSpan.FromSeconds(30)) && failure == null, "not started: " + failure);
-            for (int i = 0; i < 40 && !MySQLRunning(); i++) Thread.Sleep(250);
+            // Its pid file comes a moment before it listens.
+            for (int i = 0; i < 40 && !(MySQLRunning() && NetworkHelper.CheckIfLocalPortIsOpen(settings.mysqlport)); i++) Thread.Sleep(250);
             Assert.True(MySQLRunning());
             Assert.False(ParserMAMPConfFiles.ChooseWebServerCustom("apache", settings.apacheport, null).IsRunning());
+
+            // A shutdown as the stop sends it, with a wrong password, is refused.
+            ProcessStartHelper.DoShellExecuteCommandWithResultNonThread(Settings.GetBaseMampPath(), @"bin\mysql\bin\mysqladmin.exe",
+                "--user=root --password=\"wrong\" --port=" + settings.mysqlport + " shutdown");
+            Assert.True(MySQLRunning() && NetworkHelper.CheckIfLocalPortIsOpen(settings.mysqlport));
 
             var stopped = new ManualResetEventSlim();
             new ProccessStartManagerFour((request, handler, rights, smtp) => stopped.Set(), null, settings.mysqlport, null, false, servers,
@@ -147,6 +164,20 @@ namespace MAMP.Tests
             Assert.True(stopped.Wait(TimeSpan.FromSeconds(30)));
             Assert.False(MySQLRunning());
             Assert.Equal(ServerState.NotRunning, servers[2].serverstate);
+        }
+
+        [Fact]
+        public void TheFirstRunInstallsApachesAndMySQLsServicesThroughTheirPrograms()
+        {
+            Exception failure = null;
+            ServicesStartManagerFour.exceptionHandler = e => failure = e;
+
+            // As MAMPPROInitilizeManager does at the first run.
+            new ServicesStartManagerFour().CheckAndInstallServicesBlockUI(Settings.GetAllUsersMAMPFolder());
+
+            Assert.Null(failure);
+            foreach (string service in new[] { Constants.apacheservicename, Constants.mysqlservicename })
+                Assert.Equal("Stopped", File.ReadAllText(Path.Combine(stack.Services, service)).Trim());
         }
 
         [Fact]
@@ -214,6 +245,17 @@ namespace MAMP.Tests
             {
                 listeners.ForEach(l => l.Stop());
             }
+        }
+
+        /// <summary>The page a host serves at its root, asked for by its name on this machine.</summary>
+        static string Page(int port, string host)
+        {
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + port + "/");
+            request.Host = host;
+            request.Proxy = null;
+            using (var response = request.GetResponse())
+            using (var reader = new StreamReader(response.GetResponseStream()))
+                return reader.ReadToEnd();
         }
 
         static SortableBindingList<Server> Servers()
