@@ -25,9 +25,10 @@ namespace ZENVOFEN.Pages
         public DynDNSPage()
         {
             InitializeComponent();
+            passwords = new DynDNSPasswords(dnsomaticpassword, noippassword, dyndnspassword, easydyndnspassword);
         }
 
-        private bool fillingPasswords;
+        private DynDNSPasswords passwords;
 
         private IModel data
         {
@@ -35,33 +36,17 @@ namespace ZENVOFEN.Pages
         }
 
         /// <summary>
-        /// The providers' passwords: a PasswordBox has no binding, so each box takes the model's
-        /// password, and Password_Changed hands the boxes' changes back.
+        /// The providers' passwords: each box takes the model's password, and Password_Changed hands
+        /// the boxes' changes back.
         /// </summary>
         private void DynDNSPage_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (data == null)
-            {
-                return;
-            }
-            fillingPasswords = true;
-            dnsomaticpassword.Password = data.DnsOMaticPassword ?? string.Empty;
-            noippassword.Password = data.NoIpPassword ?? string.Empty;
-            dyndnspassword.Password = data.DynDnsPassword ?? string.Empty;
-            easydyndnspassword.Password = data.EasyDynDnsPassword ?? string.Empty;
-            fillingPasswords = false;
+            passwords.Show(data);
         }
 
         private void Password_Changed(object sender, RoutedEventArgs e)
         {
-            if (data == null || fillingPasswords)
-            {
-                return;
-            }
-            data.DnsOMaticPassword = dnsomaticpassword.Password;
-            data.NoIpPassword = noippassword.Password;
-            data.DynDnsPassword = dyndnspassword.Password;
-            data.EasyDynDnsPassword = easydyndnspassword.Password;
+            passwords.Store(data);
         }
 
         private void Hyperlink_RequestNavigate_4(object sender, RequestNavigateEventArgs e)

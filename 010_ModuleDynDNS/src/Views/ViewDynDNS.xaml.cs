@@ -18,9 +18,10 @@ namespace ModuleDynDNS.Views
         public ViewDynDNS()
         {
             InitializeComponent();
+            passwords = new DynDNSPasswords(dnsomaticpassword, noippassword, dyndnspassword, easydyndnspassword);
         }
 
-        private bool fillingPasswords;
+        private DynDNSPasswords passwords;
 
         private IModel data
         {
@@ -28,29 +29,17 @@ namespace ModuleDynDNS.Views
         }
 
         /// <summary>
-        /// The providers' passwords: a PasswordBox has no binding, so each shown view gives the
-        /// boxes the model's passwords, and Password_Changed hands the boxes' changes back.
+        /// The providers' passwords: each shown view gives the boxes the model's passwords, and
+        /// Password_Changed hands the boxes' changes back.
         /// </summary>
         private void ViewDynDNS_Loaded(object sender, RoutedEventArgs e)
         {
-            if (data == null)
-                return;
-            fillingPasswords = true;
-            dnsomaticpassword.Password = data.DnsOMaticPassword ?? string.Empty;
-            noippassword.Password = data.NoIpPassword ?? string.Empty;
-            dyndnspassword.Password = data.DynDnsPassword ?? string.Empty;
-            easydyndnspassword.Password = data.EasyDynDnsPassword ?? string.Empty;
-            fillingPasswords = false;
+            passwords.Show(data);
         }
 
         private void Password_Changed(object sender, RoutedEventArgs e)
         {
-            if (data == null || fillingPasswords)
-                return;
-            data.DnsOMaticPassword = dnsomaticpassword.Password;
-            data.NoIpPassword = noippassword.Password;
-            data.DynDnsPassword = dyndnspassword.Password;
-            data.EasyDynDnsPassword = easydyndnspassword.Password;
+            passwords.Store(data);
         }
 
         private void Hyperlink_RequestNavigate_4(object sender, RequestNavigateEventArgs e)
