@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using MAMPCore;
@@ -109,7 +107,7 @@ namespace MAMP.Tests
             string remote = Path.Combine(stack.Root, "remote");
             string remoteDatabase = "mamptest_remote_" + suffix;
             MySQL("CREATE DATABASE " + remoteDatabase);
-            int[] ports = FreePorts(2);
+            int[] ports = StackFixture.FreePorts(2);
             using (var server = RemoteHost(remote, ports[0], ports[1]))
             {
                 host.remoteServer = "127.0.0.1";
@@ -222,27 +220,9 @@ namespace MAMP.Tests
             var p = Process.Start(new ProcessStartInfo("sh", script + " " + folder + " " + ftpPort + " " + httpPort + " mamp secret") { UseShellExecute = false });
             foreach (int port in new[] { ftpPort, httpPort })
             {
-                for (int i = 0; i < 100 && !Listening(port); i++) Thread.Sleep(100);
+                for (int i = 0; i < 100 && !NetworkHelper.CheckIfLocalPortIsOpen(port); i++) Thread.Sleep(100);
             }
             return new Stopper(p);
-        }
-
-        static bool Listening(int port)
-        {
-            try
-            {
-                using (var client = new TcpClient()) { client.Connect(IPAddress.Loopback, port); return true; }
-            }
-            catch (SocketException) { return false; }
-        }
-
-        static int[] FreePorts(int count)
-        {
-            var listeners = Enumerable.Range(0, count).Select(i => new TcpListener(IPAddress.Loopback, 0)).ToList();
-            listeners.ForEach(l => l.Start());
-            int[] ports = listeners.Select(l => ((IPEndPoint)l.LocalEndpoint).Port).ToArray();
-            listeners.ForEach(l => l.Stop());
-            return ports;
         }
 
         sealed class Stopper : IDisposable

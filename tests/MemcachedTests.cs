@@ -1,7 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using MAMPCore.Utility;
 using Xunit;
@@ -19,10 +17,7 @@ namespace MAMP.Tests
 
         public MemcachedTests()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            port = StackFixture.FreePorts(1)[0];
             memcached = Process.Start(new ProcessStartInfo("memcached", "-u root -l 127.0.0.1 -p " + port) { UseShellExecute = false });
             for (int i = 0; i < 50 && !NetworkHelper.CheckIfLocalPortIsOpen(port); i++) Thread.Sleep(100);
         }

@@ -45,7 +45,7 @@ namespace MAMP.Tests
             AppDomain.CurrentDomain.SetData("DataDirectory", Settings.GetCurrentUserMAMPFolder());
             Settings.CurrentUserSqlLiteSettingsDBCheckAndCreate();
 
-            int[] ports = FreePorts(5);
+            int[] ports = StackFixture.FreePorts(5);
             using (var model = new Model())
             {
                 AppSettings s = model.AppSettingsData.First();
@@ -266,16 +266,6 @@ namespace MAMP.Tests
         }
 
         static bool MySQLRunning() => ProccessHelper.IsProcessActiveByName(Constants.PROC_MYSQL, false, true, Settings.GetAllUsersDBFolder());
-
-        /// <summary>Distinct ports that are free: all are held until all are chosen.</summary>
-        static int[] FreePorts(int count)
-        {
-            var listeners = Enumerable.Range(0, count).Select(i => new TcpListener(IPAddress.Loopback, 0)).ToList();
-            listeners.ForEach(l => l.Start());
-            int[] ports = listeners.Select(l => ((IPEndPoint)l.LocalEndpoint).Port).ToArray();
-            listeners.ForEach(l => l.Stop());
-            return ports;
-        }
 
         public void Dispose()
         {

@@ -37,7 +37,7 @@ namespace MAMP.Tests
             AppDomain.CurrentDomain.SetData("DataDirectory", MAMPCore.Settings.Settings.GetCurrentUserMAMPFolder());
             MAMPCore.Settings.Settings.CurrentUserSqlLiteSettingsDBCheckAndCreate();
 
-            int[] ports = FreePorts(7);
+            int[] ports = StackFixture.FreePorts(7);
             using (var model = new Model())
             {
                 AppSettings s = model.AppSettingsData.First();
@@ -105,16 +105,6 @@ namespace MAMP.Tests
             Assert.Equal("ServiceStartFailed:<MAMPPRO-MySQL>", failure.Message);
             Assert.Equal(new[] { "Running", "Running", "Stopped", "Stopped", "Stopped" },
                 new[] { "MAMPPRO-Apache", "MAMPPRO-Nginx", "MAMPDNS", "emailrelay", "MAMPPRO-Memcached" }.Select(Service));
-        }
-
-        /// <summary>Distinct ports that are free: all are held until all are chosen.</summary>
-        static int[] FreePorts(int count)
-        {
-            var listeners = Enumerable.Range(0, count).Select(i => new TcpListener(IPAddress.Loopback, 0)).ToList();
-            listeners.ForEach(l => l.Start());
-            int[] ports = listeners.Select(l => ((IPEndPoint)l.LocalEndpoint).Port).ToArray();
-            listeners.ForEach(l => l.Stop());
-            return ports;
         }
 
         void SetService(string name, string state) => File.WriteAllText(Path.Combine(root, "services", name), state);
