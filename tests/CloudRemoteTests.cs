@@ -23,8 +23,6 @@ namespace MAMP.Tests
     public sealed class CloudRemoteTests : IDisposable
     {
         readonly StackFixture stack = new StackFixture();
-        readonly string[] environment = { "MONO_REGISTRY_PATH", "XDG_CONFIG_HOME", "DROPBOX_STANDIN_ROOT" };
-        readonly Dictionary<string, string> saved = new Dictionary<string, string>();
         readonly string suffix = Guid.NewGuid().ToString("N").Substring(0, 8);
         readonly VirtualHosts host;
         readonly string database;
@@ -32,12 +30,8 @@ namespace MAMP.Tests
 
         public CloudRemoteTests()
         {
-            foreach (string name in environment) saved[name] = Environment.GetEnvironmentVariable(name);
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "mamp-tests-registry"));
-            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\calmero\MAMP"))
-                key.SetValue("MAMPInstallPath", stack.Install);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(stack.Root, "home"));
-            Environment.SetEnvironmentVariable("DROPBOX_STANDIN_ROOT", Path.Combine(stack.Root, "dropbox"));
+            stack.UseInThisProcess();
+            stack.SetVariable("DROPBOX_STANDIN_ROOT", Path.Combine(stack.Root, "dropbox"));
             database = "mamptest_site_" + suffix;
             host = new VirtualHosts { servername = "site" + suffix + ".test", documentroot = Path.Combine(stack.Root, "www", "site"), GUID = Guid.NewGuid().ToString() };
             Directory.CreateDirectory(Path.Combine(host.documentroot, "css"));
@@ -255,7 +249,6 @@ namespace MAMP.Tests
         {
             CloudSettings.Reset();
             try { MySQL("DROP DATABASE IF EXISTS " + database); } catch (Exception) { }
-            foreach (var pair in saved) Environment.SetEnvironmentVariable(pair.Key, pair.Value);
             stack.Dispose();
         }
     }

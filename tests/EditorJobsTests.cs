@@ -24,8 +24,6 @@ namespace MAMP.Tests
     public sealed class EditorJobsTests : IDisposable
     {
         readonly StackFixture stack = new StackFixture();
-        readonly string oldRegistry = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
-        readonly string oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
         readonly object oldDataDirectory = AppDomain.CurrentDomain.GetData("DataDirectory");
         readonly string host;
 
@@ -38,8 +36,6 @@ namespace MAMP.Tests
 
         public void Dispose()
         {
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", oldRegistry);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
             AppDomain.CurrentDomain.SetData("DataDirectory", oldDataDirectory);
             stack.Dispose();
         }
@@ -70,10 +66,7 @@ namespace MAMP.Tests
         [Fact]
         public void APHPErrorReachesTheLogThePHPPaneFollows()
         {
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "mamp-tests-registry"));
-            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\calmero\MAMP"))
-                key.SetValue("MAMPInstallPath", stack.Install);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(stack.Root, "home"));
+            stack.UseInThisProcess();
             AppDomain.CurrentDomain.SetData("DataDirectory", Settings.GetCurrentUserMAMPFolder());
             Settings.CurrentUserSqlLiteSettingsDBCheckAndCreate();
 

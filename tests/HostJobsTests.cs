@@ -29,8 +29,6 @@ namespace MAMP.Tests
     public sealed class HostJobsTests : IDisposable
     {
         readonly StackFixture stack = new StackFixture();
-        readonly string[] oldEnvironment = { "MONO_REGISTRY_PATH", "XDG_CONFIG_HOME" };
-        readonly Dictionary<string, string> saved = new Dictionary<string, string>();
         readonly object oldDataDirectory = AppDomain.CurrentDomain.GetData("DataDirectory");
         readonly bool allUsersFolderExisted = Directory.Exists(FileManager.LocalPath(Settings.GetAllUsersMAMPFolder()));
         readonly List<string> databases = new List<string>();
@@ -38,11 +36,9 @@ namespace MAMP.Tests
 
         public HostJobsTests()
         {
-            foreach (string name in oldEnvironment) saved[name] = Environment.GetEnvironmentVariable(name);
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "mamp-tests-registry"));
+            stack.UseInThisProcess();
             using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\calmero\MAMP"))
             {
-                key.SetValue("MAMPInstallPath", stack.Install);
                 key.DeleteValue(Constants.RegistryValue_ExtrasRepositoryServer, false);
             }
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(stack.Root, "home"));
@@ -300,7 +296,6 @@ namespace MAMP.Tests
             {
                 try { repositoryServer.Kill(); repositoryServer.WaitForExit(); } catch (Exception) { }
             }
-            foreach (var variable in saved) Environment.SetEnvironmentVariable(variable.Key, variable.Value);
             AppDomain.CurrentDomain.SetData("DataDirectory", oldDataDirectory);
             if (!allUsersFolderExisted)
             {

@@ -26,22 +26,14 @@ namespace MAMP.Tests
     public sealed class ServerJobsTests : IDisposable
     {
         readonly StackFixture stack = new StackFixture();
-        readonly string[] oldEnvironment = { "MONO_REGISTRY_PATH", "SERVICES_STATE_FOLDER", "XDG_CONFIG_HOME" };
-        readonly Dictionary<string, string> saved = new Dictionary<string, string>();
         readonly object oldDataDirectory = AppDomain.CurrentDomain.GetData("DataDirectory");
         readonly bool allUsersFolderExisted = Directory.Exists(FileManager.LocalPath(Settings.GetAllUsersMAMPFolder()));
         readonly AppSettings settings;
 
         public ServerJobsTests()
         {
-            foreach (string name in oldEnvironment) saved[name] = Environment.GetEnvironmentVariable(name);
-            // Mono keeps a registry key it has read for the rest of the process: the install path
-            // is written through the registry itself, in one folder for all tests of this process.
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "mamp-tests-registry"));
-            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\calmero\MAMP"))
-                key.SetValue("MAMPInstallPath", stack.Install);
-            Environment.SetEnvironmentVariable("SERVICES_STATE_FOLDER", stack.Services);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(stack.Root, "home"));
+            stack.UseInThisProcess();
+            stack.SetVariable("SERVICES_STATE_FOLDER", stack.Services);
             AppDomain.CurrentDomain.SetData("DataDirectory", Settings.GetCurrentUserMAMPFolder());
             Settings.CurrentUserSqlLiteSettingsDBCheckAndCreate();
 
@@ -280,7 +272,6 @@ namespace MAMP.Tests
                 catch (Exception) { }
             }
             ServicesStartManagerFour.exceptionHandler = null;
-            foreach (var variable in saved) Environment.SetEnvironmentVariable(variable.Key, variable.Value);
             AppDomain.CurrentDomain.SetData("DataDirectory", oldDataDirectory);
             if (!allUsersFolderExisted)
             {

@@ -27,19 +27,11 @@ namespace MAMP.Tests
     public sealed class ToolsJobsTests : IDisposable
     {
         readonly StackFixture stack = new StackFixture();
-        readonly string[] environment = { "MONO_REGISTRY_PATH", "XDG_CONFIG_HOME", "MAMP_UPDATE_SERVER" };
-        readonly Dictionary<string, string> saved = new Dictionary<string, string>();
         Process updateServer;
 
         public ToolsJobsTests()
         {
-            foreach (string name in environment) saved[name] = Environment.GetEnvironmentVariable(name);
-            // As in ServerJobsTests: Mono keeps a registry key it has read, so the install path is
-            // written through the registry of one folder for all tests of this process.
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "mamp-tests-registry"));
-            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\calmero\MAMP"))
-                key.SetValue("MAMPInstallPath", stack.Install);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(stack.Root, "home"));
+            stack.UseInThisProcess();
         }
 
         [Fact]
@@ -201,7 +193,7 @@ namespace MAMP.Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
             });
-            Environment.SetEnvironmentVariable("MAMP_UPDATE_SERVER", updateServer.StandardOutput.ReadLine());
+            stack.SetVariable("MAMP_UPDATE_SERVER", updateServer.StandardOutput.ReadLine());
         }
 
         static int Mariadb(string password, string sql)
@@ -227,7 +219,6 @@ namespace MAMP.Tests
             {
                 try { updateServer.Kill(); updateServer.WaitForExit(); } catch (Exception) { }
             }
-            foreach (var variable in saved) Environment.SetEnvironmentVariable(variable.Key, variable.Value);
             stack.Dispose();
         }
     }
