@@ -90,6 +90,93 @@ namespace MAMP.Tests
         }
 
         [Fact]
+        public void AHostsExtendedAndSSLSettingsReachApacheAndNginxAndApacheStartsOnThem()
+        {
+            string cert = stack.Root + "/three.cert", key = stack.Root + "/three.key";
+            using (var openssl = System.Diagnostics.Process.Start("openssl", "req -x509 -newkey rsa:2048 -nodes -subj /CN=three.test -days 1 -keyout " + key + " -out " + cert))
+                openssl.WaitForExit();
+            using (var model = new Model())
+            {
+                VirtualHosts one = model.VirtualHostsData.Single(h => h.servername == "one.test");
+                one.DirectoryAllowOverride = one.DirectoryOrder = one.DirectoryAllow = true;
+                one.DirectoryAllowOverrideText = "FileInfo AuthConfig";
+                one.DirectoryOrderText = "deny,allow";
+                one.DirectoryAllowText = "from 127.0.0.1";
+                one.hostdirectorysettingstext = "AddDefaultCharset UTF-8";
+                one.hostgeneralsettingstext = "LimitRequestBody 1048576";
+                model.VirtualHostsData.Single(h => h.servername == "two.test").NginxAutoIndex = true;
+                model.VirtualHostsData.Add(new VirtualHosts { servername = "three.test", documentroot = stack.Root + "/www/one", sslenabled = true, certificatefilename = cert,
+                    certificatekeyfilename = key, IsSSLCertificateChainFile = true, SSLCertificateChainFile = cert, GUID = Guid.NewGuid().ToString() });
+                model.SaveChanges();
+            }
+
+            new ConfiguratorFour(Settings.GetAllUsersMAMPFolder(), true).LoadAppPredefineds();
+
+            string apache = File.ReadAllText(stack.File(@"conf\apache\httpd.conf"));
+            Assert.Contains("        AllowOverride FileInfo AuthConfig\n        Order deny,allow\n        Allow from 127.0.0.1\n        Require all granted\n        AddDefaultCharset UTF-8\n    </Directory>\n    LimitRequestBody 1048576\n</VirtualHost>", apache);
+            string ssl = File.ReadAllText(stack.File(@"conf\apache\httpd-ssl.conf"));
+            Assert.Contains("SSLCertificateChainFile \"" + cert + "\"", ssl);
+            // A host whose choices are not custom keeps the template's lines.
+            Assert.Contains("        AllowOverride All\n        \n        \n        Require all granted\n        \n    </Directory>", ssl);
+            Assert.Contains("server_name          two.test;\n\t\troot                 \"" + stack.Root + "/www/two\";\n\t\tindex                index.php index.html;\n\t\tautoindex            on;", File.ReadAllText(stack.File(@"conf\nginx\nginx.conf")));
+
+            IWebServer server = ParserMAMPConfFiles.ChooseWebServerCustom("apache", settings.apacheport, null);
+            server.StartProcesses();
+            for (int i = 0; i < 40 && !(NetworkHelper.CheckIfLocalPortIsOpen(settings.apacheport) && NetworkHelper.CheckIfLocalPortIsOpen(settings.sslport)); i++) Thread.Sleep(250);
+            Assert.Equal("one 42", Page(settings.apacheport, "one.test"));
+            Assert.True(NetworkHelper.CheckIfLocalPortIsOpen(settings.sslport));
+            server.StopProcesses();
+        }
+
+        [Fact]
+        public void ThePHPPageTheCommandLineSwitchAndTheSMTPRelayReachTheirFiles()
+        {
+            const string environment = @"SYSTEM\CurrentControlSet\Control\Session Manager\Environment";
+            string php = Settings.GetBaseMampPath() + Constants.phpoptionalfolder;
+            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(environment))
+                key.SetValue("Path", @"C:\Windows;" + php + @"php8.1.0\;C:\Tools");
+            using (var model = new Model())
+            {
+                AppSettings s = model.AppSettingsData.First();
+                s.PHPDispalyNoticies = s.PHPLogTo = s.IsXDebugEnabled = s.IsSysPathEnabled = true;
+                s.PHPDispalyWarnings = false;
+                s.PHPDispalyOther = true;
+                s.PHPEnterOther = "E_STRICT";
+                s.smtpdomain = "mail.example.test";
+                s.smtpport = "587";
+                s.smtpRelayPort = 2525;
+                s.smtpauthentication = s.smtpssl = true;
+                s.smtpusername = "user";
+                s.smtppassword = "secret";
+                model.SaveChanges();
+            }
+
+            new ConfiguratorFour(Settings.GetAllUsersMAMPFolder(), true).LoadAppPredefineds();
+
+            string ini = File.ReadAllText(stack.File(@"conf\php7.4.1\php.ini"));
+            Assert.Contains("error_reporting = E_ALL & ~E_DEPRECATED & ~E_WARNING | E_STRICT\n", ini);
+            Assert.Contains("log_errors = On\n", ini);
+            Assert.Contains("\nzend_extension=\"" + stack.Install + "bin/php/php7.4.1/ext/php_xdebug.dll\"\n", ini);
+            using (var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(environment))
+                Assert.Equal(@"C:\Windows;C:\Tools;" + php + @"php7.4.1\;", key.GetValue("Path"));
+            string relay = Settings.GetBaseMampPath() + @"bin\emailrelay\";
+            Assert.Equal("start \"emailrelay\" " + relay + "emailrelay.exe --client-auth " + relay + "emailauth.txt --client-tls --close-stderr --forward-to mail.example.test:587 --port 2525 --log --pid-file \"" +
+                relay + "emailrelay.pid\" --poll 0 --remote-clients --spool-dir " + Settings.GetBaseMampPath() + "mailspool --syslog --verbose --log-time --log-file=" + stack.Install.TrimEnd('/') + @"\logs\emailrelay.log",
+                File.ReadAllText(stack.File(Constants.smtpRelay_startbat)));
+            Assert.Equal("login client user secret", File.ReadAllText(stack.File(Constants.smtpRelay_emailauth)));
+
+            using (var model = new Model())
+            {
+                model.AppSettingsData.First().IsSysPathEnabled = model.AppSettingsData.First().IsXDebugEnabled = false;
+                model.SaveChanges();
+            }
+            new ConfiguratorFour(Settings.GetAllUsersMAMPFolder(), true).LoadAppPredefineds();
+            Assert.Contains("\n;zend_extension=", File.ReadAllText(stack.File(@"conf\php7.4.1\php.ini")));
+            using (var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(environment))
+                Assert.Equal(@"C:\Windows;C:\Tools;", key.GetValue("Path"));
+        }
+
+        [Fact]
         public void ProcessModeStartsAndStopsApacheNginxAndMySQL()
         {
             new ConfiguratorFour(Settings.GetAllUsersMAMPFolder(), true).LoadAppPredefineds();

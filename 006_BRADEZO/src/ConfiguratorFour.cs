@@ -76,6 +76,8 @@ namespace MAMPCore
                     FileManager.SaveTextToFileThrowException(ConfManager.GetConfSavePathForApp(Constants.APP_PHP, version),
                         PHPConfiguration(settings, version, ConfManager.GetConfigurationTextForApp(Constants.APP_PHP, version)), true);
                 }
+                WriteSMTPRelay(settings);
+                WritePHPSystemPath(settings);
             }
             if (writeMySQL)
             {
@@ -223,7 +225,8 @@ namespace MAMPCore
                 ssl = Iterate(ssl, Constants.Template_Apache_MAMP_VirtualHost_iteration_begin_MAMP, Constants.Template_Apache_MAMP_VirtualHost_iteration_end_MAMP,
                     sslHosts, (t, host) => VirtualHost(t, host, settings, settings.sslport)
                         .Replace("MAMP_VirtualHost_SSLCertificateFile_MAMP", Slashed(host.certificatefilename))
-                        .Replace("MAMP_VirtualHost_SSLCertificateKeyFile_MAMP", Slashed(host.certificatekeyfilename)));
+                        .Replace("MAMP_VirtualHost_SSLCertificateKeyFile_MAMP", Slashed(host.certificatekeyfilename))
+                        .Replace("MAMP_VirtualHost_SSLCertificateChainFile_MAMP", host.IsSSLCertificateChainFile ? "SSLCertificateChainFile \"" + Slashed(host.SSLCertificateChainFile) + "\"" : string.Empty));
                 string sslPath = ConfManager.GetConfSavePathForApp(Constants.APP_APACHE_SSL);
                 FileManager.SaveTextToFileThrowException(sslPath, ssl, true);
                 sslInclude = "Include \"" + Slashed(sslPath) + "\"";
@@ -273,7 +276,12 @@ namespace MAMPCore
                 .Replace(Constants.Template_Apache_MAMP_VirtualHost_ServerAdmin_MAMP, ServerAdmin(host, settings))
                 .Replace(Constants.Template_Apache_MAMP_VirtualHost_DocumentRoot_MAMP, Slashed(host.documentroot))
                 .Replace(Constants.Template_Apache_MAMP_VirtualHost_DirectoryIndex_MAMP, string.IsNullOrWhiteSpace(host.DirectoryIndex) ? "index.php index.html" : host.DirectoryIndex)
-                .Replace(Constants.Template_Apache_MAMP_VirtualHost_Options_MAMP, options.Count > 0 ? string.Join(" ", options) : "None");
+                .Replace(Constants.Template_Apache_MAMP_VirtualHost_Options_MAMP, options.Count > 0 ? string.Join(" ", options) : "None")
+                .Replace(Constants.Template_Apache_MAMP_VirtualHost_AllowOverride_MAMP, Constants.directoryAllowOverride + (host.DirectoryAllowOverride ? " " + host.DirectoryAllowOverrideText : Constants.directoryAllowOverrideText))
+                .Replace(Constants.Template_Apache_MAMP_VirtualHost_Order_MAMP, host.DirectoryOrder ? Constants.directoryOrder + " " + host.DirectoryOrderText : string.Empty)
+                .Replace(Constants.Template_Apache_MAMP_VirtualHost_Allow_MAMP, host.DirectoryAllow ? Constants.directoryAllow + " " + host.DirectoryAllowText : string.Empty)
+                .Replace(Constants.Template_Apache_MAMP_VirtualHost_DirectoryCustom_MAMP, host.hostdirectorysettingstext ?? string.Empty)
+                .Replace(Constants.Template_Apache_MAMP_VirtualHost_AdditionalCustom_MAMP, host.hostgeneralsettingstext ?? string.Empty);
         }
 
         private static string ServerAdmin(VirtualHosts host, AppSettings settings)
@@ -297,14 +305,77 @@ namespace MAMPCore
         private string PHPConfiguration(AppSettings settings, string version, string template)
         {
             string basePath = Settings.Settings.GetBaseMampPath();
+            string xdebug = string.Format(Constants.phpExtensionZENDStatement, "\"" + Slashed(basePath + @"bin\php\" + ConfManager.PHPFolderName(version) + @"\ext\php_xdebug.dll") + "\"");
             return template
-                .Replace(Constants.MAMP_error_reporting_MAMP, settings.PHPAllErrorsAndWarnings ? "E_ALL" : "E_ALL & ~E_NOTICE & ~E_DEPRECATED")
+                .Replace(Constants.MAMP_error_reporting_MAMP, ErrorReporting(settings))
+                .Replace(Constants.MAMP_php_log_errors_MAMP, settings.PHPLogTo ? "On" : "Off")
+                .Replace(Constants.phpext_xdebug, (settings.IsXDebugEnabled ? string.Empty : ";") + xdebug)
                 .Replace(Constants.MAMP_display_startup_errors_MAMP, settings.PhpErrorLog_startuperrors ? "On" : "Off")
                 .Replace(Constants.MAMP_display_errors_MAMP, settings.PHPDispalyErrors ? "On" : "Off")
                 .Replace(Constants.MAMP_php_error_log_MAMP, LogPath(settings.logfilesPHP, @"logs\" + Constants.PHP_ErrorLog))
                 .Replace(Constants.MAMP_extension_dir_MAMP, Slashed(basePath + @"bin\php\" + ConfManager.PHPFolderName(version) + @"\ext\"))
                 .Replace(Constants.MAMP_Php_session_save_path_MAMP, Slashed(basePath + @"bin\php\sessions\"))
                 .Replace(Constants.MAMP_mysql_port_MAMP, settings.mysqlport.ToString());
+        }
+
+        /// <summary>
+        /// error_reporting of the PHP page: all errors and warnings, else all but deprecations with
+        /// warnings and notices as chosen, and the levels entered under "Other" added.
+        /// </summary>
+        private static string ErrorReporting(AppSettings settings)
+        {
+            if (settings.PHPAllErrorsAndWarnings)
+                return Constants.PhpError_E_ALL;
+            string levels = Constants.PhpError_E_ALL + " & ~E_DEPRECATED";
+            if (!settings.PHPDispalyWarnings)
+                levels += " & ~" + Constants.PhpError_E_WARNING;
+            if (!settings.PHPDispalyNoticies)
+                levels += " & ~" + Constants.PhpError_E_NOTICE;
+            if (settings.PHPDispalyOther && !string.IsNullOrWhiteSpace(settings.PHPEnterOther))
+                levels += " | " + settings.PHPEnterOther;
+            return levels;
+        }
+
+        /// <summary>
+        /// The SMTP relay's start file (a Windows batch file, its paths under the install folder)
+        /// from the SMTP settings, and with authentication the relay's login file.
+        /// </summary>
+        private static void WriteSMTPRelay(AppSettings settings)
+        {
+            string basePath = Settings.Settings.GetBaseMampPath();
+            string exe = basePath + Constants.smtpRelay_exe;
+            string pidFile = basePath + Constants.smtpRelay_pidfile;
+            string spool = basePath + Constants.smtpRelay_mailspooldir;
+            string log = FileManager.CheckAndCreateRootedPath(string.IsNullOrWhiteSpace(settings.smtplogfile) ? @"logs\emailrelay.log" : settings.smtplogfile, basePath);
+            string tls = settings.smtpssl ? Constants.smtpRelay_clienttls : string.Empty;
+            string text;
+            if (settings.smtpauthentication)
+            {
+                string auth = basePath + Constants.smtpRelay_emailauth;
+                FileManager.SaveTextToFileThrowException(auth, string.Format(Constants.smtpRelay_loginauth, settings.smtpusername, settings.smtppassword), true);
+                text = string.Format(Constants.smtpRelay_auth, exe, auth, tls, settings.smtpdomain, settings.smtpport, settings.smtpRelayPort, pidFile, spool, log);
+            }
+            else
+            {
+                text = string.Format(Constants.smtpRelay_noauth, settings.smtpssl ? exe + " " + tls : exe, settings.smtpdomain, settings.smtpport, settings.smtpRelayPort, pidFile, spool, log);
+            }
+            FileManager.CheckAndCreateDirectory(spool);
+            FileManager.SaveTextToFileThrowException(basePath + Constants.smtpRelay_startbat, text, true);
+        }
+
+        /// <summary>
+        /// The machine PATH holds the chosen PHP version's folder of the install when the PHP
+        /// page's command line switch is on, and no other PHP folder of the install.
+        /// </summary>
+        private static void WritePHPSystemPath(AppSettings settings)
+        {
+            string phpFolders = Settings.Settings.GetBaseMampPath() + Constants.phpoptionalfolder;
+            var paths = new List<string>();
+            if (settings.IsSysPathEnabled)
+            {
+                paths.Add(phpFolders + ConfManager.PHPFolderName(PHPSettings.GetActivePHPVersion(settings)) + @"\");
+            }
+            new SysPathWriter().CreateSystemPathVariable(phpFolders, paths);
         }
 
         /// <summary>

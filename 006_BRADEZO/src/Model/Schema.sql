@@ -327,13 +327,13 @@ CREATE TABLE IF NOT EXISTS memcacheLogTypes (
 -- The rows the programs read as present.
 INSERT OR IGNORE INTO AppSettings (id, apacheport, sslport, mysqlport, NginxPort, NginxSSLport,
     smtpport, smtpRelayPort, memcachePort, memcacheMemoryType, memcacheLogType,
-    ActivateApache, ActivateMySQL, DnsUpdateInterval,
+    ActivateApache, ActivateMySQL, DnsUpdateInterval, PHPDispalyWarnings, PHPLogTo,
     logfilesdir, mysqlerrorloglocation, logfilesPHP, dnsservicelogfile, smtplogfile, NginxLogFile,
     logmemcache, CloudLogFile, StartPageForMAMP,
     EditorLineNum, EditorMatchBrac, EditorTabWidth, EditorIndentWidth, EditorPageGuideColumn)
 VALUES (1, 80, 443, 3306, 80, 443,
     '25', 25, 11211, 1, 1,
-    1, 1, 10,
+    1, 1, 10, 1, 1,
     'logs\apache_error.log', 'logs\mysql_error_log.err', 'logs\php_error.log', 'logs\ddns.log',
     'logs\emailrelay.log', 'logs\nginx_error.log', 'logs\memcached.log', 'logs\cloud.log', '/MAMP/',
     1, 1, 4, 4, 80);

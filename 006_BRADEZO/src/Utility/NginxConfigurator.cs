@@ -61,6 +61,10 @@ namespace MAMPCore.Utility
                 blocks.AppendLine("\t\tserver_name          " + names + ";");
                 blocks.AppendLine(Constants.NginxDocRootText + "\"" + Path(host.documentroot) + "\";");
                 blocks.AppendLine("\t\tindex                " + (string.IsNullOrWhiteSpace(host.NginxDirectoryIndex) ? "index.php index.html" : host.NginxDirectoryIndex) + ";");
+                if (host.NginxAutoIndex)
+                {
+                    blocks.AppendLine("\t\tautoindex            on;");
+                }
                 if (host.sslenabled)
                 {
                     blocks.AppendLine("\t\tssl_certificate      \"" + Path(host.certificatefilename) + "\";");
