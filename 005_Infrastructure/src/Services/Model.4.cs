@@ -311,9 +311,8 @@ namespace Infrastructure.Services
             get => _mysqlpassword;
             set
             {
-                // Unlike the other persisted settings, a password change here does not set
-                // DataContextChangedState, so on its own it does not mark the model as changed.
                 _mysqlpassword = value;
+                DataContextChangedState = true;
                 OnPropertyChanged("mysqlpassword");
             }
         }

@@ -50,7 +50,7 @@ namespace Infrastructure.Services
             // state is not checked here since we use the model for checking if we need too update underlaying services. State does that not count here
 
             if (apacheport == modeldata.apacheport &&
-                mysqlport == modeldata.mysqlport &&
+                mysqlport == modeldata.mysqlport && mysqlpassword == modeldata.mysqlpassword &&
                 sslport == modeldata.sslport &&
                 smtpRelayPort == modeldata.smtpRelayPort &&
                 memcachePort == modeldata.memcachePort &&
