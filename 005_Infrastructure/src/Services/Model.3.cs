@@ -98,6 +98,7 @@ namespace Infrastructure.Services
                     xc.IsChecked = ModelRepository.LastCheckState;
                     return xc;
                 }).ToList();
+            this.DataContextChangedState = true;
         }
 
         /// <summary>

@@ -900,7 +900,8 @@ namespace MAMPCore.Model
                 && remoteMySQLDBhost == other.remoteMySQLDBhost
                 && GUID == other.GUID
                 && VirtualHostServerAliases.Select(AliasKey)
-                    .SequenceEqual(other.VirtualHostServerAliases.Select(AliasKey));
+                    .SequenceEqual(other.VirtualHostServerAliases.Select(AliasKey))
+                && VirtualHostDatabases.Select(x => x.GUID).SequenceEqual(other.VirtualHostDatabases.Select(x => x.GUID));
         }
 
         private static string AliasKey(VirtualHostServerAlias alias)

@@ -455,6 +455,7 @@ namespace ZENVOFEN.Views
                 }
             }
 
+            this.data.DataContextChangedState = true;
 
         }
 
