@@ -107,6 +107,30 @@ namespace MAMP.Tests
                 new[] { "MAMPPRO-Apache", "MAMPPRO-Nginx", "MAMPDNS", "emailrelay", "MAMPPRO-Memcached" }.Select(Service));
         }
 
+        /// <summary>
+        /// Save's ChangeServicesStartupType, with an sc.exe on the PATH that notes its arguments:
+        /// the DNS service starts with Windows for "Start with system" (2) only, not for Off (0).
+        /// </summary>
+        [Fact]
+        public void OnlyStartWithSystemMakesTheDnsServiceStartWithWindows()
+        {
+            string path = Environment.GetEnvironmentVariable("PATH");
+            File.WriteAllText(Path.Combine(root, "sc.exe"), "#!/bin/sh\necho \"$@\" >> " + root + "/sc.log\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(root, "sc.exe")).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", root + ":" + path);
+            try
+            {
+                foreach (int type in new[] { 0, 1, 2 })
+                    ServicesStartManagerFour.ChangeServicesStartupType(System.ServiceProcess.ServiceStartMode.Manual, type, false);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+            Assert.Equal(new[] { "config MAMPDNS start= demand", "config MAMPDNS start= demand", "config MAMPDNS start= auto" },
+                File.ReadAllLines(Path.Combine(root, "sc.log")).Where(l => l.StartsWith("config MAMPDNS ")));
+        }
+
         void SetService(string name, string state) => File.WriteAllText(Path.Combine(root, "services", name), state);
 
         string Service(string name) => File.ReadAllText(Path.Combine(root, "services", name)).Trim();

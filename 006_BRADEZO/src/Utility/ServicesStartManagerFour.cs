@@ -195,8 +195,8 @@ namespace MAMPCore.Utility
 
         /// <summary>
         /// Sets how the services start with Windows: Apache, Nginx, MySQL and Memcached by mode,
-        /// DNS automatic when dnsStartType is 0, the mail relay by mode while it is enabled. A
-        /// failure is logged.
+        /// DNS automatic when dnsStartType is 2 (start with system, as 0 is off and 1 with MAMP),
+        /// the mail relay by mode while it is enabled. A failure is logged.
         /// </summary>
         public static void ChangeServicesStartupType(ServiceStartMode mode, int dnsStartType, bool IsSMTPEnabled)
         {
@@ -204,7 +204,7 @@ namespace MAMPCore.Utility
             ChangeServiceStartupType(Constants.servicenamenginx, mode);
             ChangeServiceStartupType(Constants.mysqlservicename, mode);
             ChangeServiceStartupType(Constants.serviceNameMemcached, mode);
-            ChangeServiceStartupType(Constants.serviceNameMampDNS, dnsStartType == 0 ? ServiceStartMode.Automatic : ServiceStartMode.Manual);
+            ChangeServiceStartupType(Constants.serviceNameMampDNS, dnsStartType == 2 ? ServiceStartMode.Automatic : ServiceStartMode.Manual);
             ChangeServiceStartupType(Constants.servicenameemailrelay, IsSMTPEnabled ? mode : ServiceStartMode.Manual);
         }
 

@@ -26,9 +26,15 @@ namespace ZENVOFEN.Pages
         {
             InitializeComponent();
             passwords = new DynDNSPasswords(dnsomaticpassword, noippassword, dyndnspassword, easydyndnspassword);
+            dnsstart = new[] { dnsstartoff, dnsstartonmamp, dnsstartonsystem };
         }
 
         private DynDNSPasswords passwords;
+
+        /// <summary>
+        /// The start type's radios in the order of DnsStartType: 0 off, 1 with MAMP, 2 with the system.
+        /// </summary>
+        private System.Windows.Controls.RadioButton[] dnsstart;
 
         private IModel data
         {
@@ -36,12 +42,16 @@ namespace ZENVOFEN.Pages
         }
 
         /// <summary>
-        /// The providers' passwords: each box takes the model's password, and Password_Changed hands
-        /// the boxes' changes back.
+        /// The providers' passwords and the start type: each box takes the model's password and the
+        /// radio of its DnsStartType is checked, and Password_Changed and phpVersion_Check hand the
+        /// changes back.
         /// </summary>
         private void DynDNSPage_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             passwords.Show(data);
+            // The page leaves the window's tree, and its DataContext, when another page is shown.
+            if (data != null)
+                dnsstart[data.DnsStartType].IsChecked = true;
         }
 
         private void Password_Changed(object sender, RoutedEventArgs e)
@@ -81,6 +91,7 @@ namespace ZENVOFEN.Pages
 
         private void phpVersion_Check(object sender, RoutedEventArgs e)
         {
+            data.DnsStartType = System.Array.IndexOf(dnsstart, sender);
         }
     }
 }

@@ -19,9 +19,15 @@ namespace ModuleDynDNS.Views
         {
             InitializeComponent();
             passwords = new DynDNSPasswords(dnsomaticpassword, noippassword, dyndnspassword, easydyndnspassword);
+            dnsstart = new[] { dnsstartoff, dnsstartonmamp, dnsstartonsystem };
         }
 
         private DynDNSPasswords passwords;
+
+        /// <summary>
+        /// The start type's radios in the order of DnsStartType: 0 off, 1 with MAMP, 2 with the system.
+        /// </summary>
+        private RadioButton[] dnsstart;
 
         private IModel data
         {
@@ -29,12 +35,19 @@ namespace ModuleDynDNS.Views
         }
 
         /// <summary>
-        /// The providers' passwords: each shown view gives the boxes the model's passwords, and
-        /// Password_Changed hands the boxes' changes back.
+        /// The providers' passwords and the start type: each shown view gives the boxes the model's
+        /// passwords and checks the radio of its DnsStartType, and Password_Changed and dnsstart_Click
+        /// hand the changes back.
         /// </summary>
         private void ViewDynDNS_Loaded(object sender, RoutedEventArgs e)
         {
             passwords.Show(data);
+            dnsstart[data.DnsStartType].IsChecked = true;
+        }
+
+        private void dnsstart_Click(object sender, RoutedEventArgs e)
+        {
+            data.DnsStartType = Array.IndexOf(dnsstart, sender);
         }
 
         private void Password_Changed(object sender, RoutedEventArgs e)
