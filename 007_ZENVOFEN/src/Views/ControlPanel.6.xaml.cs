@@ -51,9 +51,10 @@ namespace ZENVOFEN.Views
                 ModelRepository.LoadFromDbContext(clone);
 
                 // The two SMTP security options are built here in code rather than read from
-                // the database. Only their localized names reach clone, so the ids 1 and 2 are
-                // not stored anywhere. SmtpSSLTypes is not cleared first, so each run of this
-                // method appends both names again.
+                // the database. Only their localized names reach clone (the shown model takes the
+                // same names at the start, InitilizeDataOnStart), so the ids 1 and 2 are not stored
+                // anywhere. SmtpSSLTypes is not cleared first, so each run of this method appends
+                // both names again.
                 var sslMethod = new SMTPAuthType();
                 sslMethod.id = 1;
                 sslMethod.name = Properties.Resources.ControlPanel_TabHostsSSL;

@@ -507,7 +507,8 @@ namespace ZENVOFEN.Views
 
             try
             {
-                // If one browser fails, those already added stay and the FTP types are not added.
+                // If one browser fails, those already added stay and the FTP and SMTP security
+                // types are not added.
                 foreach (Browser obj in webbrowsers.browsers)
                 {
                     Browser single = obj;
@@ -526,6 +527,8 @@ namespace ZENVOFEN.Views
                      data.FTPTypesAll.Add("FTP with Implicit SSL");
                      data.FTPTypesAll.Add("FTP with TLS/SSL");
                      data.FTPTypesAll.Add("SFTP");
+                     data.SmtpSSLTypes.Add(Properties.Resources.ControlPanel_TabHostsSSL);
+                     data.SmtpSSLTypes.Add(Properties.Resources.ControlPanel_SSLAuthenticationTypePlainText);
                  }));//end lambda
             }
             catch (Exception exc)
