@@ -124,6 +124,13 @@ namespace ZENVOFEN.Views
                     appDataSettings = Mapper.Map<AppSettings, AppSettings>(item);
                 }
             }
+
+            // The start and stop options that a Save sets (ApplyChangesAndRestartServers), from
+            // the loaded settings.
+            boolSystemStartApacheMySQL = appDataSettings.SystemStartApacheMySQL;
+            boolStopWhenMAMPStop = appDataSettings.StopWhenMAMPStop;
+            boolOpenStartPageOnMAMPStart = appDataSettings.OpenStartPageOnMAMPStart;
+            boolLocalmysqlonly = appDataSettings.localmysqlonly;
         }
 
         private PostPHPSetActions CheckCurrentPHPVersion() 
