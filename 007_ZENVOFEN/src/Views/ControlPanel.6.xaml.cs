@@ -74,8 +74,8 @@ namespace ZENVOFEN.Views
 
         /// <summary>
         /// BackgroundWorker body. The steps run in sequence on the worker thread: startup data,
-        /// then the parsed configuration, then the port-check handlers, then DNS and database data,
-        /// and finally the MySQL version and the purchase state.
+        /// then the parsed configuration, then the port-check handlers, then DNS (refilled on the
+        /// window's thread) and database data, and finally the MySQL version and the purchase state.
         /// </summary>
         private void workerInitilizeUIData_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -90,7 +90,8 @@ namespace ZENVOFEN.Views
             portCheckFailedHandler = new MAMPCore.Utility.NetworkHelper.HandleError(PortChecksFailed);
 
             log.Add2Log("I","Initilizing DNS PRoviders data.");
-            PopulateDNSProvidersData();
+            // On the window's thread: ViewHosts binds dnsModel.
+            Dispatcher.Invoke(PopulateDNSProvidersData);
 
 
             PopulateDatabasesData();
