@@ -60,7 +60,7 @@ namespace MAMP.Tests
             foreach (VirtualHosts item in hosts)
             {
                 Directory.CreateDirectory(vhBackup + item.servername);
-                FileManager.ZipAppendDirectory(FileManager.ClearExcessBackSlashes(vhBackup + item.servername + "\\" + Constants.resourcesArchiveFileName), item.documentroot);
+                ZipBasicManager.CompressDirectory(item.documentroot, FileManager.ClearExcessBackSlashes(vhBackup + item.servername + "\\" + Constants.resourcesArchiveFileName), null);
             }
             FileManager.SaveTextToFile(vhBackup + Constants.resourcesVHSettingsFile, JsonConvert.SerializeObject(hosts, Formatting.Indented));
 
@@ -75,7 +75,7 @@ namespace MAMP.Tests
             ZipBasicManager.DecompressToDirectory(backuppath, db, null);
             foreach (var host in JsonConvert.DeserializeObject<ICollection<VirtualHosts>>(FileManager.LoadTextFromFile(filespath + Constants.resourcesVHSettingsFile)))
             {
-                FileManager.ZipExtract(FileManager.ClearExcessBackSlashes(filespath + "\\" + host.servername + "\\" + Constants.resourcesArchiveFileName), host.documentroot);
+                ZipBasicManager.DecompressToDirectory(FileManager.ClearExcessBackSlashes(filespath + "\\" + host.servername + "\\" + Constants.resourcesArchiveFileName), host.documentroot, null);
                 hosts.Add(host);
             }
 
@@ -84,6 +84,20 @@ namespace MAMP.Tests
             Assert.All(hosts, h => Assert.Equal(h.servername, File.ReadAllText(h.documentroot + "/index.php")));
             Assert.Equal(new[] { "www.one.test", "www.two.test" }, hosts.Select(h => h.VirtualHostServerAliases.Single().serveralias));
             Assert.Equal(new long[] { 2, 3 }, hosts.Select(h => (long)h.id));
+        }
+
+        /// <summary>
+        /// BackupRestoreWindow's archive of localhost, whose root is stored relative (htdocs\): the
+        /// backup packs the install folder's htdocs, and the restore unpacks into it.
+        /// </summary>
+        [Fact]
+        public void ABackupAndRestoreTakeARelativeHostRootUnderTheInstallFolder()
+        {
+            string page = File.ReadAllText(stack.File("htdocs/index.html"));
+            ZipBasicManager.CompressDirectory("htdocs\\", stack.Root + "/localhost.zip", null);
+            File.Delete(stack.File("htdocs/index.html"));
+            ZipBasicManager.DecompressToDirectory(stack.Root + "/localhost.zip", "htdocs\\", null);
+            Assert.Equal(page, File.ReadAllText(stack.File("htdocs/index.html")));
         }
 
         [Fact]

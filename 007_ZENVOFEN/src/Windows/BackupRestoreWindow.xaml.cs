@@ -146,7 +146,7 @@ namespace ZENVOFEN.Windows
                         var vharchive = FileManager.ClearExcessBackSlashes(hostFolder + "\\" + Constants.resourcesArchiveFileName);
                         if (System.IO.File.Exists(vharchive))
                             System.IO.File.Delete(vharchive);
-                        FileManager.ZipAppendDirectory(vharchive, item.documentroot, ShowZipFileNames);
+                        ZipBasicManager.CompressDirectory(item.documentroot, vharchive, ShowZipFileNames);
                     }
                     var json = JsonConvert.SerializeObject(this.data.HostsCollection, Newtonsoft.Json.Formatting.Indented);
                     FileManager.SaveTextToFile(vhBackupDirectory + Constants.resourcesVHSettingsFile, json);
@@ -214,7 +214,7 @@ namespace ZENVOFEN.Windows
                 {
                     var vharchive = FileManager.ClearExcessBackSlashes(filespath + "\\" + host.servername + "\\" + Constants.resourcesArchiveFileName);
                     PostDataOnUIThread(this.ActionDescription, ZENVOFEN.Properties.Resources.BackupRestore_Restoringfiles);
-                    FileManager.ZipExtract(vharchive, host.documentroot, ShowZipFileNames);
+                    ZipBasicManager.DecompressToDirectory(vharchive, host.documentroot, ShowZipFileNames);
                     VirtualHosts apphostdata = this.data.HostsCollection.SingleOrDefault(apphost => apphost.id == host.id);
                     this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(
                         delegate()
