@@ -51,9 +51,10 @@ namespace ZENVOFEN.Views
                 ModelRepository.LoadFromDbContext(clone);
 
                 // The two SMTP security options are built here in code rather than read from
-                // the database. Only their localized names reach clone, so the ids 1 and 2 are
-                // not stored anywhere. SmtpSSLTypes is not cleared first, so each run of this
-                // method appends both names again.
+                // the database. Only their localized names reach clone (the shown model takes the
+                // same names at the start, InitilizeDataOnStart), so the ids 1 and 2 are not stored
+                // anywhere. SmtpSSLTypes is not cleared first, so each run of this method appends
+                // both names again.
                 var sslMethod = new SMTPAuthType();
                 sslMethod.id = 1;
                 sslMethod.name = Properties.Resources.ControlPanel_TabHostsSSL;
@@ -73,8 +74,8 @@ namespace ZENVOFEN.Views
 
         /// <summary>
         /// BackgroundWorker body. The steps run in sequence on the worker thread: startup data,
-        /// then the parsed configuration, then the port-check handlers, then DNS and database data,
-        /// and finally the MySQL version and the purchase state.
+        /// then the parsed configuration, then the port-check handlers, then DNS (refilled on the
+        /// window's thread) and database data, and finally the MySQL version and the purchase state.
         /// </summary>
         private void workerInitilizeUIData_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -89,7 +90,8 @@ namespace ZENVOFEN.Views
             portCheckFailedHandler = new MAMPCore.Utility.NetworkHelper.HandleError(PortChecksFailed);
 
             log.Add2Log("I","Initilizing DNS PRoviders data.");
-            PopulateDNSProvidersData();
+            // On the window's thread: ViewHosts binds dnsModel.
+            Dispatcher.Invoke(PopulateDNSProvidersData);
 
 
             PopulateDatabasesData();
