@@ -305,15 +305,15 @@ namespace MAMPCore
         private string PHPConfiguration(AppSettings settings, string version, string template)
         {
             string basePath = Settings.Settings.GetBaseMampPath();
-            string xdebug = string.Format(Constants.phpExtensionZENDStatement, "\"" + Slashed(basePath + @"bin\php\" + ConfManager.PHPFolderName(version) + @"\ext\php_xdebug.dll") + "\"");
+            string extensionDir = Slashed(basePath + @"bin\php\" + ConfManager.PHPFolderName(version) + @"\ext\");
             return template
                 .Replace(Constants.MAMP_error_reporting_MAMP, ErrorReporting(settings))
                 .Replace(Constants.MAMP_php_log_errors_MAMP, settings.PHPLogTo ? "On" : "Off")
-                .Replace(Constants.phpext_xdebug, (settings.IsXDebugEnabled ? string.Empty : ";") + xdebug)
+                .Replace(Constants.phpext_xdebug, (settings.IsXDebugEnabled ? string.Empty : ";") + string.Format(Constants.phpExtensionZENDStatement, "\"" + extensionDir + "php_xdebug.dll\""))
                 .Replace(Constants.MAMP_display_startup_errors_MAMP, settings.PhpErrorLog_startuperrors ? "On" : "Off")
                 .Replace(Constants.MAMP_display_errors_MAMP, settings.PHPDispalyErrors ? "On" : "Off")
                 .Replace(Constants.MAMP_php_error_log_MAMP, LogPath(settings.logfilesPHP, @"logs\" + Constants.PHP_ErrorLog))
-                .Replace(Constants.MAMP_extension_dir_MAMP, Slashed(basePath + @"bin\php\" + ConfManager.PHPFolderName(version) + @"\ext\"))
+                .Replace(Constants.MAMP_extension_dir_MAMP, extensionDir)
                 .Replace(Constants.MAMP_Php_session_save_path_MAMP, Slashed(basePath + @"bin\php\sessions\"))
                 .Replace(Constants.MAMP_mysql_port_MAMP, settings.mysqlport.ToString());
         }
@@ -346,7 +346,7 @@ namespace MAMPCore
             string exe = basePath + Constants.smtpRelay_exe;
             string pidFile = basePath + Constants.smtpRelay_pidfile;
             string spool = basePath + Constants.smtpRelay_mailspooldir;
-            string log = FileManager.CheckAndCreateRootedPath(string.IsNullOrWhiteSpace(settings.smtplogfile) ? @"logs\emailrelay.log" : settings.smtplogfile, basePath);
+            string log = FileManager.CheckAndCreateRootedPath(string.IsNullOrWhiteSpace(settings.smtplogfile) ? @"logs\" + Constants.emailrelay_Log : settings.smtplogfile, basePath);
             string tls = settings.smtpssl ? Constants.smtpRelay_clienttls : string.Empty;
             string text;
             if (settings.smtpauthentication)
