@@ -140,24 +140,36 @@ namespace checkMAMPservers
         {
             //  Check if internet connection is live
             Ping pingSender = new Ping();
-            // Create a buffer of 32 bytes of data to be transmitted.
-            string data = String.Empty;
-            for (int i = 0; i < 32; i++)
+            try
             {
-                data += "a";
+                // Create a buffer of 32 bytes of data to be transmitted.
+                string data = String.Empty;
+                for (int i = 0; i < 32; i++)
+                {
+                    data += "a";
+                }
+                byte[] buffer = Encoding.ASCII.GetBytes(data);
+                // Setting timeout
+                int timeout = 120;
+                PingOptions options = new PingOptions();
+                options.DontFragment = true;
+                // Attempt a synchronous transmission of the ping command to an external server
+                PingReply reply = pingSender.Send(Constants.mampdownloadsite, timeout, buffer, options);
+                if (reply.Status == IPStatus.Success)
+                {
+                    return true;
+                }
             }
-            byte[] buffer = Encoding.ASCII.GetBytes(data);
-            // Setting timeout
-            int timeout = 120;
-            PingOptions options = new PingOptions();
-            options.DontFragment = true;
-            // Attempt a synchronous transmission of the ping command to an external server
-            PingReply reply = pingSender.Send(Constants.mampdownloadsite, timeout, buffer, options);
-            if (reply.Status == IPStatus.Success)
+            catch (PingException ex)
             {
-                return true;
+                //  All these debug things will be omited when compiled in release mode
+                Debug.WriteLine(ex.Message.ToString());
             }
-            return true;
+            finally
+            {
+                pingSender.Dispose();
+            }
+            return false;
         }
 
         public static string RandomizeMAMPRepositoryServerName()

@@ -228,7 +228,15 @@ namespace MAMPCore.Utility
 
             byte[] buffer = Encoding.ASCII.GetBytes(data);
             int timeout = 120;
-            PingReply reply = ping.Send(Constants.mampdownloadsite, timeout, buffer, options);
+            PingReply reply;
+            try
+            {
+                reply = ping.Send(Constants.mampdownloadsite, timeout, buffer, options);
+            }
+            catch (PingException)
+            {
+                return false;
+            }
             if (reply.Status == IPStatus.Success)
             {
                 return true;
