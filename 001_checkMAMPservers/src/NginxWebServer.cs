@@ -55,7 +55,7 @@ namespace checkMAMPservers
                 try
                 {
                     string _tempPhpDir = "bin\\php\\" + PhpVersion + "\\php-cgi.exe";
-                    string _tempArgs = String.Format(" -b {0}:{1}", PhpHost, PhpCGIPort) + " -c " + PhpConf;
+                    string _tempArgs = String.Format(" -b {0}:{1}", PhpHost, PhpCGIPort) + " -c \"" + PhpConf + "\"";
 
                     //  Start PHP-CGI Child Process
                     int processID = ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(
@@ -68,8 +68,8 @@ namespace checkMAMPservers
                     int processid2 = ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(
                      Settings.GetBaseMampPath(),
                      "bin\\nginx\\nginx.exe",
-                     " -c " + FileManager.ChangeBackSlashToSlash(Settings.GetBaseMampPath() + Constants.mainconfPath + "nginx/nginx.conf"),
-                     "c:\\MAMP\\bin\\nginx\\");
+                     " -c \"" + FileManager.ChangeBackSlashToSlash(Settings.GetBaseMampPath() + Constants.mainconfPath + "nginx/nginx.conf") + "\"",
+                     Settings.GetBaseMampPath() + "bin\\nginx\\");
 
                     OperationSuccess();
                 }
@@ -105,7 +105,7 @@ namespace checkMAMPservers
                     Settings.GetBaseMampPath(),
                     "bin\\nginx\\nginx.exe",
                     " -s stop -c \"" + FileManager.ChangeBackSlashToSlash(Settings.GetBaseMampPath() + Constants.mainconfPath + "nginx/nginx.conf\""),
-                    "c:\\MAMP\\bin\\nginx\\");
+                    Settings.GetBaseMampPath() + "bin\\nginx\\");
 
                 // Every process with the php-cgi name is killed together with its children,
                 // including ones this class did not start.
