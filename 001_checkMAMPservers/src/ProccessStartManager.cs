@@ -178,6 +178,12 @@ namespace checkMAMPservers
 
         private void mysqlnotstarted(System.Exception e)
         {
+            Debug.WriteLine("MySQL not started.");
+
+            if (this.simpleExceptionHandler != null)
+                this.simpleExceptionHandler(e);
+            else if (exceptionHandler != null)
+                exceptionHandler(e);
         }
 
         private void mysqlstarted(int ProcID)
