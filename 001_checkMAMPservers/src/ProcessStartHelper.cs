@@ -259,10 +259,11 @@ namespace checkMAMPservers
 
                     do
                     {
-                        // Standard output is read to the end before standard error is read. If the
-                        // child fills the error pipe first, both sides can wait on each other.
+                        // Standard error is read in the background while standard output is read to
+                        // the end, so neither pipe can fill up unread.
+                        var errRead = exep.StandardError.ReadToEndAsync();
                         result += exep.StandardOutput.ReadToEnd(); 
-                        errOut += exep.StandardError.ReadToEnd();
+                        errOut += errRead.Result;
                     }
                     while (!exep.HasExited);
                     // IsNullOrWhiteSpace already covers the empty case. When standard output is
@@ -302,14 +303,15 @@ namespace checkMAMPservers
                     p.CreateNoWindow = true;
                     p.UseShellExecute = false;
                     
-                    // Output is redirected but never read. A child that writes a lot can block
-                    // once the pipe buffer fills.
+                    // Output is redirected and drained in the background after start; the text
+                    // itself is discarded.
                     p.RedirectStandardOutput = true;
                     p.Verb = "runas";
                     p.WindowStyle = ProcessWindowStyle.Hidden;
 
                     Process exep;
                     exep = Process.Start(p);
+                    exep.BeginOutputReadLine();
 
                     int id = 0;
                     // The id is reported right after start, without waiting for exit. The process
