@@ -784,7 +784,7 @@ namespace MAMPCore
         /// </summary>
         public static string smtpRelay_noauth1 = @"bin\emailrelay\emailrelay.exe --port {0} --close-stderr --forward-to {1}:{2} --log --poll 0 --remote-clients --spool-dir {3} --syslog --verbose";
 
-        public static string smtpRelay_auth1 = @"bin\emailrelay\emailrelay.exe --port {0} -as-proxy {1}:{2} {3} --client-auth {4} --spool-dir {5} ";
+        public static string smtpRelay_auth1 = @"bin\emailrelay\emailrelay.exe --port {0} --as-proxy {1}:{2} {3} --client-auth {4} --spool-dir {5} ";
 
         /// <summary>
         /// With cmd's start command, the first quoted argument is the window title, so "emailrelay"
@@ -970,8 +970,8 @@ namespace MAMPCore
         /// </summary>
         public static string MAMP_extension_dir_MAMP = "MAMP_extension_dir_MAMP";
         public static string MAMP_Php_max_execution_time_MAMP = "MAMP_Php_max_execution_time_MAMP";
-        public static string MAMP_Php_max_input_time_MAMP = "MAMP_Php_max_execution_time_MAMP";
-        public static string MAMP_Php_memory_limit_MAMP = "MAMP_Php_max_execution_time_MAMP";
+        public static string MAMP_Php_max_input_time_MAMP = "MAMP_Php_max_input_time_MAMP";
+        public static string MAMP_Php_memory_limit_MAMP = "MAMP_Php_memory_limit_MAMP";
         public static string MAMP_Php_upload_tmp_dir_MAMP = "MAMP_Php_upload_tmp_dir_MAMP";
         public static string MAMP_apc_MAMP = "MAMP_apc_MAMP";
         public static string MAMP_xcache_MAMP = "MAMP_xcache_MAMP";
