@@ -101,7 +101,7 @@ namespace MAMPCore.Helpers
         /// </summary>
         public FileSystemAccessRightsData CheckAndSetACL()
         {
-            return CheckAndSetACL(false);
+            return CheckAndSetACL(true);
         }
 
         public FileSystemAccessRightsData CheckAndSetACL(bool sethtdocs)
@@ -134,10 +134,11 @@ namespace MAMPCore.Helpers
             {
                 rightsForAccess.Add(dir, FileSystemRights.FullControl);
             }
-            // htdocs is checked here but never added, so the sethtdocs argument has no effect.
+            // htdocs is added only when sethtdocs is true.
             dir = mampPath + "htdocs";
-            if (!IsRightsAvailable(dir, NtAccountName, FileSystemRights.FullControl))
+            if (sethtdocs && !IsRightsAvailable(dir, NtAccountName, FileSystemRights.FullControl))
             {
+                rightsForAccess.Add(dir, FileSystemRights.FullControl);
             }
             dir = mampPath + @"bin\apache\logs";
             if (!IsRightsAvailable(dir, NtAccountName, FileSystemRights.FullControl))
@@ -201,20 +202,23 @@ namespace MAMPCore.Helpers
 
                 var directorySecurity = directoryInfo.GetAccessControl(AccessControlSections.All);
                 var rules = directorySecurity.GetAccessRules(true, true, typeof(NTAccount));
+                FileSystemRights allowed = 0;
                 foreach (FileSystemAccessRule rule in rules)
                 {
                     if (rule.IdentityReference.Value.Equals(NtAccountName, StringComparison.CurrentCultureIgnoreCase))
                     {
-                        // This is an overlap test, not a subset test. FullControl shares bits with
-                        // many other rights.
-                        if ((rule.FileSystemRights & rights) > 0)
+                        // Allow rules are combined and must hold every requested bit. A Deny rule
+                        // on any requested bit fails the test.
+                        if (rule.AccessControlType == AccessControlType.Deny)
                         {
-                            return true;
+                            if ((rule.FileSystemRights & rights) != 0)
+                                return false;
                         }
                         else
-                            return false;
+                            allowed |= rule.FileSystemRights;
                     }
                 }
+                return (allowed & rights) == rights;
             }
             catch (Exception) { }
             return false;
@@ -264,20 +268,23 @@ namespace MAMPCore.Helpers
                 var fileSecurity = fileInfo.GetAccessControl(AccessControlSections.All);
                 var rules = fileSecurity.GetAccessRules(true, true, typeof(NTAccount));
 
+                FileSystemRights allowed = 0;
                 foreach (FileSystemAccessRule rule in rules)
                 {
-                    // Same first-match, any-bit test as the directory check, including its
+                    // Same test as the directory check, including its
                     // treatment of Deny rules.
                     if (rule.IdentityReference.Value.Equals(NtAccountName, StringComparison.CurrentCultureIgnoreCase))
                     {
-                        if ((rule.FileSystemRights & rights) > 0)
+                        if (rule.AccessControlType == AccessControlType.Deny)
                         {
-                            return true;
+                            if ((rule.FileSystemRights & rights) != 0)
+                                return false;
                         }
                         else
-                            return false;
+                            allowed |= rule.FileSystemRights;
                     }
                 }
+                return (allowed & rights) == rights;
             }
             catch (Exception) { }
             return false;
