@@ -85,7 +85,15 @@ namespace MAMPCore.Utility
                         Task longPollTask = this.RunForChangesOnMAMPFolder(client2);
                         // Blocking wait, so each poll finishes before IsCloudActive is checked
                         // again and only one longpoll runs at a time.
-                        longPollTask.Wait();
+                        try
+                        {
+                            longPollTask.Wait();
+                        }
+                        catch (Exception ex)
+                        {
+                            log.Add2Log("E", "Error in long polling.");
+                            log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerException(ex).ToString());
+                        }
                     }
 
                     if (!data.IsCloudActive)
