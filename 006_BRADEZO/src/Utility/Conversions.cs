@@ -365,8 +365,8 @@ namespace MAMPCore.Utility
             }
             else if (type.IsArray)
             {
-                // Strips "[]" from the type name; for example, int[] yields System.Int32.
-                Type elementType = Type.GetType(type.FullName.Replace("[]", string.Empty));
+                // Takes the element type of the array; for example, int[] yields System.Int32.
+                Type elementType = type.GetElementType();
                 var array = obj as Array;
                 Array copied = Array.CreateInstance(elementType, array.Length);
 
