@@ -162,9 +162,13 @@ namespace MAMP.Tests
 
             // The package: its size asked first, downloaded into the cache, copied beside the installer.
             string extrasFile = Settings.GetBaseMampPath() + Constants.mampinstaller_file_cache_path + FileDownloader.GetFileNameFromURL((string)wordpress["packagePath"]);
-            long size = (long)Wait(d => d.GetFileSizeAsync(string.Format(Constants.mamprepository_resources_packages, server, (string)wordpress["packagePath"]), extrasFile,
+            string package = string.Format(Constants.mamprepository_resources_packages, server, (string)wordpress["packagePath"]);
+            long size = (long)Wait(d => d.GetFileSizeAsync(package, extrasFile,
                 (bytes, file, url) => d.DoDownload(url, file, (s, e) => d.Result = e.Error ?? (object)bytes, (s, e) => { }), () => d.Failed = true));
             Assert.Equal(new FileInfo(FileManager.LocalPath(extrasFile)).Length, size);
+            // Each size query lets its connection go, so later extras still get their sizes.
+            for (int i = 0; i < 2; i++)
+                Assert.Equal(size, (long)Wait(d => d.GetFileSizeAsync(package, extrasFile, (bytes, file, url) => d.Result = bytes, () => d.Failed = true)));
             File.Copy(FileManager.LocalPath(extrasFile), docroot + "/" + Constants.mampinstaller_app + "/" + Constants.mamppackagefilename, true);
 
             // InstallExtraAfterPackageDownload: the installer's configuration, a php.ini of its own,
