@@ -29,7 +29,7 @@ namespace MAMPCore.Utility
                 mysqlexecutable) != 0)
             {
                 SimpleLogger.Add2LogDirectly("Error - no import of databases from import file from cloud.");
-                return true;
+                return false;
             }
             SimpleLogger.Add2LogDirectly("Imported databases from import file from cloud.");
 
