@@ -241,7 +241,7 @@ namespace MAMPCore.Utility
             {
                 return true;
             }
-            return true;
+            return false;
         }
         public static string RandomizeMAMPRepositoryServerName()
         {
