@@ -48,12 +48,12 @@ namespace MAMPCore.Utility
                 {
                     string allcgiArgs = "bin\\php\\" + PhpVersion + "\\php-cgi.exe";
                     string cgiArgs = string.Format(" -b {0}:{1}", PhpHost, PhpCGIPort) +
-                    " -c " + PhpConf + "";
+                    " -c \"" + PhpConf + "\"";
 
                     int procIDPHPCGI = ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(Settings.GetBaseMampPath(), allcgiArgs,  cgiArgs);
 
                     int processIDNginx = ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(Settings.GetBaseMampPath(), "bin\\nginx\\nginx.exe",
-                        " -c " + FileManager.ChangeBackSlashToSlash(Settings.GetBaseMampPath() + Constants.mainconfPath + "nginx/nginx.conf"),
+                        " -c \"" + FileManager.ChangeBackSlashToSlash(Settings.GetBaseMampPath() + Constants.mainconfPath + "nginx/nginx.conf") + "\"",
                         Settings.GetBaseMampPath() + "bin\\nginx\\");
 
                     OperationSuccess();
