@@ -87,6 +87,10 @@ namespace MAMP.Tests
             Assert.Equal(settings.NginxPort, parser.getNginxListenPort());
             Assert.Equal("php7.4.1", parser.GetPHPversion());
             Assert.Equal(FileManager.ChangeBackSlashToSlash(Settings.GetAllUsersDBFolder()), parser.GetMySQLDataDirFromConf());
+            // A data folder whose path holds a space is read as written.
+            File.WriteAllText(stack.File(@"conf\mysql\my.ini"), "[mysqld]\r\ndatadir = " + stack.Root + "/my data/\r\n");
+            parser = new ParserMAMPConfFiles(Settings.GetBaseMampPath() + Constants.apacheconfpath, Settings.GetBaseMampPath() + Constants.mysqlconfpath);
+            Assert.Equal(stack.Root + "/my data/", parser.GetMySQLDataDirFromConf());
         }
 
         [Fact]

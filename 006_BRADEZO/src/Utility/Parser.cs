@@ -52,8 +52,8 @@ namespace MAMPCore.Utility
         string phpmyAdminConfText { get; set; }
 
         /// <summary>
-        /// The Apache part of the module file name written by writePHPVersion always comes from
-        /// this value.
+        /// The Apache part of the module file name written by writePHPVersion comes from this
+        /// value when the old module line does not name one.
         /// </summary>
         private static string apacheversion = "2_2";
 
@@ -375,8 +375,8 @@ namespace MAMPCore.Utility
             {
                 var res = ma.Value;
                 res = res.Replace(prefix, string.Empty);
-                // Every space is removed, including any inside the path itself.
-                res = res.Replace(" ", string.Empty);
+                // Spaces around the path are removed; spaces inside the path itself stay.
+                res = res.Trim();
 
                 // Line-break characters are removed because the ".*" match can include the
                 // trailing "\r" of a CRLF line.
@@ -699,9 +699,9 @@ namespace MAMPCore.Utility
         /// <returns>Extracted path from Nginx configuration</returns>
         public string getNginxDocumentRoot()
         {
-            // "[^]]+" matches any character except "]", line breaks included. The match can run
-            // across lines up to the last quote-semicolon that fits.
-            string f1 = $"{Constants.NginxDocRootText}" + "\"([^]]+)\";";
+            // "[^\"]+" matches any character except a quote, so the match ends at the first
+            // closing quote-semicolon after the root text.
+            string f1 = $"{Constants.NginxDocRootText}" + "\"([^\"]+)\";";
             Match ma = Regex.Match(NginxConfText, f1);
 
             if (ma.Success)
@@ -812,9 +812,9 @@ namespace MAMPCore.Utility
         {
             ICollection<string> aliaspaths = new List<string>();
 
-            // The bracket class excludes the letters b, i and n and the semicolon. Each match
-            // therefore stops at the first "bin;" and cannot hold those letters before it.
-            string f1 = $"{Constants.NginxAliasDocRootPath}" + "[^bin;]*bin;";
+            // The bracket class excludes only the semicolon. Each match therefore stays within one
+            // directive and must end with "bin;".
+            string f1 = $"{Constants.NginxAliasDocRootPath}" + "[^;]*bin;";
             MatchCollection maCollection = Regex.Matches(NginxConfText, f1);
 
             foreach (Match m in maCollection)
@@ -1114,8 +1114,10 @@ namespace MAMPCore.Utility
 
                 // The result looks like LoadModule php7_module
                 // "<base>bin\php\php7.4.33\php7apache2_2.dll". The Apache part of the file name
-                // always comes from the static apacheversion field.
-                var phpmoduleline = "LoadModule php" + phpShortVersion + "_module \"" + Settings.GetBaseMampPath() + "bin\\php\\" + phpver + @"\php" + phpShortVersion + @"apache" + apacheversion + @".dll""";
+                // comes from the old line, or from the static apacheversion field when absent.
+                var apacheMatch = Regex.Match(oldphpline, @"apache(\d+_\d+)\.dll");
+                var apacheModuleVersion = apacheMatch.Success ? apacheMatch.Groups[1].Value : apacheversion;
+                var phpmoduleline = "LoadModule php" + phpShortVersion + "_module \"" + Settings.GetBaseMampPath() + "bin\\php\\" + phpver + @"\php" + phpShortVersion + @"apache" + apacheModuleVersion + @".dll""";
 
                 SimpleLogger.Add2LogDirectly("Old php module line is: " + oldphpline);
                 SimpleLogger.Add2LogDirectly("New php module line is: " + phpmoduleline);
@@ -1243,7 +1245,7 @@ namespace MAMPCore.Utility
 
                         // A LoadFile line is written only for libraries that exist in the chosen
                         // PHP folder. The number of Load lines in the block therefore depends on
-                        // the installation, and the pattern above expects exactly three.
+                        // the installation, and the block pattern below accepts any number.
                         if (FileManager.FileExists(dllfullpath))
                         {
                             // phpenginelib has had duplicate backslashes removed and backslashes
@@ -1262,12 +1264,11 @@ namespace MAMPCore.Utility
                 }
 
                 // Recognizes a block this method wrote earlier: the example header, three comment
-                // lines, exactly three lines starting with Load, then the end marker and a closing
+                // lines, any number of lines starting with Load, then the end marker and a closing
                 // comment line. When it matches, the whole old block is swapped for the new one,
-                // so running the method again does not stack a second block. A block with a
-                // different number of Load lines does not match, and the new text then replaces
-                // only the example header.
-                var apachephpconf = @"# Example:\r\n# LoadModule foo_module modules.*\r\n#.*\r\n#.*\r\n#.*\r\n#.*\r\nLoad.*\r\nLoad.*\r\nLoad.*\r\n# End.*\r\n#.*\r\n";
+                // so running the method again does not stack a second block. When no such block
+                // is found, the new text replaces only the example header.
+                var apachephpconf = @"# Example:\r\n# LoadModule foo_module modules.*\r\n#.*\r\n#.*\r\n#.*\r\n#.*\r\n(?:Load.*\r\n)*# End.*\r\n#.*\r\n";
                 var ma2 = Regex.Match(apacheConfText, apachephpconf);
                 var newapachephpconf = string.Empty;
                 if (ma2.Success)
