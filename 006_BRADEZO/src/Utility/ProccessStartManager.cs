@@ -340,6 +340,9 @@ namespace MAMPCore.Utility
         private void mysqlnotstarted(Exception e)
         {
             SimpleLogger.Add2LogDirectly("Error - mysql not started in StartMySQL.");
+
+            if (simpleExceptionHandler != null)
+                simpleExceptionHandler(e);
         }
 
         private void mysqlstarted(int ProcID)
@@ -411,6 +414,10 @@ namespace MAMPCore.Utility
             SimpleLogger.Add2LogDirectly("MySQL did not stop.");
             SimpleLogger.Add2LogDirectly("Please check your configuration and try again..");
             SimpleLogger.Add2LogDirectly("Please also check if you use proper root passowrd if you have changed default.");
+
+            // notify backwards that stopping has finished
+            if (finishedrequest != null)
+                finishedrequest();
         }
 
         private void MySQLStoppped()
