@@ -34,6 +34,8 @@ namespace MAMPCore.Windows
 
         event EventHandler<ProcessEventArgs> SendChunckOfData;
 
+        private bool transferRunning;
+
       
         /// <summary>
         /// Only an upgrade from MySQLVersion.m56 to MySQLVersion.m57 is accepted; any other pair is
@@ -81,11 +83,12 @@ namespace MAMPCore.Windows
         }
 
         /// <summary>
-        /// This calls DoTransfer again on a new task, even if a transfer started on first render is
-        /// still running.
+        /// This calls DoTransfer again on a new task, unless a transfer is still running.
         /// </summary>
         private void Transfer_Click(object sender, RoutedEventArgs e)
         {
+            if (transferRunning)
+                return;
             DoTransfer();
         }
 
@@ -118,6 +121,7 @@ namespace MAMPCore.Windows
 
             // The whole upgrade runs off the UI thread; any exception thrown here ends up in the
             // continuation below.
+            transferRunning = true;
             var mysqlTask = Task.Factory.StartNew(() =>
             {
                 string basemappath =  Settings.GetBaseMampPath();
@@ -170,12 +174,17 @@ namespace MAMPCore.Windows
                     var f = FileManager.ChangeSlashToBackSlash(targetdbfolder);
 
                     ICollection<string> files = null;
-                    // This busy-waits with no delay or timeout until at least one .pid file
-                    // appears, meaning the server is running; if the server never starts, the task
-                    // never finishes.
+                    // Polls until at least one .pid file appears, meaning the server is running;
+                    // if none appears in time, the upgrade stops with an error.
+                    var pidWait = System.Diagnostics.Stopwatch.StartNew();
                     while((files = FileManager.GetAllFileNamesFromDirectoryWithFileMask(f, "*.pid")).Count < 1)
                     {
-
+                        if (pidWait.Elapsed > TimeSpan.FromMinutes(2))
+                        {
+                            log.Add2Log("E", "No MySQL pid file appeared in destination db folder.");
+                            throw new Exception("No MySQL pid file appeared in destination db folder.");
+                        }
+                        System.Threading.Thread.Sleep(500);
                     }
 
 
@@ -228,6 +237,7 @@ namespace MAMPCore.Windows
             // window; the window closes whether or not the upgrade succeeded.
             var task2 = mysqlTask.ContinueWith((continuation) =>
             {
+                transferRunning = false;
                 if (continuation.Exception != null)
                 {
                     MessageBox.Show("There was an error in database upgrade. Please check log files.", "Upgrade stopped",

@@ -44,6 +44,8 @@ namespace ZENVOFEN.Windows
 
         private event EventHandler<ProcessEventArgs> SendChunckOfData;
 
+        private bool transferRunning;
+
         public MySQLTransferDatabasesSimple(int TransferFrom, int TransferTo, int DbSelection,
             Infrastructure.Services.IModel data, LoggerToFile log, string BRIDATIADbFolder)
         {
@@ -97,8 +99,13 @@ namespace ZENVOFEN.Windows
             DoTransfer();
         }
 
+        /// <summary>
+        /// This calls DoTransfer again on a new task, unless a transfer is still running.
+        /// </summary>
         private void Transfer_Click(object sender, RoutedEventArgs e)
         {
+            if (transferRunning)
+                return;
             DoTransfer();
         }
 
@@ -125,6 +132,7 @@ namespace ZENVOFEN.Windows
         public void DoTransfer()
         {
             // The work runs on a background task; UI updates go through DispatchOnMainThread.
+            transferRunning = true;
             var t = System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
 
@@ -230,6 +238,7 @@ namespace ZENVOFEN.Windows
             // in the error box, and the window always closes.
             var t2 = t.ContinueWith((continuation) =>
                 {
+                    transferRunning = false;
                     if (continuation.Exception != null)
                     {
                         MessageBox.Show("There was an error in database upgrade. Please check log files.", "Upgrade stopped", MessageBoxButton.OK, MessageBoxImage.Error);
