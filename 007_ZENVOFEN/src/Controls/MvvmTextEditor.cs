@@ -347,9 +347,10 @@ namespace ZENVOFEN.Controls
         {
             if (e.Text.Length > 0 && completionWindow != null)
             {
-                // Every typed character while the window is open asks the list to insert its
-                // selected entry.
-                completionWindow.CompletionList.RequestInsertion(e);
+                // A typed character that is not a letter or digit while the window is open asks
+                // the list to insert its selected entry.
+                if (!char.IsLetterOrDigit(e.Text[0]))
+                    completionWindow.CompletionList.RequestInsertion(e);
             }
         }
 
@@ -633,15 +634,21 @@ namespace ZENVOFEN.Controls
                 int offset = 0;
                 // The grouped change makes the whole Replace All a single undo step.
                 editor.BeginChange();
-                foreach (Match m in regex.Matches(editor.Text))
+                try
                 {
-                    // The matches were all found in the text as it was before any edit, so each
-                    // later index is shifted by the total growth of the earlier replacements.
-                    // Finding "ab" at 0 and 5 and replacing it with "xyz" gives 0, then 5 + 1 = 6.
-                    editor.Document.Replace(offset + m.Index, m.Length, replaceText);
-                    offset += replaceText.Length - m.Length;
+                    foreach (Match m in regex.Matches(editor.Text))
+                    {
+                        // The matches were all found in the text as it was before any edit, so each
+                        // later index is shifted by the total growth of the earlier replacements.
+                        // Finding "ab" at 0 and 5 and replacing it with "xyz" gives 0, then 5 + 1 = 6.
+                        editor.Document.Replace(offset + m.Index, m.Length, replaceText);
+                        offset += replaceText.Length - m.Length;
+                    }
                 }
-                editor.EndChange();
+                finally
+                {
+                    editor.EndChange();
+                }
             }
         }
 
