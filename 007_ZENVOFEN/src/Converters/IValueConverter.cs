@@ -41,7 +41,7 @@ namespace ZENVOFEN.Converters
             int condition = 0;
             // A missing or non-numeric parameter gives 0. With parameter 1 the element is shown
             // only while something runs; with anything else it is shown only while nothing runs.
-            int.TryParse(parameter.ToString(), out condition);
+            int.TryParse(parameter != null ? parameter.ToString() : null, out condition);
             if ((value1 == 2) || (value3 == 2) || (value2 == 2))
             {
                 if (condition == 1)
