@@ -50,7 +50,12 @@ namespace ZENVOFEN.Helper
             // leaving black bars of 80 pixels above and below.
             graphics.DrawImage(bitmapOld, new Rectangle(((int)newWidth - width) / 2, ((int)newHeight - height) / 2, width, height));
 
-            return MAMPCore.Helpers.ImageHelper.ToBitmapImage(bitmapNew);
+            var result = MAMPCore.Helpers.ImageHelper.ToBitmapImage(bitmapNew);
+            graphics.Dispose();
+            bitmapNew.Dispose();
+            bitmapOld.Dispose();
+            backgroundBrush.Dispose();
+            return result;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -377,11 +382,11 @@ namespace ZENVOFEN.Helper
         }
 
         /// <summary>
-        /// The owner type is Views.ControlPanel, not ElementValue, so the property is registered
-        /// against that class.
+        /// The owner type is ElementValue, so the property is registered
+        /// against this class.
         /// </summary>
         public static readonly DependencyProperty ElementValueProperty =
-            DependencyProperty.Register("ElementValueText", typeof(string), typeof(Views.ControlPanel), new PropertyMetadata(string.Empty));
+            DependencyProperty.Register("ElementValueText", typeof(string), typeof(ElementValue), new PropertyMetadata(string.Empty));
 
     }
 
