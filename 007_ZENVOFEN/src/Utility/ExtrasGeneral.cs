@@ -323,7 +323,7 @@ namespace ZENVOFEN.Utility
 
         private void CompletedExtrasDownloadHandler(Object sender, AsyncCompletedEventArgs e) {
             sw.Stop();
-            if (!e.Cancelled) {
+            if (!e.Cancelled && e.Error == null) {
                 log.AddToLog(Logger.Enumerations.LoggingStrategies.I, "Download completed:" + mampinstallerpackagefilename);
                 System.IO.File.Copy(mampextrasfile, mampinstallerpackagefilename, true);
                 InstallExtraAfterPackageDownload();
