@@ -37,7 +37,7 @@ namespace ZENVOFEN.ViewModels {
 
             BitmapImage bmp = new BitmapImage();
             bmp.BeginInit();
-            bmp.UriSource = new Uri("pack://application:,,/Images/web.png");
+            bmp.UriSource = new Uri("pack://application:,,,/Images/web.png");
             bmp.EndInit();
             IconSource = bmp;
 
