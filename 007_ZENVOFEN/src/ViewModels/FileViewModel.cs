@@ -51,7 +51,7 @@ namespace ZENVOFEN.ViewModels
         /// <summary>
         /// Sets the path and, when the file exists, reloads the text, highlighting and editor flags
         /// from disk. An unchanged path does nothing, so setting the same path again never reloads.
-        /// With overrideFileShare true, the file is opened with ReadWrite access and ReadWrite
+        /// With overrideFileShare true, the file is opened with Read access and ReadWrite
         /// sharing.
         /// </summary>
         public void SetFilePathOut(string value, bool overrideFileShare = false)
@@ -117,7 +117,7 @@ namespace ZENVOFEN.ViewModels
                         // ReadWrite sharing allows opening a file that another process already
                         // holds open for writing.
                         using (FileStream fs = new FileStream(_filePath, FileMode.Open,
-                                                              FileAccess.ReadWrite, FileShare.ReadWrite))
+                                                              FileAccess.Read, FileShare.ReadWrite))
                         {
                             // UTF-8 is the fallback encoding when the file carries no byte order
                             // mark.
@@ -141,6 +141,8 @@ namespace ZENVOFEN.ViewModels
                         }
                     }
                     
+                    RaisePropertyChanged("Document");
+
                     // The pane's ContentId is the file path, and it is only set once the file has
                     // been loaded.
                     ContentId = _filePath;
@@ -1038,7 +1040,7 @@ namespace ZENVOFEN.ViewModels
         /// </summary>
         public void Drop(IDropInfo dropInfo)
         {
-            if(dropInfo.Data is Assets)
+            if(dropInfo.Data is Assets || dropInfo.Data is IEnumerable<Assets>)
             {
             }
             else
