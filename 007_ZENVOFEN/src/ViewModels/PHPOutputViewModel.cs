@@ -21,6 +21,7 @@ namespace ZENVOFEN.ViewModels {
 
         #region ctor
 
+        [ImportingConstructor]
         public PHPOutputViewModel(Infrastructure.Services.IModel modeldata) : base("PHP Output") {
             ContentId = ToolContentId;
 
@@ -65,6 +66,8 @@ namespace ZENVOFEN.ViewModels {
         }
 
         FileSystemWatcher watcher;
+
+        private readonly object _logTextOldLock = new object();
     
 
         /// <summary>
@@ -166,12 +169,14 @@ namespace ZENVOFEN.ViewModels {
                 // Except is a set difference, so a new line whose text equals any line already
                 // seen is never reported, and duplicates within one read are reported once.
                 // LogTextOld is read and appended on a worker thread.
-                var deseb = GetListDifference(LogTextOld, strings_2);
-
                 StringBuilder builder = new StringBuilder();
-                foreach (var des in deseb) {
-                    builder.AppendLine(des);
-                    LogTextOld.Add(des);
+                lock (_logTextOldLock) {
+                    var deseb = GetListDifference(LogTextOld, strings_2).ToList();
+
+                    foreach (var des in deseb) {
+                        builder.AppendLine(des);
+                        LogTextOld.Add(des);
+                    }
                 }
 
                 return builder.ToString();
