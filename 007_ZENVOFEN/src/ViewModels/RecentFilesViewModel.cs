@@ -404,7 +404,7 @@ namespace ZENVOFEN.ViewModels
     }
 
     /// <summary>
-    /// Compares only the direct children of itemList; no deeper level is searched.
+    /// Searches every loaded level below itemList, depth-first.
     /// </summary>
     private void FindObjectAndUpdate(TreeViewItemViewModel itemList, TreeViewItemViewModel item, string path, string name)
     {
@@ -422,6 +422,10 @@ namespace ZENVOFEN.ViewModels
               UpdateAllModelFilesAndFoldersPaths(singo);
             }
           }
+        }
+        else if (items.Children != null)
+        {
+          FindObjectAndUpdate(items, item, path, name);
         }
       }
     }
