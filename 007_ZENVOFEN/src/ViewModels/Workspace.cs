@@ -196,9 +196,9 @@ namespace ZENVOFEN.ViewModels
             // separators is not matched. SingleOrDefault throws if more than one tab holds the old
             // path.
             ZENVOFEN.ViewModels.Base.FileBaseViewModel renameModel = Files.SingleOrDefault(x => x.FilePath == obj.OldFullPath);
-            if (renameModel != null)
+            FileViewModel fileViewModel = renameModel as FileViewModel;
+            if (fileViewModel != null)
             {
-                FileViewModel fileViewModel = renameModel as FileViewModel;
                 Debug.WriteLine(fileViewModel.FilePath);
                 Debug.WriteLine(fileViewModel.Title);
                 fileViewModel.SetFilePathOut(obj.FullPath, false);
@@ -773,8 +773,9 @@ namespace ZENVOFEN.ViewModels
                 FileManager.SaveTextToFile(newpath, source, false);
             }
 
-            // newpath stays null only when fileTypex matched none of the branches above.
-            if (newpath == null)
+            // newpath stays null only when fileTypex matched none of the branches above; a failed
+            // write leaves no file at newpath.
+            if (newpath == null || !FileManager.FileExists(newpath))
             {
                 MessageBox.Show("There was an error in creating new file. Please check your path if it is writeable and if you have enough free space.", "Create file", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
@@ -1373,6 +1374,7 @@ namespace ZENVOFEN.ViewModels
 
         internal void PerformSearch()
         {
+            if (_items == null || _items.Count == 0) return;
             var firstChild = _items.First();
             firstChild.IsSelected = true;
             firstChild.IsExpanded = true;
