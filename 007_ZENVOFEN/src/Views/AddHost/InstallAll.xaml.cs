@@ -38,6 +38,8 @@ namespace ZENVOFEN.Views.AddHost
 
         bool IsSSLUsed { get; set; }
 
+        bool operationsStarted;
+
         public InstallAll(IModel data, ILogger logIn, IEventAggregator eventAggr,
          MySQLDatabaseQueueWatcher mysqlWatcher ,HandleRequestSSLGenerate sslrequest,
          HandleRequestApplyChangesAndRestartServers saverestartRequest,
@@ -72,12 +74,14 @@ namespace ZENVOFEN.Views.AddHost
         }
 
         /// <summary>
-        /// Loaded can fire again when the page is re-entered in the navigation journal, and each
-        /// time the whole install sequence starts over.
+        /// Loaded can fire again when the page is re-entered in the navigation journal; the
+        /// install sequence runs only on the first one.
         /// </summary>
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
-            
+            if (operationsStarted)
+                return;
+            operationsStarted = true;
             StartAllOperations();
             
         }
