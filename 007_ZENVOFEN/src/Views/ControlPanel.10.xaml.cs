@@ -182,10 +182,11 @@ namespace ZENVOFEN.Views
                             if (contExtract.Result == false)
                             {
                                 log.Add2Log("E", "Result after extract is false.");
+                                throw new InvalidOperationException("Result after extract is false.");
                             }
 
-                            // The import runs even when extraction returned false; a false result
-                            // is only logged.
+                            // The import runs only when extraction returned true; a false result
+                            // is logged and faults this continuation.
                             dropbox.ImportDataAfterExtracting(host, dropbox.DownloadOperationMetadata);
                         },
                     TaskScheduler.FromCurrentSynchronizationContext());
