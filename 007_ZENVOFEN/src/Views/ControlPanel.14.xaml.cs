@@ -204,6 +204,7 @@ namespace ZENVOFEN.Views
 
                                            virtualHostsSave.installedPackages.Add(pack);
                                        }
+                                       context.SaveChanges();
                                    }
 
 
