@@ -74,18 +74,7 @@ namespace ZENVOFEN.Views
                     return;
                 }
             }
-            // Restart MAMP PRO
-            if (RestartMAMPPRO)
-            {
-                log.Add2Log(LogLevels.info, "Restarting MAMP PRO.");
-                var exepath = Application.ResourceAssembly.Location;
-                log.Add2Log(LogLevels.info, "exepath: " + exepath);
-                // The new instance is launched before this one finishes closing.
-                ProcessStartHelper.DoStartProcessShowWindowFromBackground(exepath, string.Empty, "restart");
-            }
-            // Shut down Cef
-            CefSharp.Cef.Shutdown();
-            // Editor documents are checked only after the restart launch and the Cef shutdown.
+            // Editor documents are checked before the restart launch and the Cef shutdown.
             anyDirtyDocument = windowmanager.CheckIfAnyFileIsDirty();
             firstDirtyDocument = windowmanager.GetFirstWindowUnsaved();
             if (firstDirtyDocument != null)
@@ -110,6 +99,17 @@ namespace ZENVOFEN.Views
                     return;
                 }
             }
+            // Restart MAMP PRO
+            if (RestartMAMPPRO)
+            {
+                log.Add2Log(LogLevels.info, "Restarting MAMP PRO.");
+                var exepath = Application.ResourceAssembly.Location;
+                log.Add2Log(LogLevels.info, "exepath: " + exepath);
+                // The new instance is launched before this one finishes closing.
+                ProcessStartHelper.DoStartProcessShowWindowFromBackground(exepath, string.Empty, "restart");
+            }
+            // Shut down Cef
+            CefSharp.Cef.Shutdown();
             // Editor windows are unloaded before the tool windows are closed.
             windowmanager.UnloadAllWindows();
             // Close subwindows
@@ -964,7 +964,7 @@ namespace ZENVOFEN.Views
                     // e.g. "C:\www\site" is skipped once "C:\www" is stored. This is a plain
                     // string prefix test, so "C:\www2" also counts as covered by "C:\www", and the
                     // result depends on the order of HostsCollection.
-                    string found = docRoots.SingleOrDefault(x => hostzz.documentroot.StartsWith(x));
+                    string found = docRoots.FirstOrDefault(x => hostzz.documentroot.StartsWith(x));
                     if (string.IsNullOrEmpty(found))
                     {
                         docRoots.Add(hostzz.documentroot);
