@@ -650,6 +650,12 @@ namespace ZENVOFEN.Views
                 {
                     conn.ExecuteSQLOnPHPInline("CREATE DATABASE IF NOT EXISTS `" + databaseName.Replace("`", "``") + "`");
                 }
+                else
+                {
+                    conn.CloseConnection();
+                    log.AddToLog("E", "Could not connect to MySQL server. Database was not created.");
+                    return false;
+                }
                 // The connection is closed on both the success and failure paths.
                 conn.CloseConnection();
             }
