@@ -734,8 +734,7 @@ namespace ZENVOFEN
 			if (e.Result is VersionResultComplex)
 			{
 				var version = (VersionResultComplex)e.Result;
-				var versionstring = version.version.latestVersion.Trim();
-				if (version == null) {
+				if (version == null || version.version == null || version.version.latestVersion == null) {
 					log.Add2Log("I", "Version is Nullable from internet!");
 					return;
 				}
@@ -744,6 +743,7 @@ namespace ZENVOFEN
 					log.Add2Log("I", "Version.dataContext is Nullable from internet!");
 					return;
 				}
+				var versionstring = version.version.latestVersion.Trim();
 				log.Add2Log("I", "Setup version from internet:" + versionstring);
 				var newNumber = FileManager.GetDoubleFromFileVersion(versionstring);
 				log.Add2Log("I", "Converted version from internet:" + newNumber.ToString());
