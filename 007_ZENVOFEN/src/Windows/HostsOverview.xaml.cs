@@ -114,11 +114,19 @@ namespace ZENVOFEN.Windows
         {
             foreach (VirtualHosts host in data.OverViewHostsCollection)
             {
-                screenUrl = host.OverviewUrl;
-                string t = await LoadSinglePageAndSave("cachePath1", 1.00, host.OverviewUrl);
-                VirtualHosts prod = data.OverViewHostsCollection.SingleOrDefault(x => x.Equals(host));
-                // The image path is set after saving so the tile binding picks up the new file.
-                prod.OverviewImageFromWebPage = FileManager.GetPathToBrowserOverviewWithNameAndExtension(screenUrl, ".png");
+                try
+                {
+                    screenUrl = host.OverviewUrl;
+                    string t = await LoadSinglePageAndSave("cachePath1", 1.00, host.OverviewUrl);
+                    VirtualHosts prod = data.OverViewHostsCollection.SingleOrDefault(x => x.Equals(host));
+                    // The image path is set after saving so the tile binding picks up the new file.
+                    prod.OverviewImageFromWebPage = FileManager.GetPathToBrowserOverviewWithNameAndExtension(screenUrl, ".png");
+                }
+                catch (Exception er)
+                {
+                    log.AddToLog("E", "There was an error in creating browser image.");
+                    log.AddToLog("E", FileManager.GetAllMessagesFromExceptionAndInnerException(er));
+                }
             }
             // Clears the flag that blocks Reload, once every host has been processed.
             data.BrowserScreenShotImagesStartedRendering = false;
