@@ -42,13 +42,14 @@ namespace ZENVOFEN.Windows
         int TransferFrom = 0;
         int TransferTo = 0;
         int DbSelection = 0;
+        private bool transferRunning = false;
 
         private event EventHandler<ProcessEventArgs> SendChunckOfData;
 
         /// <summary>
         /// Only the pairs (0,2), (0,1) and (1,2) are accepted; any other pair is logged and throws,
         /// so the window is never built for it. With DbSelection 0 the source folder follows from
-        /// the step, otherwise every step reads from MAMPDbFolder.
+        /// the step, otherwise the first step reads from MAMPDbFolder.
         /// </summary>
         public MySQLTransferDatabases(int TransferFrom, int TransferTo, int DbSelection, IModel data, LoggerToFile log, String MAMPDbFolder)
         {
@@ -94,8 +95,8 @@ namespace ZENVOFEN.Windows
         }
 
         /// <summary>
-        /// The transfer starts by itself once the window is shown; the Transfer button starts a
-        /// second run on top of any run still going.
+        /// The transfer starts by itself once the window is shown; the Transfer button does nothing
+        /// while a run is still going.
         /// </summary>
         protected override void OnContentRendered(EventArgs e)
         {
@@ -135,6 +136,12 @@ namespace ZENVOFEN.Windows
         /// succeeded or not. Any exception ends the remaining steps and shows one message box.
         /// </summary>
         public void DoTransfer() {
+
+            if (transferRunning)
+            {
+                return;
+            }
+            transferRunning = true;
 
             //Do background thread transfer
             var TaskMainCopy = Task.Factory.StartNew(() =>
@@ -182,7 +189,7 @@ namespace ZENVOFEN.Windows
                     }
                     else
                     {
-                        sourceDBLocation = MAMPDbFolder;
+                        sourceDBLocation = (dd == 2 && targetDbPath.Contains(1)) ? Settings.GetAllUsersDB56Folder() : MAMPDbFolder;
                     }
 
                     log.Add2Log("I", "Checking for pid files in source folder: " + sourceDBLocation);
@@ -286,9 +293,16 @@ namespace ZENVOFEN.Windows
 
                     List<String> lpf = null;
 
-                    //Wait till mysql pid file appears
+                    //Wait till mysql pid file appears; if none appears in time, the upgrade stops with an error
+                    var pidWait = System.Diagnostics.Stopwatch.StartNew();
                     while ((lpf = MAMPCore.Utility.FileManager.GetAllFileNamesFromDirectoryWithFileMask(MySQLDataFolderNew, "*.pid")).Count < 1)
                     {
+                        if (pidWait.Elapsed > TimeSpan.FromMinutes(2))
+                        {
+                            log.Add2Log("E", "No MySQL pid file appeared in destination db folder.");
+                            throw new Exception("No MySQL pid file appeared in destination db folder.");
+                        }
+                        System.Threading.Thread.Sleep(500);
                     }
 
                     //Find MySQL pid file in target db location
@@ -396,6 +410,7 @@ namespace ZENVOFEN.Windows
                         MessageBoxButton.OK, MessageBoxImage.Stop);
                 }
 
+                transferRunning = false;
                 this.Close();
 
             }, TaskScheduler.FromCurrentSynchronizationContext());
