@@ -183,9 +183,18 @@ namespace ZENVOFEN.Windows
 
                     List<string> fileNames = null;
 
-                    // Busy-waits until a .pid file appears, which only happens while the server is
-                    // running; if it never starts, this loop never ends.
-                    while ((fileNames = FileManager.GetAllFileNamesFromDirectoryWithFileMask(filepattern, "*.pid")).Count < 1) { }
+                    // Polls until a .pid file appears, which only happens while the server is
+                    // running; if none appears in time, the upgrade stops with an error.
+                    var pidWait = System.Diagnostics.Stopwatch.StartNew();
+                    while ((fileNames = FileManager.GetAllFileNamesFromDirectoryWithFileMask(filepattern, "*.pid")).Count < 1)
+                    {
+                        if (pidWait.Elapsed > TimeSpan.FromMinutes(2))
+                        {
+                            log.Add2Log("E", "No MySQL pid file appeared in destination db folder.");
+                            throw new Exception("No MySQL pid file appeared in destination db folder.");
+                        }
+                        System.Threading.Thread.Sleep(500);
+                    }
 
                     string mysqlpidPath = string.Empty;
 
