@@ -115,6 +115,7 @@ namespace ZENVOFEN.Windows
                     // open, whereas declining for the key closes the dialog.
                     if (MessageBox.Show("Certificate file already exists for " + host.servername + " Would you like to overwrite?", "Certificate file", MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.No)
                     {
+                        PleaseWaitLayer.Visibility = Visibility.Collapsed;
                         return;
                     }
                 }
@@ -145,6 +146,7 @@ namespace ZENVOFEN.Windows
                 pathToSSLCertificate = string.Empty;
                 pathToSSLKey = string.Empty;
 
+                PleaseWaitLayer.Visibility = Visibility.Collapsed;
                 MessageBox.Show(Properties.Resources.SSLCreate_CouldNotCreate, Properties.Resources.SSLCreate_CouldNotCreateCaption, MessageBoxButton.OK, MessageBoxImage.Stop);
 
                 return;
