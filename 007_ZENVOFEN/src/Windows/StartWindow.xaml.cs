@@ -43,11 +43,12 @@ namespace ZENVOFEN.Windows
     public partial class StartWindow : WindowBase
     {
         /// <summary>
-        /// This constructor does not call InitializeComponent, so none of the XAML content is
+        /// This constructor calls InitializeComponent, so the XAML content is
         /// loaded when the window is built this way.
         /// </summary>
         public StartWindow()
         {
+            InitializeComponent();
         }
     }
 }
