@@ -180,12 +180,20 @@ namespace servprocManagmentBRIDATIA
             // The timeout is in milliseconds.
             int timeout = 120;
 
-            PingReply reply = pingSender.Send(Constants.mampdownloadsite, timeout, buffer, options);
+            PingReply reply;
+            try
+            {
+                reply = pingSender.Send(Constants.mampdownloadsite, timeout, buffer, options);
+            }
+            catch (PingException)
+            {
+                return false;
+            }
             if (reply.Status == IPStatus.Success)
             {
                 return true;
             }
-            return true;
+            return false;
         }
 
         public static string RandomizeBRIDATIARepositoryServerName()
