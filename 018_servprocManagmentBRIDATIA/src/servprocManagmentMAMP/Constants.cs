@@ -501,7 +501,7 @@ namespace servprocManagmentMAMP
         /// relative to the install root.
         /// </summary>
         public static string smtpRelay_noauth1 = @"bin\emailrelay\emailrelay.exe --port {0} --close-stderr --forward-to {1}:{2} --log --poll 0 --remote-clients --spool-dir {3} --syslog --verbose";
-        public static string smtpRelay_auth1 = @"bin\emailrelay\emailrelay.exe --port {0} -as-proxy {1}:{2} {3} --client-auth {4} --spool-dir {5} ";
+        public static string smtpRelay_auth1 = @"bin\emailrelay\emailrelay.exe --port {0} --as-proxy {1}:{2} {3} --client-auth {4} --spool-dir {5} ";
         /// <summary>
         /// Runs through cmd "start", which takes its first quoted argument as the window title. The
         /// quoted "emailrelay" must stay before {0}, or a quoted executable path in {0} would be
@@ -620,8 +620,8 @@ namespace servprocManagmentMAMP
         public static string MAMP_php_error_log_MAMP = "MAMP_php_error_log_MAMP";
         public static string MAMP_extension_dir_MAMP = "MAMP_extension_dir_MAMP";
         public static string MAMP_Php_max_execution_time_MAMP = "MAMP_Php_max_execution_time_MAMP";
-        public static string MAMP_Php_max_input_time_MAMP = "MAMP_Php_max_execution_time_MAMP";
-        public static string MAMP_Php_memory_limit_MAMP = "MAMP_Php_max_execution_time_MAMP";
+        public static string MAMP_Php_max_input_time_MAMP = "MAMP_Php_max_input_time_MAMP";
+        public static string MAMP_Php_memory_limit_MAMP = "MAMP_Php_memory_limit_MAMP";
         public static string MAMP_Php_upload_tmp_dir_MAMP = "MAMP_Php_upload_tmp_dir_MAMP";
 
         public static string MAMP_apc_MAMP = "MAMP_apc_MAMP";
