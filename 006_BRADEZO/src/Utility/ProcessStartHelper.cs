@@ -304,11 +304,13 @@ namespace  MAMPCore.Utility
                     var error = string.Empty;
 
                     // ReadToEnd returns only when the stream is closed, so normally one pass
-                    // collects all output, then all of standard error.
+                    // collects all output; standard error is read in the background meanwhile, so
+                    // neither pipe can fill up unread.
                     do
                     {
+                        var errorRead = process.StandardError.ReadToEndAsync();
                         output += process.StandardOutput.ReadToEnd();
-                        error += process.StandardError.ReadToEnd();
+                        error += errorRead.Result;
                     } while (!process.HasExited);
 
                     // When standard output holds only whitespace or is empty, standard error is
@@ -354,6 +356,9 @@ namespace  MAMPCore.Utility
                     };
 
                     var process = Process.Start(info);
+                    // The output is drained in the background, so a child that writes a lot
+                    // never blocks on a full pipe; the text itself is discarded.
+                    process.BeginOutputReadLine();
                     var procId = 0;
                     // The process id is passed to the callback as soon as the process starts.
                     // Nothing waits for exit.
@@ -926,8 +931,9 @@ namespace  MAMPCore.Utility
 
                 do
                 {
+                    var errorRead = process.StandardError.ReadToEndAsync();
                     output += process.StandardOutput.ReadToEnd();
-                    error += process.StandardError.ReadToEnd();
+                    error += errorRead.Result;
 
                 } while (!process.HasExited);
 
