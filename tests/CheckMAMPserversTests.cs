@@ -41,14 +41,17 @@ namespace MAMP.Tests
             }
         }
 
-        [Fact]
-        public void MysqldByThePidFileOfItsDataDirExitsTwo()
+        /// <summary>A data folder whose path holds a space is found as written.</summary>
+        [Theory]
+        [InlineData("mysql")]
+        [InlineData("my data")]
+        public void MysqldByThePidFileOfItsDataDirExitsTwo(string folder)
         {
             using (var stack = new StackFixture())
             {
                 var mysqld = stack.StartFake("mysqld");
-                stack.Write(@"conf\mysql\my.ini", "[mysqld]\nport\t\t= 3306\ndatadir = " + stack.File("db/mysql/") + "\n");
-                stack.Write(@"db\mysql\" + Environment.MachineName.ToLower() + ".pid", mysqld.Id.ToString());
+                stack.Write(@"conf\mysql\my.ini", "[mysqld]\nport\t\t= 3306\ndatadir = " + stack.File("db/" + folder + "/") + "\n");
+                stack.Write(@"db\" + folder + @"\" + Environment.MachineName.ToLower() + ".pid", mysqld.Id.ToString());
                 Assert.Equal(2, stack.RunProgram(Exe, "").code);
             }
         }

@@ -315,7 +315,8 @@ namespace checkMAMPservers
                 String value = result.Value;
                
                 value = value.Replace(wantedText, String.Empty);
-                value = value.Replace(" ", String.Empty);
+                // Spaces around the path are removed; spaces inside the path itself stay.
+                value = value.Trim();
                 value = value.Replace("\r", String.Empty);
                 value = value.Replace("\n", String.Empty);
 
@@ -743,9 +744,9 @@ namespace checkMAMPservers
         /// </summary>
         public string getNginxDocumentRoot()
         {
-            // The class [^]] means any character except ']', so the greedy match can run across
-            // line breaks to the last "\";" before a ']'.
-            string pattern = Constants.NginxDocRootText + "\\\"([^]]+)\\\";";
+            // The class [^\"] means any character except a quote, so the match ends at the first
+            // closing "\";" after the root text.
+            string pattern = Constants.NginxDocRootText + "\\\"([^\"]+)\\\";";
             Match matchroot = Regex.Match(this.NginxConfText, pattern);
             if (matchroot.Success)
             {
@@ -835,10 +836,9 @@ namespace checkMAMPservers
         public ICollection<String> getNginxAliasDocRoots()
         {
             ICollection<String> retAliaseDocRootPath = new List<string>();
-            // "[^bin;]" is a character class. It excludes the letters b, i, n and ';', not the
-            // word "bin". A path that contains any of those letters before its final "bin;" is not
-            // matched.
-            string pattern = Constants.NginxAliasDocRootPath + "[^bin;]*bin;";
+            // "[^;]" excludes only the semicolon, so each match stays within one directive and must
+            // end with "bin;".
+            string pattern = Constants.NginxAliasDocRootPath + "[^;]*bin;";
 
             MatchCollection AliasDocRootPaths = Regex.Matches(this.NginxConfText, pattern);
             foreach (Match AliasDocRootPath in AliasDocRootPaths)
