@@ -690,7 +690,7 @@ namespace ZENVOFEN.ViewModels
             openFileLocationOfSingleItem = openFileLocationHandler;
             this.openFilePropertiesHandler = openFilePropertiesHandler;
 
-            IconSource = ISC.ConvertFromInvariantString(@"pack://application:,,/Images/document.png") as ImageSource;
+            IconSource = ISC.ConvertFromInvariantString(@"pack://application:,,,/Images/document.png") as ImageSource;
 
             PostInitilize();
         }
@@ -712,7 +712,7 @@ namespace ZENVOFEN.ViewModels
             openFileLocationOfSingleItem = openFileLocationHandler;
             this.openFilePropertiesHandler = openFilePropertiesHandler;
 
-            IconSource = ISC.ConvertFromInvariantString(@"pack://application:,,/Images/document.png") as ImageSource;
+            IconSource = ISC.ConvertFromInvariantString(@"pack://application:,,,/Images/document.png") as ImageSource;
 
             PostInitilize();
         }

@@ -26,7 +26,7 @@ namespace ZENVOFEN.ViewModels {
             ContentId = ToolContentId;
 
             IconSource =
-            ISC.ConvertFromInvariantString("pack://application:,,/Images/logfile.png") as ImageSource;
+            ISC.ConvertFromInvariantString("pack://application:,,,/Images/logfile.png") as ImageSource;
 
             LogFileName = modeldata.logfilesPHP;
 

@@ -560,7 +560,7 @@ namespace ZENVOFEN.ViewModels
     {
       get
       {
-        return ISC.ConvertFromInvariantString("pack://application:,,/Images/filemanager.png" as string) as ImageSource;
+        return ISC.ConvertFromInvariantString("pack://application:,,,/Images/filemanager.png" as string) as ImageSource;
       }
     }
 

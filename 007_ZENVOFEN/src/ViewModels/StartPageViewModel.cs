@@ -32,7 +32,7 @@ namespace ZENVOFEN.ViewModels
             IsFilePathReal = true;
             ContentId = filePath;
             Title = Path.GetFileName(filePath);
-            IconSource = ISC.ConvertFromInvariantString(@"pack://application:,,/Images/document.png") as ImageSource;
+            IconSource = ISC.ConvertFromInvariantString(@"pack://application:,,,/Images/document.png") as ImageSource;
         }
 
         public override string FilePath
