@@ -228,12 +228,20 @@ namespace MAMPCore.Utility
 
             byte[] buffer = Encoding.ASCII.GetBytes(data);
             int timeout = 120;
-            PingReply reply = ping.Send(Constants.mampdownloadsite, timeout, buffer, options);
+            PingReply reply;
+            try
+            {
+                reply = ping.Send(Constants.mampdownloadsite, timeout, buffer, options);
+            }
+            catch (PingException)
+            {
+                return false;
+            }
             if (reply.Status == IPStatus.Success)
             {
                 return true;
             }
-            return true;
+            return false;
         }
         public static string RandomizeMAMPRepositoryServerName()
         {
