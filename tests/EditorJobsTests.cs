@@ -18,7 +18,7 @@ namespace MAMP.Tests
     /// PaneViewModel holds an ImageSource) and do not load under Mono: the tests run the core's
     /// calls they make on a host's folder, and the PHP the log pane follows through the install
     /// folder's php.exe, whose stand-in hands on to Debian's php; the editor's brace folding
-    /// (BraceFoldingStrategy, compiled in from 007) runs as it is.
+    /// (BraceFoldingStrategy, compiled in from ZENVOFEN) runs as it is.
     /// </summary>
     [Collection("settings database")]
     public sealed class EditorJobsTests : IDisposable

@@ -9,7 +9,7 @@ using Xunit;
 namespace MAMP.Tests
 {
     /// <summary>
-    /// servprocManagmentMAMP (018): its stop chain, run in this process against the service
+    /// servprocManagmentMAMP (servprocManagmentBRIDATIA): its stop chain, run in this process against the service
     /// stand-in, whose folder this process's SERVICES_STATE_FOLDER names (in-process users of it
     /// share this collection, so they do not run in parallel).
     /// </summary>

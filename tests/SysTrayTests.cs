@@ -11,7 +11,7 @@ using Xunit;
 namespace MAMP.Tests
 {
     /// <summary>
-    /// The tray (008) under Mono and Xvfb, for a user whose home, settings database and PRO flag
+    /// The tray (MAMPROSysTray) under Mono and Xvfb, for a user whose home, settings database and PRO flag
     /// are in a temporary folder. Its icon and menu run in TrayDriver (tests/TrayDriver), which
     /// sets them up as the tray's Program does and reads the menu; the single-instance check runs
     /// the tray's exe itself. The service helper is the install folder's stand-in, which logs its

@@ -175,7 +175,7 @@ namespace MAMP.Tests
             Assert.Equal(File.ReadAllText(Path.Combine(StackFixture.RepoRoot(), "stubs", "UpdateServer", "latest-version.txt")).Trim(), latest);
             // Compared with the program's own version, as the check compares it with ZENVOFEN.exe's.
             Assembly program = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/')
-                .Replace(Path.Combine("tests", "bin"), Path.Combine("007_ZENVOFEN", "bin")), "ZENVOFEN.exe"));
+                .Replace(Path.Combine("tests", "bin"), Path.Combine("ZENVOFEN", "bin")), "ZENVOFEN.exe"));
             double own = FileManager.GetMAMPFileVersionAsDouble(program);
             Assert.NotEqual(0, own);
             Assert.True(FileManager.GetDoubleFromFileVersion(latest) > own);
