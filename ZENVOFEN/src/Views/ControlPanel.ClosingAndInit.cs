@@ -283,10 +283,10 @@ namespace ZENVOFEN.Views
                     log.Add2Log(LogLevels.error, "Hosts file does not exist!");
                 }
             }
-            catch (Exception excHh)
+            catch (Exception ex)
             {
                 log.Add2Log(LogLevels.error, "Could not open file for write '" + hostsFile + "'. Blocked write.");
-                log.Add2Log(LogLevels.error, FileManager.GetAllMessagesFromExceptionAndInnerException(excHh));
+                log.Add2Log(LogLevels.error, FileManager.GetAllMessagesFromExceptionAndInnerException(ex));
                 return false;
             }
 
@@ -360,10 +360,10 @@ namespace ZENVOFEN.Views
             Task complete = postpone.ContinueWith((continuation2) =>
             {
                 //Return to Localhost if exists
-                VirtualHosts lohost = data.HostsCollection.SingleOrDefault(x => x.id == 1);
-                if (lohost != null)
+                VirtualHosts localhost = data.HostsCollection.SingleOrDefault(x => x.id == 1);
+                if (localhost != null)
                 {
-                    data.SelectedVirtualHost = lohost;
+                    data.SelectedVirtualHost = localhost;
                 }
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }
@@ -958,16 +958,16 @@ namespace ZENVOFEN.Views
             if (changeServiceAccess)
             {
                 ICollection<string> docRoots = new List<string>();
-                foreach (VirtualHosts hostzz in data.HostsCollection)
+                foreach (VirtualHosts host in data.HostsCollection)
                 {
                     // A document root is skipped when it starts with a root already in the list,
                     // e.g. "C:\www\site" is skipped once "C:\www" is stored. This is a plain
                     // string prefix test, so "C:\www2" also counts as covered by "C:\www", and the
                     // result depends on the order of HostsCollection.
-                    string found = docRoots.FirstOrDefault(x => hostzz.documentroot.StartsWith(x));
+                    string found = docRoots.FirstOrDefault(x => host.documentroot.StartsWith(x));
                     if (string.IsNullOrEmpty(found))
                     {
-                        docRoots.Add(hostzz.documentroot);
+                        docRoots.Add(host.documentroot);
                     }
                 }
                 // ElementAt throws unless ServiceRunId is a valid index into ServiceAccounts (0 to
