@@ -198,7 +198,7 @@ namespace ZENVOFEN.Views
 
                                        // Packages with id 0 have no stored row yet. They are
                                        // attached to the tracked virtual host entity.
-                                       foreach (PackageInstalled pack in host.installedPackages.Where(singz => singz.id == 0))
+                                       foreach (PackageInstalled pack in host.installedPackages.Where(p => p.id == 0))
                                        {
 
 
@@ -210,7 +210,7 @@ namespace ZENVOFEN.Views
 
                                    var saveHost = context.VirtualHostsData.SingleOrDefault(a => a.id == (int)data.SelectedVirtualHost.id);
 
-                                   var packageGuids = host.installedPackages.Where(singz => singz.id == 0);
+                                   var packageGuids = host.installedPackages.Where(p => p.id == 0);
 
                                    foreach (PackageInstalled package in packageGuids)
                                    {
