@@ -85,7 +85,7 @@ namespace ZENVOFEN.Views
                             throw contPostDownload.Exception;
                         }
 
-                        Task awL = dropbox.DownloadFileFromCloudAsync(
+                        Task downloadTask = dropbox.DownloadFileFromCloudAsync(
                             dropbox.DownloadOperationDropboxClient,
                             host,
                             data.mysqlport,
@@ -96,7 +96,7 @@ namespace ZENVOFEN.Views
                         // Blocks this pool thread until the async download ends. This keeps
                         // extraction from starting before the file exists, and any download fault
                         // is rethrown here wrapped in an AggregateException.
-                        awL.Wait();
+                        downloadTask.Wait();
                         return true;
                     });
 
@@ -648,13 +648,13 @@ namespace ZENVOFEN.Views
             // This catches only faults in the pack-result handler itself, for example an exception
             // thrown while showing the dialog.
             Task afterDpl = preAw.ContinueWith(
-                 contqw =>
+                 continuation =>
                  {
-                     if (contqw.Exception != null)
+                     if (continuation.Exception != null)
                      {
                          this.CloudLayerChangeState(false);
                          log.Add2Log("E", "Error in packing, preUpload section afterdpl Dropbox operation");
-                         log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerException(contqw.Exception));
+                         log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerException(continuation.Exception));
                      }
                  },
                  TaskScheduler.FromCurrentSynchronizationContext());
