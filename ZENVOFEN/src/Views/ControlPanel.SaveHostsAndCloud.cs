@@ -617,17 +617,17 @@ namespace ZENVOFEN.Views
 
                     // This continuation runs after the plain check, so cloudnormal is already
                     // known here.
-                    Task taskEncrypted = resultEncrypted.ContinueWith(contx =>
+                    Task taskEncrypted = resultEncrypted.ContinueWith(contEncrypted =>
                     {
-                        if (contx.Status != TaskStatus.RanToCompletion || contx.Exception != null)
+                        if (contEncrypted.Status != TaskStatus.RanToCompletion || contEncrypted.Exception != null)
                         {
                             log.Add2Log("E", "Error in Dropbox operations.");
-                            log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerException(contx.Exception));
+                            log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerException(contEncrypted.Exception));
                         }
                         else
                         {
                             // A non-null result means the encrypted file exists.
-                            if (contx.Exception == null && contx.Result != null)
+                            if (contEncrypted.Exception == null && contEncrypted.Result != null)
                             {
                                 cloudencrypted = true;
                             }
