@@ -223,10 +223,10 @@ namespace ZENVOFEN.Windows
                     if (zoomLevel > 1)
                     {
                         //Set the ZoomLevel from the loading url till 100% complete
-                        browser.FrameLoadStart += (s, argsi) =>
+                        browser.FrameLoadStart += (s, args) =>
                         {
                             var b = ((ChromiumWebBrowser)s);
-                            if (argsi.Frame.IsMain)
+                            if (args.Frame.IsMain)
                             {
                                 b.SetZoomLevel(zoomLevel);
                             }
