@@ -424,16 +424,16 @@ namespace ZENVOFEN.Views.AddHost
 
                 mysqldb.CloseConnection();
             }
-            catch (Exception exme)
+            catch (Exception ex)
             {
                 log.AddToLog("E", "There was an error in executing database name query. Please check log for more information.");
-                log.AddToLog("E", FileManager.GetAllMessagesFromExceptionAndInnerException(exme));
+                log.AddToLog("E", FileManager.GetAllMessagesFromExceptionAndInnerException(ex));
 
                 mysqlWatcher.EnableMonitoring();
 
                 // Monitoring is re-enabled before rethrowing so a failed check does not leave it
                 // off.
-                throw exme;
+                throw ex;
             }
 
 
@@ -445,8 +445,8 @@ namespace ZENVOFEN.Views.AddHost
 
                 // Backticks in the name are doubled so it stays one quoted identifier, e.g. a`b
                 // becomes `a``b`. IF NOT EXISTS makes a repeated run a no-op.
-                string sqlquery2 = "CREATE DATABASE IF NOT EXISTS `" + databaseName.Replace("`", "``") + "`";
-                mysqldb.ExecuteSQLOnPHPInline(sqlquery2);
+                string sqlquery = "CREATE DATABASE IF NOT EXISTS `" + databaseName.Replace("`", "``") + "`";
+                mysqldb.ExecuteSQLOnPHPInline(sqlquery);
 
 
 
@@ -493,10 +493,10 @@ namespace ZENVOFEN.Views.AddHost
             ));
 
             }
-            catch (Exception exmec)
+            catch (Exception ex)
             {
                 log.AddToLog("E", "There was an error in creating database. Please check log for more information.");
-                log.AddToLog("E", FileManager.GetAllMessagesFromExceptionAndInnerException(exmec));
+                log.AddToLog("E", FileManager.GetAllMessagesFromExceptionAndInnerException(ex));
 
                 mysqlWatcher.EnableMonitoring();
 
