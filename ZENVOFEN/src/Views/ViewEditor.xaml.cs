@@ -127,18 +127,18 @@ namespace ZENVOFEN.Views
 
         private void browser_LoadingStateChanged(object sender, CefSharp.LoadingStateChangedEventArgs e)
         {
-            var barows = sender as ChromiumWebBrowser;
-            if (barows != null)
+            var chromiumBrowser = sender as ChromiumWebBrowser;
+            if (chromiumBrowser != null)
             {
                 // LoadingStateChanged is raised off the UI thread, so the browser control is read
                 // through the dispatcher.
                 Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                 {
-                    Debug.WriteLine(barows.WebBrowser.ToString());
+                    Debug.WriteLine(chromiumBrowser.WebBrowser.ToString());
 
-                    IBrowser browser = barows.WebBrowser.GetBrowser();
-                    int identifier = barows.WebBrowser.GetBrowser().GetHashCode();
-                    IBrowserHost host = barows.WebBrowser.GetBrowser().GetHost();
+                    IBrowser browser = chromiumBrowser.WebBrowser.GetBrowser();
+                    int identifier = chromiumBrowser.WebBrowser.GetBrowser().GetHashCode();
+                    IBrowserHost host = chromiumBrowser.WebBrowser.GetBrowser().GetHost();
                 }));
             }
             // The loading flag is set on the raising thread, not through the dispatcher.
