@@ -148,7 +148,7 @@ namespace ZENVOFEN.Windows
             {
 
                 //Go through all targets
-                foreach (int dd in targetDbPath)
+                foreach (int targetDb in targetDbPath)
                 {
                     String sourceDBLocation = "";
                     String destinationDBLocation = "";
@@ -157,12 +157,12 @@ namespace ZENVOFEN.Windows
                     DispatchOnMainThread("Initializing database conversion...");
 
                     //When all databases to the higher db format
-                    if (dd == 1)
+                    if (targetDb == 1)
                     {
                         destinationDBLocation = Settings.GetAllUsersDB56Folder();
                     }
                     //When on only database upgrade process
-                    else if (dd == 2)
+                    else if (targetDb == 2)
                     {
                         destinationDBLocation = Settings.GetAllUsersDB57Folder();
                     }
@@ -176,20 +176,20 @@ namespace ZENVOFEN.Windows
                     if (DbSelection == 0)
                     {
 
-                        if (dd == 1)
+                        if (targetDb == 1)
                         {
                             sourceDBLocation = Settings.GetAllUsersDBFolder();
 
                         }
                         //When on only database upgrade process
-                        else if (dd == 2)
+                        else if (targetDb == 2)
                         {
                             sourceDBLocation = Settings.GetAllUsersDB56Folder();
                         }
                     }
                     else
                     {
-                        sourceDBLocation = (dd == 2 && targetDbPath.Contains(1)) ? Settings.GetAllUsersDB56Folder() : MAMPDbFolder;
+                        sourceDBLocation = (targetDb == 2 && targetDbPath.Contains(1)) ? Settings.GetAllUsersDB56Folder() : MAMPDbFolder;
                     }
 
                     log.Add2Log("I", "Checking for pid files in source folder: " + sourceDBLocation);
@@ -233,40 +233,40 @@ namespace ZENVOFEN.Windows
 
 
 
-                    log.Add2Log("I", "Copying finished ok for:" + dd.ToString());
+                    log.Add2Log("I", "Copying finished ok for:" + targetDb.ToString());
 
                     string mysqlbinfolder = null;
 
-                    if (dd == 1)
+                    if (targetDb == 1)
                     {
 
                         mysqlbinfolder = Settings.GetPathMySQLBinFolder(Constants.APP_MYSQL56);
 
                     }
-                    else if (dd == 2)
+                    else if (targetDb == 2)
                     {
                         mysqlbinfolder = Settings.GetPathMySQLBinFolder(Constants.APP_MYSQL57);
                     }
 
                     //Make the new ports and update latest configuration to target
-                    ConfiguratorFour cfx = new ConfiguratorFour(Settings.GetAllUsersMAMPFolder(), true, 0, false, true, MAMPCore.Utility.FileManager.ChangeBackSlashToSlash(mysqlbinfolder), MAMPCore.Utility.FileManager.ChangeBackSlashToSlash(destinationDBLocation));
+                    ConfiguratorFour configurator = new ConfiguratorFour(Settings.GetAllUsersMAMPFolder(), true, 0, false, true, MAMPCore.Utility.FileManager.ChangeBackSlashToSlash(mysqlbinfolder), MAMPCore.Utility.FileManager.ChangeBackSlashToSlash(destinationDBLocation));
 
                     string appmysql = "";
 
                     //When all databases to the higher db format
-                    if (dd == 1)
+                    if (targetDb == 1)
                     {
                         // Rewrites the configuration so the chosen version points at the new bin
                         // and data folders before it is started.
-                        cfx.UpdateMySQLConfigFileForSingleMySQLVersion(Constants.APP_MYSQL, Constants.APP_MYSQL56);
+                        configurator.UpdateMySQLConfigFileForSingleMySQLVersion(Constants.APP_MYSQL, Constants.APP_MYSQL56);
                         SelectedMySQL = Constants.APP_MYSQL56;
 
                         appmysql = MAMPCore.Utility.ConfManager.GetConfSavePathForApp(Constants.APP_MYSQL56);
                     }
                     //When on only database upgrade process
-                    else if (dd == 2)
+                    else if (targetDb == 2)
                     {
-                        cfx.UpdateMySQLConfigFileForSingleMySQLVersion(Constants.APP_MYSQL, Constants.APP_MYSQL57);
+                        configurator.UpdateMySQLConfigFileForSingleMySQLVersion(Constants.APP_MYSQL, Constants.APP_MYSQL57);
                         SelectedMySQL = Constants.APP_MYSQL57;
 
                         appmysql = MAMPCore.Utility.ConfManager.GetConfSavePathForApp(Constants.APP_MYSQL57);
@@ -291,11 +291,11 @@ namespace ZENVOFEN.Windows
 
                     String MySQLDataFolderNew = MAMPCore.Utility.FileManager.ChangeSlashToBackSlash(destinationDBLocation);
 
-                    List<String> lpf = null;
+                    List<String> pidFiles = null;
 
                     //Wait till mysql pid file appears; if none appears in time, the upgrade stops with an error
                     var pidWait = System.Diagnostics.Stopwatch.StartNew();
-                    while ((lpf = MAMPCore.Utility.FileManager.GetAllFileNamesFromDirectoryWithFileMask(MySQLDataFolderNew, "*.pid")).Count < 1)
+                    while ((pidFiles = MAMPCore.Utility.FileManager.GetAllFileNamesFromDirectoryWithFileMask(MySQLDataFolderNew, "*.pid")).Count < 1)
                     {
                         if (pidWait.Elapsed > TimeSpan.FromMinutes(2))
                         {
@@ -309,12 +309,12 @@ namespace ZENVOFEN.Windows
                     String foundpid = String.Empty;
 
                     // With several pid files the last one listed is taken as the server's.
-                    if (lpf.Count > 1)
+                    if (pidFiles.Count > 1)
                     {
                         log.Add2Log("E", "More than one MySQL pid file in destination db folder?");
                     }
 
-                    foreach (String st in lpf)
+                    foreach (String st in pidFiles)
                     {
                         foundpid = st;
                         log.Add2Log("I", "MySQL PID file location is: " + foundpid);
@@ -329,19 +329,19 @@ namespace ZENVOFEN.Windows
                     log.Add2Log("I", "Starting upgrade process.");
 
                     //Start the upgrade process which unlocks the database folder
-                    string cmdm = " " + string.Format(Constants.mysqlCmdUpgradeMysqlCommand, cpw, data.mysqlport.ToString());
+                    string upgradeCmd = " " + string.Format(Constants.mysqlCmdUpgradeMysqlCommand, cpw, data.mysqlport.ToString());
 
                     // mysql_upgrade needs the server running on data.mysqlport; the wait below
                     // blocks until that process has exited.
-                    int pid11 = MAMPCore.Utility.ProcessStartHelper.DoShellExecuteCommandErrorResultEventOutputBlockUI(
+                    int upgradePid = MAMPCore.Utility.ProcessStartHelper.DoShellExecuteCommandErrorResultEventOutputBlockUI(
                                     Settings.GetBaseMampPath(),
                                     "bin\\" + SelectedMySQL + "\\bin\\mysql_upgrade.exe",
-                                    cmdm,
+                                    upgradeCmd,
                                     null, null, null);
 
                     log.Add2Log("I", "Finished upgrade, Checking if mysqlupgrade is still active.");
 
-                    while (MAMPCore.Utility.ProccessHelper.IsProcessActive(pid11))
+                    while (MAMPCore.Utility.ProccessHelper.IsProcessActive(upgradePid))
                     {
                         Console.WriteLine("Process still active.");
                     }
@@ -378,12 +378,12 @@ namespace ZENVOFEN.Windows
                     log.Add2Log("I", "Write mysql version text file.");
 
                     //NOW write desired MySQL text file version!
-                    if (dd == 1)
+                    if (targetDb == 1)
                     {
                         //Save new database version
                         MAMPCore.Utility.FileManager.SaveTextToFile(destinationDBLocation + Constants.MySQLDBVersionFileName, Constants.MySQLVersion56);
                     }
-                    else if (dd == 2)
+                    else if (targetDb == 2)
                     {
                         //Save new database version
                         MAMPCore.Utility.FileManager.SaveTextToFile(destinationDBLocation + Constants.MySQLDBVersionFileName, Constants.MySQLVersion57);
