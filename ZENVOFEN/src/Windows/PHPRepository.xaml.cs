@@ -156,7 +156,7 @@ namespace ZENVOFEN.Windows
             log.Add2Log("I", "File MD5: " + currEntry.md5);
 
             //Make download
-            DonwloadFileAsync dda = new DonwloadFileAsync(
+            DonwloadFileAsync downloadWindow = new DonwloadFileAsync(
                 data,
                 url,
                 localPHPRepository,
@@ -165,7 +165,7 @@ namespace ZENVOFEN.Windows
 
             this.Close();
 
-            dda.ShowDialog();
+            downloadWindow.ShowDialog();
         }
 
 
