@@ -113,12 +113,12 @@ namespace ZENVOFEN.Views
         {
             using (Infrastructure.Services.Model ctx = new Infrastructure.Services.Model())
             {
-                IQueryable<AppSettings> inif = from settings in ctx.AppSettingsData
+                IQueryable<AppSettings> rows = from settings in ctx.AppSettingsData
                                                select settings;
 
                 // Each row overwrites appDataSettings, so the last row read wins. The map makes a
                 // separate copy that stays usable after the context is disposed.
-                foreach (AppSettings item in inif)
+                foreach (AppSettings item in rows)
                 {
                     Mapper.Reset(); Mapper.Initialize(cfg => cfg.CreateMap<AppSettings, AppSettings>());
                     appDataSettings = Mapper.Map<AppSettings, AppSettings>(item);
@@ -138,9 +138,9 @@ namespace ZENVOFEN.Views
             // The check picks among the installed versions.
             InitPHPVersionLists();
 
-            OSDetails osdet = SytemInformation.GetOSDetails();
+            OSDetails osDetails = SytemInformation.GetOSDetails();
 
-            if (!osdet.VistaOrNewer)
+            if (!osDetails.VistaOrNewer)
             {
                 //On OS older than Vista Set PHP version to 5.4.x
                 log.Add2Log("I", "Setting php version for old OS (OS<Vista, XP or 2003, etc.)");
@@ -708,14 +708,14 @@ namespace ZENVOFEN.Views
         private bool UpdateMySQLPassword()
         {
             AppSettings settings = null;
-            IQueryable<AppSettings> inif;
+            IQueryable<AppSettings> rows;
             using (Infrastructure.Services.Model ctx = new Infrastructure.Services.Model())
             {
-                inif = from pref in ctx.AppSettingsData
+                rows = from pref in ctx.AppSettingsData
                        select pref;
 
                 // Each row overwrites settings, so only the last row read counts.
-                foreach (AppSettings pref in inif)
+                foreach (AppSettings pref in rows)
                 {
                     Mapper.Reset(); Mapper.Initialize(cfg => cfg.CreateMap<AppSettings, AppSettings>());
                     settings = Mapper.Map<AppSettings, AppSettings>(pref);
