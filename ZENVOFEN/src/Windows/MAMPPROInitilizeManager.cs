@@ -155,8 +155,8 @@ namespace ZENVOFEN.Windows
 
                 // Folders must exist before the configuration files are regenerated into them, and
                 // services are installed last because they use those files.
-                ProVersionFileStructureManager manifier = new ProVersionFileStructureManager();
-                manifier.CreateMAMPPROFolderStructure();
+                ProVersionFileStructureManager structureManager = new ProVersionFileStructureManager();
+                structureManager.CreateMAMPPROFolderStructure();
 
                 #region Simple Logging
 
