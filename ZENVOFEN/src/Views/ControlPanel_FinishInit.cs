@@ -63,7 +63,7 @@ namespace ZENVOFEN.Views
             log.Add2Log("I", "Initilizied UI data model.");
 
             log.Add2Log("I", "Checking Current PHP Version.");
-            ZENVOFEN.Model.PostPHPSetActions rsult = CheckCurrentPHPVersion();
+            ZENVOFEN.Model.PostPHPSetActions postActions = CheckCurrentPHPVersion();
             var username = data.ServiceAccounts.ElementAt(data.ServiceRunId);
             // ElementAt throws unless ServiceRunId is a valid index into ServiceAccounts, which
             // PopulateAllServiceAccounts fills above. If it throws, none of the remaining startup
@@ -77,7 +77,7 @@ namespace ZENVOFEN.Views
             CheckAndHideMenuPHPItems();
             rbHosts.IsChecked = true;
 
-            workerReconfigureConfFiles.RunWorkerAsync(rsult);
+            workerReconfigureConfFiles.RunWorkerAsync(postActions);
 
             CheckPHPVersionsPresenceFCGIMode();
             data_PhpVersionChanged();
