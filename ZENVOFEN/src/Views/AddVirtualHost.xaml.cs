@@ -49,8 +49,8 @@ namespace ZENVOFEN.Views
 
             // CloseWindow is passed in so the wizard page can close its host window when it is
             // done.
-            var atview = new Main(this.data, this.log, this.eventAggregator, this.mysqlWatcher, this.sslrequest, this.saverestartRequest, this.CloseWindow, PostInstallActions);
-            this.MyFrame.Navigate(atview);
+            var mainPage = new Main(this.data, this.log, this.eventAggregator, this.mysqlWatcher, this.sslrequest, this.saverestartRequest, this.CloseWindow, PostInstallActions);
+            this.MyFrame.Navigate(mainPage);
         }
 
 
