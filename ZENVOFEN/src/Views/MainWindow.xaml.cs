@@ -54,17 +54,17 @@ namespace ZENVOFEN.Views
         {
             if (param == true)
             {
-                ServicesStartManagerFour.StartServiceSingleMode(MAMPCore.Constants.serviceNameMampDNS, data.ActiveServers[3]);
+                ServicesStartManagerFour.StartServiceSingleMode(MAMPCore.Constants.serviceNameMampDNS, data.ActiveServers[(int)ServerNames.DynDNS]);
             }
             else
             {
                 // A server at state 0 keeps its state. Any other state is set to 4 before the stop
                 // call, so the stop begins from a known value.
-                if (data.ActiveServers[3].serverstate != 0)
+                if (data.ActiveServers[(int)ServerNames.DynDNS].serverstate != ServerState.NotRunning)
                 {
-                    data.ActiveServers[3].serverstate = 4;
+                    data.ActiveServers[(int)ServerNames.DynDNS].serverstate = ServerState.ServiceStopping;
                 }
-                ServicesStartManagerFour.StopServiceSingleMode(MAMPCore.Constants.serviceNameMampDNS, data.ActiveServers[3]);
+                ServicesStartManagerFour.StopServiceSingleMode(MAMPCore.Constants.serviceNameMampDNS, data.ActiveServers[(int)ServerNames.DynDNS]);
             }
         }
         
@@ -75,24 +75,24 @@ namespace ZENVOFEN.Views
             if (param == true)
             {
                 // At state 10 or 11 a start request is ignored entirely.
-                if (data.ActiveServers[2].serverstate == 10 || data.ActiveServers[2].serverstate == 11)
+                if (data.ActiveServers[(int)ServerNames.MySQL].serverstate == 10 || data.ActiveServers[(int)ServerNames.MySQL].serverstate == 11)
                 {
                     return;
                 }
                 // At state 2 no start call is made.
-                if (data.ActiveServers[2].serverstate != 2)
+                if (data.ActiveServers[(int)ServerNames.MySQL].serverstate != ServerState.Running)
                 {
-                    ManualStartOfServiceOrProcess(MAMPCore.Constants.mysqlservicename, data.ActiveServers[2], true);
+                    ManualStartOfServiceOrProcess(MAMPCore.Constants.mysqlservicename, data.ActiveServers[(int)ServerNames.MySQL], true);
                 }
             }
             else
             {
                 // As with DNS, state 0 is kept and any other state becomes 4 before the stop call.
-                if (data.ActiveServers[2].serverstate != 0)
+                if (data.ActiveServers[(int)ServerNames.MySQL].serverstate != ServerState.NotRunning)
                 {
-                    data.ActiveServers[2].serverstate = 4;
+                    data.ActiveServers[(int)ServerNames.MySQL].serverstate = ServerState.ServiceStopping;
                 }
-                ManualStartOfServiceOrProcess(MAMPCore.Constants.mysqlservicename, data.ActiveServers[2], false);
+                ManualStartOfServiceOrProcess(MAMPCore.Constants.mysqlservicename, data.ActiveServers[(int)ServerNames.MySQL], false);
             }
         }
 
@@ -103,22 +103,22 @@ namespace ZENVOFEN.Views
         {
             if (param == true)
             {
-                if (data.ActiveServers[1].serverstate == 10 || data.ActiveServers[1].serverstate == 11)
+                if (data.ActiveServers[(int)ServerNames.Nginx].serverstate == 10 || data.ActiveServers[(int)ServerNames.Nginx].serverstate == 11)
                 {
                     return;
                 }
-                if (data.ActiveServers[1].serverstate != 2)
+                if (data.ActiveServers[(int)ServerNames.Nginx].serverstate != ServerState.Running)
                 {
-                    ManualStartOfServiceOrProcess(MAMPCore.Constants.servicenamenginx, data.ActiveServers[1], true);
+                    ManualStartOfServiceOrProcess(MAMPCore.Constants.servicenamenginx, data.ActiveServers[(int)ServerNames.Nginx], true);
                 }
             }
             else
             {
-                if (data.ActiveServers[1].serverstate != 0)
+                if (data.ActiveServers[(int)ServerNames.Nginx].serverstate != ServerState.NotRunning)
                 {
-                    data.ActiveServers[1].serverstate = 4;
+                    data.ActiveServers[(int)ServerNames.Nginx].serverstate = ServerState.ServiceStopping;
                 }
-                ManualStartOfServiceOrProcess(MAMPCore.Constants.servicenamenginx, data.ActiveServers[1], false);
+                ManualStartOfServiceOrProcess(MAMPCore.Constants.servicenamenginx, data.ActiveServers[(int)ServerNames.Nginx], false);
             }
         }
         #endregion
