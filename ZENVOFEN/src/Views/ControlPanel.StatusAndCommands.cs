@@ -899,7 +899,7 @@ namespace ZENVOFEN.Views
         {
             log.Add2Log("E", "MySQL not started.");
             log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerException(e));
-            data.ActiveServers[2].serverstate = ServerState.NotRunning;
+            data.ActiveServers[(int)MAMPCore.Model.ServerNames.MySQL].serverstate = ServerState.NotRunning;
         }
 
         /// <summary>
@@ -909,7 +909,7 @@ namespace ZENVOFEN.Views
         private void mysqlstartedprocess(Int32 ProcID)
         {            
             // mysql is not fully started here            
-            data.ActiveServers[2].serverstate = ServerState.Running;
+            data.ActiveServers[(int)MAMPCore.Model.ServerNames.MySQL].serverstate = ServerState.Running;
         }
 
 
