@@ -90,14 +90,14 @@ namespace ZENVOFEN.ViewModels
         // files and folders alike.
         var newName = FileManager.GetDirectoryNameFromPath(FileManager.AppendBackSlashOnEndPath(e.FullPath));
         FindObjectAndUpdateFromList(itemToUpdateSingle, e.FullPath, newName);
-        var nrfo = new NotifyFileObjectRename();
-        nrfo.OldFullPath = e.OldFullPath;
-        nrfo.OldName = e.OldName;
-        nrfo.FullPath = e.FullPath;
-        nrfo.Name = newName;
+        var renameNotice = new NotifyFileObjectRename();
+        renameNotice.OldFullPath = e.OldFullPath;
+        renameNotice.OldName = e.OldName;
+        renameNotice.FullPath = e.FullPath;
+        renameNotice.Name = newName;
         // Other views learn of the rename only through this event, and only after the tree node
         // has been updated.
-        eventAggregator.GetEvent<NotifyRenameFileObjectAggregator>().Publish(nrfo);
+        eventAggregator.GetEvent<NotifyRenameFileObjectAggregator>().Publish(renameNotice);
       }
     }
 
@@ -303,10 +303,10 @@ namespace ZENVOFEN.ViewModels
       {
         if (items == item)
         {
-          var singo = items as SingleItemViewModel;
+          var singleItem = items as SingleItemViewModel;
           Application.Current.Dispatcher.Invoke(delegate
           {
-            Children.Remove(singo);
+            Children.Remove(singleItem);
           } // end of dispatch
           );
           return;
@@ -354,16 +354,16 @@ namespace ZENVOFEN.ViewModels
       {
         if (items == item)
         {
-          var singo = items as SingleItemViewModel;
+          var singleItem = items as SingleItemViewModel;
           Application.Current.Dispatcher.Invoke(delegate
           {
-            if (singo != null)
+            if (singleItem != null)
             {
-              singo.FullPath = path;
-              singo.Name = name;
-              if (singo.IsDir)
+              singleItem.FullPath = path;
+              singleItem.Name = name;
+              if (singleItem.IsDir)
               {
-                UpdateAllModelFilesAndFoldersPaths(singo);
+                UpdateAllModelFilesAndFoldersPaths(singleItem);
               }
             }
           } // end of dispatch
@@ -412,14 +412,14 @@ namespace ZENVOFEN.ViewModels
       {
         if (items == item)
         {
-          var singo = items as SingleItemViewModel;
-          if (singo != null)
+          var singleItem = items as SingleItemViewModel;
+          if (singleItem != null)
           {
-            singo.FullPath = path;
-            singo.Name = name;
-            if (singo.IsDir)
+            singleItem.FullPath = path;
+            singleItem.Name = name;
+            if (singleItem.IsDir)
             {
-              UpdateAllModelFilesAndFoldersPaths(singo);
+              UpdateAllModelFilesAndFoldersPaths(singleItem);
             }
           }
         }
