@@ -560,7 +560,7 @@ namespace ZENVOFEN.ViewModels
     {
       get
       {
-        return ISC.ConvertFromInvariantString("pack://application:,,,/Images/filemanager.png" as string) as ImageSource;
+        return ISC.ConvertFromInvariantString("pack://application:,,,/Images/filemanager.png") as ImageSource;
       }
     }
 
@@ -699,7 +699,7 @@ namespace ZENVOFEN.ViewModels
           dropInfo.Effects = DragDropEffects.Copy;
           return;
         }
-        var fileList = ((DataObject) (object) dropInfo.Data).GetFileDropList().Cast<string>();
+        var fileList = ((DataObject) dropInfo.Data).GetFileDropList().Cast<string>();
         dropInfo.Effects = fileList.Any(item =>
         {
           var extension = System.IO.Path.GetExtension(item);
@@ -849,7 +849,7 @@ namespace ZENVOFEN.ViewModels
       { 
       // A shell drop arrives as a DataObject; the list is read once into memory so that it can be
       // counted and then walked.
-      var fileList = ((DataObject) (object) dropInfo.Data).GetFileDropList().Cast<string>().ToList();
+      var fileList = ((DataObject) dropInfo.Data).GetFileDropList().Cast<string>().ToList();
         if (fileList.Count() > 0)
         {
           if (MessageBox.Show(
