@@ -159,11 +159,11 @@ namespace ZENVOFEN.ViewModels {
 
             Task<string> task = Task<string>.Factory.StartNew(() => {
                 string result = ReadEndTokens(path, 100, Encoding.UTF8, "\n");
-                List<string> strings_2 = new List<string>();
+                List<string> tailLines = new List<string>();
                 using (StringReader reader = new StringReader(result)) {
                     string line;
                     while ((line = reader.ReadLine()) != null) {
-                        strings_2.Add(line);
+                        tailLines.Add(line);
                     }
                 }
                 // Except is a set difference, so a new line whose text equals any line already
@@ -171,11 +171,11 @@ namespace ZENVOFEN.ViewModels {
                 // LogTextOld is read and appended on a worker thread.
                 StringBuilder builder = new StringBuilder();
                 lock (_logTextOldLock) {
-                    var deseb = GetListDifference(LogTextOld, strings_2).ToList();
+                    var newLines = GetListDifference(LogTextOld, tailLines).ToList();
 
-                    foreach (var des in deseb) {
-                        builder.AppendLine(des);
-                        LogTextOld.Add(des);
+                    foreach (var newLine in newLines) {
+                        builder.AppendLine(newLine);
+                        LogTextOld.Add(newLine);
                     }
                 }
 
@@ -246,9 +246,8 @@ namespace ZENVOFEN.ViewModels {
 
         #region Compare Old and new Log
 
-        private IEnumerable<string> GetListDifference(List<string> a1, List<string> a2) {
-            var a = a2.Except(a1);
-            return a;
+        private IEnumerable<string> GetListDifference(List<string> seenLines, List<string> readLines) {
+            return readLines.Except(seenLines);
         }
 
         private List<string> GetStringsDifference(string s1, string s2) {
