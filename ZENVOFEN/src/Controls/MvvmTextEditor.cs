@@ -145,7 +145,7 @@ namespace ZENVOFEN.Controls
                     // and dependency properties cannot be read from the task.
                     string FileFullText = textedit.Document.Text;
                     string filenametosave = textedit.GetValue(ScrapPadFileNameProperty) as string;
-                    var osave = Task.Factory.StartNew(() =>
+                    var saveTask = Task.Factory.StartNew(() =>
                     {
                         // An empty pad is never written, so clearing it leaves the last saved
                         // content on disk.
@@ -325,7 +325,7 @@ namespace ZENVOFEN.Controls
                         // Removes the prefix already typed, which starts at the caret offset
                         // captured when this window was built. For token "echo" and offset 106,
                         // the range 102..106 is cleared.
-                        completionWindow.CompletionList.InsertionRequested += delegate (Object sn, EventArgs exaz)
+                        completionWindow.CompletionList.InsertionRequested += delegate (Object sn, EventArgs args)
                         {
                             if (sn is CompletionList)
                             {
@@ -363,19 +363,18 @@ namespace ZENVOFEN.Controls
                 double selectedfont = this.FontSize + e.Delta / 25d;
                 System.Diagnostics.Debug.WriteLine("Mousewheel font size: " + selectedfont.ToString());
                 System.Diagnostics.Debug.WriteLine("Mousewheel font size: " + e.Delta);
-                var dpo = sender as DependencyObject;
                 // Zoom does nothing unless the bound view is a FileViewModel.
-                var ezf = this.GetValue(FileViewProperty) as ViewModels.FileViewModel;
+                var fileView = this.GetValue(FileViewProperty) as ViewModels.FileViewModel;
 
-                if (ezf != null)
+                if (fileView != null)
                 {
                     if (e.Delta > 0)
                     {
-                        ezf.FontSizeText = ezf.FontSizeText + 1;
+                        fileView.FontSizeText = fileView.FontSizeText + 1;
                     }
                     else
                     {
-                        ezf.FontSizeText = ezf.FontSizeText - 1;
+                        fileView.FontSizeText = fileView.FontSizeText - 1;
                     }
                 }
             }
