@@ -38,44 +38,44 @@ namespace ZENVOFEN.Utility
             var output = new StringBuilder();
 
             output.AppendLine("************ TESTING VC 2008 RUNTIMES ************");
-            var wr1 = this.startProcess(this.MAMPPath + "\\bin\\vctests\\testvc8.exe");
-            if (wr1 == 789)
+            var exitCode = this.startProcess(this.MAMPPath + "\\bin\\vctests\\testvc8.exe");
+            if (exitCode == 789)
             {
                 IsVC2008 = true;
             }
 
-            output.AppendLine(wr1.ToString());
+            output.AppendLine(exitCode.ToString());
 
             output.AppendLine("************ TESTING VC 2010 RUNTIMES ************");
-            wr1 = this.startProcess(this.MAMPPath + "\\bin\\vctests\\testvc10.exe");
-            if (wr1 == 789)
+            exitCode = this.startProcess(this.MAMPPath + "\\bin\\vctests\\testvc10.exe");
+            if (exitCode == 789)
             {
                 IsVC2010 = true;
             }
 
-            output.AppendLine(wr1.ToString());
+            output.AppendLine(exitCode.ToString());
 
             // The 2012 and 2015 checks run only on Vista or newer; older systems need just 2008
             // and 2010.
             if (IsVistaOrNewer)
             {
                 output.AppendLine("************ TESTING VC 2012 RUNTIMES ************");
-                wr1 = this.startProcess(this.MAMPPath + "\\bin\\vctests\\testvc11.exe");
-                if (wr1 == 789)
+                exitCode = this.startProcess(this.MAMPPath + "\\bin\\vctests\\testvc11.exe");
+                if (exitCode == 789)
                 {
                     IsVC2012 = true;
                 }
 
-                output.AppendLine(wr1.ToString());
+                output.AppendLine(exitCode.ToString());
 
                 output.AppendLine("************ TESTING VC 2015 RUNTIMES ************");
-                wr1 = this.startProcess(this.MAMPPath + "\\bin\\vctests\\testvc14.exe");
-                if (wr1 == 789)
+                exitCode = this.startProcess(this.MAMPPath + "\\bin\\vctests\\testvc14.exe");
+                if (exitCode == 789)
                 {
                     IsVC2015 = true;
                 }
 
-                output.AppendLine(wr1.ToString());
+                output.AppendLine(exitCode.ToString());
 
                 if (IsVC2008 && IsVC2010 && IsVC2012 && IsVC2015)
                 {
