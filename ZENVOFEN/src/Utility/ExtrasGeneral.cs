@@ -200,7 +200,7 @@ namespace ZENVOFEN.Utility
         
         private void CompletedJSONPackage(object text, object args) {
             var jsonText = (String)text;
-            var pathtototsave = data.SelectedVirtualHost.documentroot + "\\" + Constants.mampinstaller_app + "\\" + Constants.mamppackagemanifestfile;
+            var manifestFilePath = data.SelectedVirtualHost.documentroot + "\\" + Constants.mampinstaller_app + "\\" + Constants.mamppackagemanifestfile;
             var manifestObject = JsonConvert.DeserializeObject<PackageManifest>(jsonText);
             var c = new InstallerManifest();
             c.name = manifestObject.name;
@@ -219,7 +219,7 @@ namespace ZENVOFEN.Utility
 
             }
             var jsonInstallerText = JsonConvert.SerializeObject(c);
-            FileManager.SaveTextToFile(pathtototsave, jsonInstallerText);
+            FileManager.SaveTextToFile(manifestFilePath, jsonInstallerText);
             
             ExecuteAddingWordpressPackage();
         }
