@@ -133,13 +133,13 @@ namespace ZENVOFEN.ViewModels {
 
             // Überprüfen ssl um richtige Url zu erstellen zb: http oder https
 
-            string IsSSlChecked = "http://";
+            string scheme = "http://";
             if (isSSL)
             {
-                IsSSlChecked = "https://";
+                scheme = "https://";
             }
 
-            string url = IsSSlChecked + hostname + portnew + "/" + innerpath;
+            string url = scheme + hostname + portnew + "/" + innerpath;
 
             return url;
         }
