@@ -404,8 +404,8 @@ namespace ZENVOFEN.ViewModels
         {
             if (FileManager.IsImageFile(filepath))
             {
-                var TAB = _files.OfType<StartPageViewModel>().ToList();
-                var fileViewModelStart = TAB.FirstOrDefault(fm => fm.FilePath == filepath);
+                var tabs = _files.OfType<StartPageViewModel>().ToList();
+                var fileViewModelStart = tabs.FirstOrDefault(fm => fm.FilePath == filepath);
 
                 if (fileViewModelStart != null)
                 {
@@ -421,8 +421,8 @@ namespace ZENVOFEN.ViewModels
             }
             else
             {
-                var TAB = _files.OfType<FileViewModel>().ToList();
-                var fileViewModel = TAB.FirstOrDefault(fm => fm.FilePath == filepath);
+                var tabs = _files.OfType<FileViewModel>().ToList();
+                var fileViewModel = tabs.FirstOrDefault(fm => fm.FilePath == filepath);
 
                 if (fileViewModel != null)
                 {
@@ -710,62 +710,62 @@ namespace ZENVOFEN.ViewModels
         /// Only PHP and HTML are seeded from embedded templates; the other types start empty. Each
         /// path comes from GetNewFileName, which picks a name with no existing file.
         /// </summary>
-        bool CreateNewFile(FileAppType fileTypex, string path)
+        bool CreateNewFile(FileAppType fileType, string path)
         {
             string newfilename = "untitled";
 
             string source = string.Empty;
             string newpath = null;
-            if (fileTypex == FileAppType.PHP)
+            if (fileType == FileAppType.PHP)
             {
                 newpath = GetNewFileName(path, newfilename, ".php");
 
                 source = ResourceManager.GetResourceText("MAMPCore.Resources.Templates.editor.new.php.txt");
                 FileManager.SaveTextToFile(newpath, source, false);
             }
-            if (fileTypex == FileAppType.HTML)
+            if (fileType == FileAppType.HTML)
             {
                 newpath = GetNewFileName(path, newfilename, ".html");
                 source = ResourceManager.GetResourceText("MAMPCore.Resources.Templates.editor.new.html.txt");
 
                 FileManager.SaveTextToFile(newpath, source, false);
             }
-            if (fileTypex == FileAppType.CSS)
+            if (fileType == FileAppType.CSS)
             {
                 newpath = GetNewFileName(path, newfilename, ".css");
                 source = string.Empty;
 
                 FileManager.SaveTextToFile(newpath, source, false);
             }
-            if (fileTypex == FileAppType.JAVASCRIPT)
+            if (fileType == FileAppType.JAVASCRIPT)
             {
                 newpath = GetNewFileName(path, newfilename, ".js");
                 source = string.Empty;
 
                 FileManager.SaveTextToFile(newpath, source, false);
             }
-            if (fileTypex == FileAppType.PERL)
+            if (fileType == FileAppType.PERL)
             {
                 newpath = GetNewFileName(path, newfilename, ".pl");
                 source = string.Empty;
 
                 FileManager.SaveTextToFile(newpath, source, false);
             }
-            if (fileTypex == FileAppType.PYTHON)
+            if (fileType == FileAppType.PYTHON)
             {
                 newpath = GetNewFileName(path, newfilename, ".py");
                 source = string.Empty;
 
                 FileManager.SaveTextToFile(newpath, source, false);
             }
-            if (fileTypex == FileAppType.RUBY)
+            if (fileType == FileAppType.RUBY)
             {
                 newpath = GetNewFileName(path, newfilename, ".rb");
                 source = string.Empty;
 
                 FileManager.SaveTextToFile(newpath, source, false);
             }
-            if (fileTypex == FileAppType.TXT)
+            if (fileType == FileAppType.TXT)
             {
                 newpath = GetNewFileName(path, newfilename, ".txt");
                 source = string.Empty;
@@ -773,7 +773,7 @@ namespace ZENVOFEN.ViewModels
                 FileManager.SaveTextToFile(newpath, source, false);
             }
 
-            // newpath stays null only when fileTypex matched none of the branches above; a failed
+            // newpath stays null only when fileType matched none of the branches above; a failed
             // write leaves no file at newpath.
             if (newpath == null || !FileManager.FileExists(newpath))
             {
@@ -1366,10 +1366,10 @@ namespace ZENVOFEN.ViewModels
 
         private void OpenPage(Object selectedMenuItem)
         {
-            SingleItemViewModel sil = selectedMenuItem as SingleItemViewModel;
-            Debug.WriteLine(sil.Name);
-            Debug.WriteLine(sil.FullPath);
-            Debug.WriteLine(sil.IsDir);
+            SingleItemViewModel singleItem = selectedMenuItem as SingleItemViewModel;
+            Debug.WriteLine(singleItem.Name);
+            Debug.WriteLine(singleItem.FullPath);
+            Debug.WriteLine(singleItem.IsDir);
         }
 
         internal void PerformSearch()
@@ -1390,7 +1390,7 @@ namespace ZENVOFEN.ViewModels
         private void SelectSearchItem(Object selectedMenuItem)
         {
             PerformSearch();
-            SingleItemViewModel sil = selectedMenuItem as SingleItemViewModel;
+            SingleItemViewModel singleItem = selectedMenuItem as SingleItemViewModel;
         }
 
         readonly ReadOnlyCollection<SingleItemViewModel> _items;
