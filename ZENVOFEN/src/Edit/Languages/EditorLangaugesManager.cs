@@ -32,11 +32,11 @@ namespace ZENVOFEN.Edit.Languages
             separatorline.IsSeparator = true;
             separatorline.fmv = fileVM;
             // add a menu entry, so that we can remove highlighting. This has no underlying definition
-            IMenuItemEx firstItem = new LangaugeMenuItem();
+            IMenuItemEx noneItem = new LangaugeMenuItem();
             // "None" has no definition behind it and is used to clear highlighting.
-            firstItem.Header = "None";
-            firstItem.fmv = fileVM;
-            EditorLanguages.Add(firstItem);
+            noneItem.Header = "None";
+            noneItem.fmv = fileVM;
+            EditorLanguages.Add(noneItem);
             return false;
         }
     }
