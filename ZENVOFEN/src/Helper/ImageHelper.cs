@@ -193,7 +193,7 @@ namespace ZENVOFEN.Helper
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             bool valuesModified = false;
-            bool guardfound = true;
+            bool noValidationErrors = true;
 
             Debug.WriteLine("values are:" + values[0]);
 
@@ -211,11 +211,11 @@ namespace ZENVOFEN.Helper
                 if (errorsCollection != null)
                 {
                     if (errorsCollection.Count > 0)
-                        guardfound = false;
+                        noValidationErrors = false;
                 }
             }
 
-            bool totalBool = valuesModified && guardfound;
+            bool totalBool = valuesModified && noValidationErrors;
 
             return totalBool;
         }
@@ -400,7 +400,7 @@ namespace ZENVOFEN.Helper
 
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            bool textBoxContentEmpty = false;
+            bool anyEntryNonEmpty = false;
             bool cbJobAdded = false;
             bool cbJobSoftAdded = false;
             bool cbJobDriveAdded = false;
@@ -413,35 +413,35 @@ namespace ZENVOFEN.Helper
                 {
                     // The shared flag is set whenever any single entry is non-empty, but only the
                     // per-entry flags decide the result.
-                    cbJobAdded = textBoxContentEmpty = true;
+                    cbJobAdded = anyEntryNonEmpty = true;
                 }
             }
             if (values[1] is string)
             {
                 if (!string.IsNullOrEmpty(values[1] as string))
                 {
-                    cbJobSoftAdded = textBoxContentEmpty = true;
+                    cbJobSoftAdded = anyEntryNonEmpty = true;
                 }
             }
             if (values[2] is string)
             {
                 if (!string.IsNullOrEmpty(values[2] as string))
                 {
-                    cbJobDriveAdded = textBoxContentEmpty = true;
+                    cbJobDriveAdded = anyEntryNonEmpty = true;
                 }
             }
             if (values[3] is string)
             {
                 if (!string.IsNullOrEmpty(values[3] as string))
                 {
-                    cbJobPMAdded = textBoxContentEmpty = true;
+                    cbJobPMAdded = anyEntryNonEmpty = true;
                 }
             }
             if (values[4] is string)
             {
                 if (!string.IsNullOrEmpty(values[4] as string))
                 {
-                    cbJobPMNotificationsAdded = textBoxContentEmpty = true;
+                    cbJobPMNotificationsAdded = anyEntryNonEmpty = true;
                 }
             }
 
