@@ -79,7 +79,7 @@ namespace ZENVOFEN.Converters
             {
                 // The stop image is used only if the list has at least five servers and one of the
                 // first three has state 2. With four or fewer servers it always shows start.
-                if ((sv.Count > 4) && (sv[0].serverstate == 2 || sv[1].serverstate == 2 || sv[2].serverstate == 2))
+                if ((sv.Count > 4) && (sv[0].serverstate == ServerState.Running || sv[1].serverstate == ServerState.Running || sv[2].serverstate == ServerState.Running))
                     uri = new Uri("pack://application:,,,/Media/stop2.png");
             }
             BitmapImage bi = new BitmapImage(uri);
@@ -100,7 +100,7 @@ namespace ZENVOFEN.Converters
             if (sv != null)
             {
                 // Uses the same rule as the image converter, so the caption and the image agree.
-                if ((sv.Count > 4) && (sv[0].serverstate == 2 || sv[1].serverstate == 2 || sv[2].serverstate == 2))
+                if ((sv.Count > 4) && (sv[0].serverstate == ServerState.Running || sv[1].serverstate == ServerState.Running || sv[2].serverstate == ServerState.Running))
                     return Resources.ControlPanel_StopAll;
             }
             return Resources.ControlPanel_StartAll;
