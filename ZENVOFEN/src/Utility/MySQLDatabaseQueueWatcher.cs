@@ -124,7 +124,7 @@ namespace ZENVOFEN.Utility
         {
             // Events count only while monitoring is enabled and entry 2 of ActiveServers has
             // serverstate 2. Other events are dropped, not queued.
-            if (data != null && data.ActiveServers[2].serverstate == 2 && enabledMonitoring)
+            if (data != null && data.ActiveServers[(int)ServerNames.MySQL].serverstate == ServerState.Running && enabledMonitoring)
             {
                 System.Diagnostics.Debug.WriteLine("Changed");
                 AddToWatcher(System.DateTime.Now);
@@ -133,7 +133,7 @@ namespace ZENVOFEN.Utility
 
         private void FileSystemWatcher_Deleted(object sender, FileSystemEventArgs e)
         {
-            if (data != null && data.ActiveServers[2].serverstate == 2 && enabledMonitoring)
+            if (data != null && data.ActiveServers[(int)ServerNames.MySQL].serverstate == ServerState.Running && enabledMonitoring)
             {
                 System.Diagnostics.Debug.WriteLine("Deleted");
                 AddToWatcher(System.DateTime.Now);
@@ -142,7 +142,7 @@ namespace ZENVOFEN.Utility
 
         private void FileSystemWatcher_Renamed(object sender, RenamedEventArgs e)
         {
-            if (data != null && data.ActiveServers[2].serverstate == 2 && enabledMonitoring)
+            if (data != null && data.ActiveServers[(int)ServerNames.MySQL].serverstate == ServerState.Running && enabledMonitoring)
             {
                 System.Diagnostics.Debug.WriteLine("Renamed");
                 AddToWatcher(System.DateTime.Now);
@@ -152,7 +152,7 @@ namespace ZENVOFEN.Utility
         private void FileSystemWatcher_Created(object sender, FileSystemEventArgs e)
         {
 
-            if (data != null && data.ActiveServers[2].serverstate == 2 && enabledMonitoring)
+            if (data != null && data.ActiveServers[(int)ServerNames.MySQL].serverstate == ServerState.Running && enabledMonitoring)
             {
                 System.Diagnostics.Debug.WriteLine("Created");
                 AddToWatcher(System.DateTime.Now);
