@@ -715,11 +715,11 @@ namespace ZENVOFEN
 				LatestBridatiaVersion latest = JsonConvert.DeserializeObject<LatestBridatiaVersion>(jsonstring);
 				// The download gives an empty text when the server can't be reached: no version.
 				if (latest == null || latest.latestVersion == null) return;
-				VersionResultComplex vrscomp = new VersionResultComplex();
-				vrscomp.argument = arg.argument;
-				vrscomp.dataContext = arg.dataContext;
-				vrscomp.version = latest;
-				e.Result = vrscomp;
+				VersionResultComplex versionResult = new VersionResultComplex();
+				versionResult.argument = arg.argument;
+				versionResult.dataContext = arg.dataContext;
+				versionResult.version = latest;
+				e.Result = versionResult;
 			}
 			catch (System.Exception exa)
 			{
@@ -808,11 +808,11 @@ namespace ZENVOFEN
 					{
 						// The loop keeps only the last row's copy, so with several settings rows
 						// the last one wins.
-						var appsettings1 = context.AppSettingsData.Select(a => a);
-						foreach (var appsettings in appsettings1)
+						var settingsRows = context.AppSettingsData.Select(a => a);
+						foreach (var settingsRow in settingsRows)
 						{
 							Mapper.Reset(); Mapper.Initialize(cfg => cfg.CreateMap<AppSettings, AppSettings>());
-							appSettings = Mapper.Map<AppSettings, AppSettings>(appsettings);
+							appSettings = Mapper.Map<AppSettings, AppSettings>(settingsRow);
 						}
 					}
 
