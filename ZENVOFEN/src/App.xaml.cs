@@ -400,7 +400,7 @@ namespace ZENVOFEN
 			//Check incosistency in db
 			using (Infrastructure.Services.Model dataContext = new Infrastructure.Services.Model())
 			{
-				bool fixed1 = false;
+				bool anyFixed = false;
 
 				//Check virtualhost document root selection, model does not allow this to happend via gui
 				//users behind the wall don't have to follow / on end of textbox name, just local path
@@ -408,7 +408,7 @@ namespace ZENVOFEN
 				if(localvhost != null)
 				{
 					localvhost.EditorDocumentRootSelected = true;
-					fixed1 = true;
+					anyFixed = true;
 				}
 
 				//Check if any host has not got an guid!!??
@@ -419,7 +419,7 @@ namespace ZENVOFEN
 					// The entities are tracked by the context, so the change is saved on the next
 					// SaveChanges.
 					vhosts.Select(c => { c.GUID = Guid.NewGuid().ToString(); return c; }).ToList();
-					fixed1 = true;
+					anyFixed = true;
 				}
 
 				//Check if any alias has not got an guid
@@ -427,18 +427,18 @@ namespace ZENVOFEN
 				if (vhostsaliases.Count > 0)
 				{
 					vhostsaliases.Select(c => { c.GUID = Guid.NewGuid().ToString(); return c; }).ToList();
-					fixed1 = true;
+					anyFixed = true;
 				}
 
                 //Check that if system start is set that start of MAMP is not so, system start handles or app startup
-                var appt = dataContext.AppSettingsData.SingleOrDefault(x => x.id == 1);
+                var appSettings = dataContext.AppSettingsData.SingleOrDefault(x => x.id == 1);
                 // Starting Apache and MySQL with the system and starting them when MAMP starts
                 // exclude each other. When both are set, the app-start option is kept and system
                 // start is cleared.
-                if (appt.SystemStartApacheMySQL && appt.StartWhenMAMPStart)
+                if (appSettings.SystemStartApacheMySQL && appSettings.StartWhenMAMPStart)
                 {
-                    appt.SystemStartApacheMySQL = false;
-                    fixed1 = true;
+                    appSettings.SystemStartApacheMySQL = false;
+                    anyFixed = true;
                 }
 
                 //Check that packages installed have all user creted databases put into databases table 
@@ -468,7 +468,7 @@ namespace ZENVOFEN
                                 newDatabase.virtualhostguid = host.GUID;
                                 newDatabase.virtualhostid = host.id;
                                 dataContext.DatabasesData.Add(newDatabase);
-                                fixed1 = true;
+                                anyFixed = true;
                             }
                             else
                             {
@@ -480,10 +480,10 @@ namespace ZENVOFEN
                 }
 
                 //Check tables and dbs if host
-                var tablesCount = dataContext.TablesData.ToList();
+                var tables = dataContext.TablesData.ToList();
                 // The Tables mapping is rebuilt only when the table is completely empty, so rows
                 // that already exist are never recreated.
-                if (tablesCount.Count < 1)
+                if (tables.Count < 1)
                 {
                     List<KeyValuePair<string, string>> UniqueCheckList = new List<KeyValuePair<string, string>>();
                     // Only databases linked to a host get a Tables row. Each added pair is also
@@ -503,8 +503,8 @@ namespace ZENVOFEN
                         // This query goes to the database and does not see the rows added in the
                         // loop above, which is why UniqueCheckList is checked next so the same
                         // database-host pair is not added twice.
-                        var checkT = dataContext.TablesData.Where(cv => cv.hostGUID == singleMap.guid_virtualhost && cv.databaseGUID == singleMap.guid_database).ToList();
-                        if (checkT.Count < 1)
+                        var existingTables = dataContext.TablesData.Where(cv => cv.hostGUID == singleMap.guid_virtualhost && cv.databaseGUID == singleMap.guid_database).ToList();
+                        if (existingTables.Count < 1)
                         {
                             var checkList = UniqueCheckList.Where(bn => bn.Key == singleMap.guid_database && bn.Value == singleMap.guid_virtualhost).ToList();
                             if (checkList.Count == 0)
@@ -523,27 +523,25 @@ namespace ZENVOFEN
                         }
                     }
 
-                    fixed1 = true;
+                    anyFixed = true;
                 }
 
                 // The fixes are saved before the database GUID pass. Databases added above get
                 // their GUIDs there and are saved by the next call.
-                if (fixed1) SaveContext(dataContext, null);
+                if (anyFixed) SaveContext(dataContext, null);
 
                 //Check that databases in Databases table have GUID
                 //First check database table with table-mapper that is deprecated
                 var databasesList = dataContext.DatabasesData.ToList();
-                // Despite its name, databasesList_count holds the list of database rows that have
-                // no GUID, not a count.
-                var databasesList_count = dataContext.DatabasesData.Where(x => String.IsNullOrEmpty(x.GUID)).ToList();
-                if (databasesList.Count > 0 && databasesList_count.Count > 0)
+                var databasesWithoutGuid = dataContext.DatabasesData.Where(x => String.IsNullOrEmpty(x.GUID)).ToList();
+                if (databasesList.Count > 0 && databasesWithoutGuid.Count > 0)
 				{
-					databasesList_count.Select(c => { c.GUID = Guid.NewGuid().ToString(); return c; }).ToList();
-					fixed1 = true;
+					databasesWithoutGuid.Select(c => { c.GUID = Guid.NewGuid().ToString(); return c; }).ToList();
+					anyFixed = true;
 				}
-                if (fixed1) SaveContext(dataContext, null);
+                if (anyFixed) SaveContext(dataContext, null);
 
-				if (fixed1) SaveContext(dataContext, null);
+				if (anyFixed) SaveContext(dataContext, null);
 
 			}
 		}
