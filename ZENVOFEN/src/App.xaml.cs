@@ -897,50 +897,50 @@ namespace ZENVOFEN
                 // Only the settings row with id 1 is adjusted. Any path that is not absolute is
                 // made absolute by prefixing the base MAMP folder, for example "logs\php.log"
                 // becomes the base folder plus "logs\php.log".
-                AppSettings ZeroElem = dataContext.AppSettingsData.SingleOrDefault(a => a.id == 1);
-                if (ZeroElem != null)
+                AppSettings appSettings = dataContext.AppSettingsData.SingleOrDefault(a => a.id == 1);
+                if (appSettings != null)
                 {
-                    if (!FileManager.IsPathAbsolute(ZeroElem.logfilesdir))
+                    if (!FileManager.IsPathAbsolute(appSettings.logfilesdir))
                     {
-                        ZeroElem.logfilesdir = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + ZeroElem.logfilesdir);
+                        appSettings.logfilesdir = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + appSettings.logfilesdir);
                     }
 
-                    if (!FileManager.IsPathAbsolute(ZeroElem.mysqlerrorloglocation))
+                    if (!FileManager.IsPathAbsolute(appSettings.mysqlerrorloglocation))
                     {
-                        ZeroElem.mysqlerrorloglocation = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + ZeroElem.mysqlerrorloglocation);
+                        appSettings.mysqlerrorloglocation = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + appSettings.mysqlerrorloglocation);
                     }
 
-                    if (!FileManager.IsPathAbsolute(ZeroElem.logfilesPHP))
+                    if (!FileManager.IsPathAbsolute(appSettings.logfilesPHP))
                     {
-                        ZeroElem.logfilesPHP = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + ZeroElem.logfilesPHP);
+                        appSettings.logfilesPHP = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + appSettings.logfilesPHP);
                     }
 
                     //Dns
-                    if (!FileManager.IsPathAbsolute(ZeroElem.dnsservicelogfile))
+                    if (!FileManager.IsPathAbsolute(appSettings.dnsservicelogfile))
                     {
-                        ZeroElem.dnsservicelogfile = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + ZeroElem.dnsservicelogfile);
+                        appSettings.dnsservicelogfile = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + appSettings.dnsservicelogfile);
                     }
 
-                    if (!FileManager.IsPathAbsolute(ZeroElem.smtplogfile))
+                    if (!FileManager.IsPathAbsolute(appSettings.smtplogfile))
                     {
-                        ZeroElem.smtplogfile = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + ZeroElem.smtplogfile);
+                        appSettings.smtplogfile = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + appSettings.smtplogfile);
                     }
                     //Nginx
-                    if (!FileManager.IsPathAbsolute(ZeroElem.NginxLogFile))
+                    if (!FileManager.IsPathAbsolute(appSettings.NginxLogFile))
                     {
-                        ZeroElem.NginxLogFile = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + ZeroElem.NginxLogFile);
+                        appSettings.NginxLogFile = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + appSettings.NginxLogFile);
                     }
 
                     //Memcache
-                    if (!FileManager.IsPathAbsolute(ZeroElem.logmemcache))
+                    if (!FileManager.IsPathAbsolute(appSettings.logmemcache))
                     {
-                        ZeroElem.logmemcache = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + ZeroElem.logmemcache);
+                        appSettings.logmemcache = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + appSettings.logmemcache);
                     }
 
                     //Cloud
-                    if (!FileManager.IsPathAbsolute(ZeroElem.CloudLogFile))
+                    if (!FileManager.IsPathAbsolute(appSettings.CloudLogFile))
                     {
-                        ZeroElem.CloudLogFile = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + ZeroElem.CloudLogFile);
+                        appSettings.CloudLogFile = FileManager.ClearExcessBackSlashes(Settings.GetBaseMampPath() + appSettings.CloudLogFile);
                     }
                 }
 
