@@ -245,10 +245,10 @@ namespace MAMPCore.Utility
         }
         public static string RandomizeMAMPRepositoryServerName()
         {
-            Random ran = new Random();
-            int nsrv = ran.Next(1, 11);
-            string ss = "packages" + nsrv;
-            return ss;
+            Random random = new Random();
+            int serverNumber = random.Next(1, 11);
+            string serverName = "packages" + serverNumber;
+            return serverName;
         }
         public static bool CheckIfLocalPortIsOpen(int port)
         {
@@ -268,15 +268,15 @@ namespace MAMPCore.Utility
         {
             try
             {
-                Ping x = new Ping();
+                Ping ping = new Ping();
 
                 string byAddress = "google.com";
                 byte[] buffer = new byte[32];
 
-                int tOut = 1000;
-                PingOptions pOpt = new System.Net.NetworkInformation.PingOptions();
+                int timeout = 1000;
+                PingOptions options = new System.Net.NetworkInformation.PingOptions();
 
-                PingReply reply = x.Send(byAddress, tOut, buffer, pOpt);
+                PingReply reply = ping.Send(byAddress, timeout, buffer, options);
                 Debug.WriteLine(reply.Status == IPStatus.Success);
                 return true;
             }
