@@ -98,8 +98,8 @@ namespace MAMPCore.Utility
                 // The PIDs come in the order Process.GetProcessesByName returns them, so this is
                 // the first match, not necessarily the newest process.
                 var lastPHPCGI_Procs = GetProccessIDsByName(name);
-                foreach (var lastpids in lastPHPCGI_Procs)
-                    return lastpids;
+                foreach (var pid in lastPHPCGI_Procs)
+                    return pid;
             }
 
             return -1;
@@ -128,8 +128,8 @@ namespace MAMPCore.Utility
                         {
                             // child process is new process actual - found by name
                             // now look for parent
-                            Process pd = GetParentProcessById(p.Id);
-                            if (pd != null)
+                            Process parent = GetParentProcessById(p.Id);
+                            if (parent != null)
                             {
                                 // The process whose own PID equals ParentId counts as found
                                 // whether or not its parent could be resolved.
@@ -137,7 +137,7 @@ namespace MAMPCore.Utility
                                 {
                                     FoundChildInProccessor = true;
                                 }
-                                else if (pd.ProcessName == Constants.PROC_APACHE)
+                                else if (parent.ProcessName == Constants.PROC_APACHE)
                                 {
                                     FoundParentInProccessor = true;
                                 }
@@ -183,10 +183,10 @@ namespace MAMPCore.Utility
                         {
                             // child process is new process actual - found by name
                             // now look for parent
-                            Process pd = GetParentProcessById(p.Id);
-                            if (pd != null)
+                            Process parent = GetParentProcessById(p.Id);
+                            if (parent != null)
                             {
-                                if (pd.ProcessName == Constants.PROC_APACHE)
+                                if (parent.ProcessName == Constants.PROC_APACHE)
                                 {
                                     childpresent = true;
                                     childid = p.Id;
