@@ -254,9 +254,8 @@ namespace MAMPCore.Utility
                         {
                             foreach (var p in processesResult)
                             {
-                                Process pd = p;
                                 // now check actual id of proccess
-                                if (pd.Id == pidPrev)
+                                if (p.Id == pidPrev)
                                     isProcOK = true;
                             }
                         }
@@ -267,12 +266,10 @@ namespace MAMPCore.Utility
 
                             foreach (var p in processesResult)
                             {
-                                Process pd = p;
-
                                 Process currentparentProc = null;
                                 if(checkParent)
                                 {
-                                    currentparentProc = GetParentProcessById(pd.Id);
+                                    currentparentProc = GetParentProcessById(p.Id);
                                 }
 
                                 // get child process PID with new method
@@ -285,17 +282,17 @@ namespace MAMPCore.Utility
                                     // else branch runs. That branch accepts a PID match without
                                     // checking the parent's name.
                                     if ((currentparentProc.ProcessName == Constants.PROC_APACHE || currentparentProc.ProcessName == Constants.PROC_NGINX)
-                                        && pd.Id == pidchild)
+                                        && p.Id == pidchild)
                                         isOurChildProc = true;
-                                    else if (pd.Id == pidPrev)
+                                    else if (p.Id == pidPrev)
                                         isOurParentProc = true;
                                 }
                                 else
                                 {
                                     // no parent
-                                    if (pd.Id == pidchild) // get child proccess pid from method
+                                    if (p.Id == pidchild) // get child proccess pid from method
                                         isOurChildProc = true;
-                                    else if (pd.Id == pidPrev)
+                                    else if (p.Id == pidPrev)
                                         isOurParentProc = true;
                                 }
                             }
@@ -375,10 +372,8 @@ namespace MAMPCore.Utility
                     {
                         foreach (var p in processesResult)
                         {
-                            Process pd = p;                            
-
                             // now check actual id of proccess
-                            if (pd.Id == pidPrev)
+                            if (p.Id == pidPrev)
                             {
                                 if (NetworkHelper.CheckIfLocalPortIsOpen(port))
                                 {
