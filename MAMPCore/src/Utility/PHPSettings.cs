@@ -139,7 +139,7 @@ namespace MAMPCore.Utility
 
             double maxKey = 000000d;
             string maxVal = string.Empty;
-            KeyValuePair<double, string> pairki = new KeyValuePair<double, string>();
+            KeyValuePair<double, string> maxPair = new KeyValuePair<double, string>();
             foreach (KeyValuePair<double, string> pair in allVersions)
             {
                 if(pair.Key < 56)
@@ -148,7 +148,7 @@ namespace MAMPCore.Utility
                     {
                         maxKey = pair.Key;
                         maxVal = pair.Value;
-                        pairki = pair; //store it
+                        maxPair = pair; //store it
                     }
                 }
             }
@@ -159,7 +159,7 @@ namespace MAMPCore.Utility
             {
                 throw new Exception("Error - phpversion 5.5 does not exist in branch 5.5!");
             }
-            return pairki;
+            return maxPair;
         }
 
         private bool WritePHPErrorLogToConf()
