@@ -380,7 +380,7 @@ namespace MAMPCore.Utility
             else if (type.IsClass)
             {
 
-                object toret = Activator.CreateInstance(obj.GetType());
+                object copy = Activator.CreateInstance(obj.GetType());
                 // GetFields does not return private fields declared in base classes, so those keep
                 // the values set by the constructor.
                 System.Reflection.FieldInfo[] fields = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance );
@@ -392,11 +392,11 @@ namespace MAMPCore.Utility
                     if (fieldValue == null)
                         continue;
 
-                    field.SetValue(toret, DeepCopy(fieldValue));
+                    field.SetValue(copy, DeepCopy(fieldValue));
 
                 }
 
-                return toret;
+                return copy;
             }
             else
                 throw new ArgumentException("Unknown type");
