@@ -54,7 +54,7 @@ namespace MAMPCore.Utility
             {
                 // NextDouble is in [0,1), so 26 * x + 65 floors to 65..90, the codes of 'A'..'Z'.
                 // For example, 0.5 gives 78, which is 'N'.
-                ch = (Char)Convert.ToChar(Convert.ToInt32(Math.Floor(26 * random.NextDouble() + 65)));
+                ch = Convert.ToChar(Convert.ToInt32(Math.Floor(26 * random.NextDouble() + 65)));
                 builder.Append(ch);
             }
 
