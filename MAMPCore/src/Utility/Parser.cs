@@ -231,14 +231,14 @@ namespace MAMPCore.Utility
             foreach (KeyValuePair<double, string> kv in list)
             {
                 // for each: "conf/php/*PHP version*/php.ini 
-                var phpconffolder = basemamppath + "conf\\" + kv.Value + @"\php.ini";
+                var phpIniFile = basemamppath + "conf\\" + kv.Value + @"\php.ini";
                 // and check if file exists
                 // if not add new file php.ini from template
-                if (!FileManager.FileExists(phpconffolder))
+                if (!FileManager.FileExists(phpIniFile))
                 {
                     phpiniJustCreated = true;
                     var phpinittemplate = ResourceManager.GetResourceText("MAMPCore.Resources.Templates.php.default.ini");
-                    FileManager.SaveTextToFileThrowException(phpconffolder, phpinittemplate, true);
+                    FileManager.SaveTextToFileThrowException(phpIniFile, phpinittemplate, true);
                 }
             }
 
@@ -279,10 +279,10 @@ namespace MAMPCore.Utility
         /// <returns></returns>
         public bool IsCurrentMAMPPathValid()
         {
-            var documretroot = GetServerRootFromConf();
+            var serverRoot = GetServerRootFromConf();
             // The ServerRoot prefix check ignores case, so drive letters that differ only in case
             // still count as inside the base folder.
-            if (documretroot.ToUpper().StartsWith(Settings.GetBaseMampPath().ToUpper()))
+            if (serverRoot.ToUpper().StartsWith(Settings.GetBaseMampPath().ToUpper()))
             {
                 return true;
             }
@@ -483,8 +483,8 @@ namespace MAMPCore.Utility
                 Match m = Regex.Match(ma.Value.ToString(), f2);
                 if (m.Success)
                 {
-                    string root = m.Value.Replace("\"", "");
-                    return root;
+                    string phpIniDir = m.Value.Replace("\"", "");
+                    return phpIniDir;
                 }
             }
 
@@ -561,8 +561,8 @@ namespace MAMPCore.Utility
                 Match m = Regex.Match(ma.Value.ToString(), f2);
                 if (m.Success)
                 {
-                    string customlog = m.Value.Replace("\"", "");
-                    return customlog;
+                    string scriptAlias = m.Value.Replace("\"", "");
+                    return scriptAlias;
                 }
             }
             return string.Empty;
@@ -711,8 +711,8 @@ namespace MAMPCore.Utility
                 Match m = Regex.Match(ma.Value.ToString(), f2);
                 if (m.Success)
                 {
-                    string root1 = m.Value.Replace("\"", string.Empty);
-                    return root1;
+                    string root = m.Value.Replace("\"", string.Empty);
+                    return root;
                 }
             }
 
