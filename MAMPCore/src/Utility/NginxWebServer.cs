@@ -85,9 +85,9 @@ namespace MAMPCore.Utility
                 //nginx does not stop PHP CGI automatically!
 
                 ICollection<int> listCGIProcesses = ProccessHelper.GetProccessIDsByName(Constants.PROC_PHP_CGI);
-                foreach (int nkillproc in listCGIProcesses)
+                foreach (int pid in listCGIProcesses)
                 {
-                    ProccessHelper.KillProcessAndChildren(nkillproc);
+                    ProccessHelper.KillProcessAndChildren(pid);
                 }
                 OperationSuccess();
             }
