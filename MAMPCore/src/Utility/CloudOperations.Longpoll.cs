@@ -68,11 +68,9 @@ namespace MAMPCore.Utility
                 // answers.
                 httpLongPoll.Timeout = TimeSpan.FromSeconds(8 * 60);
 
-                var httpLongPollClient = httpLongPoll;
-
                 var configLongPoll = new DropboxClientConfig("CheckChanges")
                 {
-                    HttpClient = httpLongPollClient,
+                    HttpClient = httpLongPoll,
                 };
                 var client2 = new DropboxClient(accessToken, configLongPoll);
 
@@ -177,7 +175,6 @@ namespace MAMPCore.Utility
 
             var http = new HttpClient(webRequestHandler);
             http.Timeout = TimeSpan.FromMinutes(20);
-            var httpClient = http;
 
             var http2 = new HttpClient();
             http2.Timeout = TimeSpan.FromSeconds(8 * 60);
@@ -187,7 +184,7 @@ namespace MAMPCore.Utility
             {
                 var config = new DropboxClientConfig("SimpleTestApp")
                 {
-                    HttpClient = httpClient,
+                    HttpClient = http,
                 };
                 var client = new DropboxClient(accessToken, config);
                 var response = await client.Files.GetMetadataAsync(new GetMetadataArg(path: path));
