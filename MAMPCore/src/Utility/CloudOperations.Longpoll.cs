@@ -72,7 +72,7 @@ namespace MAMPCore.Utility
                 {
                     HttpClient = httpLongPoll,
                 };
-                var client2 = new DropboxClient(accessToken, configLongPoll);
+                var longPollClient = new DropboxClient(accessToken, configLongPoll);
 
                 //Longpoll 
                 Action checkChangedItems = () =>
@@ -80,7 +80,7 @@ namespace MAMPCore.Utility
                     while (data.IsCloudActive)
                     {
                         log.Add2Log("I", "Long polling is active.");
-                        Task longPollTask = this.RunForChangesOnMAMPFolder(client2);
+                        Task longPollTask = this.RunForChangesOnMAMPFolder(longPollClient);
                         // Blocking wait, so each poll finishes before IsCloudActive is checked
                         // again and only one longpoll runs at a time.
                         try
