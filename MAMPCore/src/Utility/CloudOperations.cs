@@ -44,10 +44,10 @@ namespace MAMPCore.Utility
         {
             // Lists at most 1000 members, and only the first one is used for the user calls.
             var members = await client.Team.MembersListAsync(1000);
-            TeamMemberInfo fm = members.Members.FirstOrDefault();
-            if (fm != null)
+            TeamMemberInfo firstMember = members.Members.FirstOrDefault();
+            if (firstMember != null)
             {
-                var client_member = client.AsMember(fm.Profile.TeamMemberId);
+                var client_member = client.AsMember(firstMember.Profile.TeamMemberId);
                 await RunUserTests(client_member);
             }
         }
