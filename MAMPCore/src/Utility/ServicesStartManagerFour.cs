@@ -100,20 +100,20 @@ namespace MAMPCore.Utility
                     bool asServices = ServiceProcessType == ServiceHelper.StartProgramType.ServiceMode;
                     if (asServices)
                     {
-                        StartService(Constants.apacheservicename, 0, ActivateApache);
-                        StartService(Constants.servicenamenginx, 1, ActivateNginx);
-                        StartService(Constants.mysqlservicename, 2, ActivateMySQL);
+                        StartService(Constants.apacheservicename, (int)ServerNames.Apache, ActivateApache);
+                        StartService(Constants.servicenamenginx, (int)ServerNames.Nginx, ActivateNginx);
+                        StartService(Constants.mysqlservicename, (int)ServerNames.MySQL, ActivateMySQL);
                     }
                     else
                     {
-                        StartProcess(webprocserverApache, 0, ActivateApache);
-                        StartProcess(webprocserverNginx, 1, ActivateNginx);
+                        StartProcess(webprocserverApache, (int)ServerNames.Apache, ActivateApache);
+                        StartProcess(webprocserverNginx, (int)ServerNames.Nginx, ActivateNginx);
                         if (ActivateMySQL)
                             StartMySQLProcess();
                     }
-                    StartService(Constants.serviceNameMampDNS, 3, ActivateDynDNS && isDNSneeded);
-                    StartService(Constants.servicenameemailrelay, 4, IsSMTPEnabled);
-                    StartService(Constants.serviceNameMemcached, 5, ActivateMemcached);
+                    StartService(Constants.serviceNameMampDNS, (int)ServerNames.DynDNS, ActivateDynDNS && isDNSneeded);
+                    StartService(Constants.servicenameemailrelay, (int)ServerNames.SMTP, IsSMTPEnabled);
+                    StartService(Constants.serviceNameMemcached, (int)ServerNames.Memcached, ActivateMemcached);
                 }
                 catch (Exception e)
                 {
@@ -136,13 +136,13 @@ namespace MAMPCore.Utility
         {
             Thread thread = new Thread(() =>
             {
-                bool stopped = StopService(Constants.apacheservicename, 0)
-                    && StopService(Constants.servicenamenginx, 1)
-                    && StopService(Constants.mysqlservicename, 2)
+                bool stopped = StopService(Constants.apacheservicename, (int)ServerNames.Apache)
+                    && StopService(Constants.servicenamenginx, (int)ServerNames.Nginx)
+                    && StopService(Constants.mysqlservicename, (int)ServerNames.MySQL)
                     && StopService(Constants.servicenamemamppro, -1)
-                    && StopService(Constants.serviceNameMampDNS, 3)
-                    && StopService(Constants.servicenameemailrelay, 4)
-                    && StopService(Constants.serviceNameMemcached, 5);
+                    && StopService(Constants.serviceNameMampDNS, (int)ServerNames.DynDNS)
+                    && StopService(Constants.servicenameemailrelay, (int)ServerNames.SMTP)
+                    && StopService(Constants.serviceNameMemcached, (int)ServerNames.Memcached);
                 if (stopped && finishedrequest != null)
                     finishedrequest();
                 if (changeFoldersHandler != null)
@@ -310,14 +310,14 @@ namespace MAMPCore.Utility
                 if (!ProccessHelper.IsProcessActiveByName(Constants.PROC_MYSQL, false, true, mysqlcommandData))
                     throw new Exception("ProcessStartFailed:<" + Constants.mysql_app + ">");
             }
-            SetServerState(2, ServerState.Running);
+            SetServerState((int)ServerNames.MySQL, ServerState.Running);
         }
 
         private bool StopService(string serviceName, int server)
         {
             if (ServiceHelper.IsServiceActive(serviceName) && !ServiceHelper.ServiceStop(serviceName, null, exceptionHandler))
                 return false;
-            if (ServiceProcessType == ServiceHelper.StartProgramType.ServiceMode || server > 2)
+            if (ServiceProcessType == ServiceHelper.StartProgramType.ServiceMode || server > (int)ServerNames.MySQL)
                 SetServerState(server, ServerState.NotRunning);
             return true;
         }
