@@ -59,7 +59,7 @@ namespace MAMPCore.Utility
             ServiceHelper.HandleRequestWithBoolAndDelegateAsArgumentAndBool changeFoldersHandler, bool changeFolderFileRights, SortableBindingList<Server> servers,
             bool IsSMTPEnabled, bool ActivateApache, bool ActivateNginx, bool ActivateMySQL, bool ActivateDynDNS)
             : this(appSettings, finishedrequest, isDNSneeded, changeFoldersHandler, changeFolderFileRights, servers, IsSMTPEnabled, ActivateApache, ActivateNginx,
-                  ActivateMySQL, ActivateDynDNS, appSettings == null || appSettings.ActivateMemcached, appSettings == null ? 0 : appSettings.ServiceProcessType, null, null, null)
+                  ActivateMySQL, ActivateDynDNS, appSettings == null || appSettings.ActivateMemcached, appSettings == null ? ServiceHelper.StartProgramType.ServiceMode : appSettings.ServiceProcessType, null, null, null)
         {
         }
 
