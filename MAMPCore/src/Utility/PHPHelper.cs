@@ -10,24 +10,24 @@ namespace MAMPCore.Utility
         public List<string> GetCacheNamesForPHPVersion(string phpver)
         {
             List<string> result = new List<string>();
-            AvailableCacheTypes avlist = GetCachesAvailableForPHPVersion(phpver);
-            if (avlist.apc)
+            AvailableCacheTypes availableCaches = GetCachesAvailableForPHPVersion(phpver);
+            if (availableCaches.apc)
             {
                 result.Add("apc");
             }
-            if (avlist.apcu)
+            if (availableCaches.apcu)
             {
                 result.Add("apcu");
             }
-            if (avlist.eAccelerator)
+            if (availableCaches.eAccelerator)
             {
                 result.Add("eAccelerator");
             }
-            if (avlist.xCache)
+            if (availableCaches.xCache)
             {
                 result.Add("xCache");
             }
-            if (avlist.OPcache)
+            if (availableCaches.OPcache)
             {
                 result.Add("OPcache");
             }
@@ -38,8 +38,8 @@ namespace MAMPCore.Utility
         public List<PHPCaches> GetCacheNamesForPHPVersionEx(string phpver)
         {
             List<PHPCaches> result = new List<PHPCaches>();
-            AvailableCacheTypes avlist = GetCachesAvailableForPHPVersion(phpver);
-            if (avlist.apc)
+            AvailableCacheTypes availableCaches = GetCachesAvailableForPHPVersion(phpver);
+            if (availableCaches.apc)
             {
                 result.Add(new PHPCaches { name = "apc", IsEnabled = true });
             }
@@ -47,7 +47,7 @@ namespace MAMPCore.Utility
             {
                 result.Add(new PHPCaches { name = "apc", IsEnabled = false });
             }
-            if (avlist.apcu)
+            if (availableCaches.apcu)
             {
                 result.Add(new PHPCaches { name = "apcu", IsEnabled = true });
             }
@@ -55,7 +55,7 @@ namespace MAMPCore.Utility
             {
                 result.Add(new PHPCaches { name = "apcu", IsEnabled = false });
             }
-            if (avlist.eAccelerator)
+            if (availableCaches.eAccelerator)
             {
                 result.Add(new PHPCaches { name = "eAccelerator", IsEnabled = true });
             }
@@ -63,7 +63,7 @@ namespace MAMPCore.Utility
             {
                 result.Add(new PHPCaches { name = "eAccelerator", IsEnabled = false });
             }
-            if (avlist.xCache)
+            if (availableCaches.xCache)
             {
                 result.Add(new PHPCaches { name = "xCache", IsEnabled = true });
             }
@@ -71,7 +71,7 @@ namespace MAMPCore.Utility
             {
                 result.Add(new PHPCaches { name = "xCache", IsEnabled = false });
             }
-            if (avlist.OPcache)
+            if (availableCaches.OPcache)
             {
                 result.Add(new PHPCaches { name = "OPcache", IsEnabled = true });
             }
