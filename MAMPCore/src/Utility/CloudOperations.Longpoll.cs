@@ -156,7 +156,7 @@ namespace MAMPCore.Utility
         /// </summary>
         public async Task<Metadata> DownloadData(string path = "")
         {
-            Metadata flag = null;
+            Metadata metadata = null;
 
             DropboxCertHelper.InitializeCertPinning();
             var tcs = new TaskCompletionSource<Tuple<string, string>>();
@@ -189,7 +189,7 @@ namespace MAMPCore.Utility
                 var client = new DropboxClient(accessToken, config);
                 var response = await client.Files.GetMetadataAsync(new GetMetadataArg(path: path));
 
-                flag = response;
+                metadata = response;
             }
             catch (HttpException e)
             {
@@ -210,7 +210,7 @@ namespace MAMPCore.Utility
                 log.Add2Log("E", "General exception: " + FileManager.GetAllMessagesFromExceptionAndInnerException(ex));
             }
 
-            return flag;
+            return metadata;
         }
     }
 }
