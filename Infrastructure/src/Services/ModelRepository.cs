@@ -254,9 +254,9 @@ namespace Infrastructure.Services
                 }
 
                 var dbs = from mydbs in dbcontext.DatabasesData select mydbs;
-                foreach (var dn in dbs)
+                foreach (var db in dbs)
                 {
-                    model.DatabasesCollection.Add(dn);
+                    model.DatabasesCollection.Add(db);
                 }
 
                 var tbls = from tbl in dbcontext.TablesData select tbl;
@@ -272,156 +272,156 @@ namespace Infrastructure.Services
                 // AppSettingsData is treated as one row. If it held several rows, the scalar
                 // settings would come from the last row, while ApacheModulesList would gather
                 // the modules of every row.
-                foreach (var aaa in appsettings)
+                foreach (var appSetting in appsettings)
                 {
-                    model.apacheport = aaa.apacheport;
-                    model.mysqlport = aaa.mysqlport;
-                    model.mysqlpassword = aaa.mysqlpassword;
-                    model.sslport = aaa.sslport;
-                    model.smtpRelayPort = aaa.smtpRelayPort;
+                    model.apacheport = appSetting.apacheport;
+                    model.mysqlport = appSetting.mysqlport;
+                    model.mysqlpassword = appSetting.mysqlpassword;
+                    model.sslport = appSetting.sslport;
+                    model.smtpRelayPort = appSetting.smtpRelayPort;
 
-                    model.memcachePort = aaa.memcachePort;
-                    model.memcacheMemoryType = aaa.memcacheMemoryType;
-                    model.memcacheLogType = aaa.memcacheLogType;
-                    model.logmemcache = aaa.logmemcache;
-                    model.NginxRelayProxy = aaa.NginxRelayProxy;
-
-
-                    model.DocumentRoot = aaa.DocumentRoot;
-                    model.SystemStartApacheMySQL = aaa.SystemStartApacheMySQL;
-                    model.StartWhenMAMPStart = aaa.StartWhenMAMPStart;
-                    model.StopWhenMAMPStop = aaa.StopWhenMAMPStop;
-                    model.OpenStartPageOnMAMPStart = aaa.OpenStartPageOnMAMPStart;
-                    model.ClearLogsOnStartup = aaa.ClearLogsOnStartup;
-                    model.TrayStartOnSystemStart = aaa.TrayStartOnSystemStart;
-                    model.logfilesdir = aaa.logfilesdir;
-                    model.StartPageForMAMP = aaa.StartPageForMAMP;
+                    model.memcachePort = appSetting.memcachePort;
+                    model.memcacheMemoryType = appSetting.memcacheMemoryType;
+                    model.memcacheLogType = appSetting.memcacheLogType;
+                    model.logmemcache = appSetting.logmemcache;
+                    model.NginxRelayProxy = appSetting.NginxRelayProxy;
 
 
-                    model.DynDNSUserName = aaa.DynDNSUserName;
-                    model.DynDnsPassword = aaa.DynDnsPassword;
-                    model.EasyDynDnsUsername = aaa.EasyDynDnsUsername;
-                    model.EasyDynDnsPassword = aaa.EasyDynDnsPassword;
-                    model.NoIpUsername = aaa.NoIpUsername;
-                    model.NoIpPassword = aaa.NoIpPassword;
-                    model.DnsOMaticUsername = aaa.DnsOMaticUsername;
-                    model.DnsOMaticPassword = aaa.DnsOMaticPassword;
+                    model.DocumentRoot = appSetting.DocumentRoot;
+                    model.SystemStartApacheMySQL = appSetting.SystemStartApacheMySQL;
+                    model.StartWhenMAMPStart = appSetting.StartWhenMAMPStart;
+                    model.StopWhenMAMPStop = appSetting.StopWhenMAMPStop;
+                    model.OpenStartPageOnMAMPStart = appSetting.OpenStartPageOnMAMPStart;
+                    model.ClearLogsOnStartup = appSetting.ClearLogsOnStartup;
+                    model.TrayStartOnSystemStart = appSetting.TrayStartOnSystemStart;
+                    model.logfilesdir = appSetting.logfilesdir;
+                    model.StartPageForMAMP = appSetting.StartPageForMAMP;
 
 
-                    model.servername = aaa.servername;
-                    model.serveradmin = aaa.serveradmin;
-                    model.IsFCGIModeEnabled = aaa.IsFCGIModeEnabled;
-                    model.localmysqlonly = aaa.localmysqlonly;
+                    model.DynDNSUserName = appSetting.DynDNSUserName;
+                    model.DynDnsPassword = appSetting.DynDnsPassword;
+                    model.EasyDynDnsUsername = appSetting.EasyDynDnsUsername;
+                    model.EasyDynDnsPassword = appSetting.EasyDynDnsPassword;
+                    model.NoIpUsername = appSetting.NoIpUsername;
+                    model.NoIpPassword = appSetting.NoIpPassword;
+                    model.DnsOMaticUsername = appSetting.DnsOMaticUsername;
+                    model.DnsOMaticPassword = appSetting.DnsOMaticPassword;
+
+
+                    model.servername = appSetting.servername;
+                    model.serveradmin = appSetting.serveradmin;
+                    model.IsFCGIModeEnabled = appSetting.IsFCGIModeEnabled;
+                    model.localmysqlonly = appSetting.localmysqlonly;
                     // The settings row's PHPCacheID and PHPVersionID feed the selection
                     // properties, and the text forms are copied separately further down.
                     // Nothing here checks that the ids and the texts agree.
-                    model.PhpCacheSelected = aaa.PHPCacheID;
-                    model.PhpVersionSelected = aaa.PHPVersionID;
-                    model.PhpErrorLog_startuperrors = aaa.PhpErrorLog_startuperrors;
-                    model.PHPAllErrorsAndWarnings = aaa.PHPAllErrorsAndWarnings;
-                    model.PHPDispalyErrors = aaa.PHPDispalyErrors;
-                    model.PHPDispalyWarnings = aaa.PHPDispalyWarnings;
-                    model.PHPDispalyNoticies = aaa.PHPDispalyNoticies;
-                    model.PHPDispalyOther = aaa.PHPDispalyOther;
-                    model.PHPEnterOther = aaa.PHPEnterOther;
-                    model.PHPDisplayTo = aaa.PHPDisplayTo;
-                    model.PHPLogTo = aaa.PHPLogTo;
-                    model.logfilesPHP = aaa.logfilesPHP;
-                    model.mysqlerrorloglocation = aaa.mysqlerrorloglocation;
-                    model.dnsservicelogfile = aaa.dnsservicelogfile;
-                    model.DnsStartType = aaa.DnsStartType;
-                    model.DnsUpdateInterval = aaa.DnsUpdateInterval;
+                    model.PhpCacheSelected = appSetting.PHPCacheID;
+                    model.PhpVersionSelected = appSetting.PHPVersionID;
+                    model.PhpErrorLog_startuperrors = appSetting.PhpErrorLog_startuperrors;
+                    model.PHPAllErrorsAndWarnings = appSetting.PHPAllErrorsAndWarnings;
+                    model.PHPDispalyErrors = appSetting.PHPDispalyErrors;
+                    model.PHPDispalyWarnings = appSetting.PHPDispalyWarnings;
+                    model.PHPDispalyNoticies = appSetting.PHPDispalyNoticies;
+                    model.PHPDispalyOther = appSetting.PHPDispalyOther;
+                    model.PHPEnterOther = appSetting.PHPEnterOther;
+                    model.PHPDisplayTo = appSetting.PHPDisplayTo;
+                    model.PHPLogTo = appSetting.PHPLogTo;
+                    model.logfilesPHP = appSetting.logfilesPHP;
+                    model.mysqlerrorloglocation = appSetting.mysqlerrorloglocation;
+                    model.dnsservicelogfile = appSetting.dnsservicelogfile;
+                    model.DnsStartType = appSetting.DnsStartType;
+                    model.DnsUpdateInterval = appSetting.DnsUpdateInterval;
 
-                    model.smtpdomain = aaa.smtpdomain;
-                    model.smtpport = aaa.smtpport;
-                    model.authenticationsmtp = aaa.smtpauthentication;
-                    model.usernamesmtp = aaa.smtpusername;
-                    model.passwordsmtp = aaa.smtppassword;
-                    model.sslsmtp = aaa.smtpssl;
-                    model.smtplogfile = aaa.smtplogfile;
-                    model.AskToUpdate = aaa.AskToUpdate;
-                    model.IsXDebugEnabled = aaa.IsXDebugEnabled;
+                    model.smtpdomain = appSetting.smtpdomain;
+                    model.smtpport = appSetting.smtpport;
+                    model.authenticationsmtp = appSetting.smtpauthentication;
+                    model.usernamesmtp = appSetting.smtpusername;
+                    model.passwordsmtp = appSetting.smtppassword;
+                    model.sslsmtp = appSetting.smtpssl;
+                    model.smtplogfile = appSetting.smtplogfile;
+                    model.AskToUpdate = appSetting.AskToUpdate;
+                    model.IsXDebugEnabled = appSetting.IsXDebugEnabled;
 
-                    model.InvalidDocumentRoot = aaa.InvalidDocumentRoot;
-                    model.InvalidIPAddress = aaa.InvalidIPAddress;
+                    model.InvalidDocumentRoot = appSetting.InvalidDocumentRoot;
+                    model.InvalidIPAddress = appSetting.InvalidIPAddress;
 
-                    model.IgnoreMAMPServers = aaa.IgnoreMAMPServers;
-                    model.PhpVersionSelectedText = aaa.phpversion;
-                    model.PhpCacheSelectedText = aaa.phpcache;
-
-
-                    model.WarningTemplateEdit = aaa.WarningTemplateEdit;
-                    model.ServiceRunId = aaa.ServiceRunId;
-                    model.IsSysPathEnabled = aaa.IsSysPathEnabled;
-                    model.ServiceProcessType = aaa.ServiceProcessType;
-                    model.IsSMTPEnabled = aaa.IsSMTPEnabled;
-
-                    model.ActivateApache = aaa.ActivateApache;
-                    model.ActivateNginx = aaa.ActivateNginx;
-                    model.ActivateMySQL = aaa.ActivateMySQL;
-                    model.ActivateDynDNS = aaa.ActivateDynDNS;
-                    model.ActivateMemcached = aaa.ActivateMemcached;
-                    model.ActivateCloud = aaa.ActivateCloud;
-
-                    model.MySQLDBVersion = aaa.MySQLDBVersion;
-                    model.NginxPort = aaa.NginxPort;
-                    model.NginxSSLport = aaa.NginxSSLport;
-                    model.NginxLogFile = aaa.NginxLogFile;
-
-                    model.EditorSaveAuto = aaa.EditorSaveAuto;
-                    model.EditorShowInv = aaa.EditorShowInv;
-                    model.EditorLineNum = aaa.EditorLineNum;
-                    model.EditorMatchBrac = aaa.EditorMatchBrac;
-                    model.EditorCodeFold = aaa.EditorCodeFold;
-                    model.EditorPageGuide = aaa.EditorPageGuide;
-                    model.EditorPageGuideColumn = aaa.EditorPageGuideColumn;
-                    model.EditorTabWidth = aaa.EditorTabWidth;
-                    model.EditorIndentWidth = aaa.EditorIndentWidth;
-                    model.EditorIdentSpaces = aaa.EditorIdentSpaces;
-                    model.EditorTabStops = aaa.EditorTabStops;
-                    model.EditorIndentNewLinesSame = aaa.EditorIndentNewLinesSame;
-                    model.EditorWrapLine = aaa.EditorWrapLine;
-                    model.EditorHighlightCurrentLine = aaa.EditorHighlightCurrentLine;
-                    model.EditorEnableRectangularSelection = aaa.EditorEnableRectangularSelection;
-                    model.EditorEnableTextDragDrop = aaa.EditorEnableTextDragDrop;
-
-                    model.EditorOpenIndex = aaa.EditorOpenIndex;
-                    model.EditorOpenIndexFileNames = aaa.EditorOpenIndexFileNames;
-                    model.CreateIndexFileRoot = aaa.CreateIndexFileRoot;
-                    model.PythonPathEnabled = aaa.PythonPathEnabled;
-                    model.PerlPathEnabled = aaa.PerlPathEnabled;
-                    model.RubyPathEnabled = aaa.RubyPathEnabled;
+                    model.IgnoreMAMPServers = appSetting.IgnoreMAMPServers;
+                    model.PhpVersionSelectedText = appSetting.phpversion;
+                    model.PhpCacheSelectedText = appSetting.phpcache;
 
 
-                    model.DefTextApp = aaa.DefTextApp;
-                    model.DefTextAppPath = aaa.DefTextAppPath;
-                    model.DefImageApp = aaa.DefImageApp;
-                    model.DefImageAppPath = aaa.DefImageAppPath;
-                    model.DefPDFApp = aaa.DefPDFApp;
-                    model.DefPDFAppPath = aaa.DefPDFAppPath;
-                    model.DefMovieApp = aaa.DefMovieApp;
-                    model.DefMovieAppPath = aaa.DefMovieAppPath;
-                    model.DefTextAppDerivedName = aaa.DefTextAppDerivedName;
-                    model.DefImageAppDerivedName = aaa.DefImageAppDerivedName;
-                    model.DefPDFAppDerivedName = aaa.DefPDFAppDerivedName;
-                    model.DefMovieAppDerivedName = aaa.DefMovieAppDerivedName;
+                    model.WarningTemplateEdit = appSetting.WarningTemplateEdit;
+                    model.ServiceRunId = appSetting.ServiceRunId;
+                    model.IsSysPathEnabled = appSetting.IsSysPathEnabled;
+                    model.ServiceProcessType = appSetting.ServiceProcessType;
+                    model.IsSMTPEnabled = appSetting.IsSMTPEnabled;
 
-                    model.ImagickEnabled = aaa.ImagickEnabled;
-                    model.TidyEnabled = aaa.TidyEnabled;
-                    model.OAuthEnabled = aaa.OAuthEnabled;
+                    model.ActivateApache = appSetting.ActivateApache;
+                    model.ActivateNginx = appSetting.ActivateNginx;
+                    model.ActivateMySQL = appSetting.ActivateMySQL;
+                    model.ActivateDynDNS = appSetting.ActivateDynDNS;
+                    model.ActivateMemcached = appSetting.ActivateMemcached;
+                    model.ActivateCloud = appSetting.ActivateCloud;
 
-                    model.DisableWarningGroupStart = aaa.DisableWarningGroupStart;
+                    model.MySQLDBVersion = appSetting.MySQLDBVersion;
+                    model.NginxPort = appSetting.NginxPort;
+                    model.NginxSSLport = appSetting.NginxSSLport;
+                    model.NginxLogFile = appSetting.NginxLogFile;
 
-                    model.DropBoxToken = aaa.DropBoxToken;
-                    model.CloudLogFile = aaa.CloudLogFile;
-                    model.IsCloudEncrypted = aaa.IsCloudEncrypted;
-                    model.CloudEncryptionKey = aaa.CloudEncryptionKey;
-                    model.IsCloudKeyOnDesktop = aaa.IsCloudKeyOnDesktop;
-                    model.IsCloudPreventSleep = aaa.IsCloudPreventSleep;
-                    model.DisableCloudNewWarning = aaa.DisableCloudNewWarning;
+                    model.EditorSaveAuto = appSetting.EditorSaveAuto;
+                    model.EditorShowInv = appSetting.EditorShowInv;
+                    model.EditorLineNum = appSetting.EditorLineNum;
+                    model.EditorMatchBrac = appSetting.EditorMatchBrac;
+                    model.EditorCodeFold = appSetting.EditorCodeFold;
+                    model.EditorPageGuide = appSetting.EditorPageGuide;
+                    model.EditorPageGuideColumn = appSetting.EditorPageGuideColumn;
+                    model.EditorTabWidth = appSetting.EditorTabWidth;
+                    model.EditorIndentWidth = appSetting.EditorIndentWidth;
+                    model.EditorIdentSpaces = appSetting.EditorIdentSpaces;
+                    model.EditorTabStops = appSetting.EditorTabStops;
+                    model.EditorIndentNewLinesSame = appSetting.EditorIndentNewLinesSame;
+                    model.EditorWrapLine = appSetting.EditorWrapLine;
+                    model.EditorHighlightCurrentLine = appSetting.EditorHighlightCurrentLine;
+                    model.EditorEnableRectangularSelection = appSetting.EditorEnableRectangularSelection;
+                    model.EditorEnableTextDragDrop = appSetting.EditorEnableTextDragDrop;
+
+                    model.EditorOpenIndex = appSetting.EditorOpenIndex;
+                    model.EditorOpenIndexFileNames = appSetting.EditorOpenIndexFileNames;
+                    model.CreateIndexFileRoot = appSetting.CreateIndexFileRoot;
+                    model.PythonPathEnabled = appSetting.PythonPathEnabled;
+                    model.PerlPathEnabled = appSetting.PerlPathEnabled;
+                    model.RubyPathEnabled = appSetting.RubyPathEnabled;
+
+
+                    model.DefTextApp = appSetting.DefTextApp;
+                    model.DefTextAppPath = appSetting.DefTextAppPath;
+                    model.DefImageApp = appSetting.DefImageApp;
+                    model.DefImageAppPath = appSetting.DefImageAppPath;
+                    model.DefPDFApp = appSetting.DefPDFApp;
+                    model.DefPDFAppPath = appSetting.DefPDFAppPath;
+                    model.DefMovieApp = appSetting.DefMovieApp;
+                    model.DefMovieAppPath = appSetting.DefMovieAppPath;
+                    model.DefTextAppDerivedName = appSetting.DefTextAppDerivedName;
+                    model.DefImageAppDerivedName = appSetting.DefImageAppDerivedName;
+                    model.DefPDFAppDerivedName = appSetting.DefPDFAppDerivedName;
+                    model.DefMovieAppDerivedName = appSetting.DefMovieAppDerivedName;
+
+                    model.ImagickEnabled = appSetting.ImagickEnabled;
+                    model.TidyEnabled = appSetting.TidyEnabled;
+                    model.OAuthEnabled = appSetting.OAuthEnabled;
+
+                    model.DisableWarningGroupStart = appSetting.DisableWarningGroupStart;
+
+                    model.DropBoxToken = appSetting.DropBoxToken;
+                    model.CloudLogFile = appSetting.CloudLogFile;
+                    model.IsCloudEncrypted = appSetting.IsCloudEncrypted;
+                    model.CloudEncryptionKey = appSetting.CloudEncryptionKey;
+                    model.IsCloudKeyOnDesktop = appSetting.IsCloudKeyOnDesktop;
+                    model.IsCloudPreventSleep = appSetting.IsCloudPreventSleep;
+                    model.DisableCloudNewWarning = appSetting.DisableCloudNewWarning;
 
                     // Copy the list of each module actived
-                    foreach (var m in aaa.ApacheModuleList)
+                    foreach (var m in appSetting.ApacheModuleList)
                     {
                         model.ApacheModulesList.Add(m);
                     }
