@@ -41,14 +41,14 @@ namespace Infrastructure.Services
         {
             System.Diagnostics.Debug.WriteLine(ModelRepository.LastCheckState);
 
-            Databases wp = null;
+            Databases linkedDatabase = null;
             if (SelectedVirtualHost.VirtualHostDatabases != null && SelectedVirtualHost.VirtualHostDatabases.Count > 0)
             {
                 try
                 {
                     // SingleOrDefault throws if two entries share the GUID. That case is logged
-                    // and wp stays null, so a checked state then adds one more copy.
-                    wp = SelectedVirtualHost.VirtualHostDatabases.SingleOrDefault(x => x.GUID == inparam.GUID);
+                    // and linkedDatabase stays null, so a checked state then adds one more copy.
+                    linkedDatabase = SelectedVirtualHost.VirtualHostDatabases.SingleOrDefault(x => x.GUID == inparam.GUID);
                 }
                 catch (Exception ex)
                 {
@@ -62,24 +62,24 @@ namespace Infrastructure.Services
             {
                 // Adds only when the GUID is absent, so checking an already linked database twice
                 // adds no duplicate.
-                if (wp == null)
+                if (linkedDatabase == null)
                 {
                     SelectedVirtualHost.VirtualHostDatabases.Add(inparam);
-                    DatabasesMapper dbms = new DatabasesMapper();
-                    dbms.guid_database = inparam.GUID;
-                    dbms.guid_virtualhost = SelectedVirtualHost.GUID;
-                    dbms.id_database = inparam.id;
-                    DatabasesMapperCollection.Add(dbms);
+                    DatabasesMapper mapping = new DatabasesMapper();
+                    mapping.guid_database = inparam.GUID;
+                    mapping.guid_virtualhost = SelectedVirtualHost.GUID;
+                    mapping.id_database = inparam.id;
+                    DatabasesMapperCollection.Add(mapping);
                 }
             }
             else
             {
-                if (wp != null)
+                if (linkedDatabase != null)
                 {
-                    SelectedVirtualHost.VirtualHostDatabases.Remove(wp);
+                    SelectedVirtualHost.VirtualHostDatabases.Remove(linkedDatabase);
                     // Matches on both database and host GUID, so mapping rows for the same
                     // database under other hosts stay in place.
-                    var match = DatabasesMapperCollection.SingleOrDefault(x => x.guid_database == wp.GUID && x.guid_virtualhost == SelectedVirtualHost.GUID);
+                    var match = DatabasesMapperCollection.SingleOrDefault(x => x.guid_database == linkedDatabase.GUID && x.guid_virtualhost == SelectedVirtualHost.GUID);
                     if (match != null)
                         DatabasesMapperCollection.Remove(match);
                 }
@@ -93,10 +93,10 @@ namespace Infrastructure.Services
             // table's IsChecked follows LastCheckState. Dropping the ToList would leave the query
             // unevaluated and no table would change.
             if (listOfTables.ToList().Count > 0)
-                listOfTables.Select(xc =>
+                listOfTables.Select(table =>
                 {
-                    xc.IsChecked = ModelRepository.LastCheckState;
-                    return xc;
+                    table.IsChecked = ModelRepository.LastCheckState;
+                    return table;
                 }).ToList();
             this.DataContextChangedState = true;
         }
@@ -471,12 +471,12 @@ namespace Infrastructure.Services
 
             if (e.ListChangedType == ListChangedType.ItemAdded)
             {
-                var me = sender as SortableBindingList<VirtualHosts>;
-                if (me != null)
+                var hosts = sender as SortableBindingList<VirtualHosts>;
+                if (hosts != null)
                 {
                     // NewIndex points at the added item in the sender list, so this expects the
                     // sender to be that SortableBindingList.
-                    var host = me[e.NewIndex] as VirtualHosts;
+                    var host = hosts[e.NewIndex] as VirtualHosts;
                     host.ErrorsChanged += Hosts_Collection_item_ErrorsChanged;
 
                     // Only hosts without a GUID count as new. They get a fresh GUID and are
@@ -494,7 +494,7 @@ namespace Infrastructure.Services
 
             if (e.ListChangedType == ListChangedType.ItemChanged)
             {
-                var me = sender as SortableBindingList<VirtualHosts>;
+                var hosts = sender as SortableBindingList<VirtualHosts>;
 
                 // The named-property events use SelectedVirtualHost rather than the changed item,
                 // so edits to other hosts are reported against the selection.
@@ -526,7 +526,7 @@ namespace Infrastructure.Services
                                 // The host is taken from the list position that raised the event,
                                 // not from SelectedVirtualHost, so the port goes to the host whose
                                 // protocol changed.
-                                var host = me != null ? me[e.NewIndex] as VirtualHosts : null;
+                                var host = hosts != null ? hosts[e.NewIndex] as VirtualHosts : null;
                                 if (host != null)
                                 {
                                     // Protocol 1 maps to port 990, protocol 3 to port 22, and any
