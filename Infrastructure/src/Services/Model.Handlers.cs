@@ -87,7 +87,7 @@ namespace Infrastructure.Services
 
             //now set resursively tables checked
 
-            var listOfTables = TablesCollection.Where(x => x.databaseGUID == (inparam as Databases).GUID && x.hostGUID == SelectedVirtualHost.GUID);
+            var listOfTables = TablesCollection.Where(x => x.databaseGUID == inparam.GUID && x.hostGUID == SelectedVirtualHost.GUID);
 
             // The Select with a trailing ToList runs only to force the lambda, so every matching
             // table's IsChecked follows LastCheckState. Dropping the ToList would leave the query
@@ -476,7 +476,7 @@ namespace Infrastructure.Services
                 {
                     // NewIndex points at the added item in the sender list, so this expects the
                     // sender to be that SortableBindingList.
-                    var host = hosts[e.NewIndex] as VirtualHosts;
+                    var host = hosts[e.NewIndex];
                     host.ErrorsChanged += Hosts_Collection_item_ErrorsChanged;
 
                     // Only hosts without a GUID count as new. They get a fresh GUID and are
@@ -526,7 +526,7 @@ namespace Infrastructure.Services
                                 // The host is taken from the list position that raised the event,
                                 // not from SelectedVirtualHost, so the port goes to the host whose
                                 // protocol changed.
-                                var host = hosts != null ? hosts[e.NewIndex] as VirtualHosts : null;
+                                var host = hosts != null ? hosts[e.NewIndex] : null;
                                 if (host != null)
                                 {
                                     // Protocol 1 maps to port 990, protocol 3 to port 22, and any
