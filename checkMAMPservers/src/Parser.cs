@@ -336,8 +336,8 @@ namespace checkMAMPservers
             root = FileManager.ChangeBackSlashToSlash(root);
 
             //This will match the whole texts which contains paths
-            string patternDNS = "ErrorLog \\\"([^\\\"]+)\\\"";
-            Match result = Regex.Match(this.apacheConfText, patternDNS);
+            string pattern = "ErrorLog \\\"([^\\\"]+)\\\"";
+            Match result = Regex.Match(this.apacheConfText, pattern);
             if (result.Success)
             {
 
@@ -366,8 +366,8 @@ namespace checkMAMPservers
         {
 
             //This will match the whole texts which contains paths
-            string patternDNS = "CustomLog \\\"([^\\\"]+)\\\"";
-            Match result = Regex.Match(this.apacheConfText, patternDNS);
+            string pattern = "CustomLog \\\"([^\\\"]+)\\\"";
+            Match result = Regex.Match(this.apacheConfText, pattern);
             if (result.Success)
             {
 
@@ -1490,8 +1490,8 @@ namespace checkMAMPservers
             root = FileManager.ChangeBackSlashToSlash(root);
 
             //This will match the whole texts which contains paths
-            string patternDNS = "Alias /MAMP \\\"([^\\\"]+)\\\"";
-            Match result = Regex.Match(this.apacheConfText, patternDNS);
+            string pattern = "Alias /MAMP \\\"([^\\\"]+)\\\"";
+            Match result = Regex.Match(this.apacheConfText, pattern);
             if (result.Success)
             {
 
@@ -1574,8 +1574,8 @@ namespace checkMAMPservers
             root = FileManager.ChangeBackSlashToSlash(root);
 
             //This will match the whole texts which contains paths
-            string patternDNS = "Alias /SQLiteManager \\\"([^\\\"]+)\\\"";
-            Match result = Regex.Match(this.apacheConfText, patternDNS);
+            string pattern = "Alias /SQLiteManager \\\"([^\\\"]+)\\\"";
+            Match result = Regex.Match(this.apacheConfText, pattern);
             if (result.Success)
             {
 
@@ -1650,8 +1650,8 @@ namespace checkMAMPservers
         public bool WritemySQLPortToPhpMyAdminConf(string port)
         {
             //$cfg['Servers'][$i]['port'] = '3306'; // MySQL port
-            string patternDNS = "\\$cfg\\['Servers']\\[\\$i]\\['port'\\] = '.*?'; // MySQL port";
-            Match result = Regex.Match(this.phpmyAdminConfText, patternDNS);
+            string pattern = "\\$cfg\\['Servers']\\[\\$i]\\['port'\\] = '.*?'; // MySQL port";
+            Match result = Regex.Match(this.phpmyAdminConfText, pattern);
             if (result.Success)
             {
 
@@ -1702,14 +1702,14 @@ namespace checkMAMPservers
             String mypath = FileManager.ChangeBackSlashToSlash(Settings.GetPathToPythonLibFolder());
 
             //MatchWSGIPythonPath C:\MAMP\bin\python\libs
-            Match resultportApache = Regex.Match(this.apacheConfText, "(?<=WSGIPythonPath \\\").*(?=\\\")");
-            if (resultportApache.Success)
+            Match WSGIPythonPath = Regex.Match(this.apacheConfText, "(?<=WSGIPythonPath \\\").*(?=\\\")");
+            if (WSGIPythonPath.Success)
             {
 
-                Debug.WriteLine(resultportApache.Value);
+                Debug.WriteLine(WSGIPythonPath.Value);
 
                 //Replace all the other occurrences of the old with new path.
-                string wgsiold = "WSGIPythonPath \"" + resultportApache.Value + "\""; //some hardcodding 
+                string wgsiold = "WSGIPythonPath \"" + WSGIPythonPath.Value + "\""; //some hardcodding 
                 string wgsinew = "WSGIPythonPath \"" + mypath + "\"";               //some hardcodding 
                 this.apacheConfText = this.apacheConfText.Replace(wgsiold, wgsinew);
 
