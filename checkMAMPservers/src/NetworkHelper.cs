@@ -103,16 +103,16 @@ namespace checkMAMPservers
         public static string CreateLinkToOpenSite(int defapacheport, int defsslport, string servername, bool isSsl, string hostport)
         {
             string _tempPort;
-            string _tempProtocol = "http://";
+            string link = "http://";
             if (isSsl)
-                _tempProtocol = "https://";
-            _tempProtocol = _tempProtocol + servername;
+                link = "https://";
+            link = link + servername;
             // Whitespace-only hostport is treated as absent, so it falls back to the default
             // ports.
             if ((!String.IsNullOrEmpty(hostport)) && (!String.IsNullOrWhiteSpace(hostport)))
             {
                 _tempPort = ":" + hostport;
-                _tempProtocol = _tempProtocol + _tempPort;
+                link = link + _tempPort;
             }
             else
             {
@@ -121,7 +121,7 @@ namespace checkMAMPservers
                     if (defsslport != 443)
                     {
                         _tempPort = ":" + defsslport.ToString();
-                        _tempProtocol = _tempProtocol + _tempPort;
+                        link = link + _tempPort;
                     }
                 }
                 else
@@ -129,11 +129,11 @@ namespace checkMAMPservers
                     if (defapacheport != 80)
                     {
                         _tempPort = ":" + defapacheport.ToString();
-                        _tempProtocol = _tempProtocol + _tempPort;
+                        link = link + _tempPort;
                     }
                 }
             }
-            return _tempProtocol;
+            return link;
         }
 
         public static bool CheckIfInternetConnectionIsOn()
