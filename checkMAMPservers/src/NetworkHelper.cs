@@ -180,8 +180,7 @@ namespace checkMAMPservers
             // new clock-seeded Random is created on each call, so rapid calls can return the same
             // name.
             int randomNumber = random.Next(1, 11);
-            string _tempReturnString = "packages" + randomNumber.ToString();
-            return _tempReturnString;
+            return "packages" + randomNumber.ToString();
             
         }
 
