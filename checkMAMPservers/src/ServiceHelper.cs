@@ -224,10 +224,10 @@ namespace checkMAMPservers
             var dInfo = new DirectoryInfo(path);
             DirectorySecurity dSecurity = dInfo.GetAccessControl(AccessControlSections.All);
             AuthorizationRuleCollection arcOther =
-              (AuthorizationRuleCollection)dSecurity.GetAccessRules(true, true,
+              dSecurity.GetAccessRules(true, true,
                   typeof(NTAccount));
             AuthorizationRuleCollection arcOther1 =
-              (AuthorizationRuleCollection)dSecurity.GetAccessRules(true, true,
+              dSecurity.GetAccessRules(true, true,
                   typeof(SecurityIdentifier));
 
             foreach (AuthorizationRule r in arcOther1)
