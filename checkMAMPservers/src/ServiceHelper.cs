@@ -242,7 +242,7 @@ namespace checkMAMPservers
                 // rules for the same account, and group memberships, are not combined.
                 if (r.IdentityReference.Value.Equals(NtAccountName, StringComparison.CurrentCultureIgnoreCase))
                 {
-                    var resultResults = ((FileSystemAccessRule)r).FileSystemRights;
+                    var rights = ((FileSystemAccessRule)r).FileSystemRights;
                     // These checks only write to the debug output and do not change the returned
                     // rights.
                     if ((((FileSystemAccessRule)r).FileSystemRights & FileSystemRights.WriteData) > 0)
@@ -258,7 +258,7 @@ namespace checkMAMPservers
                         Debug.WriteLine(string.Format("{0} has Read access to {1}", NtAccountName, path));
                     else
                         Debug.WriteLine(string.Format("{0} does not have Read access to {1}", NtAccountName, path));
-                    return resultResults;
+                    return rights;
                 }                
             }
             // Reaching this line means no rule named the account, and the result is an IOException
