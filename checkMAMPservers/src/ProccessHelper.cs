@@ -322,9 +322,8 @@ namespace checkMAMPservers
         /// the process has already exited. Returns null when the parent id no longer maps to a live
         /// process.
         /// </summary>
-        public static Process GetParentProcessById(int p)
+        public static Process GetParentProcessById(int id)
         {
-            int id = p;
 
             string qry = string.Format("SELECT ParentProcessId FROM Win32_Process WHERE ProcessId = {0}", id);
             ManagementObjectSearcher search = new ManagementObjectSearcher("root\\CIMV2", qry);
