@@ -227,7 +227,7 @@ namespace servprocManagmentBRIDATIA
 
                 if (rule.IdentityReference.Value.Equals(NtAccountName, StringComparison.CurrentCultureIgnoreCase))
                 {
-                    var fr = (rule as System.Security.AccessControl.FileSystemAccessRule).FileSystemRights;
+                    var rights = (rule as System.Security.AccessControl.FileSystemAccessRule).FileSystemRights;
 
                     //
                     // Check write access.
@@ -268,7 +268,7 @@ namespace servprocManagmentBRIDATIA
 
                     // The checks above only write debug output; the raw rights are returned either
                     // way.
-                    return fr;
+                    return rights;
                 }
             }
 
