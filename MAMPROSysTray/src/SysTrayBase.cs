@@ -76,10 +76,7 @@ namespace MAMPROSysTray
         {
             try
             {
-                string fileName = page;
-                string cmd = param;
-
-                ProcessStartInfo startInfo = new ProcessStartInfo(fileName, cmd);
+                ProcessStartInfo startInfo = new ProcessStartInfo(page, param);
                 var t = FileManager.ShellStart(startInfo);
             }
             catch (System.Exception exc)
