@@ -64,11 +64,11 @@ namespace servprocManagmentBRIDATIA
                     this.ActionDescription.Content = Properties.Resources.Main_ServicesCouldNotStartCaption;
 
                     // app and port fill placeholders {0} and {1} if the resource text has them.
-                    string aStr = String.Format(Properties.Resources.Main_AppPortUsed, app, port);
+                    string message = String.Format(Properties.Resources.Main_AppPortUsed, app, port);
                     
                     // With only an OK button, closing the box also returns OK, so the window
                     // closes once the message is dismissed.
-                    if (MessageBox.Show(aStr, Properties.Resources.Main_ServicesStartingCaption,
+                    if (MessageBox.Show(message, Properties.Resources.Main_ServicesStartingCaption,
                         MessageBoxButton.OK, MessageBoxImage.Exclamation) == MessageBoxResult.OK)
                     {
                         QuitApp();
@@ -98,9 +98,9 @@ namespace servprocManagmentBRIDATIA
                     this.ActionDescription.Content = Properties.Resources.Main_ServicesCouldNotStopCaption;
 
 
-                    string aStr = Properties.Resources.Main_ServicesCouldNotStop;
+                    string message = Properties.Resources.Main_ServicesCouldNotStop;
 
-                    if (MessageBox.Show(aStr, Properties.Resources.Main_StoppingServices,
+                    if (MessageBox.Show(message, Properties.Resources.Main_StoppingServices,
                         MessageBoxButton.OK, MessageBoxImage.Exclamation) == MessageBoxResult.OK)
                     {
                         QuitApp();
