@@ -223,19 +223,19 @@ namespace checkMAMPservers
             }
             var dInfo = new DirectoryInfo(path);
             DirectorySecurity dSecurity = dInfo.GetAccessControl(AccessControlSections.All);
-            AuthorizationRuleCollection arcOther =
+            AuthorizationRuleCollection accountRules =
               dSecurity.GetAccessRules(true, true,
                   typeof(NTAccount));
-            AuthorizationRuleCollection arcOther1 =
+            AuthorizationRuleCollection sidRules =
               dSecurity.GetAccessRules(true, true,
                   typeof(SecurityIdentifier));
 
-            foreach (AuthorizationRule r in arcOther1)
+            foreach (AuthorizationRule r in sidRules)
             {
                 Debug.WriteLine(r.IdentityReference.Value);
             }
             Debug.WriteLine("For NTAccount:");
-            foreach (AuthorizationRule r in arcOther)
+            foreach (AuthorizationRule r in accountRules)
             {
                 Debug.WriteLine(r.IdentityReference.Value);
                 // Only the first rule whose account name matches is returned. Other allow or deny
