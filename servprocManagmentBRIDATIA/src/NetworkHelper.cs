@@ -205,8 +205,7 @@ namespace servprocManagmentBRIDATIA
             var random = new Random();
             // Next excludes its upper bound, so the name is one of "packages1" to "packages10".
             int num = random.Next(1, 11);
-            var aservername = "packages" + num;
-            return aservername;
+            return "packages" + num;
         }
 
         /// <summary>
