@@ -281,6 +281,21 @@ namespace MAMPCore.Utility
             return Directory.GetFiles(LocalPath(path), mask).Select(f => Path.GetFileName(f)).ToList();
         }
 
+        /// <summary>
+        /// GetAllFileNamesFromDirectoryWithFileMask polled every half second until it finds a file
+        /// (a pid file, which a server writes once it runs) or the timeout has passed; then empty.
+        /// </summary>
+        public static List<string> WaitForFileNamesWithFileMask(string path, string mask, TimeSpan timeout)
+        {
+            var wait = System.Diagnostics.Stopwatch.StartNew();
+            List<string> names;
+            while ((names = GetAllFileNamesFromDirectoryWithFileMask(path, mask)).Count < 1 && wait.Elapsed < timeout)
+            {
+                System.Threading.Thread.Sleep(500);
+            }
+            return names;
+        }
+
         public static string ChangeBackSlashToSlash(string path)
         {
             return path.Replace('\\', '/');

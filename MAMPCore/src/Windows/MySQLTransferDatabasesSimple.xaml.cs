@@ -176,15 +176,10 @@ namespace MAMPCore.Windows
                     ICollection<string> files = null;
                     // Polls until at least one .pid file appears, meaning the server is running;
                     // if none appears in time, the upgrade stops with an error.
-                    var pidWait = System.Diagnostics.Stopwatch.StartNew();
-                    while((files = FileManager.GetAllFileNamesFromDirectoryWithFileMask(f, "*.pid")).Count < 1)
+                    if ((files = FileManager.WaitForFileNamesWithFileMask(f, "*.pid", TimeSpan.FromMinutes(2))).Count < 1)
                     {
-                        if (pidWait.Elapsed > TimeSpan.FromMinutes(2))
-                        {
-                            log.Add2Log("E", "No MySQL pid file appeared in destination db folder.");
-                            throw new Exception("No MySQL pid file appeared in destination db folder.");
-                        }
-                        System.Threading.Thread.Sleep(500);
+                        log.Add2Log("E", "No MySQL pid file appeared in destination db folder.");
+                        throw new Exception("No MySQL pid file appeared in destination db folder.");
                     }
 
 

@@ -294,15 +294,10 @@ namespace ZENVOFEN.Windows
                     List<String> pidFiles = null;
 
                     //Wait till mysql pid file appears; if none appears in time, the upgrade stops with an error
-                    var pidWait = System.Diagnostics.Stopwatch.StartNew();
-                    while ((pidFiles = MAMPCore.Utility.FileManager.GetAllFileNamesFromDirectoryWithFileMask(MySQLDataFolderNew, "*.pid")).Count < 1)
+                    if ((pidFiles = MAMPCore.Utility.FileManager.WaitForFileNamesWithFileMask(MySQLDataFolderNew, "*.pid", TimeSpan.FromMinutes(2))).Count < 1)
                     {
-                        if (pidWait.Elapsed > TimeSpan.FromMinutes(2))
-                        {
-                            log.Add2Log("E", "No MySQL pid file appeared in destination db folder.");
-                            throw new Exception("No MySQL pid file appeared in destination db folder.");
-                        }
-                        System.Threading.Thread.Sleep(500);
+                        log.Add2Log("E", "No MySQL pid file appeared in destination db folder.");
+                        throw new Exception("No MySQL pid file appeared in destination db folder.");
                     }
 
                     //Find MySQL pid file in target db location

@@ -185,15 +185,10 @@ namespace ZENVOFEN.Windows
 
                     // Polls until a .pid file appears, which only happens while the server is
                     // running; if none appears in time, the upgrade stops with an error.
-                    var pidWait = System.Diagnostics.Stopwatch.StartNew();
-                    while ((fileNames = FileManager.GetAllFileNamesFromDirectoryWithFileMask(filepattern, "*.pid")).Count < 1)
+                    if ((fileNames = FileManager.WaitForFileNamesWithFileMask(filepattern, "*.pid", TimeSpan.FromMinutes(2))).Count < 1)
                     {
-                        if (pidWait.Elapsed > TimeSpan.FromMinutes(2))
-                        {
-                            log.Add2Log("E", "No MySQL pid file appeared in destination db folder.");
-                            throw new Exception("No MySQL pid file appeared in destination db folder.");
-                        }
-                        System.Threading.Thread.Sleep(500);
+                        log.Add2Log("E", "No MySQL pid file appeared in destination db folder.");
+                        throw new Exception("No MySQL pid file appeared in destination db folder.");
                     }
 
                     string mysqlpidPath = string.Empty;
