@@ -202,26 +202,33 @@ namespace MAMPCore.Helpers
 
                 var directorySecurity = directoryInfo.GetAccessControl(AccessControlSections.All);
                 var rules = directorySecurity.GetAccessRules(true, true, typeof(NTAccount));
-                FileSystemRights allowed = 0;
-                foreach (FileSystemAccessRule rule in rules)
-                {
-                    if (rule.IdentityReference.Value.Equals(NtAccountName, StringComparison.CurrentCultureIgnoreCase))
-                    {
-                        // Allow rules are combined and must hold every requested bit. A Deny rule
-                        // on any requested bit fails the test.
-                        if (rule.AccessControlType == AccessControlType.Deny)
-                        {
-                            if ((rule.FileSystemRights & rights) != 0)
-                                return false;
-                        }
-                        else
-                            allowed |= rule.FileSystemRights;
-                    }
-                }
-                return (allowed & rights) == rights;
+                return AreRightsGranted(rules, NtAccountName, rights);
             }
             catch (Exception) { }
             return false;
+        }
+
+        /// <summary>
+        /// The account's Allow rules are combined and must hold every requested bit. A Deny rule
+        /// on any requested bit fails the test.
+        /// </summary>
+        private static bool AreRightsGranted(AuthorizationRuleCollection rules, string NtAccountName, FileSystemRights rights)
+        {
+            FileSystemRights allowed = 0;
+            foreach (FileSystemAccessRule rule in rules)
+            {
+                if (rule.IdentityReference.Value.Equals(NtAccountName, StringComparison.CurrentCultureIgnoreCase))
+                {
+                    if (rule.AccessControlType == AccessControlType.Deny)
+                    {
+                        if ((rule.FileSystemRights & rights) != 0)
+                            return false;
+                    }
+                    else
+                        allowed |= rule.FileSystemRights;
+                }
+            }
+            return (allowed & rights) == rights;
         }
         /// <summary>
         /// Sets ACL on directory and children
@@ -268,23 +275,8 @@ namespace MAMPCore.Helpers
                 var fileSecurity = fileInfo.GetAccessControl(AccessControlSections.All);
                 var rules = fileSecurity.GetAccessRules(true, true, typeof(NTAccount));
 
-                FileSystemRights allowed = 0;
-                foreach (FileSystemAccessRule rule in rules)
-                {
-                    // Same test as the directory check, including its
-                    // treatment of Deny rules.
-                    if (rule.IdentityReference.Value.Equals(NtAccountName, StringComparison.CurrentCultureIgnoreCase))
-                    {
-                        if (rule.AccessControlType == AccessControlType.Deny)
-                        {
-                            if ((rule.FileSystemRights & rights) != 0)
-                                return false;
-                        }
-                        else
-                            allowed |= rule.FileSystemRights;
-                    }
-                }
-                return (allowed & rights) == rights;
+                // Same test as the directory check, including its treatment of Deny rules.
+                return AreRightsGranted(rules, NtAccountName, rights);
             }
             catch (Exception) { }
             return false;
