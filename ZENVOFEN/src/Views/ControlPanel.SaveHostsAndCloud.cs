@@ -141,10 +141,9 @@ namespace ZENVOFEN.Views
                             installedPackages = new System.Collections.ObjectModel.ObservableCollection<PackageInstalled>(),
                         };
 
-                        // A host that already has an id but no database row keeps that id.
-                        // Clearing it would let the database assign a new id, which would break
-                        // references that use the old one (aliases' hostid, packages'
-                        // virtualhostid).
+                        // The id of a host that has no database row is handed on, but the
+                        // database assigns the new row's id (its aliases and packages follow
+                        // it); the back-fill below copies that id onto the host.
                         if (hoster.id > 0)
                         {
                             newHost.id = hoster.id;
@@ -428,8 +427,8 @@ namespace ZENVOFEN.Views
                 // Fix ids for indirectly changed stuff after saving ...
                 foreach (VirtualHosts hoster in data.HostsCollection)
                 {
-                    // if id = null set id
-                    if (hoster.id == 0)
+                    // if id = null, or no row holds it (the host was inserted), set id
+                    if (hoster.id == 0 || !db.VirtualHostsData.Any(a => a.id == hoster.id))
                     {
                         // New hosts are found again by servername plus documentroot. If several
                         // rows share both values, the last one enumerated wins. For example, two
@@ -597,12 +596,13 @@ namespace ZENVOFEN.Views
             // copy starts.
             Task taskNormal = resultNormal.ContinueWith(contNormal =>
             {
-                // A faulted or cancelled check is only logged. In that case the encrypted copy is
-                // not checked.
+                // A faulted or cancelled check is logged and ends the working state. In that case
+                // the encrypted copy is not checked.
                 if (contNormal.Status != TaskStatus.RanToCompletion || contNormal.Exception != null)
                 {
                     log.Add2Log("E", "Error in Dropbox operations.");
                     log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerException(contNormal.Exception));
+                    CloudLayerChangeState(false);
                 }
                 else
                 {
@@ -623,6 +623,7 @@ namespace ZENVOFEN.Views
                         {
                             log.Add2Log("E", "Error in Dropbox operations.");
                             log.Add2Log("E", FileManager.GetAllMessagesFromExceptionAndInnerException(contEncrypted.Exception));
+                            CloudLayerChangeState(false);
                         }
                         else
                         {
