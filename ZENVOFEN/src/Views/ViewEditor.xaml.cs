@@ -158,15 +158,13 @@ namespace ZENVOFEN.Views
         {
             if (e.IsLoading)
             {
-                // This flag is set to the inverse of e.IsLoading: false while loading, true when
-                // done.
-                workspace.CustomBrowser.IsBrowserLoading = false;
+                workspace.CustomBrowser.IsBrowserLoading = true;
             }
 
 
             else
             {
-                workspace.CustomBrowser.IsBrowserLoading = true;
+                workspace.CustomBrowser.IsBrowserLoading = false;
             }
         }
 
