@@ -378,7 +378,7 @@ namespace ZENVOFEN.Windows
 
             paragraph.Inlines.Add(new LineBreak());
 
-            paragraph.Inlines.Add(space + "Imagick enabled: " + ConvertBoolToString(data.IsXDebugEnabled));
+            paragraph.Inlines.Add(space + "Imagick enabled: " + ConvertBoolToString(data.ImagickEnabled));
 
             paragraph.Inlines.Add(new LineBreak());
 
