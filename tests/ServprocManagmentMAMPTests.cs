@@ -80,6 +80,23 @@ namespace MAMP.Tests
         }
 
         [Fact]
+        public void AStopThatFailsIsShownAsFailed()
+        {
+            using (var stack = Services("Running"))
+            {
+                Pipe(stack, Constants.mysqlservicename);
+                var failed = new ManualResetEventSlim();
+                bool ok = false;
+                new servprocManagmentBRIDATIA.Utility.ServiceController(() => ok = true, (app, port) => failed.Set()).StopServices();
+
+                // MySQL reads as running at the check, then its state cannot be read by the stop.
+                Assert.True(Answer(stack, Constants.mysqlservicename, "Running", "Unreadable"));
+                Assert.True(failed.Wait(Wait));
+                Assert.False(ok);
+            }
+        }
+
+        [Fact]
         public void EachServiceIsReachedOnlyOnceThoseBeforeItAreStopped()
         {
             using (var stack = Services("Running"))

@@ -68,9 +68,10 @@ namespace servprocManagmentBRIDATIA
             this.request = new ServiceHelper.HandleRequest(this.StopMySQL);
             if (ServiceHelper.IsServiceActive(Constants.apacheservicename))
             {
-                // If the stop throws, or the service stopped between the check and this call,
-                // ServiceStop does not invoke request; later services are then left as they are
-                // and finishedrequest is not reached.
+                // If the stop throws (reported through ServiceHelper.exceptionStopHandler), or the
+                // service stopped between the check and this call, ServiceStop does not invoke
+                // request; later services are then left as they are and finishedrequest is not
+                // reached.
                 ServiceHelper.ServiceStop(Constants.apacheservicename, request);
             }
             else

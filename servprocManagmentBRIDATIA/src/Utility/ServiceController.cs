@@ -40,12 +40,14 @@ namespace servprocManagmentBRIDATIA.Utility
 
         /// <summary>
         /// Was no successful, one of the services could
-        /// not be started or hits an error.
+        /// not be started or hits an error; the window is told.
         /// </summary>
         /// <param name="e">The error that occurred.</param>
         private void FailedStartingService(Exception e)
         {
             Debug.WriteLine("FailedStartingService: {0}", e.Message.ToString());
+            if (actionsFailed != null)
+                this.actionsFailed(e.Message, 0);
         }
 
         /// <summary>
@@ -67,7 +69,8 @@ namespace servprocManagmentBRIDATIA.Utility
         {
             var startdyndns = true;
             // The manager reports back through FinishedStop once the last service in the chain has
-            // been handled.
+            // been handled; a stop that fails ends the chain and goes to FailedStartingService.
+            ServiceHelper.exceptionStopHandler = new ServiceHelper.HandleErrorRequest(this.FailedStartingService);
             serviceManager = new ServicesStartManager(this.FinishedStop, startdyndns);
             // Null means no extra callback; this returns at once because the stopping runs on its
             // own thread.
