@@ -103,6 +103,31 @@ namespace MAMP.Tests
             Assert.Null(Conversions.basicconverttoencMySQL("root|3306"));
         }
 
+        /// <summary>
+        /// A command that writes nothing to standard error hands its output (and its id) to the
+        /// callbacks, in the core's helpers and checkMAMPservers' own copy.
+        /// </summary>
+        [Fact]
+        public void ACommandsOutputReachesItsCallbacks()
+        {
+            Run((id, result, error) => ProcessStartHelper.DoShellExecuteCommandRequestErrorOrGetOutput("/bin/", "echo", "hi", false, p => id(p), r => result(r), e => error(e)));
+            Run((id, result, error) => ProcessStartHelper.DoShellExecuteCommandWaitForOutput("/bin/", "echo", "hi", p => id(p), r => result(r), e => error(e)));
+            Run((id, result, error) => checkMAMPservers.ProcessStartHelper.DoShellExecuteCommandRequestErrorOrGetOutput("/bin/", "echo", "hi", false, p => id(p), r => result(r), e => error(e)));
+        }
+
+        static void Run(Action<Action<int>, Action<string>, Action<Exception>> start)
+        {
+            int id = 0;
+            string output = null;
+            Exception failure = null;
+            var done = new System.Threading.ManualResetEventSlim();
+            start(p => id = p, r => { output = r; done.Set(); }, e => { failure = e; done.Set(); });
+            Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Null(failure);
+            Assert.Equal("hi", output.Trim());
+            Assert.True(id > 0);
+        }
+
         [Fact]
         public void StopAllServicesBlockUIStopsTheRunningServices()
         {

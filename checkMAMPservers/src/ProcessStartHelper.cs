@@ -494,12 +494,15 @@ namespace checkMAMPservers
  
                     };
                     exep.Start();
+                    if (resultWithProcID != null) resultWithProcID(exep.Id);
                     exep.BeginOutputReadLine();
                     exep.BeginErrorReadLine();
 
                     // The wait is limited to 10 seconds. If the child is still running, the output
-                    // read so far is used and the child is left running.
-                    exep.WaitForExit(10000);
+                    // read so far is used and the child is left running; of one that ended, all
+                    // its output.
+                    if (exep.WaitForExit(10000))
+                        exep.WaitForExit();
                     
                     string result = outputBuilder.ToString();
                     string ErrOutput = errorBuilder.ToString();
@@ -510,10 +513,9 @@ namespace checkMAMPservers
                     {
                         throw new Exception(ErrOutput);
                     }
-                    // resultquest is tested but never invoked, so on success the caller gets no
-                    // callback. resultWithProcID is not used.
                     if (resultquest != null)
                     {
+                        resultquest(result);
                     }
                 }
                 catch (Exception e)

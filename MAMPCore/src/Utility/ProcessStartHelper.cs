@@ -527,28 +527,31 @@ namespace  MAMPCore.Utility
                     process.ErrorDataReceived += (sender, e) => errorBuilder.AppendLine(e.Data);
 
                     process.Start();
+                    resultWithProcID?.Invoke(process.Id);
 
                     process.BeginOutputReadLine();
                     process.BeginErrorReadLine();
 
                     // Waits at most 10 seconds. After that, whatever output has arrived so far is
-                    // read and the process is left running.
-                    process.WaitForExit(10000);
+                    // read and the process is left running; of one that ended, all its output.
+                    if (process.WaitForExit(10000))
+                        process.WaitForExit();
 
                     var outputString = output.ToString();
 
                     var error = errorBuilder.ToString();
 
-                    // Any non-empty error text, even whitespace alone, is raised as an exception
-                    // so it reaches the error callback. Collected output is not passed to any
-                    // callback here.
-                    if (!string.IsNullOrEmpty(error) || !string.IsNullOrWhiteSpace(error))
+                    // Error text is raised as an exception so it reaches the error callback; the
+                    // line breaks that the ends of the streams add are no error. Else the output
+                    // goes to the result callback.
+                    if (!string.IsNullOrEmpty(error) && !string.IsNullOrWhiteSpace(error))
                     {
 
                         //just return the error
                         throw new Exception(error);
                     }
 
+                    resultquest?.Invoke(outputString);
                 }
                 catch (Exception ex)
                 {
@@ -608,9 +611,10 @@ namespace  MAMPCore.Utility
 
                     var error = errorBuilder.ToString();
 
-                    // Error output takes precedence. When stderr has any text, the output callback
-                    // is skipped and only the error callback runs.
-                    if (!string.IsNullOrEmpty(error) || !string.IsNullOrWhiteSpace(error))
+                    // Error output takes precedence. When stderr has any text (not only the line
+                    // breaks that the ends of the streams add), the output callback is skipped
+                    // and only the error callback runs.
+                    if (!string.IsNullOrEmpty(error) && !string.IsNullOrWhiteSpace(error))
                     {
 
                         //just return the error
