@@ -249,6 +249,26 @@ namespace MAMP.Tests
             Assert.Equal(ServerState.NotRunning, servers[2].serverstate);
         }
 
+        /// <summary>
+        /// The stop of the preferences' save (the core's ProccessStartManager) and checkMAMPservers'
+        /// own copy of it go on to MySQL and their callers when nginx's program cannot be run.
+        /// </summary>
+        [Fact]
+        public void AStopWhoseNginxCannotBeRunGoesOnToMySQLAndItsCaller()
+        {
+            File.Delete(stack.File(@"bin\nginx\nginx.exe"));
+            var finished = new ManualResetEventSlim();
+            var continued = new ManualResetEventSlim();
+            new ProccessStartManager(finished.Set, settings.mysqlport, Settings.GetAllUsersDBFolder())
+                .StopProcesses(continued.Set, new NginxWebServer("127.0.0.1", settings.NginxPort, 9100, "7.4.1", ""));
+            Assert.True(finished.Wait(TimeSpan.FromSeconds(30)) && continued.Wait(TimeSpan.FromSeconds(30)));
+
+            var checkFinished = new ManualResetEventSlim();
+            new checkMAMPservers.ProccessStartManager(checkFinished.Set, settings.mysqlport, Settings.GetAllUsersDBFolder())
+                .StopProcesses(null, new checkMAMPservers.NginxWebServer("127.0.0.1", settings.NginxPort, 9100, "7.4.1", ""));
+            Assert.True(checkFinished.Wait(TimeSpan.FromSeconds(30)));
+        }
+
         [Fact]
         public void TheFirstRunInstallsApachesAndMySQLsServicesThroughTheirPrograms()
         {

@@ -73,8 +73,13 @@ namespace checkMAMPservers
         {
         }
 
+        /// <summary>
+        /// A start or stop that threw is logged, and the next entity still runs.
+        /// </summary>
         public void OperationException(Exception exc)
         {
+            SimpleLogger.Add2LogDirectly("Apache operation failed: " + exc.Message);
+            StartNextOperation();
         }
 
         public void SetNextProgramEntity(ServiceHelper.HandleRequest request)

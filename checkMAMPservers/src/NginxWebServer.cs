@@ -11,6 +11,7 @@ namespace checkMAMPservers
     public class NginxWebServer : BaseWebServer, IWebServer
     {
         int port;
+        ServiceHelper.HandleRequest request;
         /// <summary>
         /// nginxport is the port nginx listens on, and port is the FastCGI port that php-cgi binds
         /// to.
@@ -131,16 +132,23 @@ namespace checkMAMPservers
         {
         }
 
+        /// <summary>
+        /// A start or stop that threw is logged, and the next entity still runs.
+        /// </summary>
         public void OperationException(Exception exc)
         {
+            SimpleLogger.Add2LogDirectly("Nginx or PHP CGI operation failed: " + exc.Message);
+            StartNextOperation();
         }
 
         public void SetNextProgramEntity(ServiceHelper.HandleRequest request)
         {
+            this.request = request;
         }
 
         public void StartNextOperation()
         {
+            if (request != null) request();
         }
     }
 }

@@ -106,8 +106,13 @@ namespace MAMPCore.Utility
         {            
         }
 
+        /// <summary>
+        /// A start or stop that threw is logged, and the next entity still runs.
+        /// </summary>
         public void OperationException(Exception exc)
         {
+            SimpleLogger.Add2LogDirectly("Nginx or PHP CGI operation failed: " + exc.Message);
+            StartNextOperation();
         }
 
         public void SetNextProgramEntity(ServiceHelper.HandleRequest request)

@@ -418,6 +418,8 @@ namespace MAMPCore.Utility
             // notify backwards that stopping has finished
             if (finishedrequest != null)
                 finishedrequest();
+            if (continuehandler != null)
+                continuehandler();
         }
 
         private void MySQLStoppped()
@@ -450,6 +452,8 @@ namespace MAMPCore.Utility
             // notify backwards that stopping has finished
             if (finishedrequest != null)
                 finishedrequest();
+            if (continuehandler != null)
+                continuehandler();
         }
         #endregion
 
