@@ -257,9 +257,10 @@ namespace ZENVOFEN.Views.AddHost
         }
 
         /// <summary>
-        /// Starts the web server again and waits on a worker thread until the state reads 2, with
-        /// no upper bound. The follow-up work runs on that worker thread, which is why later UI
-        /// access goes through the Dispatcher.
+        /// Starts the web server again and waits on a worker thread until the state reads 2, at
+        /// most as long as a service may take to start; a server that did not start is shown by
+        /// the status updates again. The follow-up work runs on that worker thread, which is why
+        /// later UI access goes through the Dispatcher.
         /// </summary>
         void ConfigurationDone()
         {
@@ -272,9 +273,12 @@ namespace ZENVOFEN.Views.AddHost
             Task task = Task.Factory.StartNew(() =>
             {
                 System.Diagnostics.Debug.WriteLine("sleeping... " + data.ActiveServers[0].serverstate.ToString());
-                while (data.ActiveServers[0].serverstate != 2)
+                int max = Constants.serviceruntimeout * 1000;
+                int cur = 0;
+                while (data.ActiveServers[0].serverstate != 2 && cur < max)
                 {
                     Thread.Sleep(100);
+                    cur += 100;
                     System.Diagnostics.Debug.WriteLine("sleeping... " + data.ActiveServers[0].serverstate.ToString());
                 }
 
